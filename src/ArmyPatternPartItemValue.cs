@@ -1,0 +1,9 @@
+using MiniJSON;
+
+/// <summary>
+/// One selectable pattern entry in a list; starts unselected.
+/// </summary>
+public class ArmyPatternPartItemValue {
+	public XmlPattern pattern;
+	public bool isSelected = false;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DiamondBattleMsgValue {
+	/// <summary>
+	/// One message line, shown as given.
+	/// </summary>
+	public string record;
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using EvriRia.Proto;
+
+/// <summary>
+/// 大转盘值
+/// </summary>
+public class LuckyPlateValue
+{
+    /// <summary>
+    /// Filled by name from the init response; these names must match its keys.
+    /// </summary>
+    public int remainingTime;
+    public string time_str;
+    public List<LuckyPlateItemValue> listInfo;
+}

@@ -1,0 +1,5 @@
+public class StoneCheckValue
+{
+	public StoneValue stone;
+	public bool isSelected;
+}

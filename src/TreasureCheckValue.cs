@@ -1,0 +1,5 @@
+public class TreasureCheckValue
+{
+	public TreasureValue treasure;
+	public bool isSelected;
+}

@@ -1,0 +1,6 @@
+public class TreasureFragmentValue
+{
+	public int etid;
+	public int item_id;
+	public int num;
+}

@@ -1,0 +1,6 @@
+public class UnionValue
+{
+	public int id;
+	public bool isActive;
+	public string msg;
+}

@@ -1,0 +1,5 @@
+public class UserChangeValue
+{
+	public string type;
+	public int value;
+}

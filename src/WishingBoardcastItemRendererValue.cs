@@ -1,0 +1,4 @@
+public class WishingBoardcastItemRendererValue
+{
+	public string boardcast;
+}

@@ -1,0 +1,5 @@
+public class XmlArtistPost
+{
+	public int id;
+	public string thank_dec;
+}

@@ -1,0 +1,6 @@
+public class XmlAttributeGameTreasure
+{
+	public int id;
+	public string random;
+	public string reward;
+}

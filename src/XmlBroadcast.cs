@@ -1,0 +1,5 @@
+public class XmlBroadcast
+{
+	public int id;
+	public string content;
+}

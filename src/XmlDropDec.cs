@@ -1,0 +1,6 @@
+public class XmlDropDec
+{
+	public int id;
+	public int main_type;
+	public string explain;
+}

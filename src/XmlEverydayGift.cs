@@ -1,0 +1,6 @@
+public class XmlEverydayGift
+{
+	public int id;
+	public int vitality_limit;
+	public string vitality_reward;
+}

@@ -1,0 +1,7 @@
+public class XmlExploreAdv
+{
+	public int id;
+	public string name;
+	public string dec;
+	public string select_dec;
+}

@@ -1,0 +1,5 @@
+public class XmlFightdayAttribute
+{
+	public int id;
+	public string cost;
+}

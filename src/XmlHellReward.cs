@@ -1,0 +1,6 @@
+public class XmlHellReward
+{
+	public int id;
+	public int rank;
+	public string reward;
+}

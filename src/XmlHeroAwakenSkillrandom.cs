@@ -1,0 +1,6 @@
+public class XmlHeroAwakenSkillrandom
+{
+	public int id;
+	public string clear_awaken_spend;
+	public string awaken_spend;
+}

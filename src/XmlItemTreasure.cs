@@ -1,0 +1,35 @@
+public class XmlItemTreasure
+{
+	public int id;
+	public string name;
+	public string info;
+	public string body_img;
+	public string head_icon;
+	public int major_type;
+	public int minor_type;
+	public int quality;
+	public int qualifications;
+	public int sell_able;
+	public int sell_type;
+	public int sell_num;
+	public int max_stack;
+	public string base_attr1;
+	public string active_skill;
+	public int value_exp;
+	public int level_exp;
+	public int upgrade_cost;
+	public int level_max;
+	public string fragment_id;
+	public string refine_attr;
+	public string refine_cost;
+	public string refine_item;
+	public string union_id;
+	public int can_smelt;
+	public int can_reborn;
+	public string list_attribute1;
+	public string list_attribute2;
+	public string add_attribute;
+	public int level_attribute;
+	public string cost_attribute;
+	public string add_position;
+}

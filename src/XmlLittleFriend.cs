@@ -1,0 +1,8 @@
+public class XmlLittleFriend
+{
+	public int id;
+	public int type;
+	public int vip;
+	public int buyOrnot;
+	public string spend;
+}
