@@ -1,5 +1,4 @@
 using System;
-using PCustomDataType;
 using UnityEngine;
 /// <summary>
 /// 競技場兌換物品

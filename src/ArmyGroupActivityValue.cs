@@ -1,4 +1,3 @@
-using MiniJSON;
 
 /// <summary>
 /// Server result for the guild activity screen.

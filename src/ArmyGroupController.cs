@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RENRELOR;
 
 /// <summary>
 /// Routes every family screen: subscribes to model notifications, swaps which window is visible,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENRELOR;
 
 /// <summary>
 /// Family browse list, own-family list, search, create, and the join cooldown countdown.

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PCustomDataType;
-using GameFramework;
-using LitJson;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using MiniJSON;
 /// <summary>
 /// armyGroup模块中可navigation更新红点，封装可将此红点赋值给下级面板的value
 /// type：根据获取的主界面红点按钮值第一个值

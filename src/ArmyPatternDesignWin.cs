@@ -1,4 +1,3 @@
-using ASGame;
 using System;
 using UnityEngine;
 

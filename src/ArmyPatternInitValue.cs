@@ -1,4 +1,3 @@
-using MiniJSON;
 /// <summary>
 /// 阵型数据初始化封装
 /// </summary>

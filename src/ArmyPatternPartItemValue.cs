@@ -1,4 +1,3 @@
-using MiniJSON;
 
 /// <summary>
 /// One selectable pattern entry in a list; starts unselected.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ASGame;
 
 /// <summary>
 /// 分配数量界面

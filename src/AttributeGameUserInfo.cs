@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
-using Landlords;
-using Proto;
 
 public class AttributeGameUserInfo : UIScriptBehaviour {
 	private GameObject mPanel;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Snake.Unity3D;
 
 public class BattleDiamondFinishController : UIItemRenderer
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using PCustomDataType;
 
 /// <summary>
 /// Client model for the task, activity-chest, achievement and "become strong" screens; each request

@@ -1,11 +1,6 @@
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-public class BulletinBoardEventType
-{
-	public const string GET_BOARDS_LIST_SUCC = "Get_boards_list_succ";
-}
-
 /// <summary>
 /// Fetches the news list; the same model instance serves both board screens.
 /// </summary>

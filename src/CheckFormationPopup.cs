@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
 
 public class CheckFormationPopup : MonoBehaviour {
     private static int mUserId;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PMTools.Network.AMF;
 
 /// <summary>
 /// Server response for inspecting another player's formation; actionResult carries the success

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using ClassLibrary;
-using Web.Core;
-using WP.Libraries.HTTP;
 using UnityEngine;
 
 public class CityController : Controller

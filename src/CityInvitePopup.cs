@@ -1,5 +1,4 @@
 using UnityEngine;
-using Web.Core;
 
 public class CityInvitePopup : UIScriptBehaviour
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using WPFramework;
-using LitJson;
 
 /// <summary>
 /// Info row. An entry with index 2 carries a seconds count in "desc" and shows a ticking countdown;

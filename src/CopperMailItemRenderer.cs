@@ -1,5 +1,4 @@
 using UnityEngine;
-using WPFramework;
 
 /// <summary>
 /// Battle-mail row. A moreType of 0 shows the "Mail" group; any other value shows "MoreType"

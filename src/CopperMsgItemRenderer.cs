@@ -1,5 +1,4 @@
 using UnityEngine;
-using WPFramework;
 
 /// <summary>
 /// Message row that shows a CopperMsgVO's time string and text, with no button and no timer.

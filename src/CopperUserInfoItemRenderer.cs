@@ -1,6 +1,4 @@
 using UnityEngine;
-using WPFramework;
-using LitJson;
 
 /// <summary>
 /// Owned-field tile. An end_time above zero means occupied, shown as a countdown in seconds.

@@ -4,21 +4,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using com.game;
-using com.game.module.SampleElement;
-using com.u3d.bases.controller;
-using com.u3d.bases.display;
-using com.u3d.bases.display.character;
-using com.u3d.bases.loader;
-using com.evbebex;
-using com.game.module.test;
-using com.game.module.core;
-using com.game.Public.Confirm;
-using com.game.data;
-using com.game.manager;
-using com.game.sound;
-using com.game.vo;
-using com.game.utils;
 /// <summary>
 /// Popup that lists reward items in a tiled grid with an optional title bar and a description
 /// label, sized to the number of rows.

@@ -5,14 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using com.u3d.bases.controller;
-using com.game.module.core;
-using com.game.data;
-using com.game.utils;
-using com.game.module.Enhance;
-using com.game.manager;
-using com.game.sound;
-using com.game.vo;
 
 /// <summary>
 /// Tabbed picker of heroes, equipment, treasures or outfits. In "Smelt" mode up to five may be

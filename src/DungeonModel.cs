@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Socket;
-using ASObject = Socket.UncompiledASObject;
 using ASArray = System.Collections.IList;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using GameMessageProto;
 
 /// <summary>
 /// Screen controller for the team setup: routes clicks from the lineup view to popups and model

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PMWH5;
 
 /// <summary>
 /// Screen state for the formation view. Sends formation requests over the socket and, on each

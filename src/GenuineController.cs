@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Game.MiracleGame.Tools;
-using Game.Socket.VO;
-using com.lorrarex.xmodule.model.eventobj;
 
 /// <summary>
 /// Hosts the draw, shop and bag tabs and switches which sub-controller is active; the shop list is

@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using Game.MiracleGame.Tools;
-using Game.Socket.VO;
-using com.lanvimex.miracle.user.vo;
-using com.lanvimex.miracle.heros.vo;
 
 /// <summary>
 /// Item card built by reusing the bag treasure prefab: its own renderer script and unused parts are

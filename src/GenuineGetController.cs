@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using Game.MiracleGame.Tools;
-using Game.Socket.VO;
-using com.lanvimex.miracle.user.vo;
 
 /// <summary>
 /// Declared here; nothing in these files uses it.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Game.MiracleGame.Tools;
-using Game.Socket.VO;
 
 
 /// <summary>

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ixlarel.Assets;
-using Ixlarel.Utils;
-using Ixlarel.Config;
 
 public class GhostChooseController:MonoBehaviour
 {

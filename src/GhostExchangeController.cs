@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ixlarel.Assets;
-using Ixlarel.Utils;
 
 
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using ProtoBuf;
-using BEngine;
 
 
 public class GroupWarFinalFighting : UIScriptBehaviour

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using PCustomDataType;
-using PMessage;
 using UnityEngine;
 
 public class GroupWarMessager : UIScriptBehaviour

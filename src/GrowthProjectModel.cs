@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ElneVex;
-using XmlData;
 
 /// <summary>
 /// Holds the growth-fund state and sends the open (24,7) and buy/claim (24,8) requests.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WP.Math;
 
 /// <summary>
 /// Jitters the transform horizontally every 0.05 s for `duration` seconds after `delay`, then snaps

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.game.vo;
-using com.game.module.battle;
 
 /// <summary>
 /// Client side of the climb protocol: every request goes out on module 33 and the reply comes back

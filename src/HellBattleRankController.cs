@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.game.vo;
-using com.game.module.param;
 
 /// <summary>
 /// Ranking popup: always shows 20 rows, with empty placeholders for places the server did not fill.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using com.game.vo;
 
 /// <summary>
 /// Row for one rank place. It toggles between player details and the list of prizes for that place.

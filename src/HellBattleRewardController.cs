@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.game.vo;
 
 /// <summary>
 /// Stage reward popup: a silver entry first, then every item from every reward tier, all in one

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.game.vo;
 
 /// <summary>
 /// One reward tier: the star count it needs and its item list, which can be scrolled.

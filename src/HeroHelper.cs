@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PureMVC.Interfaces;
 using UnityEngine;
 
 public class HeroHelper

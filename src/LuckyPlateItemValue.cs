@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EvriRia.Proto;
 
 /// <summary>
 /// 大转盘子项值

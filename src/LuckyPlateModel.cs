@@ -1,6 +1,4 @@
 using UnityEngine;
-using Thrift.Protocol;
-using EvriRia.Proto;
 
 
 /// <summary>

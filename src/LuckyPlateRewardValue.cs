@@ -1,4 +1,3 @@
-using EvriRia.Proto;
 
 /// <summary>
 /// 大转盘奖励值

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using EvriRia.Proto;
 
 /// <summary>
 /// Luxury draw screen. Tabs pick the draw tier (mType 1 to 3), and a cycling highlight runs over

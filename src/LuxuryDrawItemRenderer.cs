@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvriRia.Proto;
 
 public class LuxuryDrawItemRenderer : UIItemRenderer
 {

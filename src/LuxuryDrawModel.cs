@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Thrift.Protocol;
-using EvriRia.Proto;
 
 /// <summary>
 /// Wraps the luxury draw socket commands. mObj keeps the last open request so the screen can be

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using EvriRia.Proto;
 
 /// <summary>
 /// Final-gift popup. The claim button is enabled only if the gift is unclaimed and scoreCur has

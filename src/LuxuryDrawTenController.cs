@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvriRia.Proto;
 
 /// <summary>
 /// Single and tenfold draw buttons for tiers 2 and 3. It only raises onTrigger; the owner sends the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PCState;
 
 /// <summary>
 /// Single-instance popup listing management actions as buttons; any button click reports its data

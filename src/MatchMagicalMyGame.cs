@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
 
 /// <summary>
 /// Shows the player's own matches as a scrolling list sized to the screen height; rows are

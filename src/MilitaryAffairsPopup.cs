@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PCState;
 
 /// <summary>
 /// Like ManagementPopup, but also carries a user object that is passed back with the clicked

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PCState;
 
 /// <summary>
 /// Edits a manifesto text; Yes writes the input back into the same value object and passes it to

@@ -5,15 +5,6 @@ using UnityEngine;
 /// Raised through onTrigger. ATTACK carries an ASObject with dragon_id, HELP carries null, and the
 /// others carry the current DragonBossBattleVO.
 /// </summary>
-public enum NewDragonBossBattlEventType
-{
-    CLICK_ATTACK,
-    CLICK_DANGER,
-    CLICK_REWARD,
-    CLOSE_VIEW,
-    CLICK_ADD,
-    CLICK_HELP
-}
 public class NewDragonBossBattleCanvas : UIScriptBehaviour
 {
     

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AS3.Common;
 
 /// <summary>
 /// Action button in a popup menu. The data is an ASObject whose "type" chooses the caption, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WPFramework;
 
 /// <summary>
 /// Each nickname is one FAMILY_NAME entry followed by one entry from the male or female list. The

@@ -1,5 +1,3 @@
-using VelviNixModel;
-using VelviNixUI;
 
 public class ReportController : Controller
 {

@@ -1,4 +1,3 @@
-using VelviNixModel;
 
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using VelviNixModel;
-using VelviNixUI;
 
 /// <summary>
 /// 奖励中心界面控制器

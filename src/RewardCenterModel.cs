@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VelviNixModel;
 
 /// <summary>
 /// 奖励中心model

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using com.ralvimex.proxy;
 using System;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PT.CsToSwf.Flash;
 
 /// <summary>
 /// Model behind the tactics screens. It sends formation requests on channel 31 and turns the server

@@ -1,7 +1,4 @@
 using UnityEngine;
-using PT.CsToSwf.Math;
-using PT.CsToSwf.Flash;
-using PT.CsToSwf.Dynamic;
 
 /// <summary>
 /// Popup with a formation's details and the bonuses it unlocks at each level. Only one instance is

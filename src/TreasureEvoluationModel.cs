@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ASTable;
 
 /// <summary>
 /// Client model for treasure evolution. It sends requests over the socket and reports results to

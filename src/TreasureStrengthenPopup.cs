@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using ASObject = System.Collections.Generic.Dictionary<string, object>;
 
 using PartTreasurePopup;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ASObject = System.Collections.Generic.Dictionary<string, object>;
 using UnityEngine;
 
 using PartTreasurePopup;

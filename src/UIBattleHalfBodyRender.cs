@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Logic.Database;
 
 /// <summary>
 /// UI战斗卡片渲染器

@@ -1,4 +1,3 @@
-using ASet;
 using UnityEngine;
 
 /// <summary>
