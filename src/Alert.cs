@@ -17,6 +17,28 @@ public class Alert : DisableBehaviour
     /// Set this bit to skip the full-screen collider that blocks input behind the dialog.
     /// </summary>
     public const uint NONMODAL = 0x8000;
+    /// <summary>
+    /// A single confirm button.
+    /// </summary>
+    public const uint LEFT = YES;
+
+    public enum BUTTON_FLAG
+    {
+        YES = 0x01
+    }
+
+    public class ALERT_TYPE
+    {
+        public const uint BTN_YES_NO = YES | NO;
+    }
+
+    /// <summary>
+    /// Details a close handler receives.
+    /// </summary>
+    public enum Selection
+    {
+        OK = 0x01
+    }
 
     public GameObject yesButton;
     public GameObject noButton;

@@ -7,6 +7,14 @@ using System;
 /// </summary>
 public class ArenaController : Controller
 {
+	/// <summary>
+	/// Values for ArenaModel.ShowType: the tab to open ("1" ranking, "2" exchange).
+	/// </summary>
+	public class ShowType
+	{
+		public const string Shop = "2";
+	}
+
 	public UIPanel arenaInfo;	//竞技场页签信息布局
 	public UIPanel rankInfo;	//排行榜页签信息布局
 	public UIPanel exchangeInfo;	//兑换页签信息布局

@@ -284,12 +284,12 @@ public class ArmyGroupController : MonoBehaviour
 
                 for (int i = 0; i < manageTypeList.Length; i++)
                 {
-                    ManageButtonValue tempValue = new ManageButtonValue();
+                    ManageButtonValue tempValue1 = new ManageButtonValue();
 
-                    tempValue.ctype = mStrType[manageTypeList[i]];
-                    tempValue.name = mManageNames[manageTypeList[i]];
+                    tempValue1.ctype = mStrType[manageTypeList[i]];
+                    tempValue1.name = mManageNames[manageTypeList[i]];
 
-                    managementList.Add(tempValue);
+                    managementList.Add(tempValue1);
                 }
 
                 ManagementPopup.Show(managementList, OnEventHandler);

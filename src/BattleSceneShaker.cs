@@ -42,7 +42,7 @@ public class BattleSceneShaker : MonoBehaviour {
         transform.localPosition = pos;
     }
 
-    public void Shake(float duration, Type type) {
+    public void Shake(float duration, Type type = Type.Horizontal) {
         StartShake(type, 1, 4);
         UIDelayCall.Begin(gameObject, duration, EndShake);
     }

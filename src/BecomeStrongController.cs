@@ -208,9 +208,9 @@ public class BecomeStrongController : Controller
 			}
 			else if(data is XmlAchievement)
 			{
-				XmlAchievement xmlachi = data as XmlAchievement;
-				modulestr = xmlachi.module_name;
-				module = xmlachi.module_type;
+				XmlAchievement xmlachi1 = data as XmlAchievement;
+				modulestr = xmlachi1.module_name;
+				module = xmlachi1.module_type;
 			}
 			switch(modulestr)
 			{
@@ -225,7 +225,7 @@ public class BecomeStrongController : Controller
 				ModelManager.GetModel<DungeonModel>().TabType = module;
 				break;
 			case "Friend":
-				FriendModel.ShowType = (FriendModel.GOTOTYPE)module;
+				FriendModel.ShowType = module;
 				break;
 			case "Bag":
 				BagModel.DefaultOpen = module;

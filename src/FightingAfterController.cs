@@ -192,13 +192,13 @@ public class FightingAfterController : UIScriptBehaviour
 		// Nothing is assigned for an empty chip list, so the list keeps its previous items.
 		if(mModel.mFightingInfoVO.info.akinfo.chip.Length >0)
 		{
-			List<ItemValue> leftItemVOList = new List<ItemValue>();
+			List<object> leftItemVOList = new List<object>();
 			for (int i = 0; i < mModel.mFightingInfoVO.info.akinfo.chip.Length; i++)
 			{
 				leftItemVOList.Add(mModel.mFightingInfoVO.info.akinfo.chip[i].ToValueByBID());
 			}
 			ListCollection itemList = new ListCollection();
-			foreach (ItemValue vo in leftItemVOList)
+			foreach (object vo in leftItemVOList)
 			{
 				itemList.Add(vo);
 			}
@@ -212,13 +212,13 @@ public class FightingAfterController : UIScriptBehaviour
 	{
 		if(mModel.mFightingInfoVO.info.dfinfo.chip.Length >0)
 		{
-			List<ItemValue> rightItemVOList = new List<ItemValue>();
+			List<object> rightItemVOList = new List<object>();
 			for (int i = 0; i < mModel.mFightingInfoVO.info.dfinfo.chip.Length; i++)
 			{
 				rightItemVOList.Add(mModel.mFightingInfoVO.info.dfinfo.chip[i].ToValueByBID());
 			}
 			ListCollection itemList = new ListCollection();
-			foreach (ItemValue vo in rightItemVOList)
+			foreach (object vo in rightItemVOList)
 			{
 				itemList.Add(vo);
 			}

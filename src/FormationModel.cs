@@ -156,10 +156,10 @@ public class FormationModel : Model
     private void SetupItemCallback(ASObject response, ASObject request)
     {
         // The result is read before the check so that the outcome and the message are reported
-        // even on failure. Check runs with isShowMessage false because LabelAlert shows the
+        // even on failure. Check runs with alert false because LabelAlert shows the
         // message below instead.
         ActionResult actionResult = ObjectHelper.Get<ActionResult>(response["actionResult"]);
-        if (ActionResult.Check(actionResult, isShowMessage: false))
+        if (ActionResult.Check(actionResult, alert: false))
         {
             List<EquipValue> equipValues = ObjectHelper.Get<List<EquipValue>>(response["itemvo"]);
             for (int i = 0; i < equipValues.Count; i++)
@@ -649,7 +649,7 @@ public class FormationModel : Model
             List<List<ParnerHeadItemValue>> itemData = new List<List<ParnerHeadItemValue>>();
             string unions = string.Empty;
             value.hero = heroValues[i];
-            List<UnionValue> unionValues = HeroHelper.GetHeroUnions(value.hero, isDataHandle: true);
+            List<UnionValue> unionValues = HeroHelper.GetHeroUnions(value.hero, checkUnion: true);
             int nowActiveUnions = 0;
             value.maxUnion = unionValues.Count;
             for (int j = 0; j < unionValues.Count; j++)

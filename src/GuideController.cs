@@ -207,7 +207,7 @@ public class GuideController : Controller
                 Alert.Show(
                     "主人您的網路狀態不穩定\n網路連線已斷開，請嘗試重新連線。",
                     "提示",
-                    onClose:
+                    closeHandler:
                         (detail) =>
                         {
                             GameManager.GetInstance().RetrunLogin();

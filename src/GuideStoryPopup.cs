@@ -143,7 +143,7 @@ public class GuideStoryPopup : UIScriptBehaviour
         Hide();
     }
 
-    public static void Show(int id, VoidEventHandler onClose)
+    public static void Show(int id, VoidEventHandler onClose = null)
     {
         // Ids above 66005 never show a story.
         if (id > 66005)

@@ -114,13 +114,13 @@ public class HeroBuffController : UIScriptBehaviour
 		CreatSumBuff();
 		for (int i = 0; i < mListCollection.Count; i++)
 		{
-			DaoHengHeroValue data = (DaoHengHeroValue)mListCollection[i];
-			if (data.hero_id == DaoHengData.hero_id)
+			DaoHengHeroValue data1 = (DaoHengHeroValue)mListCollection[i];
+			if (data1.hero_id == DaoHengData.hero_id)
 			{
 				// Only the local variable is replaced; the collection keeps its own entry and
 				// UpdateItem receives the selected hero's value.
-				data 					= DaoHengData;
-				mGrid.DataProvider.UpdateItem(data);
+				data1 					= DaoHengData;
+				mGrid.DataProvider.UpdateItem(data1);
 			}
 		}
 	}

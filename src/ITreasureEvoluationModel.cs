@@ -21,3 +21,17 @@ public class TreasureEvoluationEventType
     public const string CLICK_BUY = "CLICK_BUY";
     public const string SELECT_REWARD = "SELECT_REWARD";
 }
+
+public interface ITreasureEvoluationModel : IModel
+{
+    TreasureEvoluationStoreValue StoreValue { get; }
+    ListCollection StoreItemCollection { get; }
+    ListCollection TreasureEvoluationListCollection { get; }
+    ListCollection EvoluationTargetListCollection { get; }
+    ListCollection EvoluationFailedList(int EvoluationType);
+    void UpdateSelected(TreasureEvoluationStoreItemValue value);
+    void DoTreasureEvoluation(ASObject data);
+    void DoOpenStore();
+    void DoBuyStoreItem(int sid, int id);
+    void DoRefreshStore(int from = 0);
+}

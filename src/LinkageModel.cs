@@ -40,7 +40,7 @@ public class LinkageModel : Model, ILinkageModel
         if (ActionResult.Check(response["actionResult"], ActionResult.Type.LABEL))
         {
             mLinkages = ObjectHelper.Get<List<LinkageValue>>(response["list"]);
-            mLinkages.Sort(LinkageComparer.Instance);
+            mLinkages.Sort(Comparer);
             NotifyAnObserver("InitSucced", null);
         }
     }

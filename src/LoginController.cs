@@ -238,7 +238,7 @@ public class LoginController : Controller
             }
 			else
 			{
-				mModel.SetChannel(mModel.ChannelValue);
+				mModel.SetChannel(mModel.ChannelValue, true);
 			}
 		}
 		

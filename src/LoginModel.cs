@@ -552,7 +552,7 @@ public class LoginModel : Model
         parameters.Add("username", username);
         parameters.Add("password", password);
         parameters.Add("repassword", password);
-        String url = "http://develop.game.example/api/xy_dev/register.php";
+        String url = AssetURI.ServerUrl + "/api/xy_dev/register.php";
         HttpHelper.CreatePostHttpResponse(url, parameters, RegisterCallback, 10000);
     }
 

@@ -13,11 +13,11 @@ public class MatchMagicalBattleCardItemRenderer : UIItemRenderer
 
     protected override void Start()
     {
-        mGrid = Get<UIGrid>("Grid");
+        mGrid = this.Get<UIGrid>("Grid");
         mGame = new List<GameObject>();
-        mImgCheer = Get<UIButton>("ImgClick");
+        mImgCheer = this.Get<UIButton>("ImgClick");
         EventDelegate.Add(mImgCheer.onClick, OnCheer);
-        mPlay = Get<UIButton>("Play");
+        mPlay = this.Get<UIButton>("Play");
         EventDelegate.Add(mPlay.onClick, OnPlay);
         // Both buttons start hidden; CommitData chooses which one to show.
         mPlay.gameObject.SetActive(false);

@@ -43,9 +43,9 @@ public class MatchMagicalController : UIAutoCommitBehaviour
         EventDelegate.Add(mTabMyGame.onChange, OnMyGame);
         EventDelegate.Add(mTabSign.onChange, OnSign);
         EventDelegate.Add(mTabSituation.onChange, OnSituation);
-        mMatchMagicalPanel = Get<MatchMagicalPanel>("MatchMagicalPanel");
-        mMagicBattleRevise = Get<MagicBattleRevise>("MagicBattleRevise");
-        mMatchMagicalMyGame = Get<MatchMagicalMyGame>("MatchMagicalMyGame");
+        mMatchMagicalPanel = this.Get<MatchMagicalPanel>("MatchMagicalPanel");
+        mMagicBattleRevise = this.Get<MagicBattleRevise>("MagicBattleRevise");
+        mMatchMagicalMyGame = this.Get<MatchMagicalMyGame>("MatchMagicalMyGame");
         // The background is at least 960 high so short screens are still fully covered.
         background.height = Mathf.Max((int)Config.RealHeight, 960);
         background.transform.localPosition = new Vector3(0, -Config.RealHeight / 2, 0);

@@ -11,9 +11,9 @@ public class MatchMagicalHalfBodyRenderController : UIItemRenderer
 
     protected override void Start()
     {
-        mBody = Get<UITexture>("Body");
-        mLblName = GetLabel("LabelName");
-        mWin = GetSprite("Win");
+        mBody = this.Get<UITexture>("Body");
+        mLblName = this.GetLabel("LabelName");
+        mWin = this.GetSprite("Win");
         UIEventListener.Get(gameObject).onClick = OnShowHero;
         base.Start();
     }

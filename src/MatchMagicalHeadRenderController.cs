@@ -12,16 +12,16 @@ public class MatchMagicalHeadRenderController : UIItemRenderer
 
     protected override void Start()
     {
-        mBlack = GetSprite("ImgBlack");
+        mBlack = this.GetSprite("ImgBlack");
         mBlack.gameObject.SetActive(false);
-        mWin = GetSprite("Win");
+        mWin = this.GetSprite("Win");
         var listItem = AssetManager.LoadAtControls("GoodsItemRenderer");
         GameObject Scripts = Instantiate(listItem) as GameObject;
         Scripts.transform.parent = this.gameObject.transform;
         Scripts.transform.localPosition = new Vector3(0, 10);
         Scripts.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         mItemRender = Scripts.GetComponent<UIGoodsItemRenderer>();
-        mLblName = GetLabel("Name");
+        mLblName = this.GetLabel("Name");
         // The goods renderer's own name label is hidden because this renderer uses its own Name
         // label.
         UILabel name = mItemRender.GetLabel("Name");

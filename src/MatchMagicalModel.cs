@@ -55,9 +55,9 @@ public class MatchMagicalModel : Model
         {
             var vo = new MatchMagicalVO();
             vo.sign_status = (int) response["sign_status"];
-            vo.wchamp = response["wchamp"].Get<List<MatchMagicalWchamp>>();
-            vo.worship = response["worship"].Get<List<int>>();
-            vo.last_champ = response["last_champ"].Get<MatchMagicalLastChamp>();
+            vo.wchamp = ObjectHelper.Get<List<MatchMagicalWchamp>>(response["wchamp"]);
+            vo.worship = ObjectHelper.Get<List<int>>(response["worship"]);
+            vo.last_champ = ObjectHelper.Get<MatchMagicalLastChamp>(response["last_champ"]);
             vo.lefttime = (int)response["lefttime"];
             NotifyAnObserver("getMatchMagicalResult", vo);
         }
@@ -111,7 +111,7 @@ public class MatchMagicalModel : Model
             // The list is replaced whole from the reply; the Clear also empties the old list
             // object, so anyone still holding it sees it empty.
             mMagicBattleReviseVO.Clear();
-            mMagicBattleReviseVO = response["listvo"].Get<List<MagicBattleReviseVO>>();
+            mMagicBattleReviseVO = ObjectHelper.Get<List<MagicBattleReviseVO>>(response["listvo"]);
             int lefttime = (int)response["lefttime"];
             mLeftTime = lefttime;
             // Observers receive the time left, and read the list through MagicBattleReviseVO.
@@ -151,7 +151,7 @@ public class MatchMagicalModel : Model
     {
         if (ActionResult.Check(response["actionResult"]))
         {
-            var list = response["listvo"].Get<List<MatchMagicalMyGameVO>>();
+            var list = ObjectHelper.Get<List<MatchMagicalMyGameVO>>(response["listvo"]);
             NotifyAnObserver("matchMyGameResult", list);
         }
     }
@@ -175,7 +175,7 @@ public class MatchMagicalModel : Model
         }
         else
         {
-            var result = response.Get<ActionResult>();
+            var result = ObjectHelper.Get<ActionResult>(response);
             if(result.status == 0){
                 LabelAlert.Show(result.msg);
             }

@@ -11,10 +11,10 @@ public class MatchMagicalMoneyItemRenderer : UIItemRenderer
 
     protected override void Start()
     {
-        Transform bet = Get<Transform>("Bet");
+        Transform bet = this.Get<Transform>("Bet");
         mLabelMoney = bet.Get<UILabel>("LabelMoney");
-        mLabelBack = Get<UILabel>("LabelBack");
-        mImgSelect = Get<UISprite>("ImgSelect");
+        mLabelBack = this.Get<UILabel>("LabelBack");
+        mImgSelect = this.Get<UISprite>("ImgSelect");
         UIEventListener.Get(gameObject).onClick = OnChickSelect;
         base.Start();
     }

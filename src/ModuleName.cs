@@ -32,6 +32,11 @@ public class ModuleName
 
     public const string Dungeon = "Dungeon";        // 副本
 
+    /// <summary>
+    /// Socket dest of the dungeon (fuben) system, not a module name.
+    /// </summary>
+    public const int FUBEN_SYSTEM = 4;
+
     public const string Equip = "Equip";
 
     public const string Hero = "Hero";

@@ -32,6 +32,13 @@ public class ResourceType
 
     public const int DirectBid = 6;
 
+    /// <summary>
+    /// Kind codes of "kind,id,amount" prices: ITEM is a direct item, DIRECT a resource.
+    /// </summary>
+    public const int ITEM = DirectBid;
+
+    public const int DIRECT = ResourceBid;
+
     public const string Hero = "hero";    
 
     public const int HeroBid = 7;

@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class ShopController : Controller
 {
+    /// <summary>
+    /// Values for ShopModel.ShowType: the tab to open ("1" goods, "2" packs).
+    /// </summary>
+    public class ShowType
+    {
+        public const string Jump = "1";
+    }
+
     private UIToggle mTabPleaseGod;
     private UIToggle mTabGoods;
     private UIToggle mTabPacks;

@@ -70,7 +70,7 @@ public class UIAbilityRankItemRender : UIItemRenderer
             GameObject controlAtlas = AssetManager.LoadAtCommon("Controls");
             UIAtlas headIconAtlas = headAtlas.GetComponent<UIAtlas>();
             UIAtlas controlIconAtlas = controlAtlas.GetComponent<UIAtlas>();
-            string heroId = value.hero_id;
+            int heroId = value.hero_id;
             XmlHero head = XmlModel.Get<XmlHero>(heroId);
 
             #region 绘制userInfo

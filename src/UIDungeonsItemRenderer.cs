@@ -107,11 +107,11 @@ public class UIDungeonsItemRenderer : UIItemRenderer
 					// is. No match leaves the label text as it was.
 					if(xmlDungeon.open_mission_id > 0)
 					{
-						for (int i = 0; i < mModel.mGeneralDungeonList.Length; i++) 
+						for (int i = 0; i < mModel.mGeneralDungeonList.Count; i++) 
 						{
-							if(mModel.mGeneralDungeonList[i].dungeon_id == xmlDungeon.open_mission_id - 1)
+							if(((FubenDungeonListVO)mModel.mGeneralDungeonList[i]).dungeon_id == xmlDungeon.open_mission_id - 1)
 							{
-								if(mModel.isNormalDungeonPass(mModel.mGeneralDungeonList[i].npc_info))
+								if(mModel.isNormalDungeonPass(((FubenDungeonListVO)mModel.mGeneralDungeonList[i]).npc_info))
 								{
 									XmlEliteDungeon xmlElite = XmlModel.Get<XmlEliteDungeon>(xmlDungeon.before_eliteid);
 									if(xmlElite != null)

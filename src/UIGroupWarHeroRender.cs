@@ -278,7 +278,7 @@ public class UIGroupWarHeroRender : UIItemRenderer
     /// <summary>
     /// 跳跃
     /// </summary>
-    public void Jump(Vector3 target, EventDelegate.Callback onFinish)
+    public void Jump(Vector3 target, EventDelegate.Callback onFinish = null)
     {
         // 在跳跃之前先把Alpha复原
         var widget = GetComponent<UIWidget>();

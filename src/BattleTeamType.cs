@@ -1,0 +1,9 @@
+/// <summary>
+/// Which feature a team battle belongs to.
+/// </summary>
+public enum BattleTeamType
+{
+    Dragon,
+    Dungeon,
+    TreasureMap
+}

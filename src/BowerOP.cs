@@ -1,0 +1,7 @@
+/// <summary>
+/// Commands sent under SocketCallbackType.BOWER (the news board).
+/// </summary>
+public enum BowerOP
+{
+    GETINFORMATION = 1
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Socket dests of the cross-server features.
+/// </summary>
+public enum CrossSrvType
+{
+    ATTRIBUTEGAME = 41
+}

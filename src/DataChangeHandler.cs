@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback with the changed data.
+/// </summary>
+public delegate void DataChangeHandler(object data);

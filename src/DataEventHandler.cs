@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback with the sender and its data.
+/// </summary>
+public delegate void DataEventHandler(object sender, object data);

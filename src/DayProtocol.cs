@@ -1,0 +1,7 @@
+/// <summary>
+/// Commands sent under SocketCommand.DAY.
+/// </summary>
+public enum DayProtocol
+{
+    DAY_OPEN_FIRSTPAY = 8
+}

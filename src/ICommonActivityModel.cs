@@ -1,0 +1,4 @@
+public interface ICommonActivityModel : IModel
+{
+    void DoGetCommonActivityRequest(ASObject obj);
+}

@@ -1,0 +1,6 @@
+public interface ILimitShopModel : IModel
+{
+    LimitShopValue Data { get; }
+    void DoGetLimitShop(int type);
+    void DoBuyShopGoods(int type);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Major type sent to the chart minor buttons; Natural (heroes) shows the race buttons.
+/// </summary>
+public enum Major_Type
+{
+    Natural = 7
+}

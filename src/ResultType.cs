@@ -1,0 +1,7 @@
+/// <summary>
+/// ActionResult.result values.
+/// </summary>
+public enum ResultType
+{
+    SUCCESS = 1
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Socket dests named by the treasure evolution model.
+/// </summary>
+public enum ServiceType
+{
+    SHOP = 22,
+    TREASURE_LUCKY = 42
+}

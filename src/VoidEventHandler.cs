@@ -1,0 +1,4 @@
+/// <summary>
+/// Callback without arguments.
+/// </summary>
+public delegate void VoidEventHandler();

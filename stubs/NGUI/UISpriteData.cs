@@ -1,0 +1,5 @@
+// Replaces NGUI: UISpriteData, one sprite's entry in an atlas.
+public class UISpriteData
+{
+	public string name = "Sprite";
+}

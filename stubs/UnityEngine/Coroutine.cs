@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine: Coroutine, a running coroutine (a stack of IEnumerators).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour mOwner;
+		internal IEnumerator mRoutine;
+		internal string mMethodName;
+		internal Stack<IEnumerator> mStack = new Stack<IEnumerator>();
+		internal object mWait;
+		internal int mWaitFrame;
+		internal float mWaitUntil;
+		internal bool mDone;
+
+		internal Coroutine() { }
+
+		// Runs until the next yield that has to wait, or to the end.
+		internal void Step()
+		{
+			while (!mDone && mStack.Count > 0)
+			{
+				IEnumerator top = mStack.Peek();
+				bool more;
+				try
+				{
+					more = top.MoveNext();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+					mDone = true;
+					return;
+				}
+				if (mDone) return;
+				if (!more)
+				{
+					mStack.Pop();
+					continue;
+				}
+				object y = top.Current;
+				if (y is IEnumerator)
+				{
+					mStack.Push((IEnumerator)y);
+					continue;
+				}
+				mWait = y;
+				mWaitFrame = Time.frameCount;
+				if (y is WaitForSeconds) mWaitUntil = Time.time + ((WaitForSeconds)y).mSeconds;
+				return;
+			}
+			mDone = true;
+		}
+
+		internal bool Ready(bool endOfFrame)
+		{
+			if (mWait is WaitForEndOfFrame) return endOfFrame;
+			if (endOfFrame || Time.frameCount <= mWaitFrame) return false;
+			if (mWait is WWW) return ((WWW)mWait).isDone;
+			if (mWait is Coroutine) return ((Coroutine)mWait).mDone;
+			if (mWait is WaitForSeconds) return Time.time >= mWaitUntil;
+			return true;
+		}
+	}
+}
