@@ -54,11 +54,12 @@ static class Program
 		return dir == null ? Directory.GetCurrentDirectory() : Path.Combine(dir, "src");
 	}
 
-	// What the first scene holds: a UIRoot with its UICamera, and the Index that starts the game.
+	// What the first scene holds: a UIRoot (with its UIPanel, as NGUI's root has) and its UICamera, and the Index that starts the game.
 	static void BuildScene()
 	{
 		sRoot = new GameObject("UI Root");
 		sRoot.AddComponent<UIRoot>();
+		sRoot.AddComponent<UIPanel>();
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = sRoot.transform;
 		camera.AddComponent<Camera>();

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Calls onFinished once, a number of seconds after Begin, on the object it was begun on. It
-/// counts only while enabled, so disabling it or clearing onFinished cancels the call. A finished
-/// or cancelled one stays on the object, disabled, and the next Begin there reuses it.
+/// counts only while enabled, so disabling it or clearing onFinished cancels the call. An object
+/// holds one: the next Begin there replaces its call, as ConnectAlert and GuideStoryPopup expect.
 /// </summary>
 public class UIDelayCall : MonoBehaviour
 {
@@ -14,9 +14,8 @@ public class UIDelayCall : MonoBehaviour
 
     public static UIDelayCall Begin(GameObject go, float duration, EventDelegate.Callback callback)
     {
-        // An object may wait on several calls at once: a running one is never replaced.
         UIDelayCall delayCall = go.GetComponent<UIDelayCall>();
-        if (delayCall == null || delayCall.enabled)
+        if (delayCall == null)
         {
             delayCall = go.AddComponent<UIDelayCall>();
         }

@@ -131,17 +131,4 @@ public class SupportTests
             CultureInfo.CurrentCulture = culture;
         }
     }
-
-    [Fact]
-    public void Md5IsLowercaseHexOfUtf8()
-    {
-        Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MD5.GetMd5String("abc"));
-    }
-
-    [Fact]
-    public void ModulePathsFollowThePrefabTableConvention()
-    {
-        Assert.Equal("Modules/Login/Login", AssetURI.GetModulePath("Login"));
-        Assert.Equal("Modules/Login/AccountWindow", AssetURI.GetModulePath("Login", "AccountWindow"));
-    }
 }

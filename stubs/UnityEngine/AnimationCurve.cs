@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: AnimationCurve, keys joined by Hermite segments (clamped at both ends).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -12,34 +11,6 @@ namespace UnityEngine
 		{
 			mKeys = (Keyframe[])keys.Clone();
 			Array.Sort(mKeys, (a, b) => a.time.CompareTo(b.time));
-		}
-
-		public AnimationCurve() : this(new Keyframe[0]) { }
-
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])mKeys.Clone(); }
-			set
-			{
-				mKeys = (Keyframe[])value.Clone();
-				Array.Sort(mKeys, (a, b) => a.time.CompareTo(b.time));
-			}
-		}
-
-		public int length { get { return mKeys.Length; } }
-
-		public Keyframe this[int index] { get { return mKeys[index]; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-		public int AddKey(Keyframe key)
-		{
-			List<Keyframe> list = new List<Keyframe>(mKeys);
-			int i = 0;
-			while (i < list.Count && list[i].time < key.time) i++;
-			list.Insert(i, key);
-			mKeys = list.ToArray();
-			return i;
 		}
 
 		public float Evaluate(float time)
@@ -62,12 +33,6 @@ namespace UnityEngine
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
 	}
 }

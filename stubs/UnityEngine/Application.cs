@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
 		static string sDataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
 		static string sPersistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistent");
 
@@ -27,18 +25,9 @@ namespace UnityEngine
 			set { sPersistentDataPath = value.TrimEnd('/', '\\'); }
 		}
 
-		public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "UnityStandIn", "cache"); } }
-
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string loadedLevelName { get; private set; } = "";
-
-		// The last address OpenURL was asked to open (nothing is opened).
-		public static string lastOpenedURL { get; private set; }
 
 		// Set when the game called Quit; the host stops running frames.
 		public static bool quitRequested { get; private set; }
@@ -46,25 +35,17 @@ namespace UnityEngine
 		// The host's scene builder: called with the level's name after LoadLevel has cleared the old scene.
 		public static Action<string> levelBuilder;
 
-		public static event LogCallback logMessageReceived;
-
 		public static void Quit() { quitRequested = true; }
 
-		public static void OpenURL(string url) { lastOpenedURL = url; }
+		// Nothing is opened.
+		public static void OpenURL(string url) { }
 
 		// Loads at the end of the current frame, as Unity does.
 		public static void LoadLevel(string name) { PlayerLoop.RequestLevel(name); }
 
 		internal static void FinishLoadLevel(string name)
 		{
-			loadedLevelName = name;
-			Time.LevelLoaded();
 			if (levelBuilder != null) levelBuilder(name);
-		}
-
-		internal static void Logged(string condition, string stackTrace, LogType type)
-		{
-			if (logMessageReceived != null) logMessageReceived(condition, stackTrace, type);
 		}
 	}
 }

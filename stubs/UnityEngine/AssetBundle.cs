@@ -36,8 +36,6 @@ namespace UnityEngine
 			return bundle;
 		}
 
-		public bool Contains(string name) { return mAssets.ContainsKey(name); }
-
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 
 		public Object Load(string name, Type type)

@@ -12,43 +12,30 @@ namespace UnityEngine
 
 		static Dictionary<Type, List<FieldInfo>> sFields = new Dictionary<Type, List<FieldInfo>>();
 
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original is GameObject ? (GameObject)original : (original is Component ? ((Component)original).mGameObject : null);
 			if (source == null)
 			{
 				Object copy = (Object)original.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-				Reset(copy, original.name + "(Clone)");
+				copy.mInstanceID = Object.NextID();
+				copy.name = original.name + "(Clone)";
 				return copy;
 			}
 
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CopyNode(source, null, map);
 			root.name = source.name + "(Clone)";
-			Transform rt = root.mTransform, st = source.mTransform;
-			if (parent != null)
-			{
-				rt.SetParent(parent, false);
-			}
-			else
-			{
-				rt.localPosition = st.position;
-				rt.localRotation = st.rotation;
-			}
+			// The copy stands at the original's place in the world, with no parent.
+			root.mTransform.localPosition = source.mTransform.position;
+			root.mTransform.localRotation = source.mTransform.rotation;
 			foreach (KeyValuePair<Object, Object> pair in map)
 			{
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
 			}
 			if (root.isLive) PlayerLoop.Propagate(root, true);
 			return map[original];
-		}
-
-		// New object ids and names for a copy made with MemberwiseClone.
-		static void Reset(Object copy, string name)
-		{
-			typeof(Object).GetField("mInstanceID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new Object().GetInstanceID());
-			copy.name = name;
 		}
 
 		static GameObject CopyNode(GameObject source, Transform parent, Dictionary<Object, Object> map)

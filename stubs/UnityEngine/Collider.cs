@@ -4,6 +4,5 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 	}
 }

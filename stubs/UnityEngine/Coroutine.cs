@@ -5,11 +5,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour mOwner;
 		internal IEnumerator mRoutine;
-		internal string mMethodName;
 		internal Stack<IEnumerator> mStack = new Stack<IEnumerator>();
 		internal object mWait;
 		internal int mWaitFrame;
@@ -18,7 +17,7 @@ namespace UnityEngine
 
 		internal Coroutine() { }
 
-		// Runs until the next yield that has to wait, or to the end.
+		// Runs until the next yield that has to wait, or to the end; a yielded IEnumerator runs nested.
 		internal void Step()
 		{
 			while (!mDone && mStack.Count > 0)
@@ -55,10 +54,10 @@ namespace UnityEngine
 			mDone = true;
 		}
 
-		internal bool Ready(bool endOfFrame)
+		// Anything else yielded (null, a number) waits one frame.
+		internal bool Ready()
 		{
-			if (mWait is WaitForEndOfFrame) return endOfFrame;
-			if (endOfFrame || Time.frameCount <= mWaitFrame) return false;
+			if (Time.frameCount <= mWaitFrame) return false;
 			if (mWait is WWW) return ((WWW)mWait).isDone;
 			if (mWait is Coroutine) return ((Coroutine)mWait).mDone;
 			if (mWait is WaitForSeconds) return Time.time >= mWaitUntil;

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject, a scene node holding components and an active state.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,11 +19,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, true) { }
 
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, bool inScene)
 		{
 			this.name = name;
@@ -38,8 +32,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return mTransform; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
+		internal string tag = "Untagged";
 
 		public bool activeSelf { get { return mActiveSelf; } }
 
@@ -64,16 +57,12 @@ namespace UnityEngine
 			if (was != isLive) PlayerLoop.Propagate(this, !was);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
+		// Components named by the type's [RequireComponent] come first; Awake runs now if the object is active.
 		public Component AddComponent(Type componentType)
 		{
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type required in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				{
-					if (required != null && GetComponents(required).Length == 0) AddComponent(required);
-				}
+				if (GetComponents(r.mType).Length == 0) AddComponent(r.mType);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.mGameObject = this;
@@ -85,6 +74,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
+		// On a placeholder node a missing concrete component is added, as the prefab would hold it.
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in mComponents)
@@ -97,16 +87,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in mComponents)
-			{
-				if (c.GetType().Name == type) return c;
-			}
-			return null;
-		}
-
-		public Component[] GetComponents(Type type)
+		Component[] GetComponents(Type type)
 		{
 			List<Component> result = new List<Component>();
 			foreach (Component c in mComponents)
@@ -116,55 +97,31 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public T[] GetComponents<T>()
+		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
+
+		static T[] Cast<T>(IList<Component> found)
 		{
-			List<T> result = new List<T>();
-			foreach (Component c in mComponents)
-			{
-				if (c is T) result.Add((T)(object)c);
-			}
-			return result.ToArray();
+			T[] result = new T[found.Count];
+			for (int i = 0; i < result.Length; i++) result[i] = (T)(object)found[i];
+			return result;
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
+		// Depth first, this object first; only active objects unless asked.
+		public T GetComponentInChildren<T>()
 		{
-			if (!includeInactive && !activeInHierarchy) return null;
-			foreach (Component c in mComponents)
-			{
-				if (type.IsInstanceOfType(c)) return c;
-			}
-			foreach (Transform child in mTransform.mChildren.ToArray())
-			{
-				Component c = child.mGameObject.GetComponentInChildren(type, includeInactive);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(type, includeInactive, result);
-			return result.ToArray();
+			Component[] all = GetComponentsInChildren(typeof(T), false);
+			return all.Length > 0 ? (T)(object)all[0] : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
+
+		Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
-			List<Component> found = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, found);
-			T[] result = new T[found.Count];
-			for (int i = 0; i < result.Length; i++) result[i] = (T)(object)found[i];
-			return result;
+			List<Component> result = new List<Component>();
+			CollectInChildren(type, includeInactive, result);
+			return result.ToArray();
 		}
 
 		void CollectInChildren(Type type, bool includeInactive, List<Component> result)
@@ -180,41 +137,21 @@ namespace UnityEngine
 			}
 		}
 
-		public Component GetComponentInParent(Type type)
+		// This object or the nearest active parent that has one.
+		public T GetComponentInParent<T>()
 		{
 			for (Transform t = mTransform; t != null; t = t.mParent)
 			{
 				if (!t.mGameObject.activeInHierarchy) continue;
 				foreach (Component c in t.mGameObject.mComponents)
 				{
-					if (type.IsInstanceOfType(c)) return c;
+					if (c is T) return (T)(object)c;
 				}
 			}
-			return null;
+			return default(T);
 		}
 
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = mTransform; t != null; t = t.mParent)
-			{
-				if (!includeInactive && !t.mGameObject.activeInHierarchy) continue;
-				foreach (Component c in t.mGameObject.mComponents)
-				{
-					if (c is T) result.Add((T)(object)c);
-				}
-			}
-			return result.ToArray();
-		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
+		// Calls the method on every script of this object that has it.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Scripts.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -223,27 +160,7 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = mTransform; t != null; t = t.mParent)
-			{
-				if (t.mGameObject.activeInHierarchy && Scripts.Send(t.mGameObject, methodName, value)) received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
+		// Calls the method on every script of this object and of its active children.
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
@@ -261,37 +178,6 @@ namespace UnityEngine
 				if (child.mGameObject.Broadcast(methodName, parameter)) received = true;
 			}
 			return received;
-		}
-
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/"))
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject go in PlayerLoop.SceneObjects())
-				{
-					if (go.mTransform.mParent != null || go.name != rootName || !go.activeInHierarchy) continue;
-					if (slash < 0) return go;
-					Transform t = go.mTransform.Find(path.Substring(slash + 1));
-					if (t != null && t.mGameObject.activeInHierarchy) return t.mGameObject;
-				}
-				return null;
-			}
-			foreach (GameObject go in PlayerLoop.SceneObjects())
-			{
-				if (go.name == name && go.activeInHierarchy) return go;
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

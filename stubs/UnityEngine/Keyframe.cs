@@ -3,12 +3,10 @@ namespace UnityEngine
 {
 	public struct Keyframe
 	{
-		public float time;
-		public float value;
-		public float inTangent;
-		public float outTangent;
-
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		internal float time;
+		internal float value;
+		internal float inTangent;
+		internal float outTangent;
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{

@@ -19,15 +19,14 @@ namespace UnityEngine
 
 		static List<GameObject> sObjects = new List<GameObject>();
 		static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
-		static List<Animation> sAnimations = new List<Animation>();
 		static List<MonoBehaviour> sStartQueue = new List<MonoBehaviour>();
 		static List<Coroutine> sCoroutines = new List<Coroutine>();
 		static List<Invocation> sInvokes = new List<Invocation>();
-		static List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
+		static List<Object> sDestroys = new List<Object>();
 		static string sPendingLevel;
 
-		// Runs one frame: Time advances, new scripts Start, Update, animations, coroutines, Invoke, LateUpdate,
-		// end-of-frame coroutines, then the objects destroyed this frame go (and a requested level loads).
+		// Runs one frame: Time advances, new scripts Start, Update, coroutines, Invoke, LateUpdate,
+		// then the objects destroyed this frame go (and a requested level loads).
 		public static void RunFrame(float deltaTime)
 		{
 			Time.Advance(deltaTime);
@@ -36,17 +35,12 @@ namespace UnityEngine
 			{
 				if (Runs(mb)) Scripts.Call(mb, "Update");
 			}
-			foreach (Animation a in sAnimations.ToArray())
-			{
-				if (a.enabled && !a.mDestroyed && a.mGameObject.isLive) a.Tick(Time.deltaTime);
-			}
-			RunCoroutines(false);
+			RunCoroutines();
 			RunInvokes();
 			foreach (MonoBehaviour mb in sBehaviours.ToArray())
 			{
 				if (Runs(mb)) Scripts.Call(mb, "LateUpdate");
 			}
-			RunCoroutines(true);
 			RunDestroys();
 			if (sPendingLevel != null) LoadLevel();
 		}
@@ -94,7 +88,6 @@ namespace UnityEngine
 					sBehaviours.Add(mb);
 					Scripts.Call(mb, "Awake");
 				}
-				if (c is Animation) sAnimations.Add((Animation)c);
 			}
 			Behaviour b = c as Behaviour;
 			if (b != null && b.mEnabled && !b.mEnabledCalled && !c.mDestroyed && c.mGameObject.isLive) Enable(b);
@@ -104,7 +97,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.mComponents.ToArray())
 			{
-				if (c is MonoBehaviour) StopAllCoroutines((MonoBehaviour)c);
+				if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, null);
 				if (c is Behaviour) Disable((Behaviour)c);
 			}
 			foreach (Transform child in go.mTransform.mChildren.ToArray())
@@ -145,12 +138,12 @@ namespace UnityEngine
 					if (mb.mStarted || mb.mDestroyed || !mb.mEnabled || !mb.mGameObject.isLive) continue;
 					mb.mStarted = true;
 					IEnumerator routine = Scripts.Call(mb, "Start") as IEnumerator;
-					if (routine != null) StartCoroutine(mb, routine, "Start");
+					if (routine != null) StartCoroutine(mb, routine);
 				}
 			}
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.mGameObject.isLive)
@@ -161,27 +154,18 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.mOwner = owner;
 			co.mRoutine = routine;
-			co.mMethodName = methodName;
 			co.mStack.Push(routine);
 			sCoroutines.Add(co);
 			co.Step();
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, string methodName, Coroutine coroutine)
+		// Stops the owner's coroutines started with that routine, or all of them.
+		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
 		{
 			foreach (Coroutine co in sCoroutines)
 			{
-				if (co.mOwner != owner) continue;
-				if ((routine != null && co.mRoutine == routine) || (methodName != null && co.mMethodName == methodName) || co == coroutine) co.mDone = true;
-			}
-		}
-
-		internal static void StopAllCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine co in sCoroutines)
-			{
-				if (co.mOwner == owner) co.mDone = true;
+				if (co.mOwner == owner && (routine == null || co.mRoutine == routine)) co.mDone = true;
 			}
 		}
 
@@ -196,13 +180,13 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine co in sCoroutines.ToArray())
 			{
 				if (co.mDone) continue;
 				if (co.mOwner.mDestroyed) co.mDone = true;
-				else if (co.Ready(endOfFrame)) Step(co);
+				else if (co.Ready()) Step(co);
 			}
 			sCoroutines.RemoveAll(co => co.mDone);
 		}
@@ -266,16 +250,13 @@ namespace UnityEngine
 			sInvokes.RemoveAll(i => i.cancelled);
 		}
 
-		internal static void ScheduleDestroy(Object obj, float time)
-		{
-			sDestroys.Add(new KeyValuePair<Object, float>(obj, time));
-		}
+		internal static void ScheduleDestroy(Object obj) { sDestroys.Add(obj); }
 
 		static void RunDestroys()
 		{
-			List<KeyValuePair<Object, float>> due = sDestroys.FindAll(d => d.Value <= Time.time);
-			sDestroys.RemoveAll(d => d.Value <= Time.time);
-			foreach (KeyValuePair<Object, float> d in due) DestroyNow(d.Key);
+			Object[] due = sDestroys.ToArray();
+			sDestroys.Clear();
+			foreach (Object obj in due) DestroyNow(obj);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -316,12 +297,11 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
-				StopAllCoroutines(mb);
+				StopCoroutines(mb, null);
 				CancelInvoke(mb, null);
 				if (mb.mAwoken) Scripts.Call(mb, "OnDestroy");
 				sBehaviours.Remove(mb);
 			}
-			if (c is Animation) sAnimations.Remove((Animation)c);
 			if (!(c is Transform)) c.mGameObject.mComponents.Remove(c);
 			c.mDestroyed = true;
 		}

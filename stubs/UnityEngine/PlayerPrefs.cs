@@ -83,8 +83,6 @@ namespace UnityEngine
 			return Values().TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			object v;
@@ -98,11 +96,5 @@ namespace UnityEngine
 			object v;
 			return Values().TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-
-		public static bool HasKey(string key) { return Values().ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Values().Remove(key); }
-
-		public static void DeleteAll() { Values().Clear(); }
 	}
 }

@@ -21,87 +21,46 @@ namespace UnityEngine
 		}
 
 		// Unity's order: Z, then X, then Y.
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		}
+		public static Quaternion Euler(float x, float y, float z) { return Axis(0f, y, 0f) * Axis(x, 0f, 0f) * Axis(0f, 0f, z); }
 
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		// A rotation about one of the axes, the angle given in that axis' place.
+		static Quaternion Axis(float x, float y, float z)
 		{
-			axis = axis.normalized;
-			float half = angle * Mathf.Deg2Rad * 0.5f;
-			float s = Mathf.Sin(half);
-			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(half));
+			double half = (x + y + z) * Math.PI / 360.0;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(x != 0f ? s : 0f, y != 0f ? s : 0f, z != 0f ? s : 0f, (float)Math.Cos(half));
 		}
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			return dot > 0.999999f ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-		static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
-			float dot = Dot(a, b);
-			if (dot < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
-			float wa, wb;
-			if (dot > 0.9995f) { wa = 1f - t; wb = t; }
-			else
-			{
-				float theta = Mathf.Acos(dot);
-				float sin = Mathf.Sin(theta);
-				wa = Mathf.Sin((1f - t) * theta) / sin;
-				wb = Mathf.Sin(t * theta) / sin;
-			}
-			Quaternion q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float m = Mathf.Sqrt(Dot(q, q));
-			return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : identity;
-		}
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-		{
-			forward = forward.normalized;
-			if (forward.sqrMagnitude == 0f) return identity;
-			Vector3 right = Vector3.Cross(up, forward).normalized;
-			if (right.sqrMagnitude == 0f) right = Vector3.right;
-			up = Vector3.Cross(forward, right);
-			Matrix4x4 m = Matrix4x4.identity;
-			m.m00 = right.x; m.m10 = right.y; m.m20 = right.z;
-			m.m01 = up.x; m.m11 = up.y; m.m21 = up.z;
-			m.m02 = forward.x; m.m12 = forward.y; m.m22 = forward.z;
-			return m.rotation;
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		static Vector3 ToEuler(Quaternion q)
 		{
 			// Inverse of Euler(): rotation = Ry * Rx * Rz.
-			float sinX = 2f * (q.w * q.x - q.y * q.z);
-			float x, y, z;
-			if (Mathf.Abs(sinX) >= 0.99999f)
+			double sinX = 2.0 * (q.w * q.x - q.y * q.z);
+			double x, y, z;
+			if (Math.Abs(sinX) >= 0.99999)
 			{
-				x = Mathf.Sign(sinX) * 90f;
-				y = Mathf.Atan2(2f * (q.w * q.y - q.x * q.z), 1f - 2f * (q.y * q.y + q.z * q.z)) * Mathf.Rad2Deg;
-				z = 0f;
+				x = Math.Sign(sinX) * Math.PI / 2.0;
+				y = Math.Atan2(2.0 * (q.w * q.y - q.x * q.z), 1.0 - 2.0 * (q.y * q.y + q.z * q.z));
+				z = 0.0;
 			}
 			else
 			{
-				x = Mathf.Asin(sinX) * Mathf.Rad2Deg;
-				y = Mathf.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
-				z = Mathf.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
+				x = Math.Asin(sinX);
+				y = Math.Atan2(2.0 * (q.w * q.y + q.x * q.z), 1.0 - 2.0 * (q.x * q.x + q.y * q.y));
+				z = Math.Atan2(2.0 * (q.w * q.z + q.x * q.y), 1.0 - 2.0 * (q.x * q.x + q.z * q.z));
 			}
-			return new Vector3(Mathf.Repeat(x, 360f), Mathf.Repeat(y, 360f), Mathf.Repeat(z, 360f));
+			return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+		}
+
+		// Radians to degrees in [0, 360).
+		static float Degrees(double radians)
+		{
+			double d = radians * 180.0 / Math.PI;
+			d -= Math.Floor(d / 360.0) * 360.0;
+			return d >= 359.9999 ? 0f : (float)d;
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -124,9 +83,6 @@ namespace UnityEngine
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

@@ -12,11 +12,11 @@ namespace UnityEngine
 		static Dictionary<string, Object> sLoaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static Dictionary<string, string> sTable;
 		static Dictionary<string, string> sTablePaths;
+		static Dictionary<string, string[]> sTableNodes;
 		static string sTablePath;
+		static Dictionary<string, Type> sScripts = new Dictionary<string, Type>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
 		// A GameObject (or Object) is the path's placeholder prefab, a component is taken from it,
 		// and any other asset type is a blank one (a TextAsset holds Resources/<path>.* if that exists).
@@ -82,17 +82,30 @@ namespace UnityEngine
 				if (type != null) go.AddComponent(type);
 				else Debug.LogError("prefabs.txt: no script class " + script + " for " + path);
 			}
+			string[] nodes;
+			if (sTableNodes.TryGetValue(path, out nodes))
+			{
+				foreach (string node in nodes)
+				{
+					int colon = node.LastIndexOf(':');
+					Type type = colon > 0 ? FindScript(node.Substring(colon + 1)) : null;
+					if (type != null) go.transform.Find(node.Substring(0, colon)).gameObject.AddComponent(type);
+					else Debug.LogError("prefabs.txt: no script class for " + node + " in " + path);
+				}
+			}
 			sLoaded[key] = go;
 			return go;
 		}
 
-		// Application.dataPath/Resources/prefabs.txt: "path ScriptClass" or "path" a line, # comments.
+		// Application.dataPath/Resources/prefabs.txt: "path" or "path RootScript" a line, then any scripts
+		// on nodes under the root as "node/path:Script"; # starts a comment line.
 		static Dictionary<string, string> Table()
 		{
 			string file = Path.Combine(Application.dataPath, "Resources", "prefabs.txt");
 			if (sTable != null && sTablePath == file) return sTable;
 			sTable = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			sTablePaths = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			sTableNodes = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
 			sTablePath = file;
 			if (!File.Exists(file)) return sTable;
 			foreach (string raw in File.ReadAllLines(file))
@@ -103,12 +116,16 @@ namespace UnityEngine
 				string listedPath = parts[0].Trim('/');
 				sTablePaths[listedPath] = listedPath;
 				if (parts.Length > 1) sTable[listedPath] = parts[1];
+				if (parts.Length > 2) sTableNodes[listedPath] = parts[2..];
 			}
 			return sTable;
 		}
 
+		// A component class of that name in any loaded assembly.
 		static Type FindScript(string name)
 		{
+			Type found;
+			if (sScripts.TryGetValue(name, out found)) return found;
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;
@@ -122,10 +139,11 @@ namespace UnityEngine
 				}
 				foreach (Type t in types)
 				{
-					if (t != null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) return t;
+					if (t != null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) found = t;
 				}
 			}
-			return null;
+			sScripts[name] = found;
+			return found;
 		}
 	}
 }

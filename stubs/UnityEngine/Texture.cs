@@ -3,12 +3,9 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
+		public int width { get; internal set; }
+		public int height { get; internal set; }
 
-		protected Texture() { }
+		internal Texture() { }
 	}
 }

@@ -5,27 +5,16 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
+		// Frame time too, so that a run is the same however fast frames are run.
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - sLevelLoadTime; } }
 		public static int frameCount { get; private set; }
-		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-
-		static float sLevelLoadTime;
 
 		internal static void Advance(float delta)
 		{
 			frameCount++;
-			unscaledDeltaTime = delta;
-			unscaledTime += delta;
+			deltaTime = delta;
+			time += delta;
 			realtimeSinceStartup += delta;
-			deltaTime = delta * timeScale;
-			time += deltaTime;
 		}
-
-		internal static void LevelLoaded() { sLevelLoadTime = time; }
 	}
 }

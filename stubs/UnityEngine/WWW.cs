@@ -41,8 +41,6 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return mUrl; } }
-
 		public bool isDone { get { return mDone; } }
 
 		public float progress

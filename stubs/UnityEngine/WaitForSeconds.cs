@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: WaitForSeconds, a coroutine wait of game time.
 namespace UnityEngine
 {
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float mSeconds;
 
