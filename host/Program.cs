@@ -55,7 +55,7 @@ static class Program
 	}
 
 	// What the first scene holds: a UIRoot (with its UIPanel, as NGUI's root has) and its UICamera, and the Index that starts the game.
-	static void BuildScene()
+	internal static void BuildScene()
 	{
 		sRoot = new GameObject("UI Root");
 		sRoot.AddComponent<UIRoot>();
@@ -112,7 +112,7 @@ static class Program
 	}
 
 	// An active node by its path under the UI root, without making nodes that are not there.
-	static GameObject Find(string path)
+	internal static GameObject Find(string path)
 	{
 		Transform node = sRoot.transform;
 		foreach (string name in path.Trim('/').Split('/'))

@@ -55,9 +55,9 @@ public class MatchMagicalModel : Model
         {
             var vo = new MatchMagicalVO();
             vo.sign_status = (int) response["sign_status"];
-            vo.wchamp = ObjectHelper.Get<List<MatchMagicalWchamp>>(response["wchamp"]);
-            vo.worship = ObjectHelper.Get<List<int>>(response["worship"]);
-            vo.last_champ = ObjectHelper.Get<MatchMagicalLastChamp>(response["last_champ"]);
+            vo.wchamp = response["wchamp"].Get<List<MatchMagicalWchamp>>();
+            vo.worship = response["worship"].Get<List<int>>();
+            vo.last_champ = response["last_champ"].Get<MatchMagicalLastChamp>();
             vo.lefttime = (int)response["lefttime"];
             NotifyAnObserver("getMatchMagicalResult", vo);
         }
@@ -111,7 +111,7 @@ public class MatchMagicalModel : Model
             // The list is replaced whole from the reply; the Clear also empties the old list
             // object, so anyone still holding it sees it empty.
             mMagicBattleReviseVO.Clear();
-            mMagicBattleReviseVO = ObjectHelper.Get<List<MagicBattleReviseVO>>(response["listvo"]);
+            mMagicBattleReviseVO = response["listvo"].Get<List<MagicBattleReviseVO>>();
             int lefttime = (int)response["lefttime"];
             mLeftTime = lefttime;
             // Observers receive the time left, and read the list through MagicBattleReviseVO.
@@ -151,7 +151,7 @@ public class MatchMagicalModel : Model
     {
         if (ActionResult.Check(response["actionResult"]))
         {
-            var list = ObjectHelper.Get<List<MatchMagicalMyGameVO>>(response["listvo"]);
+            var list = response["listvo"].Get<List<MatchMagicalMyGameVO>>();
             NotifyAnObserver("matchMyGameResult", list);
         }
     }
@@ -175,7 +175,7 @@ public class MatchMagicalModel : Model
         }
         else
         {
-            var result = ObjectHelper.Get<ActionResult>(response);
+            var result = response.Get<ActionResult>();
             if(result.status == 0){
                 LabelAlert.Show(result.msg);
             }

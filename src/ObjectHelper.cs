@@ -9,12 +9,12 @@ using _Helper = WP.Plugins.Helper;
 /// Copies loosely typed server data (ASObject maps or object arrays) into typed objects by
 /// reflection.
 /// </summary>
-public class ObjectHelper
+public static class ObjectHelper
 {
     /// <summary>
     /// T needs a public parameterless constructor for Activator.CreateInstance.
     /// </summary>
-    public static T Get<T>(object value)
+    public static T Get<T>(this object value)
     {
         Type type = typeof(T);
         object obj = Activator.CreateInstance(type);

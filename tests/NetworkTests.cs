@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -24,22 +23,10 @@ public class NetworkTests
         }
     }
 
-    /// <summary> a fresh SocketManager and scene for the next test </summary>
-    private static void Cleanup()
-    {
-        SocketManager.GetInstance().Stop();
-        SocketManager.DisposeInstance();
-        Application.LoadLevel("Main");
-        PlayerLoop.RunFrame(0.02f);
-    }
-
     [Fact]
     public void RequestGetsTheWorldsReplyWithItsOwnArgs()
     {
-        string path = Path.Combine(Path.GetTempPath(), "network-world-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(path, "{ \"replies\": { \"7-3\": [ { \"value\": 42, \"names\": [ \"a\", 1.5 ] }, { \"value\": 43 } ] } }");
-        Server server = new Server(World.Load(path));
-        server.Start(0);
+        Server server = TestGame.StartServer(false, "\"7-3\": [ { \"value\": 42, \"names\": [ \"a\", 1.5 ] }, { \"value\": 43 } ]");
         SocketManager manager = SocketManager.GetInstance();
         ASObject response = null;
         ASObject request = null;
@@ -65,9 +52,7 @@ public class NetworkTests
         }
         finally
         {
-            Cleanup();
-            server.Stop();
-            File.Delete(path);
+            TestGame.Stop(server);
         }
     }
 
@@ -92,7 +77,7 @@ public class NetworkTests
         }
         finally
         {
-            Cleanup();
+            TestGame.Stop(null);
         }
     }
 

@@ -1,149 +1,77 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
 [Collection("PlayerLoop")]
 public class StartTests
 {
-    private const string AccountForm = "Login/AccountWindow(Clone)/NormalGame/Login/";
-
-    private static GameObject sRoot;
+    private const string AccountWindow = "Login/AccountWindow(Clone)/NormalGame/";
 
     [Fact]
     public void LoginAndEnterGoThroughLoadToTheCityOfTheWorldsPlayer()
     {
-        GameServer.Server server = StartGame();
+        Server server = TestGame.Start();
         try
         {
-            Click(WaitFor("Login/Bottom/AccountButton"));
-            Type(WaitFor(AccountForm + "Form/Username/Input"), "tester");
-            Type(WaitFor(AccountForm + "Form/Password/Input"), "secret");
-            Click(WaitFor(AccountForm + "Login"));
-            // The window closes when the login reply comes.
-            RunUntil(() => Find(AccountForm) == null);
-            Assert.Null(Find(AccountForm));
-            Click(WaitFor("Login/Bottom/EnterButton"));
-
-            GameObject city = WaitFor("City");
-            RunUntil(() => Array.Exists(city.GetComponentsInChildren<UILabel>(), l => l.text == "Tester"));
+            GameObject city = TestGame.EnterCity();
+            TestGame.RunUntil(() => Array.Exists(city.GetComponentsInChildren<UILabel>(), l => l.text == "Tester"));
             Assert.Contains(city.GetComponentsInChildren<UILabel>(), l => l.text == "Tester");
             Assert.Contains(city.GetComponentsInChildren<NumberSprite>(), n => n.num == "3");
         }
         finally
         {
-            Stop(server);
+            TestGame.Stop(server);
         }
     }
 
     [Fact]
     public void EmptyUserNameGetsTheGamesMessageAndNoLogin()
     {
-        GameServer.Server server = StartGame();
+        Server server = TestGame.Start();
         try
         {
-            Click(WaitFor("Login/Bottom/AccountButton"));
-            Type(WaitFor(AccountForm + "Form/Username/Input"), "");
-            Type(WaitFor(AccountForm + "Form/Password/Input"), "secret");
-            Click(WaitFor(AccountForm + "Login"));
+            TestGame.Click(TestGame.WaitFor("Login/Bottom/AccountButton"));
+            TestGame.Type(TestGame.WaitFor(AccountWindow + "Login/Form/Username/Input"), "");
+            TestGame.Type(TestGame.WaitFor(AccountWindow + "Login/Form/Password/Input"), "secret");
+            TestGame.Click(TestGame.WaitFor(AccountWindow + "Login/Login"));
 
-            Assert.Equal("賬號或密碼不能為空!!", WaitFor("Alert(Clone)/uiText").GetComponent<UILabel>().text);
+            Assert.Equal("賬號或密碼不能為空!!", TestGame.WaitFor("Alert(Clone)/uiText").GetComponent<UILabel>().text);
             // The world answers every login, so a request sent would have brought a reply by now.
-            RunUntil(() => false, 1f);
+            TestGame.RunUntil(() => false, 1f);
             Assert.Null(ModelManager.GetModel<LoginModel>().Parameter);
-            Assert.NotNull(Find(AccountForm));
+            Assert.NotNull(TestGame.Find(AccountWindow + "Login"));
         }
         finally
         {
-            Stop(server);
+            TestGame.Stop(server);
         }
     }
 
-    // The sample world's server, and the first scene as the host builds it.
-    private static GameServer.Server StartGame()
+    [Fact]
+    public void RegisteringGoesToTheServersPageAndLogsInWithTheNewAccount()
     {
-        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
+        Server server = TestGame.Start();
+        try
         {
-            dir = dir.Parent;
+            TestGame.Click(TestGame.WaitFor("Login/Bottom/AccountButton"));
+            TestGame.Click(TestGame.WaitFor(AccountWindow + "Login/Register"));
+            TestGame.Type(TestGame.WaitFor(AccountWindow + "Register/Form/Username/Input"), "newcomer");
+            TestGame.Type(TestGame.WaitFor(AccountWindow + "Register/Form/Password1/Input"), "pass");
+            TestGame.Type(TestGame.WaitFor(AccountWindow + "Register/Form/Password2/Input"), "pass");
+            TestGame.Click(TestGame.WaitFor(AccountWindow + "Register/Register"));
+
+            // The world's register page answers "ok:tester": the game shows the name it sent back,
+            // closes the window and logs in with the form's new account.
+            Assert.Equal("tester", TestGame.WaitFor("LabelAlert(Clone)/label").GetComponent<UILabel>().text);
+            LoginModel model = ModelManager.GetModel<LoginModel>();
+            TestGame.RunUntil(() => model.Parameter != null);
+            Assert.Equal("newcomer", model.LoginAccount.username);
+            Assert.Null(TestGame.Find("Login/AccountWindow(Clone)"));
         }
-        GameServer.Server server = new GameServer.Server(GameServer.World.Load(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")));
-        server.Start(0);
-        AssetURI.ServerUrl = "http://" + server.Host + ":" + server.Port;
-        Application.dataPath = Path.Combine(dir.FullName, "src");
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N"));
-
-        sRoot = new GameObject("UI Root");
-        sRoot.AddComponent<UIRoot>();
-        sRoot.AddComponent<UIPanel>();
-        GameObject camera = new GameObject("Camera");
-        camera.transform.parent = sRoot.transform;
-        camera.AddComponent<Camera>();
-        camera.AddComponent<UICamera>();
-        new GameObject("Index").AddComponent<Index>().isObb = false;
-        // The Login screen shows the one channel of the server's channel list.
-        UILabel channel = WaitFor("Login/Bottom/ChannelButton/Label").GetComponent<UILabel>();
-        RunUntil(() => channel.text == "Local");
-        return server;
-    }
-
-    // What GameManager.RetrunLogin clears, then the scene goes.
-    private static void Stop(GameServer.Server server)
-    {
-        server.Stop();
-        HeroHelper.InvalidateCache();
-        ModelManager.DisposeInstance();
-        UpdateManager.DisposeInstance();
-        SocketManager.DisposeInstance();
-        Application.LoadLevel("Main");
-        PlayerLoop.RunFrame(0.02f);
-    }
-
-    private static void RunUntil(Func<bool> done, float seconds = 20f)
-    {
-        Stopwatch clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        finally
         {
-            PlayerLoop.RunFrame(1f / 60f);
-            Thread.Sleep(5);
+            TestGame.Stop(server);
         }
-    }
-
-    private static GameObject WaitFor(string path)
-    {
-        RunUntil(() => Find(path) != null);
-        GameObject go = Find(path);
-        Assert.True(go != null, path + " is not shown");
-        return go;
-    }
-
-    // An active node by its path under the UI root, as the host finds it (no placeholder node is made).
-    private static GameObject Find(string path)
-    {
-        Transform node = sRoot.transform;
-        foreach (string name in path.Trim('/').Split('/'))
-        {
-            Transform next = null;
-            for (int i = 0; i < node.childCount && next == null; i++)
-            {
-                Transform child = node.GetChild(i);
-                if (child.name == name && child.gameObject.activeSelf) next = child;
-            }
-            if (next == null) return null;
-            node = next;
-        }
-        return node.gameObject;
-    }
-
-    private static void Click(GameObject go)
-    {
-        UICamera.Click(go);
-    }
-
-    private static void Type(GameObject go, string text)
-    {
-        go.GetComponent<UIInput>().value = text;
     }
 }

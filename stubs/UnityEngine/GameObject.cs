@@ -106,10 +106,12 @@ namespace UnityEngine
 			return result;
 		}
 
-		// Depth first, this object first; only active objects unless asked.
+		// Depth first, this object first; only active objects unless asked. A placeholder node
+		// without one holds it itself, as for GetComponent.
 		public T GetComponentInChildren<T>()
 		{
 			Component[] all = GetComponentsInChildren(typeof(T), false);
+			if (all.Length == 0 && mPlaceholder && Placeholders.CanAdd(typeof(T))) return (T)(object)AddComponent(typeof(T));
 			return all.Length > 0 ? (T)(object)all[0] : default(T);
 		}
 

@@ -1,0 +1,164 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// What the tests that run the game share: the stand-in server in-process on a free port with a
+/// world the test writes, the first scene as the host builds it, frames, and the host's find,
+/// click and type.
+/// </summary>
+static class TestGame
+{
+    private static string sWorldFolder;
+
+    /// <summary>
+    /// The stand-in server with a world of its own folder: the sample world when sample is set,
+    /// with the replies ("dest-cmd": reply, ...) added, and XML tables as pairs of name and
+    /// data rows.
+    /// </summary>
+    public static Server StartServer(bool sample, string replies, params string[] tables)
+    {
+        sWorldFolder = Path.Combine(Path.GetTempPath(), "TestGame", Guid.NewGuid().ToString("N"));
+        string xml = Path.Combine(sWorldFolder, "xml");
+        Directory.CreateDirectory(xml);
+        string samplePath = Path.Combine(Folder(), "stubs", "GameServer", "world.json");
+        JsonObject world = sample ? JsonNode.Parse(File.ReadAllText(samplePath)).AsObject() : new JsonObject();
+        if (sample)
+        {
+            foreach (string file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(samplePath), "xml")))
+            {
+                File.Copy(file, Path.Combine(xml, Path.GetFileName(file)));
+            }
+        }
+        world["xml"] = "xml";
+        JsonObject all = world["replies"] as JsonObject ?? new JsonObject();
+        world["replies"] = all;
+        JsonObject added = JsonNode.Parse("{" + replies + "}").AsObject();
+        foreach (string key in added.Select(pair => pair.Key).ToList())
+        {
+            JsonNode reply = added[key];
+            added.Remove(key);
+            all[key] = reply;
+        }
+        for (int i = 0; i < tables.Length; i += 2)
+        {
+            File.WriteAllText(Path.Combine(xml, tables[i] + ".xml"), "<root>" + tables[i + 1] + "</root>");
+            File.AppendAllText(Path.Combine(xml, "Config.txt"), tables[i] + " = " + tables[i] + "\n");
+        }
+        File.WriteAllText(Path.Combine(sWorldFolder, "world.json"), world.ToJsonString());
+
+        Server server = new Server(World.Load(Path.Combine(sWorldFolder, "world.json")));
+        server.Start(0);
+        return server;
+    }
+
+    /// <summary>
+    /// The server with the sample world and these additions, and the first scene, up to the Login
+    /// screen showing the server's channel.
+    /// </summary>
+    public static Server Start(string replies = "", params string[] tables)
+    {
+        Server server = StartServer(true, replies, tables);
+        AssetURI.ServerUrl = "http://" + server.Host + ":" + server.Port;
+        Application.dataPath = Path.Combine(Folder(), "src");
+        Application.persistentDataPath = Path.Combine(sWorldFolder, "persistent");
+
+        Program.BuildScene();
+        // The Login screen shows the one channel of the server's channel list.
+        UILabel channel = WaitFor("Login/Bottom/ChannelButton/Label").GetComponent<UILabel>();
+        RunUntil(() => channel.text == "Local");
+        return server;
+    }
+
+    /// <summary>
+    /// Logs in with the sample world's account through the account window and enters the City.
+    /// </summary>
+    public static GameObject EnterCity()
+    {
+        const string form = "Login/AccountWindow(Clone)/NormalGame/Login/";
+        Click(WaitFor("Login/Bottom/AccountButton"));
+        Type(WaitFor(form + "Form/Username/Input"), "tester");
+        Type(WaitFor(form + "Form/Password/Input"), "secret");
+        Click(WaitFor(form + "Login"));
+        // The window closes when the login reply comes.
+        RunUntil(() => Find(form) == null);
+        Assert.Null(Find(form));
+        Click(WaitFor("Login/Bottom/EnterButton"));
+        return WaitFor("City");
+    }
+
+    /// <summary>
+    /// What GameManager.RetrunLogin clears, then the scene goes; the server stops.
+    /// </summary>
+    public static void Stop(Server server)
+    {
+        if (server != null)
+        {
+            server.Stop();
+        }
+        HeroHelper.InvalidateCache();
+        ModelManager.DisposeInstance();
+        UpdateManager.DisposeInstance();
+        SocketManager.DisposeInstance();
+        Application.LoadLevel("Main");
+        PlayerLoop.RunFrame(0.02f);
+        if (sWorldFolder != null)
+        {
+            Directory.Delete(sWorldFolder, true);
+            sWorldFolder = null;
+        }
+    }
+
+    public static void RunUntil(Func<bool> done, float seconds = 20f)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            PlayerLoop.RunFrame(1f / 60f);
+            Thread.Sleep(5);
+        }
+    }
+
+    public static GameObject WaitFor(string path)
+    {
+        RunUntil(() => Find(path) != null);
+        GameObject go = Find(path);
+        Assert.True(go != null, path + " is not shown");
+        return go;
+    }
+
+    /// <summary>
+    /// An active node by its path under the UI root, as the host finds it.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        return Program.Find(path);
+    }
+
+    public static void Click(GameObject go)
+    {
+        UICamera.Click(go);
+    }
+
+    public static void Type(GameObject go, string text)
+    {
+        go.GetComponent<UIInput>().value = text;
+    }
+
+    // The checkout's folder, which holds src/ and stubs/.
+    private static string Folder()
+    {
+        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
+        {
+            dir = dir.Parent;
+        }
+        return dir.FullName;
+    }
+}
