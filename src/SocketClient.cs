@@ -87,7 +87,8 @@ namespace Network
         }
 
         /// <summary>
-        /// Replies of this dest-cmd key get a Response of this type, filled from the decoded body.
+        /// Replies of this dest-cmd key get an instance of this type, filled from the decoded body,
+        /// as the "data" of their Response.
         /// </summary>
         public void RegisterProtocol(string key, Type type)
         {
@@ -138,9 +139,12 @@ namespace Network
             string key = string.Format("{0}-{1}", message.Dest, message.Cmd);
             if (this.mProtocols.TryGetValue(key, out type) && (message.Response is ASObject || message.Response is object[]))
             {
+                // the callbacks read the typed value as response["data"]
                 object instance = Activator.CreateInstance(type);
                 ObjectHelper.SetValue(instance, message.Response);
-                message.Response = instance;
+                ASObject response = new ASObject();
+                response["data"] = instance;
+                message.Response = response;
             }
             this.mListener.OnReceive(message);
         }
@@ -203,12 +207,12 @@ namespace Network
                 return;
             }
 
-            NetworkStream stream = client.GetStream();
-            Post(generation, delegate() { Connected(stream); });
-
             byte[] length = new byte[4];
             try
             {
+                // GetStream throws when Stop closed the client just after it connected
+                NetworkStream stream = client.GetStream();
+                Post(generation, delegate() { Connected(stream); });
                 while (true)
                 {
                     stream.ReadExactly(length, 0, 4);

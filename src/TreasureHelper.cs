@@ -4,8 +4,8 @@ using System.Collections.Generic;
 /// Works out a treasure's stats, its strengthen experience and the texts that show them.
 /// Attribute ids are XmlNumericBaseCell ids. The tables are read as: base_attr1 the attributes at
 /// level 0 and add_attribute their growth per level, both "id,value" pairs split by '|';
-/// refine_attr "id,value" pairs added once per refine level; list_attribute1 and list_attribute2
-/// one "needLevel,id,value" each, unlocked once the treasure reaches needLevel.
+/// refine_attr "id,value" pairs added once per refine level; active_skill "needLevel,id,value"
+/// entries split by '|', each unlocked once the treasure reaches needLevel.
 /// </summary>
 public class TreasureHelper
 {
@@ -105,7 +105,7 @@ public class TreasureHelper
         Dictionary<int, float> result = CalculateLevelAttribute(xml, value.level);
         AddPairs(result, xml.refine_attr, value.refine);
 
-        string[] unlocks = { xml.list_attribute1, xml.list_attribute2 };
+        string[] unlocks = (xml.active_skill ?? string.Empty).Split('|');
         for (int i = 0; i < unlocks.Length; i++)
         {
             if (string.IsNullOrEmpty(unlocks[i]))
@@ -164,7 +164,7 @@ public class TreasureHelper
     {
         XmlItemTreasure xml = XmlModel.Get<XmlItemTreasure>(value.item_id);
         string text = string.Empty;
-        string[] unlocks = { xml.list_attribute1, xml.list_attribute2 };
+        string[] unlocks = (xml.active_skill ?? string.Empty).Split('|');
         for (int i = 0; i < unlocks.Length; i++)
         {
             if (string.IsNullOrEmpty(unlocks[i]))

@@ -57,6 +57,32 @@ public class NetworkTests
     }
 
     [Fact]
+    public void RegisteredProtocolGivesTheTypedReplyAsData()
+    {
+        // as BattleModel's callbacks read it: response["data"] as BattleFightValue
+        Server server = TestGame.StartServer(false, "\"7-4\": { \"actionResult\": { \"result\": 1 }, \"win\": 1 }");
+        SocketManager manager = SocketManager.GetInstance();
+        ASObject response = null;
+        manager.RegisterProtocol(7, 4, typeof(BattleFightValue));
+        manager.RegisterCallback(7, 4, delegate(ASObject res, ASObject req) { response = res; }, false);
+        try
+        {
+            manager.Start("127.0.0.1", server.Port);
+            manager.PushMessage(7, 4, null);
+            RunFrames(() => response != null);
+
+            Assert.NotNull(response);
+            BattleFightValue value = response["data"] as BattleFightValue;
+            Assert.Equal(1, value.win);
+            Assert.Equal(1, value.actionResult.result);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void ConnectFailureReachesOnConnectFailed()
     {
         // a port that was free a moment ago: nothing listens on it

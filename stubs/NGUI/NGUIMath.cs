@@ -6,12 +6,9 @@ public static class NGUIMath
 	/// <summary>Where the pivot sits in the rectangle: (0,0) bottom-left to (1,1) top-right.</summary>
 	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
 	{
-		Vector2 v = Vector2.zero;
-		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom) v.x = 0.5f;
-		else if (pv == UIWidget.Pivot.TopRight || pv == UIWidget.Pivot.Right || pv == UIWidget.Pivot.BottomRight) v.x = 1f;
-		if (pv == UIWidget.Pivot.Left || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Right) v.y = 0.5f;
-		else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight) v.y = 1f;
-		return v;
+		// The pivots run row by row from the top left: the column gives x, the row y.
+		int i = (int)pv;
+		return new Vector2(i % 3 * 0.5f, 1f - i / 3 * 0.5f);
 	}
 
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans)

@@ -67,7 +67,8 @@ public class UIButton : MonoBehaviour
 	protected void UpdateState()
 	{
 		UIWidget w = NGUITools.FindOwn<UIWidget>(gameObject);
-		if (w != null) w.color = isEnabled ? defaultColor : mDisabledColor;
+		// defaultColor is read first, so that the widget's own colour is kept before the disabled tint covers it.
+		if (w != null) { Color enabledColor = defaultColor; w.color = isEnabled ? enabledColor : mDisabledColor; }
 		UISprite sp = targetSprite;
 		if (sp == null) return;
 		string normal = normalSprite;

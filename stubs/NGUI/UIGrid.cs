@@ -53,44 +53,39 @@ public class UIGrid : MonoBehaviour
 		return index < list.Count ? list[index] : null;
 	}
 
-	/// <summary>Takes the child out of the grid (off its parent), so later layouts leave it out.</summary>
+	/// <summary>
+	/// Lays the other children out without this one; the child stays under the grid, so that
+	/// GetChildList and GetChild keep their order while a caller removes and destroys them in turn.
+	/// </summary>
 	public bool RemoveChild(Transform t)
 	{
-		if (t == null || t.parent != transform) return false;
-		t.parent = null;
+		List<Transform> list = GetChildList();
+		if (!list.Remove(t)) return false;
+		Place(list);
 		return true;
 	}
 
 	public void Reposition()
 	{
-		List<Transform> list = GetChildList();
-		int x = 0, y = 0, maxX = 0, maxY = 0;
+		Place(GetChildList());
+		if (onReposition != null) onReposition();
+	}
+
+	// Item i takes place i % perLine in line i / perLine; lines are rows going down (Horizontal) or
+	// columns going right (Vertical). The pivot's point of the cells' centres goes to the origin.
+	void Place(List<Transform> list)
+	{
+		int perLine = maxPerLine > 0 ? maxPerLine : Mathf.Max(1, list.Count);
+		int places = Mathf.Min(list.Count, perLine), lines = (list.Count + perLine - 1) / perLine;
+		bool rows = arrangement == Arrangement.Horizontal;
+		Vector2 po = NGUIMath.GetPivotOffset(pivot);
+		float ox = ((rows ? places : lines) - 1) * cellWidth * po.x;
+		float oy = ((rows ? lines : places) - 1) * cellHeight * (1f - po.y);
 		for (int i = 0; i < list.Count; ++i)
 		{
-			Transform t = list[i];
-			float depth = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, depth)
-				: new Vector3(cellWidth * y, -cellHeight * x, depth);
-			maxX = Mathf.Max(maxX, x);
-			maxY = Mathf.Max(maxY, y);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			int line = i / perLine, place = i % perLine;
+			float z = list[i].localPosition.z;
+			list[i].localPosition = new Vector3((rows ? place : line) * cellWidth - ox, oy - (rows ? line : place) * cellHeight, z);
 		}
-
-		if (pivot != UIWidget.Pivot.TopLeft)
-		{
-			if (arrangement == Arrangement.Vertical) { int tmp = maxX; maxX = maxY; maxY = tmp; }
-			Vector2 po = NGUIMath.GetPivotOffset(pivot);
-			float fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
-			float fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
-			for (int i = 0; i < list.Count; ++i)
-			{
-				Vector3 pos = list[i].localPosition;
-				pos.x -= fx;
-				pos.y -= fy;
-				list[i].localPosition = pos;
-			}
-		}
-		if (onReposition != null) onReposition();
 	}
 }

@@ -27,18 +27,14 @@ public class UISpriteAnimation : MonoBehaviour
 		// A run of no more than one frame is over at once unless it loops.
 		if (mSpriteNames.Count < 2 && !mLoop) { mActive = false; return; }
 		if (mSpriteNames.Count < 2 || mFPS <= 0) return;
+		// A frame for each 1/fps of time gone by; past the last one it starts over, or stops without loop.
 		mDelta += Time.deltaTime;
-		float rate = 1f / mFPS;
-		while (rate < mDelta)
+		float frameTime = 1f / mFPS;
+		for (; mDelta > frameTime && mActive; mDelta -= frameTime)
 		{
-			mDelta = rate > 0f ? mDelta - rate : 0f;
-			if (++mIndex >= mSpriteNames.Count)
-			{
-				mIndex = 0;
-				mActive = mLoop;
-			}
-			if (mActive) mSprite.spriteName = mSpriteNames[mIndex];
-			else break;
+			if (++mIndex < mSpriteNames.Count) mSprite.spriteName = mSpriteNames[mIndex];
+			else if (mLoop) mSprite.spriteName = mSpriteNames[mIndex = 0];
+			else { mIndex = 0; mActive = false; }
 		}
 	}
 
@@ -47,13 +43,13 @@ public class UISpriteAnimation : MonoBehaviour
 	{
 		if (mSprite == null) mSprite = GetComponent<UISprite>();
 		mSpriteNames.Clear();
-		if (mSprite != null && mSprite.atlas != null)
+		UIAtlas atlas = mSprite != null ? mSprite.atlas : null;
+		if (atlas == null) return;
+		foreach (UISpriteData data in atlas.spriteList)
 		{
-			List<UISpriteData> sprites = mSprite.atlas.spriteList;
-			for (int i = 0; i < sprites.Count; ++i)
-				if (string.IsNullOrEmpty(mPrefix) || sprites[i].name.StartsWith(mPrefix)) mSpriteNames.Add(sprites[i].name);
-			mSpriteNames.Sort();
+			if (data.name.StartsWith(mPrefix ?? "")) mSpriteNames.Add(data.name);
 		}
+		mSpriteNames.Sort();
 	}
 
 	public void Play() { mActive = true; }

@@ -22,42 +22,46 @@ public abstract class UITweener : MonoBehaviour
 	protected float mFactor = 0f;
 	protected float mDirection = 1f;
 
-	protected float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mDirection; } }
-
 	protected virtual void Update()
 	{
-		float delta = Time.deltaTime;
-		float time = Time.time;
 		if (!mStarted)
 		{
 			mStarted = true;
-			mStartTime = time + delay;
+			mStartTime = Time.time + delay;
 		}
-		if (time < mStartTime) return;
+		if (Time.time < mStartTime) return;
 
-		mFactor += amountPerDelta * delta;
-		if (style == Style.Loop)
+		// This frame's share of the run, forward or back; a tween without a duration is at its end at once.
+		mFactor += (duration > 0f ? Time.deltaTime / duration : 2f) * mDirection;
+		if (style == Style.Once)
 		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
+			if (mFactor >= 0f && mFactor <= 1f) Sample(mFactor, false);
+			else Finish();
+			return;
 		}
-		else if (style == Style.PingPong)
+		// Loop starts over at the other end; PingPong turns back and goes the other way.
+		while (mFactor > 1f || mFactor < 0f)
 		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mDirection = -mDirection; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mDirection = -mDirection; }
+			if (style == Style.Loop) mFactor += mFactor > 1f ? -1f : 1f;
+			else
+			{
+				mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
+				mDirection = -mDirection;
+			}
 		}
+		Sample(mFactor, false);
+	}
 
-		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
-			// Disabled before the callbacks, so that they may start it again.
-			enabled = false;
-			UITweener prev = current;
-			current = this;
-			EventDelegate.Execute(onFinished);
-			current = prev;
-		}
-		else Sample(mFactor, false);
+	void Finish()
+	{
+		mFactor = Mathf.Clamp01(mFactor);
+		Sample(mFactor, true);
+		// Disabled before the callbacks, so that they may start it again.
+		enabled = false;
+		UITweener prev = current;
+		current = this;
+		EventDelegate.Execute(onFinished);
+		current = prev;
 	}
 
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
@@ -76,13 +80,15 @@ public abstract class UITweener : MonoBehaviour
 		OnUpdate(animationCurve != null ? animationCurve.Evaluate(val) : val, isFinished);
 	}
 
-	static float Bounce(float val)
+	// Falls and bounces in arcs of 1, 3/4, 15/16 and 63/64 height, each one a parabola over a part of 2.75.
+	static float Bounce(float t)
 	{
-		if (val < 0.363636f) return 7.5625f * val * val;
-		if (val < 0.727272f) { val -= 0.545454f; return 7.5625f * val * val + 0.75f; }
-		if (val < 0.90909f) { val -= 0.818181f; return 7.5625f * val * val + 0.9375f; }
-		val -= 0.9545454f;
-		return 7.5625f * val * val + 0.984375f;
+		const float k = 7.5625f, d = 2.75f;
+		if (t < 1f / d) return k * t * t;
+		if (t < 2f / d) { t -= 1.5f / d; return k * t * t + 0.75f; }
+		if (t < 2.5f / d) { t -= 2.25f / d; return k * t * t + 0.9375f; }
+		t -= 2.625f / d;
+		return k * t * t + 0.984375f;
 	}
 
 	void Play(bool forward)

@@ -44,7 +44,7 @@ public class UIWrapContent : MonoBehaviour
 	}
 
 	/// <summary>Moves each child that is more than half the row away from the clip centre to the other end.</summary>
-	public void WrapContent()
+	void WrapContent()
 	{
 		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
 		if (sv == null || mChildren.Count == 0) return;

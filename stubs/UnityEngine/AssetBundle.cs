@@ -30,7 +30,7 @@ namespace UnityEngine
 			}
 			catch (InvalidDataException)
 			{
-				Debug.LogError("The asset bundle can't be loaded because it is not a valid bundle.");
+				Debug.LogError("AssetBundle: the bytes are not a zip.");
 				return null;
 			}
 			return bundle;

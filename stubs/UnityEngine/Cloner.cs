@@ -14,7 +14,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original)
 		{
-			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (original == null) throw new ArgumentException("Instantiate: the original is null or destroyed.");
 			GameObject source = original is GameObject ? (GameObject)original : (original is Component ? ((Component)original).mGameObject : null);
 			if (source == null)
 			{

@@ -58,7 +58,7 @@ namespace UnityEngine
 		internal bool Ready()
 		{
 			if (Time.frameCount <= mWaitFrame) return false;
-			if (mWait is WWW) return ((WWW)mWait).isDone;
+			if (mWait is WWW) return ((WWW)mWait).finished;
 			if (mWait is Coroutine) return ((Coroutine)mWait).mDone;
 			if (mWait is WaitForSeconds) return Time.time >= mWaitUntil;
 			return true;

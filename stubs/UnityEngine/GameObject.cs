@@ -158,7 +158,7 @@ namespace UnityEngine
 		{
 			if (!Scripts.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Debug.LogError("SendMessage: no script of " + name + " has " + methodName + ".");
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace UnityEngine
 		{
 			if (!Broadcast(methodName, parameter) && options == SendMessageOptions.RequireReceiver)
 			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+				Debug.LogError("BroadcastMessage: no script under " + name + " has " + methodName + ".");
 			}
 		}
 

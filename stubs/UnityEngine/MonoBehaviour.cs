@@ -13,11 +13,7 @@ namespace UnityEngine
 
 		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, routine); }
 
-		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, null); }
-
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
+		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
 

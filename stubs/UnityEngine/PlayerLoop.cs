@@ -13,7 +13,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float time;
-			public float repeatRate;
 			public bool cancelled;
 		}
 
@@ -148,7 +147,7 @@ namespace UnityEngine
 			if (routine == null) return null;
 			if (!owner.mGameObject.isLive)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + owner.name + " is not active; the coroutine does not run.");
 				return null;
 			}
 			Coroutine co = new Coroutine();
@@ -191,13 +190,12 @@ namespace UnityEngine
 			sCoroutines.RemoveAll(co => co.mDone);
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeatRate)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
 			Invocation i = new Invocation();
 			i.owner = owner;
 			i.method = method;
 			i.time = Time.time + time;
-			i.repeatRate = repeatRate;
 			sInvokes.Add(i);
 		}
 
@@ -207,15 +205,6 @@ namespace UnityEngine
 			{
 				if (i.owner == owner && (method == null || i.method == method)) i.cancelled = true;
 			}
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (Invocation i in sInvokes)
-			{
-				if (!i.cancelled && i.owner == owner && (method == null || i.method == method)) return true;
-			}
-			return false;
 		}
 
 		static void RunInvokes()
@@ -229,13 +218,11 @@ namespace UnityEngine
 					continue;
 				}
 				if (i.time > Time.time) continue;
-				if (i.repeatRate > 0f) i.time += i.repeatRate;
-				else if (i.repeatRate == 0f) i.time = Time.time;
-				else i.cancelled = true;
+				i.cancelled = true;
 				MethodInfo m = Scripts.FindMethod(i.owner.GetType(), i.method, 0);
 				if (m == null)
 				{
-					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
+					Debug.LogError("Invoke: " + i.owner.GetType().Name + " has no method " + i.method + "().");
 					continue;
 				}
 				try
@@ -263,7 +250,7 @@ namespace UnityEngine
 		{
 			if (obj == null) return;
 			if (obj is GameObject) DestroyGameObject((GameObject)obj);
-			else if (obj is Transform) Debug.LogError("Destroying the transform component is not allowed; destroy the game object instead.");
+			else if (obj is Transform) Debug.LogError("Destroy: a Transform goes only with its GameObject.");
 			else if (obj is Component) DestroyComponent((Component)obj);
 			else obj.mDestroyed = true;
 		}

@@ -5,16 +5,13 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		// Frame time too, so that a run is the same however fast frames are run.
-		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get; private set; }
+		internal static int frameCount { get; private set; }
 
 		internal static void Advance(float delta)
 		{
 			frameCount++;
 			deltaTime = delta;
 			time += delta;
-			realtimeSinceStartup += delta;
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace UnityEngine
 		byte[] mBytes = new byte[0];
 		string mError;
 		volatile bool mDone;
+		bool mDisposed;
 		long mReceived;
 		long mLength = -1;
 		CancellationTokenSource mCancel;
@@ -41,12 +42,22 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public bool isDone { get { return mDone; } }
+		public bool isDone { get { Check(); return mDone; } }
+
+		// A coroutine waiting on a disposed request goes on, and meets the disposed request itself.
+		internal bool finished { get { return mDone || mDisposed; } }
+
+		// A disposed request can't be read any more, as in the engine: a coroutine still polling it stops there.
+		void Check()
+		{
+			if (mDisposed) throw new ObjectDisposedException("WWW", "The WWW of " + mUrl + " was disposed.");
+		}
 
 		public float progress
 		{
 			get
 			{
+				Check();
 				if (mDone) return 1f;
 				long length = Interlocked.Read(ref mLength);
 				return length > 0 ? (float)Interlocked.Read(ref mReceived) / length : 0f;
@@ -54,16 +65,17 @@ namespace UnityEngine
 		}
 
 		// Null when the read went well.
-		public string error { get { return mDone ? mError : null; } }
+		public string error { get { Check(); return mDone ? mError : null; } }
 
-		public byte[] bytes { get { return mDone ? mBytes : new byte[0]; } }
+		public byte[] bytes { get { Check(); return mDone ? mBytes : new byte[0]; } }
 
-		public string text { get { return mDone ? TextAsset.Decode(mBytes) : ""; } }
+		public string text { get { Check(); return mDone ? TextAsset.Decode(mBytes) : ""; } }
 
 		public AssetBundle assetBundle
 		{
 			get
 			{
+				Check();
 				if (mBundle == null && mDone && mError == null) mBundle = AssetBundle.FromBytes(mBytes);
 				return mBundle;
 			}
@@ -117,6 +129,7 @@ namespace UnityEngine
 
 		public void Dispose()
 		{
+			mDisposed = true;
 			if (mCancel != null && !mDone) mCancel.Cancel();
 		}
 
