@@ -39,6 +39,9 @@ namespace GameServer
 
         public string Host { get { return "127.0.0.1"; } }
 
+        /// <summary> each socket request received, in order, as its log line: "dest-cmd sn=N args" </summary>
+        public List<string> Received { get; } = new List<string>();
+
         public void Start(int port)
         {
             mListener = new TcpListener(IPAddress.Loopback, port);
@@ -148,6 +151,10 @@ namespace GameServer
                     args = "(body not decoded: " + e.Message + ")";
                 }
                 object reply = mWorld.NextReply(key);
+                lock (Received)
+                {
+                    Received.Add(key + " sn=" + sn + " " + args);
+                }
                 Console.WriteLine(key + " sn=" + sn + " " + args + (reply == null ? " (no reply)" : string.Empty));
                 if (reply == null)
                 {
