@@ -147,7 +147,7 @@ public class BindAccountController : UIAutoCommitBehaviour
 		request.Add("newNmae", mBindUsername.value);
 		request.Add("newPwd", mBindPassword2.value);
 		request.Add("token", MD5.GetMd5String(mModel.LoginAccount.username + mBindUsername.value + "<TOKEN_SALT>"));
-		string url = "http://" + Config.Host + "/api/appstore/u.editlogin.php";
+		string url = AssetURI.ServerUrl + "/api/appstore/u.editlogin.php";
 		HttpHelper.CreatePostHttpResponse(url, request, new EventHandler(BindAccountCallback), 10000);
 		ConnectAlert.Show(true);
 	}
@@ -159,7 +159,7 @@ public class BindAccountController : UIAutoCommitBehaviour
 		request.Add("newNmae", mModel.LoginAccount.username);
 		request.Add("newPwd", mBindPassword2.value);
 		request.Add("token", MD5.GetMd5String(mModel.LoginAccount.username + mModel.LoginAccount.username + "<TOKEN_SALT>"));
-		string url = "http://" + Config.Host + "/api/appstore/u.editlogin.php";
+		string url = AssetURI.ServerUrl + "/api/appstore/u.editlogin.php";
 		HttpHelper.CreatePostHttpResponse(url, request, new EventHandler(ChangePasswordCallback), 10000);
 		ConnectAlert.Show(true);
 	}

@@ -50,7 +50,7 @@ public class PreAnnouncementModel : Model
 
     public void OnPreAnnouncement()
     {
-        string url = "http://" + Config.Host + "/api/loginmsg/getLoginMessage.php";
+        string url = AssetURI.ServerUrl + "/api/loginmsg/getLoginMessage.php";
         IDictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("appid", Config.AppID);
         dic.Add("versionid", Config.Version);
@@ -86,7 +86,7 @@ public class PreAnnouncementModel : Model
 
     public void OnFront()
     {
-        string url = "http://" + Config.Host + "/api/loginmsg/getFrontMessage.php";
+        string url = AssetURI.ServerUrl + "/api/loginmsg/getFrontMessage.php";
         IDictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("appid", Config.AppID);
         dic.Add("versionid", Config.Version);

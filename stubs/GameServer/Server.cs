@@ -16,7 +16,8 @@ namespace GameServer
     /// Accepts connections on 127.0.0.1. A connection whose first byte is an ASCII capital is HTTP
     /// (GET/POST, see HttpHandler); any other is the game socket, whose frames are those of the
     /// game's SocketClient: a 4-byte big-endian length of what follows, sn, dest and cmd as 4-byte
-    /// big-endian ints, time as an 8-byte big-endian long, then the AMF3 body.
+    /// big-endian ints, time as an 8-byte big-endian long, then the AMF3 body. A reply is followed
+    /// by the messages that the world pushes after it (sn 0).
     /// </summary>
     public class Server
     {
@@ -161,16 +162,27 @@ namespace GameServer
                     continue;
                 }
 
-                byte[] replyBody = AMFCoder.Encode(reply);
-                byte[] replyFrame = new byte[4 + HEAD_SIZE + replyBody.Length];
-                BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 0, 4), HEAD_SIZE + replyBody.Length);
-                BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 4, 4), sn);
-                BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 8, 4), dest);
-                BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 12, 4), cmd);
-                BinaryPrimitives.WriteInt64BigEndian(new Span<byte>(replyFrame, 16, 8), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-                Buffer.BlockCopy(replyBody, 0, replyFrame, 4 + HEAD_SIZE, replyBody.Length);
-                stream.Write(replyFrame, 0, replyFrame.Length);
+                Send(stream, sn, dest, cmd, reply);
+                foreach (KeyValuePair<string, object> push in mWorld.Pushes(reply))
+                {
+                    string[] pair = push.Key.Split('-');
+                    Console.WriteLine("push " + push.Key + " " + JsonSerializer.Serialize(push.Value, PrintOptions));
+                    Send(stream, 0, int.Parse(pair[0]), int.Parse(pair[1]), push.Value);
+                }
             }
+        }
+
+        private static void Send(NetworkStream stream, int sn, int dest, int cmd, object body)
+        {
+            byte[] replyBody = AMFCoder.Encode(body);
+            byte[] replyFrame = new byte[4 + HEAD_SIZE + replyBody.Length];
+            BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 0, 4), HEAD_SIZE + replyBody.Length);
+            BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 4, 4), sn);
+            BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 8, 4), dest);
+            BinaryPrimitives.WriteInt32BigEndian(new Span<byte>(replyFrame, 12, 4), cmd);
+            BinaryPrimitives.WriteInt64BigEndian(new Span<byte>(replyFrame, 16, 8), DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            Buffer.BlockCopy(replyBody, 0, replyFrame, 4 + HEAD_SIZE, replyBody.Length);
+            stream.Write(replyFrame, 0, replyFrame.Length);
         }
     }
 }

@@ -20,16 +20,21 @@ namespace GameServer
     ///   "pages": { "/api/appstore/taste.php": "ok:user:pass", ... }   text answer of an HTTP path
     ///   "replies": {             socket answers by "dest-cmd"
     ///     "1-2": { ... },        one reply, given every time
-    ///     "99-1": [ {...}, {...} ]   replies given in turn, the last one repeating
+    ///     "99-1": [ {...}, {...} ],  replies given in turn, the last one repeating
+    ///     "11-1": { ..., "push": [ { "dest-cmd": "130-2", "body": { ... } }, ... ] }
     ///   }
     /// }
     /// In replies, objects become AMF3 anonymous objects, arrays AMF3 arrays, numbers int when
     /// integral (and in int range) else double. A dest-cmd without replies is not answered.
+    /// A reply's "push" is not part of its body: it lists the messages that the server pushes
+    /// after that reply, in order, each with sn 0, its dest-cmd and its body, as the game's push
+    /// handlers read them (list updates after a sale, chat, broadcasts, invites).
     /// </summary>
     public class World
     {
         private Dictionary<string, List<object>> mReplies = new Dictionary<string, List<object>>();
         private Dictionary<string, int> mTurns = new Dictionary<string, int>();
+        private Dictionary<object, List<KeyValuePair<string, object>>> mPushes = new Dictionary<object, List<KeyValuePair<string, object>>>(ReferenceEqualityComparer.Instance);
         private Dictionary<string, string> mPages = new Dictionary<string, string>();
         private Dictionary<string, string> mDataset = new Dictionary<string, string>();
         private List<Dictionary<string, string>> mServers = new List<Dictionary<string, string>>();
@@ -87,18 +92,38 @@ namespace GameServer
                         {
                             foreach (JsonElement reply in pair.Value.EnumerateArray())
                             {
-                                replies.Add(Value(reply));
+                                replies.Add(world.Reply(reply));
                             }
                         }
                         else
                         {
-                            replies.Add(Value(pair.Value));
+                            replies.Add(world.Reply(pair.Value));
                         }
                         world.mReplies[pair.Name] = replies;
                     }
                 }
             }
             return world;
+        }
+
+        // A reply's body, its "push" kept apart as the messages that follow it
+        private object Reply(JsonElement element)
+        {
+            object reply = Value(element);
+            ASObject body = reply as ASObject;
+            object push;
+            if (body != null && body.TryGetValue("push", out push))
+            {
+                body.Remove("push");
+                List<KeyValuePair<string, object>> pushes = new List<KeyValuePair<string, object>>();
+                foreach (object item in (object[])push)
+                {
+                    ASObject message = (ASObject)item;
+                    pushes.Add(new KeyValuePair<string, object>((string)message["dest-cmd"], message["body"]));
+                }
+                mPushes[reply] = pushes;
+            }
+            return reply;
         }
 
         private static Dictionary<string, string> Attributes(JsonElement element)
@@ -166,6 +191,15 @@ namespace GameServer
                 mTurns[key] = turn + 1;
                 return replies[Math.Min(turn, replies.Count - 1)];
             }
+        }
+
+        /// <summary>
+        /// The messages pushed after a reply, as pairs of dest-cmd and body; none for most.
+        /// </summary>
+        public List<KeyValuePair<string, object>> Pushes(object reply)
+        {
+            List<KeyValuePair<string, object>> pushes;
+            return mPushes.TryGetValue(reply, out pushes) ? pushes : new List<KeyValuePair<string, object>>();
         }
 
         /// <summary>
