@@ -1,18 +1,42 @@
 // Replaces NGUI: EventDelegate, a callback kept in the lists that buttons, toggles and tweens run.
 using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
+// Serializable: Instantiate copies it with its target mapped to the copy's script, as a prefab's wiring.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	Callback mCallback;
 	bool oneShot;
+	// A prefab's wiring: a script and the name of its method without parameters.
+	MonoBehaviour mTarget;
+	string mMethodName;
 
 	public EventDelegate(Callback call) { mCallback = call; }
+
+	public EventDelegate(MonoBehaviour target, string methodName)
+	{
+		mTarget = target;
+		mMethodName = methodName;
+	}
 
 	void Execute()
 	{
 		if (mCallback != null) mCallback();
+		else if (mTarget != null)
+		{
+			for (System.Type t = mTarget.GetType(); t != null; t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
+				if (m == null) continue;
+				((Callback)System.Delegate.CreateDelegate(typeof(Callback), mTarget, m))();
+				return;
+			}
+			Debug.Log("EventDelegate: " + mTarget.GetType().Name + " has no method " + mMethodName + "().");
+		}
 	}
 
 	public static void Execute(List<EventDelegate> list)

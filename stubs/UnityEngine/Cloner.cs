@@ -130,6 +130,16 @@ namespace UnityEngine
 				foreach (object item in (IList)value) list.Add(CopyValue(item, map));
 				return list;
 			}
+			// A [Serializable] class of the game or the toolkit is copied with its fields, as the engine serializes it.
+			if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && value.GetType().Assembly != typeof(object).Assembly)
+			{
+				object copy = value.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+				for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+				{
+					foreach (FieldInfo f in t.GetFields(Flags)) f.SetValue(copy, CopyValue(f.GetValue(value), map));
+				}
+				return copy;
+			}
 			return value;
 		}
 	}

@@ -32,7 +32,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return mTransform; } }
 		public int layer { get; set; }
-		internal string tag = "Untagged";
+		public string tag { get; set; } = "Untagged";
 
 		public bool activeSelf { get { return mActiveSelf; } }
 
@@ -190,6 +190,12 @@ namespace UnityEngine
 				if (go.tag == tag && go.activeInHierarchy) result.Add(go);
 			}
 			return result.ToArray();
+		}
+
+		public static GameObject FindWithTag(string tag)
+		{
+			GameObject[] found = FindGameObjectsWithTag(tag);
+			return found.Length > 0 ? found[0] : null;
 		}
 	}
 }

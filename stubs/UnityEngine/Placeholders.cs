@@ -9,6 +9,8 @@ namespace UnityEngine
 	{
 		// The scripts whose fields are being filled; a field of one of these types stays unset.
 		static List<Type> sFilling = new List<Type>();
+		// While a prefab is built from its table: the scripts added, filled once its member values are set.
+		internal static List<Component> sDeferred;
 
 		internal static GameObject MakeNode(Transform parent, string name)
 		{
@@ -34,6 +36,11 @@ namespace UnityEngine
 			Type type = c.GetType();
 			string assembly = type.Assembly.GetName().Name;
 			if (!(c is MonoBehaviour) || assembly == "UnityEngine" || assembly == "NGUI") return;
+			if (sDeferred != null)
+			{
+				sDeferred.Add(c);
+				return;
+			}
 			sFilling.Add(type);
 			try
 			{

@@ -134,7 +134,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in queue)
 				{
 					mb.mStartQueued = false;
-					if (mb.mStarted || mb.mDestroyed || !mb.mEnabled || !mb.mGameObject.isLive) continue;
+					if (mb.mStarted || mb.mDestroyed || !mb.mEnabled || !mb.mGameObject.isLive || DestroyDue(mb)) continue;
 					mb.mStarted = true;
 					IEnumerator routine = Scripts.Call(mb, "Start") as IEnumerator;
 					if (routine != null) StartCoroutine(mb, routine);
@@ -238,6 +238,17 @@ namespace UnityEngine
 		}
 
 		internal static void ScheduleDestroy(Object obj) { sDestroys.Add(obj); }
+
+		// Destroyed in the frame that made it, before its first Start: it gets no Start, as in Unity.
+		static bool DestroyDue(MonoBehaviour mb)
+		{
+			if (sDestroys.Contains(mb)) return true;
+			for (Transform t = mb.mGameObject.mTransform; t != null; t = t.mParent)
+			{
+				if (sDestroys.Contains(t.mGameObject)) return true;
+			}
+			return false;
+		}
 
 		static void RunDestroys()
 		{

@@ -12,7 +12,7 @@ namespace UnityEngine
 		static Dictionary<string, Object> sLoaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static Dictionary<string, string> sTable;
 		static Dictionary<string, string> sTablePaths;
-		static Dictionary<string, string[]> sTableNodes;
+		static Dictionary<string, List<string>> sTableNodes;
 		static string sTablePath;
 		static Dictionary<string, Type> sScripts = new Dictionary<string, Type>();
 
@@ -76,47 +76,185 @@ namespace UnityEngine
 			string listed, script;
 			GameObject go = new GameObject(Name(sTablePaths.TryGetValue(path, out listed) ? listed : path), false);
 			go.mPlaceholder = true;
-			if (table.TryGetValue(path, out script))
+			// The scripts added while the prefab is built get their placeholder fill after its member values.
+			List<Component> added = new List<Component>();
+			Placeholders.sDeferred = added;
+			try
 			{
-				Type type = FindScript(script);
-				if (type != null) go.AddComponent(type);
-				else Debug.LogError("prefabs.txt: no script class " + script + " for " + path);
-			}
-			string[] nodes;
-			if (sTableNodes.TryGetValue(path, out nodes))
-			{
-				foreach (string node in nodes)
+				if (table.TryGetValue(path, out script)) AddScript(go, script, path);
+				List<string> tokens;
+				if (sTableNodes.TryGetValue(path, out tokens))
 				{
-					int colon = node.LastIndexOf(':');
-					Type type = colon > 0 ? FindScript(node.Substring(colon + 1)) : null;
-					if (type != null) go.transform.Find(node.Substring(0, colon)).gameObject.AddComponent(type);
-					else Debug.LogError("prefabs.txt: no script class for " + node + " in " + path);
+					// Nodes, scripts, tags and states first, so that members and clicks find every script.
+					foreach (string token in tokens) Apply(go, token, path, false);
+					foreach (string token in tokens) Apply(go, token, path, true);
 				}
 			}
+			finally
+			{
+				Placeholders.sDeferred = null;
+			}
+			foreach (Component c in added) Placeholders.FillFields(c);
 			sLoaded[key] = go;
 			return go;
 		}
 
-		// Application.dataPath/Resources/prefabs.txt: "path" or "path RootScript" a line, then any scripts
-		// on nodes under the root as "node/path:Script"; # starts a comment line.
+		const string Signs = ":#!+@";
+
+		// One token: a node path, then parts that each start with a sign (see the table's header).
+		static void Apply(GameObject root, string token, string prefab, bool members)
+		{
+			int start = token.IndexOfAny(Signs.ToCharArray());
+			GameObject node = Node(root.mTransform, start < 0 ? token : token.Substring(0, start)).mGameObject;
+			while (start >= 0)
+			{
+				int end = token.IndexOfAny(Signs.ToCharArray(), start + 1);
+				char sign = token[start];
+				string text = end < 0 ? token.Substring(start + 1) : token.Substring(start + 1, end - start - 1);
+				start = end;
+				if (members && sign == '+') SetMember(node, text, prefab);
+				else if (members && sign == '@') Wire(node, text, prefab);
+				else if (!members && sign == ':') AddScript(node, text, prefab);
+				else if (!members && sign == '#') node.tag = text;
+				else if (!members && sign == '!') node.SetActive(false);
+			}
+		}
+
+		// "." is the node itself; other paths are found (and made) under it.
+		static Transform Node(Transform from, string path)
+		{
+			return path == "." ? from : from.Find(path);
+		}
+
+		// The node's script of that class, added if it has none.
+		static Component AddScript(GameObject node, string name, string prefab)
+		{
+			Type type = FindScript(name);
+			if (type == null)
+			{
+				Debug.LogError("prefabs.txt: no script class " + name + " for " + prefab);
+				return null;
+			}
+			foreach (Component c in node.mComponents)
+			{
+				if (c.GetType() == type) return c;
+			}
+			return node.AddComponent(type);
+		}
+
+		// "Script.member=value": a field or property of the script, from the value's text.
+		static void SetMember(GameObject node, string text, string prefab)
+		{
+			int eq = text.IndexOf('=');
+			int dot = eq < 0 ? -1 : text.LastIndexOf('.', eq);
+			Component c = dot > 0 ? AddScript(node, text.Substring(0, dot), prefab) : null;
+			if (c == null)
+			{
+				Debug.LogError("prefabs.txt: bad member " + text + " in " + prefab);
+				return;
+			}
+			string member = text.Substring(dot + 1, eq - dot - 1), value = text.Substring(eq + 1);
+			for (Type t = c.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(member, MemberFlags);
+				if (f != null)
+				{
+					f.SetValue(c, Value(f.FieldType, value, node.mTransform));
+					return;
+				}
+				PropertyInfo p = t.GetProperty(member, MemberFlags);
+				if (p != null && p.CanWrite)
+				{
+					p.SetValue(c, Value(p.PropertyType, value, node.mTransform));
+					return;
+				}
+			}
+			Debug.LogError("prefabs.txt: " + c.GetType().Name + " has no member " + member + " in " + prefab);
+		}
+
+		const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		// A node, its Transform or its component for engine types; comma-separated elements for arrays and lists.
+		static object Value(Type type, string text, Transform node)
+		{
+			if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+			{
+				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				string[] items = text.Length == 0 ? new string[0] : text.Split(',');
+				Array array = Array.CreateInstance(element, items.Length);
+				for (int i = 0; i < items.Length; i++) array.SetValue(Value(element, items[i], node), i);
+				if (type.IsArray) return array;
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+				foreach (object item in array) list.Add(item);
+				return list;
+			}
+			if (type == typeof(GameObject)) return Node(node, text).mGameObject;
+			if (type == typeof(Transform)) return Node(node, text);
+			if (typeof(Component).IsAssignableFrom(type)) return Node(node, text).mGameObject.GetComponent(type);
+			if (type == typeof(string)) return text;
+			if (type.IsEnum) return Enum.Parse(type, text, true);
+			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		// "Script.Method": the node's UIButton runs Method of the Script on this node or the nearest above,
+		// through an EventDelegate of target and method name, as a prefab's wiring is kept.
+		static void Wire(GameObject node, string text, string prefab)
+		{
+			int dot = text.LastIndexOf('.');
+			Type type = dot > 0 ? FindScript(text.Substring(0, dot)) : null;
+			Component target = null;
+			for (Transform t = node.mTransform; t != null && target == null && type != null; t = t.mParent)
+			{
+				foreach (Component c in t.mGameObject.mComponents)
+				{
+					if (type.IsInstanceOfType(c)) target = c;
+				}
+			}
+			Type button = FindScript("UIButton");
+			if (target == null || button == null)
+			{
+				Debug.LogError("prefabs.txt: no script for the click " + text + " in " + prefab);
+				return;
+			}
+			object list = button.GetField("onClick").GetValue(node.GetComponent(button));
+			Type delegateType = list.GetType().GetGenericArguments()[0];
+			((System.Collections.IList)list).Add(Activator.CreateInstance(delegateType, target, text.Substring(dot + 1)));
+		}
+
+		// Application.dataPath/Resources/prefabs.txt: "path", "path RootScript" and tokens a line (see its
+		// header); a line that starts with whitespace adds tokens to the prefab above; # starts a comment line.
 		static Dictionary<string, string> Table()
 		{
 			string file = Path.Combine(Application.dataPath, "Resources", "prefabs.txt");
 			if (sTable != null && sTablePath == file) return sTable;
 			sTable = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			sTablePaths = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			sTableNodes = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+			sTableNodes = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
 			sTablePath = file;
 			if (!File.Exists(file)) return sTable;
+			string listedPath = null;
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				string listedPath = parts[0].Trim('/');
-				sTablePaths[listedPath] = listedPath;
-				if (parts.Length > 1) sTable[listedPath] = parts[1];
-				if (parts.Length > 2) sTableNodes[listedPath] = parts[2..];
+				int first = 0;
+				if (!char.IsWhiteSpace(raw[0]))
+				{
+					listedPath = parts[0].Trim('/');
+					sTablePaths[listedPath] = listedPath;
+					first = 1;
+					// The root's script: a plain class name, not a token.
+					if (parts.Length > 1 && parts[1].IndexOfAny((Signs + "/").ToCharArray()) < 0)
+					{
+						sTable[listedPath] = parts[1];
+						first = 2;
+					}
+				}
+				if (listedPath == null) continue;
+				List<string> tokens;
+				if (!sTableNodes.TryGetValue(listedPath, out tokens)) sTableNodes[listedPath] = tokens = new List<string>();
+				for (int i = first; i < parts.Length; i++) tokens.Add(parts[i]);
 			}
 			return sTable;
 		}
