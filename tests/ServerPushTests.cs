@@ -27,6 +27,13 @@ public class ServerPushTests
         return layout == null ? new string[0] : layout.GetComponentsInChildren<UIChatMessageRender>().Select(r => r.label.text).ToArray();
     }
 
+    // As the City's Chat button opens it; the world tab is on once it has started.
+    private static void OpenChat()
+    {
+        ModuleManager.Show("Chat");
+        TestGame.WaitFor("Chat/Form/ChatTip");
+    }
+
     [Fact]
     public void SellingAnItemRemovesItFromTheBagWhenItsPushComes()
     {
@@ -38,14 +45,14 @@ public class ServerPushTests
         {
             TestGame.EnterCity();
             ModuleManager.Show("Bag");
-            GameObject list = TestGame.WaitFor("Bag/ListPanel/List");
+            GameObject list = TestGame.WaitFor("Bag/ListPanel/ListContent");
             System.Func<string[]> names = () => list.GetComponentsInChildren<UIBagDirectRenderer>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).ToArray();
             // Sorted by quality, the higher first.
             TestGame.RunUntil(() => names().SequenceEqual(new string[] { "B", "A" }));
             Assert.Equal(new string[] { "B", "A" }, names());
 
             TestGame.Click(TestGame.WaitFor("Bag/Menu/ButtonSell"));
-            GameObject sell = TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/List");
+            GameObject sell = TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/ListContent");
             TestGame.RunUntil(() => sell.GetComponentsInChildren<UILabel>().Any(l => l.name == "Name" && l.text == "A"));
             UILabel a = sell.GetComponentsInChildren<UILabel>().First(l => l.name == "Name" && l.text == "A");
             TestGame.Click(a.transform.parent.Find("CheckBox").gameObject);
@@ -68,7 +75,7 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Chat");
+            OpenChat();
             TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
             TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
 
@@ -91,7 +98,7 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Chat");
+            OpenChat();
             // As the player card's Black button does once its alert is confirmed.
             ModelManager.GetModel<ChatModel>().AddBlackUser("20002", "Mei");
             TestGame.Click(TestGame.WaitFor("Chat/Form/TabMenu/TabPrivate"));
@@ -118,7 +125,7 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Chat");
+            OpenChat();
             List<string> arrived = new List<string>();
             SocketManager.GetInstance().RegisterCallback(11, 1, (response, request) => arrived.Add("reply"), false);
             // The world channel's messages only, not the City's broadcast.
