@@ -94,19 +94,25 @@ public class ServerPushTests
     [Fact]
     public void APushedWhisperFromABlacklistedSenderIsDropped()
     {
-        Server server = TestGame.Start("\"11-1\": { " + Ok + ", \"push\": [ " + Message(3, 20002, "Mei", "Psst!") + ", " + Message(3, 20003, "Lin", "Hi!") + " ] }");
+        Server server = TestGame.Start("\"11-1\": [ { " + Ok + ", \"push\": [ " + Message(0, 20002, "Mei", "Welcome!") + " ] }, "
+            + "{ " + Ok + ", \"push\": [ " + Message(3, 20002, "Mei", "Psst!") + ", " + Message(3, 20003, "Lin", "Hi!") + " ] } ]");
         try
         {
             TestGame.EnterCity();
             OpenChat();
-            // As the player card's Black button does once its alert is confirmed.
-            ModelManager.GetModel<ChatModel>().AddBlackUser("20002", "Mei");
+            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
+            TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
+            // The sender's name on Mei's message opens her card, whose Black button asks first.
+            TestGame.Click(TestGame.WaitFor(Chat + "/ChatMessageRenderer(Clone)"));
+            TestGame.Click(TestGame.WaitFor("Chat/ChatUserPanel(Clone)/Black"));
+            TestGame.Click(TestGame.WaitFor("Alert(Clone)/yesButton"));
+            TestGame.Click(TestGame.WaitFor("Chat/ChatUserPanel(Clone)/Close"));
             TestGame.Click(TestGame.WaitFor("Chat/Form/TabMenu/TabPrivate"));
             TestGame.Type(TestGame.WaitFor("Chat/Form/ChatTarget/InputTarget"), "Lin");
             TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
             TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
 
-            TestGame.RunUntil(() => Messages().Length == 1);
+            TestGame.RunUntil(() => Messages().Any(m => m.Contains("Lin")));
             TestGame.RunUntil(() => false, 0.5f);
             string shown = Assert.Single(Messages());
             Assert.Contains("Lin", shown);
