@@ -6,5 +6,5 @@ public class UIAtlas : MonoBehaviour
 {
 	protected List<UISpriteData> mSprites = new List<UISpriteData>();
 
-	public List<UISpriteData> spriteList { get { return mSprites; } }
+	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
 }

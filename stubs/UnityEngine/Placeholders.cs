@@ -34,6 +34,14 @@ namespace UnityEngine
 		internal static void FillFields(Component c)
 		{
 			Type type = c.GetType();
+			// Missing art is blank: a texture field of a placeholder's component holds a blank texture.
+			for (Type t = type; t != null && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.FieldType == typeof(Texture) && f.GetValue(c) == null) f.SetValue(c, new Texture2D());
+				}
+			}
 			string assembly = type.Assembly.GetName().Name;
 			if (!(c is MonoBehaviour) || assembly == "UnityEngine" || assembly == "NGUI") return;
 			if (sDeferred != null)

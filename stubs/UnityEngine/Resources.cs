@@ -193,6 +193,13 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type)) return Node(node, text).mGameObject.GetComponent(type);
 			if (type == typeof(string)) return text;
 			if (type.IsEnum) return Enum.Parse(type, text, true);
+			if (type.IsClass)
+			{
+				// An entry of another class (an atlas's UISpriteData) is a new one named by the value.
+				object entry = Activator.CreateInstance(type);
+				type.GetField("name").SetValue(entry, text);
+				return entry;
+			}
 			return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
