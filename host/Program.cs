@@ -112,16 +112,24 @@ static class Program
 	}
 
 	// An active node by its path under the UI root, without making nodes that are not there.
+	// A name may end in [N] to pick the N-th (from 0) of the active siblings of that name.
 	internal static GameObject Find(string path)
 	{
 		Transform node = sRoot.transform;
-		foreach (string name in path.Trim('/').Split('/'))
+		foreach (string part in path.Trim('/').Split('/'))
 		{
+			string name = part;
+			int index = 0;
+			int open = part.LastIndexOf('[');
+			if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index) && !HasChild(node, part))
+				name = part.Substring(0, open);
+			else
+				index = 0;
 			Transform next = null;
 			for (int i = 0; i < node.childCount && next == null; i++)
 			{
 				Transform child = node.GetChild(i);
-				if (child.name == name && child.gameObject.activeSelf) next = child;
+				if (child.name == name && child.gameObject.activeSelf && index-- == 0) next = child;
 			}
 			if (next == null) return null;
 			node = next;
@@ -129,14 +137,33 @@ static class Program
 		return node.gameObject;
 	}
 
-	// One active node a line: its path under the root and what its widgets show.
+	static bool HasChild(Transform node, string name)
+	{
+		for (int i = 0; i < node.childCount; i++)
+		{
+			if (node.GetChild(i).name == name) return true;
+		}
+		return false;
+	}
+
+	// One active node a line: its path under the root and what its widgets show; where active
+	// siblings share a name, each gets its index among them ([0], [1], ...), as Find takes it.
 	static void Show(Transform node, string path)
 	{
 		for (int i = 0; i < node.childCount; i++)
 		{
 			Transform child = node.GetChild(i);
 			if (!child.gameObject.activeSelf) continue;
-			string childPath = path.Length == 0 ? child.name : path + "/" + child.name;
+			int index = 0, count = 0;
+			for (int j = 0; j < node.childCount; j++)
+			{
+				Transform other = node.GetChild(j);
+				if (other.name != child.name || !other.gameObject.activeSelf) continue;
+				if (j < i) index++;
+				count++;
+			}
+			string name = count > 1 ? child.name + "[" + index + "]" : child.name;
+			string childPath = path.Length == 0 ? name : path + "/" + name;
 			StringBuilder line = new StringBuilder(childPath);
 			foreach (Component c in child.GetComponents<Component>()) Describe(c, line);
 			Console.WriteLine(line);
