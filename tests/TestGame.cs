@@ -161,4 +161,26 @@ static class TestGame
         }
         return dir.FullName;
     }
+
+    /// <summary>
+    /// Clicks a navigation button of the City by its path under the City (e.g.
+    /// "AnchorBottom/SubNavigations/Hero") and waits for the module it names to open. A button of
+    /// the More menu ("AnchorBottom/SubNavigations/More/OtherNavigations/Buttons/Friend") is
+    /// reached through the menu's button first. The module has started when it returns.
+    /// </summary>
+    public static GameObject OpenFromCity(string button)
+    {
+        // The buttons answer once the City's Start has hooked them.
+        GameObject city = WaitFor("City");
+        RunUntil(() => ModuleManager.City == city);
+        if (button.Contains("/OtherNavigations/") && Find("City/" + button) == null)
+        {
+            Click(WaitFor("City/AnchorBottom/SubNavigations/More/Other"));
+        }
+        Click(WaitFor("City/" + button));
+        GameObject module = WaitFor("City/anchorModule/" + button.Substring(button.LastIndexOf('/') + 1));
+        // A frame more runs the module's Start, which hooks its buttons.
+        PlayerLoop.RunFrame(1f / 60f);
+        return module;
+    }
 }
