@@ -10,7 +10,7 @@ using Xunit;
 public class ServerPushTests
 {
     private const string Ok = "\"status\": 0, \"result\": 1, \"msg\": \"\"";
-    private const string Chat = "Chat/Form/ChatArea/ScrollView/Layout";
+    private const string Chat = "City/anchorModule/Chat/Form/ChatArea/ScrollView/Layout";
 
     // A pushed chat message (130-2) from a sender on a channel.
     private static string Message(int channel, int id, string name, string msg)
@@ -27,13 +27,6 @@ public class ServerPushTests
         return layout == null ? new string[0] : layout.GetComponentsInChildren<UIChatMessageRender>().Select(r => r.label.text).ToArray();
     }
 
-    // As the City's Chat button opens it; the world tab is on once it has started.
-    private static void OpenChat()
-    {
-        ModuleManager.Show("Chat");
-        TestGame.WaitFor("Chat/Form/ChatTip");
-    }
-
     [Fact]
     public void SellingAnItemRemovesItFromTheBagWhenItsPushComes()
     {
@@ -44,14 +37,14 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Bag");
-            GameObject list = TestGame.WaitFor("Bag/ListPanel/ListContent");
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            GameObject list = TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent");
             System.Func<string[]> names = () => list.GetComponentsInChildren<UIBagDirectRenderer>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).ToArray();
             // Sorted by quality, the higher first.
             TestGame.RunUntil(() => names().SequenceEqual(new string[] { "B", "A" }));
             Assert.Equal(new string[] { "B", "A" }, names());
 
-            TestGame.Click(TestGame.WaitFor("Bag/Menu/ButtonSell"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/ButtonSell"));
             GameObject sell = TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/ListContent");
             TestGame.RunUntil(() => sell.GetComponentsInChildren<UILabel>().Any(l => l.name == "Name" && l.text == "A"));
             UILabel a = sell.GetComponentsInChildren<UILabel>().First(l => l.name == "Name" && l.text == "A");
@@ -75,9 +68,9 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            OpenChat();
-            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
-            TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Chat");
+            TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatInput"), "Hello");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/ButtonSend"));
 
             TestGame.RunUntil(() => Messages().Length == 1);
             string shown = Assert.Single(Messages());
@@ -99,18 +92,18 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            OpenChat();
-            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
-            TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Chat");
+            TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatInput"), "Hello");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/ButtonSend"));
             // The sender's name on Mei's message opens her card, whose Black button asks first.
             TestGame.Click(TestGame.WaitFor(Chat + "/ChatMessageRenderer(Clone)"));
-            TestGame.Click(TestGame.WaitFor("Chat/ChatUserPanel(Clone)/Black"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/ChatUserPanel(Clone)/Black"));
             TestGame.Click(TestGame.WaitFor("Alert(Clone)/yesButton"));
-            TestGame.Click(TestGame.WaitFor("Chat/ChatUserPanel(Clone)/Close"));
-            TestGame.Click(TestGame.WaitFor("Chat/Form/TabMenu/TabPrivate"));
-            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatTarget/InputTarget"), "Lin");
-            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
-            TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/ChatUserPanel(Clone)/Close"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/TabMenu/TabPrivate"));
+            TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatTarget/InputTarget"), "Lin");
+            TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatInput"), "Hello");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/ButtonSend"));
 
             TestGame.RunUntil(() => Messages().Any(m => m.Contains("Lin")));
             TestGame.RunUntil(() => false, 0.5f);
@@ -131,13 +124,13 @@ public class ServerPushTests
         try
         {
             TestGame.EnterCity();
-            OpenChat();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Chat");
             List<string> arrived = new List<string>();
             SocketManager.GetInstance().RegisterCallback(11, 1, (response, request) => arrived.Add("reply"), false);
             // The world channel's messages only, not the City's broadcast.
             SocketManager.GetInstance().RegisterCallback(130, 2, (response, request) => { if ((int)response["channelId"] == 0) arrived.Add((string)response["msg"]); }, false);
-            TestGame.Type(TestGame.WaitFor("Chat/Form/ChatInput"), "Hello");
-            TestGame.Click(TestGame.WaitFor("Chat/Form/ButtonSend"));
+            TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatInput"), "Hello");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/ButtonSend"));
 
             TestGame.RunUntil(() => arrived.Count == 3);
             Assert.Equal(new string[] { "reply", "First", "Second" }, arrived);
