@@ -11,12 +11,63 @@ public class Screens13bTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
+    // The XML tables that these screens read: two items or more of each kind.
+    private static readonly string[] Tables =
+    {
+        "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
+        "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
+        "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
+    };
+
+    [Fact]
+    public void FormationShowsTheLineupHeroesNamesAndLevels()
+    {
+        Dev();
+        Server server = TestGame.Start(
+            "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }, "
+            + "\"3-17\": { " + Ok + ", \"itemvo\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"hpos\": 1 } ], \"treasurevo\": [] }, "
+            + "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            ModuleManager.Show("Formation");
+            AssertShows("Formation/lineupController/heroAttribute/heroName", "Guan");
+            AssertShows("Formation/lineupController/heroAttribute/level", "5/3");
+
+            // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
+            TestGame.Click(TestGame.WaitFor("Formation/lineupController/heroEquip/Equip1"));
+            TestGame.Click(TestGame.WaitFor("Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
+            AssertShows("Formation/lineupController/heroEquip/Equip1/label", "Sword");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    private static void Dev()
+    {
+        System.IO.StreamWriter w = new System.IO.StreamWriter("/tmp/s13b/err.log", true);
+        w.AutoFlush = true;
+        Console.SetError(w);
+    }
+
+    private static void AssertShows(string path, string text)
+    {
+        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
+        TestGame.RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
+    }
+
     [Fact]
     public void EquipListsTheWorldsGearAtOpen()
     {
         Server server = TestGame.Start(
             "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }",
-            "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"2\" />");
+            Tables);
         try
         {
             TestGame.EnterCity();
