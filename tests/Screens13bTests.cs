@@ -16,6 +16,7 @@ public class Screens13bTests
     {
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
+        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" stat_max=\"\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
     };
 
@@ -31,7 +32,7 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Formation");
+            Open("Formation");
             AssertShows("Formation/lineupController/heroAttribute/heroName", "Guan");
             AssertShows("Formation/lineupController/heroAttribute/level", "5/3");
 
@@ -45,6 +46,66 @@ public class Screens13bTests
         finally
         {
             TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void StoneInsertsAStoneInItsSlot()
+    {
+        Dev();
+        Server server = TestGame.Start(
+            "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }, "
+            + "\"31-7\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"suit\": 11, \"is_can\": 1, \"wash_add\": [] } ] }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            Open("Stone");
+            TestGame.Click(TestGame.WaitFor("Stone/Insert/Bottom/Stone/Part1"));
+            TestGame.Click(TestGame.WaitFor("Stone/Insert/StoneListPopup(Clone)/ScrollView/ListContent/StoneInsertRender(Clone)/Insert"));
+            UISprite icon = TestGame.WaitFor("Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>();
+            TestGame.RunUntil(() => icon.spriteName == "f1");
+            Assert.Equal("f1", icon.spriteName);
+            Assert.Contains(server.Received, r => r.StartsWith("31-7 ") && r.Contains("\"suit\":11") && r.Contains("\"etid\":1"));
+
+            // The second suit waits until the first one holds six stones.
+            TestGame.Click(TestGame.WaitFor("Stone/Insert/Bottom/Menu/Level21"));
+            AssertAlert("需要鑲嵌滿上一重符石");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    private static void AssertAlert(string text)
+    {
+        Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
+        TestGame.RunUntil(shown);
+        Assert.True(shown(), "no alert " + text);
+    }
+
+    // Opens the module as the City does and lets its scripts start.
+    private static void Open(string module)
+    {
+        ModuleManager.Show(module);
+        for (int i = 0; i < 5; i++)
+        {
+            PlayerLoop.RunFrame(1f / 60f);
+        }
+    }
+
+    private static void Dump(Transform t, string path)
+    {
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform c = t.GetChild(i);
+            if (!c.gameObject.activeSelf) continue;
+            string p = path + "/" + c.name;
+            UILabel l = c.GetComponent<UILabel>();
+            UISprite sp = c.GetComponent<UISprite>();
+            Console.Error.WriteLine("DUMP " + p + (l != null ? " [" + l.text + "]" : "") + (sp != null ? " {" + sp.spriteName + "}" : ""));
+            Dump(c, p);
         }
     }
 
@@ -71,7 +132,7 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            ModuleManager.Show("Equip");
+            Open("Equip");
             GameObject list = TestGame.WaitFor("Equip/ScrollView/ListContent");
             Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
             TestGame.RunUntil(() => names().Length == 2);
