@@ -17,6 +17,8 @@ public class Screens13bTests
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" stat_max=\"\" />",
+        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
+        "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
     };
 
@@ -71,6 +73,39 @@ public class Screens13bTests
             // The second suit waits until the first one holds six stones.
             TestGame.Click(TestGame.WaitFor("Stone/Insert/Bottom/Menu/Level21"));
             AssertAlert("需要鑲嵌滿上一重符石");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TreasureStrengthenTakesAMaterialByItsSlot()
+    {
+        Dev();
+        Server server = TestGame.Start(
+            "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1 }, { \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 1 } ], \"max\": 100 }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            Open("Bag");
+            TestGame.Click(TestGame.WaitFor("Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/ButtonStrengthen"));
+            const string popup = "TreasureStrengthenPopup(Clone)/";
+            // Strengthening with no material is refused.
+            TestGame.Click(TestGame.WaitFor(popup + "Border/Bottom/Strengthen"));
+            AssertAlert("請選擇作為強化材料的寶物");
+
+            TestGame.Click(TestGame.WaitFor(popup + "Content/Material/Material1"));
+            TestGame.Click(TestGame.WaitFor("StrengthenMaterialPopup(Clone)/ScrollView/ListContent/TreasureMaterialItemRenderer(Clone)/CheckBox"));
+            TestGame.Click(TestGame.WaitFor("StrengthenMaterialPopup(Clone)/Bottom/Confirm"));
+            UISprite icon = TestGame.WaitFor(popup + "Content/Material/Material1/itemIcon").GetComponent<UISprite>();
+            Assert.Equal("t2", icon.spriteName);
+            TestGame.Click(TestGame.WaitFor(popup + "Border/Bottom/Strengthen"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-15 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-15 ") && r.Contains("\"etid\":11") && r.Contains("\"istr\":\"12\""));
         }
         finally
         {
