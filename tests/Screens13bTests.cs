@@ -172,6 +172,16 @@ public class Screens13bTests
             Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
             TestGame.RunUntil(() => names().Length == 2);
             Assert.Equal(new string[] { "Armour", "Sword" }, names());
+
+            // Refining waits for level 26.
+            const string row = "Equip/ScrollView/ListContent/EquipItemRenderer(Clone)/";
+            TestGame.Click(TestGame.WaitFor(row + "ButtonRefine"));
+            AssertAlert("需26級開放");
+            TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));
+            AssertShows("Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
+            TestGame.Click(TestGame.WaitFor("Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-2 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
         }
         finally
         {
