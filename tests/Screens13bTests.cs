@@ -19,6 +19,7 @@ public class Screens13bTests
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" stat_max=\"\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
+        "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
     };
 
@@ -106,6 +107,40 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor(popup + "Border/Bottom/Strengthen"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-15 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-15 ") && r.Contains("\"etid\":11") && r.Contains("\"istr\":\"12\""));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void BagUsesAndSellsItsItems()
+    {
+        Dev();
+        Server server = TestGame.Start(
+            "\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 21, \"item_id\": 601, \"num\": 1 }, { \"etid\": 22, \"item_id\": 602, \"num\": 1 } ], \"max\": 50 }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            Open("Bag");
+            GameObject list = TestGame.WaitFor("Bag/ListPanel/ListContent");
+            Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
+            TestGame.RunUntil(() => names().Length == 2);
+            Assert.Equal(new string[] { "Scroll", "Pill" }, names());
+            TestGame.Click(TestGame.WaitFor("Bag/ListPanel/ListContent/BagDirectRenderer(Clone)/ButtonUse"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-13 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-13 ") && r.Contains("\"etid\":22") && r.Contains("\"num\":1"));
+
+            // Selling nothing is refused; selling the checked item sends its whole stack.
+            TestGame.Click(TestGame.WaitFor("Bag/Menu/ButtonSell"));
+            TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/Bottom/Sell"));
+            AssertAlert("還沒有選擇需要出售的物品");
+            TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/ListContent/BagDirectSellRenderer(Clone)/CheckBox"));
+            TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/Bottom/Sell"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":6") && r.Contains("\"istr\":\"22:1|\""));
         }
         finally
         {
