@@ -35,16 +35,16 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            Open("Formation");
-            AssertShows("Formation/lineupController/heroAttribute/heroName", "Guan");
-            AssertShows("Formation/lineupController/heroAttribute/level", "5/3");
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
 
             // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
-            TestGame.Click(TestGame.WaitFor("Formation/lineupController/heroEquip/Equip1"));
-            TestGame.Click(TestGame.WaitFor("Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
-            AssertShows("Formation/lineupController/heroEquip/Equip1/label", "Sword");
+            AssertShows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
         }
         finally
         {
@@ -63,16 +63,16 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            Open("Stone");
-            TestGame.Click(TestGame.WaitFor("Stone/Insert/Bottom/Stone/Part1"));
-            TestGame.Click(TestGame.WaitFor("Stone/Insert/StoneListPopup(Clone)/ScrollView/ListContent/StoneInsertRender(Clone)/Insert"));
-            UISprite icon = TestGame.WaitFor("Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Insert/Bottom/Stone/Part1"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Insert/StoneListPopup(Clone)/ScrollView/ListContent/StoneInsertRender(Clone)/Insert"));
+            UISprite icon = TestGame.WaitFor("City/anchorModule/Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>();
             TestGame.RunUntil(() => icon.spriteName == "f1");
             Assert.Equal("f1", icon.spriteName);
             Assert.Contains(server.Received, r => r.StartsWith("31-7 ") && r.Contains("\"suit\":11") && r.Contains("\"etid\":1"));
 
             // The second suit waits until the first one holds six stones.
-            TestGame.Click(TestGame.WaitFor("Stone/Insert/Bottom/Menu/Level21"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Insert/Bottom/Menu/Level21"));
             AssertAlert("需要鑲嵌滿上一重符石");
         }
         finally
@@ -91,9 +91,9 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            Open("Bag");
-            TestGame.Click(TestGame.WaitFor("Bag/Menu/TabTreasure"));
-            TestGame.Click(TestGame.WaitFor("Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/ButtonStrengthen"));
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/ButtonStrengthen"));
             const string popup = "TreasureStrengthenPopup(Clone)/";
             // Strengthening with no material is refused.
             TestGame.Click(TestGame.WaitFor(popup + "Border/Bottom/Strengthen"));
@@ -124,17 +124,17 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            Open("Bag");
-            GameObject list = TestGame.WaitFor("Bag/ListPanel/ListContent");
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            GameObject list = TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent");
             Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
             TestGame.RunUntil(() => names().Length == 2);
             Assert.Equal(new string[] { "Scroll", "Pill" }, names());
-            TestGame.Click(TestGame.WaitFor("Bag/ListPanel/ListContent/BagDirectRenderer(Clone)/ButtonUse"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagDirectRenderer(Clone)/ButtonUse"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-13 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-13 ") && r.Contains("\"etid\":22") && r.Contains("\"num\":1"));
 
             // Selling nothing is refused; selling the checked item sends its whole stack.
-            TestGame.Click(TestGame.WaitFor("Bag/Menu/ButtonSell"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/ButtonSell"));
             TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/Bottom/Sell"));
             AssertAlert("還沒有選擇需要出售的物品");
             TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/ListContent/BagDirectSellRenderer(Clone)/CheckBox"));
@@ -155,15 +155,6 @@ public class Screens13bTests
         Assert.True(shown(), "no alert " + text);
     }
 
-    // Opens the module as the City does and lets its scripts start.
-    private static void Open(string module)
-    {
-        ModuleManager.Show(module);
-        for (int i = 0; i < 5; i++)
-        {
-            PlayerLoop.RunFrame(1f / 60f);
-        }
-    }
 
     private static void Dump(Transform t, string path)
     {
@@ -202,19 +193,19 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            Open("Equip");
-            GameObject list = TestGame.WaitFor("Equip/ScrollView/ListContent");
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
+            GameObject list = TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent");
             Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
             TestGame.RunUntil(() => names().Length == 2);
             Assert.Equal(new string[] { "Armour", "Sword" }, names());
 
             // Refining waits for level 26.
-            const string row = "Equip/ScrollView/ListContent/EquipItemRenderer(Clone)/";
+            const string row = "City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)/";
             TestGame.Click(TestGame.WaitFor(row + "ButtonRefine"));
             AssertAlert("需26級開放");
             TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));
-            AssertShows("Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
-            TestGame.Click(TestGame.WaitFor("Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
+            AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-2 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
         }
