@@ -20,6 +20,7 @@ public class Screens13bTests
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
+        "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
     };
 
@@ -141,6 +142,37 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/Bottom/Sell"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":6") && r.Contains("\"istr\":\"22:1|\""));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void CheckFormationShowsAnotherPlayersLineup()
+    {
+        Dev();
+        Server server = TestGame.Start(
+            "\"2-11\": { " + Ok + ", \"upform\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 30, \"hpos\": 1, \"is_on\": 1, \"qua\": 3 }, "
+            + "{ \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 28, \"hpos\": 2, \"is_on\": 2, \"qua\": 4 } ], "
+            + "\"parner\": [], \"item\": [], \"treasure\": [], \"energy\": [], \"itemgem\": [], \"fate_level\": 0, \"huid\": \"\", "
+            + "\"heroinfo\": [ { \"hero_id\": 11, \"pos\": 1, \"hp\": 900, \"attack\": 90, \"union_info\": [] }, { \"hero_id\": 12, \"pos\": 2, \"hp\": 800, \"attack\": 80, \"union_info\": [] } ] }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            // As a rank row or a friend's card opens it.
+            CheckFormationPopup.Show(20002);
+            AssertShows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
+            AssertShows("CheckFormationPopup(Clone)/heroAttribute/level", "30/30");
+            Assert.Contains(server.Received, r => r.StartsWith("2-11 ") && r.Contains("20002"));
+
+            // The viewer's own level 3 keeps the tactics head locked.
+            GameObject tactics = TestGame.WaitFor("CheckFormationPopup(Clone)/headView").GetComponentsInChildren<UICheckFormationHeadItemRenderer>()
+                .First(h => ((FormationItemValue)h.Data).isTactics).gameObject;
+            TestGame.Click(tactics);
+            AssertAlert("需要42級開放");
         }
         finally
         {
