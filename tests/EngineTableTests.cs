@@ -82,9 +82,8 @@ public class EngineTableTests
         try
         {
             TestGame.EnterCity();
-            GameObject equip = TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
-            // As the Equip screen opens it for the item chosen (EquipController.OnShowStrengthenWin).
-            EquipStrengthenPopup.Show(ModelManager.GetModel<GlobalModel>().Equips[0], equip.transform, null);
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[0]/ButtonStrengthen"));
             const string popup = "City/anchorModule/Equip/EquipStrengthenPopup(Clone)/";
             UILabel level = TestGame.WaitFor(popup + "CenterCanvas/RightPanel/WhitePanel/LvLabel").GetComponent<UILabel>();
             UIButton strengthen = TestGame.WaitFor(popup + "buttonGroup/StrengthenBtn").GetComponent<UIButton>();
