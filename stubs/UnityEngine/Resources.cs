@@ -154,22 +154,30 @@ namespace UnityEngine
 				return;
 			}
 			string member = text.Substring(dot + 1, eq - dot - 1), value = text.Substring(eq + 1);
-			for (Type t = c.GetType(); t != null; t = t.BaseType)
+			try
 			{
-				FieldInfo f = t.GetField(member, MemberFlags);
-				if (f != null)
+				for (Type t = c.GetType(); t != null; t = t.BaseType)
 				{
-					f.SetValue(c, Value(f.FieldType, value, node.mTransform));
-					return;
+					FieldInfo f = t.GetField(member, MemberFlags);
+					if (f != null)
+					{
+						f.SetValue(c, Value(f.FieldType, value, node.mTransform));
+						return;
+					}
+					PropertyInfo p = t.GetProperty(member, MemberFlags);
+					if (p != null && p.CanWrite)
+					{
+						p.SetValue(c, Value(p.PropertyType, value, node.mTransform));
+						return;
+					}
 				}
-				PropertyInfo p = t.GetProperty(member, MemberFlags);
-				if (p != null && p.CanWrite)
-				{
-					p.SetValue(c, Value(p.PropertyType, value, node.mTransform));
-					return;
-				}
+				Debug.LogError("prefabs.txt: " + c.GetType().Name + " has no member " + member + " in " + prefab);
 			}
-			Debug.LogError("prefabs.txt: " + c.GetType().Name + " has no member " + member + " in " + prefab);
+			catch (Exception e)
+			{
+				// A value the member's type cannot take (or a setter that throws) is reported; the prefab still loads.
+				Debug.LogError("prefabs.txt: bad value " + text + " in " + prefab + ": " + (e.InnerException ?? e).Message);
+			}
 		}
 
 		const BindingFlags MemberFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
