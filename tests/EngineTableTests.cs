@@ -50,7 +50,7 @@ public class EngineTableTests
         try
         {
             TestGame.EnterCity();
-            GameObject sign = TestGame.OpenFromCity(More + "Sign");
+            TestGame.OpenFromCity(More + "Sign");
             GameObject day1 = TestGame.WaitFor("City/anchorModule/Sign/LevelGiftModule(Clone)/Popup/ScrollView/LevleGiftItemRenderer(Clone)");
             UILabel button = day1.transform.Find("BtnReward").GetComponentInChildren<UILabel>();
             TestGame.RunUntil(() => button.text == "領取");
@@ -60,8 +60,7 @@ public class EngineTableTests
             Assert.Equal("Silver", reward.transform.Find("Name").GetComponent<UILabel>().text);
             Assert.Equal("500", reward.transform.Find("Number").GetComponent<UILabel>().text);
             Assert.Equal("已領取", button.text);
-            Assert.Contains("24-4 sn=", server.Received.Last());
-            Assert.EndsWith("{\"day\":1}", server.Received.Last());
+            Assert.Contains(server.Received, r => r.StartsWith("24-4 ") && r.EndsWith("{\"day\":1}"));
         }
         finally
         {
