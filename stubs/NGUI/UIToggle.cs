@@ -49,7 +49,8 @@ public class UIToggle : MonoBehaviour
 	protected void Set(bool state)
 	{
 		if (state == mIsActive) return;
-		if (state && group != 0)
+		// A toggle of a prefab (not enabled in the scene) switches no live toggle off.
+		if (state && group != 0 && mList.Contains(this))
 		{
 			for (int i = 0; i < mList.Count; ++i)
 			{
