@@ -1,0 +1,345 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The social, shop, activity and game screens, each opened from the City as the game opens it,
+// against a world of the test's own: its main action's request and what the screen shows of the
+// reply, then the client checks and failure replies that the screens rest on.
+[Collection("PlayerLoop")]
+public class Screens14bTests
+{
+    private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
+    private const string City = "City/anchorModule/";
+
+    // A reply that carries its result at the root, as the buy and send replies do.
+    private static string Done(string msg = "")
+    {
+        return "{ \"status\": 0, \"result\": 1, \"msg\": \"" + msg + "\" }";
+    }
+
+    // The server with the sample world and these replies and tables, in the City; then the test.
+    private static void Play(string replies, string[] tables, Action<Server> test)
+    {
+        Server server = TestGame.Start(replies, tables);
+        try
+        {
+            GameObject city = TestGame.EnterCity();
+            // Modules open under the City's anchorModule once the City has started.
+            TestGame.RunUntil(() => ModuleManager.Parent != null && ModuleManager.Parent.parent == city.transform);
+            test(server);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    // The module as the City's navigation opens it (CityController.ShowModule).
+    private static void Open(string module)
+    {
+        ModuleManager.Show(module);
+    }
+
+    // MoreActivity's 24-12 reply and the XmlHuodongHeroShow rows that list these activity ids.
+    private static string Activities(params int[] ids)
+    {
+        return "\"24-12\": { " + Ok + ", \"active\": [ " + string.Join(", ", ids.Select(id => "{ \"id\": " + id + ", \"active\": 1, \"ctype\": 0, \"seri\": " + id + " }")) + " ] }";
+    }
+
+    private static string[] ActivityTable(string[] tables, params int[] ids)
+    {
+        string rows = string.Concat(ids.Select(id => "<data id=\"" + (id + 100) + "\" name=\"A\" huodongid=\"" + id + "\" show=\"\" gift=\"\" realid=\"" + id + "\" />"));
+        return tables.Concat(new string[] { "XmlHuodongHeroShow", rows }).ToArray();
+    }
+
+    private static void Shows(string path, string text)
+    {
+        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
+        TestGame.RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
+    }
+
+    // A floating message of LabelAlert (an earlier one may still be shown).
+    private static void Alerted(string text)
+    {
+        Transform root = UIRoot.list[0].transform;
+        Func<bool> shown = () => Enumerable.Range(0, root.childCount).Select(root.GetChild)
+            .Any(c => c.name == "LabelAlert(Clone)" && c.gameObject.activeSelf && c.Find("label").GetComponent<UILabel>().text == text);
+        TestGame.RunUntil(shown);
+        Assert.True(shown(), text + " is not shown");
+    }
+
+    // The request line that the server received: "dest-cmd sn=N args", args as JSON.
+    private static void Sent(Server server, string command, string args)
+    {
+        Func<bool> found = () => { lock (server.Received) { return server.Received.Any(l => l.StartsWith(command + " ") && l.EndsWith(" " + args)); } };
+        TestGame.RunUntil(found);
+        Assert.True(found(), command + " " + args + " was not sent");
+    }
+
+    private static bool Received(Server server, string command)
+    {
+        lock (server.Received)
+        {
+            return server.Received.Any(l => l.StartsWith(command + " "));
+        }
+    }
+
+    // The n-th item (from 0) that a list or grid under path shows.
+    private static Transform Item(string path, int n)
+    {
+        GameObject list = TestGame.WaitFor(path);
+        TestGame.RunUntil(() => list.transform.childCount > n);
+        return list.transform.GetChild(n);
+    }
+
+    // What a label under node shows, once its renderer has its data.
+    private static void Shows(Transform node, string path, string text)
+    {
+        UILabel label = node.Find(path).GetComponent<UILabel>();
+        TestGame.RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
+    }
+
+    private static void Click(Transform node, string path = null)
+    {
+        TestGame.Click((path == null ? node : node.Find(path)).gameObject);
+    }
+
+    private static UIToggle Tab(string path)
+    {
+        return TestGame.WaitFor(path).GetComponent<UIToggle>();
+    }
+
+    #region Shops
+
+    private const string ShopWorld = "\"22-1\": { " + Ok + ", \"shopList\": [ { \"shopid\": 3101, \"downtime\": 0, \"has\": 1 }, { \"shopid\": 3102, \"downtime\": 3600, \"gold_cost\": 280 } ] }, "
+        + "\"22-3\": { " + Ok + ", \"shopList\": [ { \"shopid\": 1, \"bproc\": 5, \"proc_count\": 0 }, { \"shopid\": 2, \"bproc\": 0, \"proc_count\": 3 } ] }, ";
+
+    private static readonly string[] ShopTables =
+    {
+        "XmlItemShop", "<data id=\"1\" name=\"Tonic\" desc=\"A tonic\" gold_cost=\"20\" times_limit_every=\"0\" goods_show=\"1,1001\" need_cost_change=\"0,0,0\" />"
+            + "<data id=\"2\" name=\"Key\" desc=\"A key\" gold_cost=\"50\" times_limit_every=\"3\" goods_show=\"1,1002\" need_cost_change=\"0,0,0\" />",
+        "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />",
+    };
+
+    [Fact]
+    public void ShopGoodsTabListsTheGoodsAndBuysOne()
+    {
+        Play(ShopWorld + "\"22-4\": " + Done(), ShopTables, server =>
+        {
+            Open("Shop");
+            Sent(server, "22-1", "{}");
+            TestGame.WaitFor(City + "Shop/PackageHeroCanvs/CenterCanvas");
+            TestGame.Click(TestGame.WaitFor(City + "Shop/Menu/TabGoods"));
+            // The tabs exclude each other.
+            Assert.False(Tab(City + "Shop/Menu/TabPleaseGod").value);
+            Shows(Item(City + "Shop/Canvas/ScrollView/ListContent", 0), "Canvas/GoodsInfoLabel", "[4A190A]A tonic[-]");
+            Shows(Item(City + "Shop/Canvas/ScrollView/ListContent", 1), "Canvas/AlsoLabel", "(今日還可購買0個)");
+
+            Click(Item(City + "Shop/Canvas/ScrollView/ListContent", 0), "BuyBtn");
+            TestGame.Click(TestGame.WaitFor(City + "Shop/ShopBuyWin/YesBtn"));
+            Sent(server, "22-4", "{\"shopid\":1,\"num\":1}");
+            Alerted("購買成功,獲得1個Tonic");
+        });
+    }
+
+    [Fact]
+    public void ShopRefusesTheSoldOutItemAndShowsAFailedBuysMessage()
+    {
+        Play(ShopWorld + "\"22-4\": { \"status\": 0, \"result\": 0, \"msg\": \"Not enough gold\" }", ShopTables, server =>
+        {
+            Open("Shop");
+            Sent(server, "22-1", "{}");
+            TestGame.WaitFor(City + "Shop/PackageHeroCanvs/CenterCanvas");
+            TestGame.Click(TestGame.WaitFor(City + "Shop/Menu/TabGoods"));
+            // The key's daily buys are used up: the client stops it.
+            Shows(Item(City + "Shop/Canvas/ScrollView/ListContent", 1), "Canvas/AlsoLabel", "(今日還可購買0個)");
+            Click(Item(City + "Shop/Canvas/ScrollView/ListContent", 1), "BuyBtn");
+            Alerted("購買次數已經用完");
+            Assert.False(Received(server, "22-4"));
+
+            Click(Item(City + "Shop/Canvas/ScrollView/ListContent", 0), "BuyBtn");
+            TestGame.Click(TestGame.WaitFor(City + "Shop/ShopBuyWin/YesBtn"));
+            Alerted("Not enough gold");
+        });
+    }
+
+    [Fact]
+    public void SundriesShopInMoreActivityBuysAnItemAndCountsItsBuysDown()
+    {
+        string replies = Activities(29) + ", \"24-30\": { " + Ok + ", \"remainingTime\": 7200, \"time_str\": \"\", \"listInfo\": [ "
+            + "{ \"id\": 1, \"gold\": 30, \"hnum\": 2, \"pnum\": 5, \"oldold\": 60, \"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 2 } ] }, "
+            + "{ \"id\": 2, \"gold\": 80, \"hnum\": 0, \"pnum\": 1, \"oldold\": 100, \"list\": [ { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] } ] }, "
+            + "\"24-31\": { " + Ok + ", \"rewardinfo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 2 } ] }";
+        Play(replies, ActivityTable(new string[0], 29), server =>
+        {
+            Open("MoreActivity");
+            string list = City + "MoreActivity/SundriesShop/Goods/ScrollView/ListContent";
+            Shows(Item(list, 1), "Times", "[00FF00]剩餘次數:[-]\n[FFFFFF]0/1");
+
+            Click(Item(list, 0), "Change");
+            Sent(server, "24-31", "{\"activity_id\":29,\"id\":1,\"num\":1}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            Shows(Item(list, 0), "Times", "[00FF00]剩餘次數:[-]\n[FFFFFF]1/5");
+        });
+    }
+
+    #endregion
+
+    #region Social
+
+    private static readonly string MailWorld = "\"12-1\": { " + Ok + ", \"mailInfoVO\": [ "
+        + "{ \"id\": 1, \"src_name\": \"Alice\", \"mtitle\": \"Hello\", \"text\": \"Hi there\", \"status\": 4, \"ctype\": 0, \"mtime\": " + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + " }, "
+        + "{ \"id\": 2, \"src_name\": \"Bob\", \"mtitle\": \"Friend request\", \"text\": \"Be my friend\", \"status\": 4, \"ctype\": 1, \"mtime\": 0 } ] }, "
+        + "\"12-2\": " + Done() + ", \"12-3\": " + Done("Sent");
+
+    [Fact]
+    public void MailListsTheMailAndRepliesToAFriend()
+    {
+        Play(MailWorld, new string[0], server =>
+        {
+            Open("Mail");
+            Sent(server, "12-1", "{\"mtype\":3,\"page_id\":1}");
+            Assert.True(Tab(City + "Mail/Menu/TabAll").value);
+            Assert.Null(TestGame.Find(City + "Mail/ReplyWin"));
+            Shows(Item(City + "Mail/ScrollView/ListContent", 1), "MailType/TopBtn/Label", "同意");
+            Shows(Item(City + "Mail/ScrollView/ListContent", 1), "MailType/InfoLabel", "Be my friend");
+            Shows(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn/Label", "回覆");
+
+            Click(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn");
+            TestGame.Type(TestGame.WaitFor(City + "Mail/ReplyWin/Input"), "hello");
+            TestGame.Click(TestGame.WaitFor(City + "Mail/ReplyWin/SendBtn"));
+            Sent(server, "12-3", "{\"name\":\"Alice\",\"title\":\"好友留言\",\"content\":\"hello\"}");
+            Alerted("Sent");
+            TestGame.Click(TestGame.WaitFor(City + "Mail/Menu/TabFight"));
+            Assert.False(Tab(City + "Mail/Menu/TabAll").value);
+        });
+    }
+
+    [Fact]
+    public void MailsEmptyReplyIsRefusedWithTheGamesMessage()
+    {
+        Play(MailWorld, new string[0], server =>
+        {
+            Open("Mail");
+            Shows(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn/Label", "回覆");
+            Click(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn");
+            TestGame.Click(TestGame.WaitFor(City + "Mail/ReplyWin/SendBtn"));
+            Shows("Alert(Clone)/uiText", "請填寫回復內容！！");
+            Assert.False(Received(server, "12-3"));
+        });
+    }
+
+    private const string FriendWorld = "\"13-1\": { " + Ok + ", \"listvo\": [ "
+        + "{ \"user_id\": 20001, \"nickname\": \"Alice\", \"level\": 12, \"btscore\": 3400, \"status\": 1, \"onls\": 1 }, "
+        + "{ \"user_id\": 20002, \"nickname\": \"Bob\", \"level\": 9, \"btscore\": 2100, \"status\": 1, \"onls\": 0 } ] }, "
+        + "\"13-4\": { " + Ok + ", \"listvo\": [ { \"user_id\": 20003, \"nickname\": \"Carol\", \"level\": 7 }, { \"user_id\": 20004, \"nickname\": \"Dan\", \"level\": 8 } ] }";
+
+    [Fact]
+    public void FriendListsTheFriendsAndGivesStamina()
+    {
+        Play(FriendWorld + ", \"13-2\": " + Done("Stamina sent"), new string[0], server =>
+        {
+            Open("Friend");
+            Sent(server, "13-1", "{\"page_id\":1}");
+            Shows(City + "Friend/MyFriendCanvas/HasFriendLabel", "[EEAD0E]當前好友：[-][ffff00]2/100[-]");
+            Shows(Item(City + "Friend/ScrollView/ListContent", 1), "FriendType/InfoCanvs/Name", "Bob");
+            Assert.Null(TestGame.Find(City + "Friend/FriendsCanvas"));
+            Assert.Null(TestGame.Find(City + "Friend/InterfloCanvas"));
+
+            Click(Item(City + "Friend/ScrollView/ListContent", 0), "FriendType/GiveStaminaBtn");
+            Sent(server, "13-2", "{\"send_uid\":20001}");
+            Alerted("Stamina sent");
+        });
+    }
+
+    [Fact]
+    public void FriendSearchWithoutANameIsRefusedAndTheTabsExcludeEachOther()
+    {
+        Play(FriendWorld, new string[0], server =>
+        {
+            Open("Friend");
+            Sent(server, "13-1", "{\"page_id\":1}");
+            TestGame.Click(TestGame.WaitFor(City + "Friend/Menu/TabRecommend"));
+            Sent(server, "13-4", "{}");
+            Assert.False(Tab(City + "Friend/Menu/TabMyFriend").value);
+            TestGame.Click(TestGame.WaitFor(City + "Friend/RecommendCanvas/SearchBtn"));
+            Alerted("請輸入搜尋的名字");
+            Assert.False(Received(server, "13-5"));
+        });
+    }
+
+    #endregion
+
+    #region Activities
+
+    [Fact]
+    public void ActivityListsTheActivitiesAndOpensOne()
+    {
+        Play("\"21-4\": { " + Ok + " }", new string[0], server =>
+        {
+            Open("Activity");
+            Sent(server, "39-1", "{\"activity\":1}");
+            Transform match = Item(City + "Activity/ScrollView/ListContent", 5);
+            TestGame.RunUntil(() => match.Find("Image").GetComponent<UISprite>().spriteName == "MatchMagical");
+            TestGame.Click(match.Find("Image").gameObject);
+            TestGame.WaitFor(City + "MatchMagical");
+            Sent(server, "21-4", "{}");
+        });
+    }
+
+    [Fact]
+    public void ActivityKeepsLockedAndNotYetOpenActivitiesClosed()
+    {
+        Play("\"39-1\": { " + Ok + ", \"ctime\": 90000 }", new string[] { "XmlOpenConditions", "<data id=\"Copper\" name=\"C\" open_point=\"20\" point_out=\"等級20開放\" />" }, server =>
+        {
+            Open("Activity");
+            Transform diamond = Item(City + "Activity/ScrollView/ListContent", 1);
+            TestGame.RunUntil(() => diamond.Find("Image").GetComponent<UISprite>().spriteName == "DiamondBattle_D");
+            TestGame.Click(diamond.Find("Image").gameObject);
+            Alerted("2天后開放");
+            TestGame.Click(Item(City + "Activity/ScrollView/ListContent", 4).Find("Image").gameObject);
+            Alerted("等級20開放");
+            Assert.Equal("Activity", ModuleManager.Current.name);
+        });
+    }
+
+    #endregion
+
+    #region Games
+
+    [Fact]
+    public void GhostCatchesTwiceCountingTheCatchesDownThenRefusesARefresh()
+    {
+        string choose = "\"choose\": [ " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "{ \"pos\": " + i + ", \"targetid\": " + (100 + i) + ", \"status\": 0 }")) + " ], ";
+        string target = "\"target\": { \"title\": \"Targets\", \"list\": [ " + string.Join(", ", Enumerable.Range(1, 4).Select(i => "{ \"pos\": " + i + ", \"target\": " + (200 + i) + ", \"status\": 0 }")) + " ] }, ";
+        Func<int, string> list = cur => "{ " + Ok + ", \"gold\": 10, \"cur\": " + cur + ", \"max\": 2, \"num\": 5, " + target + choose + "\"ghost_gas\": 3 }";
+        string replies = "\"7-1\": " + list(0) + ", \"7-2\": [ " + list(1) + ", " + list(2) + " ], \"7-4\": { " + Ok + ", \"change\": [], \"gold\": 20 }";
+        string ghosts = string.Concat(new int[] { 101, 102, 103, 104, 105, 201, 202, 203, 204 }.Select(i => "<data id=\"" + i + "\" name=\"Thief" + i + "\" ghost_head_icon=\"g" + i + "\" />"));
+        Play(replies, new string[] { "XmlGhost", ghosts }, server =>
+        {
+            Open("Ghost");
+            string times = City + "Ghost/ghostChoose/todayTimes";
+            Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
+            Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
+
+            Click(Item(City + "Ghost/ghostChoose/grid", 0));
+            Sent(server, "7-2", "{\"pos\":1}");
+            // The catch plays its effect, then the list shows the count left.
+            Shows(times, "今日捉賊次數：[00FF00]1/2[-]");
+            Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
+            Click(Item(City + "Ghost/ghostChoose/grid", 1));
+            Shows(times, "今日捉賊次數：[00FF00]0/2[-]");
+            Assert.Equal(2, server.Received.Count(l => l.StartsWith("7-2 ")));
+
+            TestGame.Click(TestGame.WaitFor(City + "Ghost/refresh"));
+            Alerted("抓賊次數已用完！");
+            Assert.False(Received(server, "7-3"));
+        });
+    }
+
+    #endregion
+}
