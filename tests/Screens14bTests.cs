@@ -25,9 +25,7 @@ public class Screens14bTests
         Server server = TestGame.Start(replies, tables);
         try
         {
-            GameObject city = TestGame.EnterCity();
-            // Modules open under the City's anchorModule once the City has started.
-            TestGame.RunUntil(() => ModuleManager.Parent != null && ModuleManager.Parent.parent == city.transform);
+            TestGame.EnterCity();
             test(server);
         }
         finally
@@ -36,10 +34,21 @@ public class Screens14bTests
         }
     }
 
-    // The module as the City's navigation opens it (CityController.ShowModule).
-    private static void Open(string module)
+    private const string Bottom = "AnchorBottom/Navigations/";
+    private const string More = "AnchorBottom/SubNavigations/More/OtherNavigations/Buttons/";
+
+    // The module of a City button; in a module list (Activity, Training) then the item that shows
+    // the module named.
+    private static void Open(string button, string item = null)
     {
-        ModuleManager.Show(module);
+        GameObject module = TestGame.OpenFromCity(button);
+        if (item != null)
+        {
+            Transform list = TestGame.WaitFor(City + module.name + "/ScrollView/ListContent").transform;
+            Func<UISprite> image = () => Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Image").GetComponent<UISprite>()).FirstOrDefault(s => s.spriteName == item);
+            TestGame.RunUntil(() => image() != null);
+            TestGame.Click(image().gameObject);
+        }
     }
 
     // MoreActivity's 24-12 reply and the XmlHuodongHeroShow rows that list these activity ids.
@@ -130,7 +139,7 @@ public class Screens14bTests
     {
         Play(ShopWorld + "\"22-4\": " + Done(), ShopTables, server =>
         {
-            Open("Shop");
+            Open(Bottom + "Shop");
             Sent(server, "22-1", "{}");
             TestGame.WaitFor(City + "Shop/PackageHeroCanvs/CenterCanvas");
             TestGame.Click(TestGame.WaitFor(City + "Shop/Menu/TabGoods"));
@@ -151,7 +160,7 @@ public class Screens14bTests
     {
         Play(ShopWorld + "\"22-4\": { \"status\": 0, \"result\": 0, \"msg\": \"Not enough gold\" }", ShopTables, server =>
         {
-            Open("Shop");
+            Open(Bottom + "Shop");
             Sent(server, "22-1", "{}");
             TestGame.WaitFor(City + "Shop/PackageHeroCanvs/CenterCanvas");
             TestGame.Click(TestGame.WaitFor(City + "Shop/Menu/TabGoods"));
@@ -176,7 +185,7 @@ public class Screens14bTests
             + "\"24-31\": { " + Ok + ", \"rewardinfo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 2 } ] }";
         Play(replies, ActivityTable(new string[0], 29), server =>
         {
-            Open("MoreActivity");
+            Open("AnchorTop/SubNavigations/MoreActivity");
             string list = City + "MoreActivity/SundriesShop/Goods/ScrollView/ListContent";
             Shows(Item(list, 1), "Times", "[00FF00]剩餘次數:[-]\n[FFFFFF]0/1");
 
@@ -201,7 +210,7 @@ public class Screens14bTests
     {
         Play(MailWorld, new string[0], server =>
         {
-            Open("Mail");
+            Open("AnchorBottom/SubNavigations/Mail");
             Sent(server, "12-1", "{\"mtype\":3,\"page_id\":1}");
             Assert.True(Tab(City + "Mail/Menu/TabAll").value);
             Assert.Null(TestGame.Find(City + "Mail/ReplyWin"));
@@ -224,7 +233,7 @@ public class Screens14bTests
     {
         Play(MailWorld, new string[0], server =>
         {
-            Open("Mail");
+            Open("AnchorBottom/SubNavigations/Mail");
             Shows(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn/Label", "回覆");
             Click(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn");
             TestGame.Click(TestGame.WaitFor(City + "Mail/ReplyWin/SendBtn"));
@@ -243,7 +252,7 @@ public class Screens14bTests
     {
         Play(FriendWorld + ", \"13-2\": " + Done("Stamina sent"), new string[0], server =>
         {
-            Open("Friend");
+            Open(More + "Friend");
             Sent(server, "13-1", "{\"page_id\":1}");
             Shows(City + "Friend/MyFriendCanvas/HasFriendLabel", "[EEAD0E]當前好友：[-][ffff00]2/100[-]");
             Shows(Item(City + "Friend/ScrollView/ListContent", 1), "FriendType/InfoCanvs/Name", "Bob");
@@ -261,7 +270,7 @@ public class Screens14bTests
     {
         Play(FriendWorld, new string[0], server =>
         {
-            Open("Friend");
+            Open(More + "Friend");
             Sent(server, "13-1", "{\"page_id\":1}");
             TestGame.Click(TestGame.WaitFor(City + "Friend/Menu/TabRecommend"));
             Sent(server, "13-4", "{}");
@@ -281,7 +290,7 @@ public class Screens14bTests
     {
         Play("\"21-4\": { " + Ok + " }", new string[0], server =>
         {
-            Open("Activity");
+            Open(Bottom + "Activity");
             Sent(server, "39-1", "{\"activity\":1}");
             Transform match = Item(City + "Activity/ScrollView/ListContent", 5);
             TestGame.RunUntil(() => match.Find("Image").GetComponent<UISprite>().spriteName == "MatchMagical");
@@ -296,7 +305,7 @@ public class Screens14bTests
     {
         Play("\"39-1\": { " + Ok + ", \"ctime\": 90000 }", new string[] { "XmlOpenConditions", "<data id=\"Copper\" name=\"C\" open_point=\"20\" point_out=\"等級20開放\" />" }, server =>
         {
-            Open("Activity");
+            Open(Bottom + "Activity");
             Transform diamond = Item(City + "Activity/ScrollView/ListContent", 1);
             TestGame.RunUntil(() => diamond.Find("Image").GetComponent<UISprite>().spriteName == "DiamondBattle_D");
             TestGame.Click(diamond.Find("Image").gameObject);
@@ -321,7 +330,7 @@ public class Screens14bTests
         string ghosts = string.Concat(new int[] { 101, 102, 103, 104, 105, 201, 202, 203, 204 }.Select(i => "<data id=\"" + i + "\" name=\"Thief" + i + "\" ghost_head_icon=\"g" + i + "\" />"));
         Play(replies, new string[] { "XmlGhost", ghosts }, server =>
         {
-            Open("Ghost");
+            Open(Bottom + "Training", "Ghost");
             string times = City + "Ghost/ghostChoose/todayTimes";
             Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
