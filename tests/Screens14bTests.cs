@@ -51,6 +51,14 @@ public class Screens14bTests
         }
     }
 
+    // A module that another screen opens, as that screen's code does, once the City has started.
+    private static void Show(string module)
+    {
+        GameObject city = TestGame.WaitFor("City");
+        TestGame.RunUntil(() => ModuleManager.City == city);
+        ModuleManager.Show(module);
+    }
+
     // MoreActivity's 24-12 reply and the XmlHuodongHeroShow rows that list these activity ids.
     private static string Activities(params int[] ids)
     {
@@ -193,6 +201,66 @@ public class Screens14bTests
             Sent(server, "24-31", "{\"activity_id\":29,\"id\":1,\"num\":1}");
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
             Shows(Item(list, 0), "Times", "[00FF00]剩餘次數:[-]\n[FFFFFF]1/5");
+        });
+    }
+
+
+    // The goods of a store reply (SecretStore, HellStore, DiamondBattleStore): the second one bought.
+    private const string StoreGoods = "\"shopList\": [ { \"bid\": 1, \"ctype\": \"item\", \"id\": 1001, \"sid\": 1, \"num\": 2, \"has\": 0 }, "
+        + "{ \"bid\": 1, \"ctype\": \"item\", \"id\": 1002, \"sid\": 2, \"num\": 1, \"has\": 1 } ], \"ctime\": 3600, \"fcount\": 2";
+
+    private const string Directs = "<data id=\"1001\" name=\"Tonic\" head_icon=\"d1\" quality=\"2\" /><data id=\"1002\" name=\"Key\" head_icon=\"d2\" quality=\"3\" />"
+        + "<data id=\"12093\" name=\"Soul\" head_icon=\"soul\" /><data id=\"12113\" name=\"Red\" head_icon=\"red\" />";
+
+    // A store's eight slots: the reply's goods, the bought one's button off; then the first bought.
+    private static void BuyInStore(Server server, string grid, string buy, string price, string command)
+    {
+        Shows(Item(grid, 0), price, "30");
+        TestGame.RunUntil(() => !Item(grid, 1).Find(buy).GetComponent<UIButton>().isEnabled);
+        Assert.False(Item(grid, 1).Find(buy).GetComponent<UIButton>().isEnabled);
+        Click(Item(grid, 0), buy);
+        Sent(server, command, "{\"sid\":1,\"id\":1001}");
+    }
+
+    [Fact]
+    public void SecretStoreShowsItsGoodsAndBuysOne()
+    {
+        Play("\"22-5\": { " + Ok + ", " + StoreGoods + ", \"seyen\": 120, \"ngold\": 20 }, \"22-6\": " + Done(),
+            new string[] { "XmlMystery", "<data id=\"1\" spend_type=\"99906\" spend_num=\"30\" /><data id=\"2\" spend_type=\"99902\" spend_num=\"50\" />", "XmlItemDirect", Directs }, server =>
+        {
+            Open(More + "SecretStore");
+            Shows(City + "SecretStore/TopInfo/JingyuanValue", "[FFFF00]120[-]");
+            Shows(City + "SecretStore/BottomInfo/RefreshTime", "可免費重新整理[00FF00]2[-]次");
+            BuyInStore(server, City + "SecretStore/GoodsBackground/GoodsGrid", "Buy", "ItemPrice/Price", "22-6");
+            Alerted("兌換成功!");
+        });
+    }
+
+    [Fact]
+    public void HellStoreShowsItsGoodsAndBuysOne()
+    {
+        Play("\"33-10\": { " + Ok + ", " + StoreGoods + " }, \"33-11\": " + Done(),
+            new string[] { "XmlHellShop", "<data id=\"1\" spend_type=\"6,12093\" spend_num=\"30\" /><data id=\"2\" spend_type=\"9,99902\" spend_num=\"50\" />", "XmlItemDirect", Directs }, server =>
+        {
+            // As HellBattleController opens it.
+            Show("HellStore");
+            Shows(City + "HellStore/TopInfo/Jingyuan", "[FFFF00]您當前Soul數:");
+            BuyInStore(server, City + "HellStore/GoodsBackground/GoodsGrid", "Buy", "ItemPrice/Price", "33-11");
+            Alerted("兌換成功");
+        });
+    }
+
+    [Fact]
+    public void DiamondBattleStoreShowsAFailedBuysMessage()
+    {
+        Play("\"39-5\": { " + Ok + ", " + StoreGoods + " }, \"39-6\": { \"status\": 0, \"result\": 0, \"msg\": \"Not enough red diamonds\" }",
+            new string[] { "XmlRedShop", "<data id=\"1\" spend_type=\"6,12113\" spend_num=\"30\" /><data id=\"2\" spend_type=\"9,99902\" spend_num=\"50\" />", "XmlItemDirect", Directs }, server =>
+        {
+            // As DiamondBattleController opens it.
+            Show("DiamondBattleStore");
+            Shows(City + "DiamondBattleStore/TopInfo/Title", "紅鑽商城");
+            BuyInStore(server, City + "DiamondBattleStore/GoodsBackground/GoodsGrid", "HellStoreItemRenderer(Clone)/Buy", "HellStoreItemRenderer(Clone)/ItemPrice/Price", "39-6");
+            Alerted("Not enough red diamonds");
         });
     }
 
