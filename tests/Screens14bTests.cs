@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -57,6 +59,35 @@ public class Screens14bTests
         GameObject city = TestGame.WaitFor("City");
         TestGame.RunUntil(() => ModuleManager.City == city);
         ModuleManager.Show(module);
+    }
+
+    // The sample world's player (its 1-2 reply) with one field changed.
+    private static string Player(string field, int value)
+    {
+        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
+        {
+            dir = dir.Parent;
+        }
+        JsonNode reply = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
+        reply["playerVO"][field] = value;
+        return "\"1-2\": " + reply.ToJsonString();
+    }
+
+    // MoreActivity from the City's button, listing these activities; it shows the first.
+    private static void PlayActivities(int[] ids, string replies, string[] tables, Action<Server> test)
+    {
+        Play(Activities(ids) + (replies == "" ? "" : ", " + replies), ActivityTable(tables, ids), server =>
+        {
+            Open("AnchorTop/SubNavigations/MoreActivity");
+            test(server);
+        });
+    }
+
+    // The n-th button of MoreActivity's list.
+    private static void ClickActivity(int n)
+    {
+        TestGame.Click(Item(City + "MoreActivity/Top/ScrollView/ListContent", n).gameObject);
     }
 
     // MoreActivity's 24-12 reply and the XmlHuodongHeroShow rows that list these activity ids.
@@ -261,6 +292,158 @@ public class Screens14bTests
             Shows(City + "DiamondBattleStore/TopInfo/Title", "紅鑽商城");
             BuyInStore(server, City + "DiamondBattleStore/GoodsBackground/GoodsGrid", "HellStoreItemRenderer(Clone)/Buy", "HellStoreItemRenderer(Clone)/ItemPrice/Price", "39-6");
             Alerted("Not enough red diamonds");
+        });
+    }
+
+    #endregion
+
+    #region Recharge activities
+
+    private const string MonthCardWorld = "\"25-12\": { " + Ok + ", \"buy_status\": 0, \"reward\": [ { \"bid\": 9, \"id\": 99902, \"num\": 100 } ], \"max_day\": 30, \"have_pay\": 60, \"need_gold\": 60, "
+        + "\"luxury\": { \"lux_buy_status\": 0, \"lux_reward\": [ { \"bid\": 9, \"id\": 99902, \"num\": 200 } ], \"lux_max_day\": 30, \"lux_have_pay\": 0, \"lux_need_gold\": 300 } }";
+
+    private static readonly string[] VipTables = { "XmlVip", "<data vip_level=\"1\" VIP_gift=\"1,1001,2|1,1002,1\" />", "XmlItemDirect", Directs };
+
+    [Fact]
+    public void MoreActivityListsItsActivitiesAndSwitchesBetweenThem()
+    {
+        PlayActivities(new int[] { 18, 19 }, MonthCardWorld + ", \"25-15\": " + Done(), VipTables, server =>
+        {
+            Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/GiveGold", "每日贈送100金判");
+            Assert.Equal("FirstChargeIcon", ModelManager.GetModel<MoreActivityModel>().GetActivityData("FirstCharge").activityIcon);
+            ClickActivity(1);
+            Sent(server, "25-15", "{}");
+            TestGame.WaitFor(City + "MoreActivity/VipWelfare");
+            TestGame.RunUntil(() => TestGame.Find(City + "MoreActivity/MonthCard") == null);
+            Assert.Null(TestGame.Find(City + "MoreActivity/MonthCard"));
+        });
+    }
+
+    [Fact]
+    public void MonthCardBuysTheCardWhoseConditionIsMet()
+    {
+        PlayActivities(new int[] { 18 }, MonthCardWorld + ", \"25-14\": " + Done(), new string[0], server =>
+        {
+            Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/Condition", "儲值達到   [00FF00]60/60[-] 即可購買");
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/Buy"));
+            Sent(server, "25-14", "{\"type\":0}");
+            Alerted("購買成功");
+        });
+    }
+
+    [Fact]
+    public void VipWelfareClaimsTheDailyRewardsOfTheVipLevel()
+    {
+        PlayActivities(new int[] { 19 }, Player("vip_lv", 1) + ", \"25-15\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"cold_time\": 1 }, \"25-16\": " + Done(), VipTables, server =>
+        {
+            Shows(City + "MoreActivity/VipWelfare/VipWelfare/Title/Label", "VIP1每日福利");
+            Assert.Equal(2, Item(City + "MoreActivity/VipWelfare/VipWelfare/ScrollPanel", 1).parent.childCount);
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/VipWelfare/VipWelfare/GetWelfare"));
+            Sent(server, "25-16", "{}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward");
+            Assert.False(TestGame.Find(City + "MoreActivity/VipWelfare/VipWelfare/GetWelfare").GetComponent<UIButton>().isEnabled);
+        });
+    }
+
+    // The recharge activities check their conditions on the client before any request.
+    [Fact]
+    public void RechargeActivitiesRefuseWhatTheirConditionsDoNotAllow()
+    {
+        PlayActivities(new int[] { 18, 19, 3 }, MonthCardWorld + ", \"25-15\": " + Done() + ", \"24-7\": { " + Ok + ", \"get\": 0, \"buy\": 500, \"list\": \"10|100|1,20|200|0\" }",
+            VipTables.Concat(new string[] { "XmlResourceBaseCell", "<data id=\"99902\" name=\"Gold\" head_icon=\"gold\" quality=\"4\" />" }).ToArray(), server =>
+        {
+            Shows(City + "MoreActivity/MonthCard/CenterCanvas/LuxuryMonthCard/Description/Buy/Label", "購買");
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/MonthCard/CenterCanvas/LuxuryMonthCard/Description/Buy"));
+            Alerted("儲值條件未達成");
+            ClickActivity(1);
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/VipWelfare/VipWelfare/GetWelfare"));
+            Alerted("成為VIP玩家可每日領取福利哦！");
+            ClickActivity(2);
+            // The project costs 500 gold; the player has 100.
+            Shows(Item(City + "MoreActivity/GrowthProject/RewardList/ScrollPanel", 0), "GetReward/Label", "領取");
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/GrowthProject/Buy"));
+            TestGame.WaitFor("MoneyAlert(Clone)");
+            Assert.False(Received(server, "25-14") || Received(server, "25-16") || Received(server, "24-8"));
+        });
+    }
+
+    [Fact]
+    public void GrowthProjectClaimsAReachedLevel()
+    {
+        PlayActivities(new int[] { 3 }, "\"24-7\": { " + Ok + ", \"get\": 1, \"buy\": 50, \"list\": \"3|100|1,20|200|0\" }, \"24-8\": " + Done(),
+            new string[] { "XmlResourceBaseCell", "<data id=\"99902\" name=\"Gold\" head_icon=\"gold\" quality=\"4\" />" }, server =>
+        {
+            string list = City + "MoreActivity/GrowthProject/RewardList/ScrollPanel";
+            Shows(Item(list, 1), "Description", "[993300]達到20級即可領取200Gold[-]");
+            Assert.False(TestGame.Find(City + "MoreActivity/GrowthProject/Buy").GetComponent<UIButton>().isEnabled);
+            Click(Item(list, 0), "GetReward");
+            Sent(server, "24-8", "{\"type\":2,\"level\":3}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward");
+        });
+    }
+
+    private const string AccList = Ok + ", \"pgold\": 150, \"time_str\": \"\", \"remainingTime\": 7200, \"listvo\": [ "
+        + "{ \"has\": 1, \"ngold\": 100, \"reward\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }, { \"has\": 0, \"ngold\": 300, \"reward\": [ { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] } ]";
+
+    // An accumulation activity: its tiers against the amount reached, and the reached one claimed.
+    private static void ClaimTier(int id, string tiers, string list, string claim, string args)
+    {
+        PlayActivities(new int[] { id }, "\"" + list + "\": { " + AccList + " }, \"" + claim + "\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            tiers = City + "MoreActivity/" + tiers + "/ScrollView";
+            Shows(Item(tiers, 1), "Label", (id == 5 ? "[00ff00]消費滿" : "[00ff00]儲值滿") + "300金判即可獲得 [ff0000](150/300)");
+            Assert.False(Item(tiers, 1).Find("BtnReward").GetComponent<UIButton>().isEnabled);
+            Click(Item(tiers, 0), "BtnReward");
+            Sent(server, claim, args);
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+        });
+    }
+
+    [Fact]
+    public void AccPayClaimsTheTierReached()
+    {
+        ClaimTier(4, "AccPay", "25-4", "25-5", "{\"gold\":100,\"activity_id\":4}");
+    }
+
+    [Fact]
+    public void AccPayGiftClaimsTheTierReached()
+    {
+        ClaimTier(32, "AccPayGift/AccPayModule(Clone)", "25-17", "25-18", "{\"gold\":100,\"activity_id\":32}");
+    }
+
+    [Fact]
+    public void AccConsumeClaimsTheTierReached()
+    {
+        ClaimTier(5, "AccConsume/AccPayModule(Clone)", "25-6", "25-7", "{\"gold\":100}");
+    }
+
+    [Fact]
+    public void RechargeRelaxClaimsTheDaysGift()
+    {
+        string day = "{ \"day\": 1, \"has\": 1, \"cgold\": 60, \"ngold\": 60, \"reward\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }, { \"day\": 2, \"has\": 0, \"cgold\": 0, \"ngold\": 60, \"reward\": [] }";
+        PlayActivities(new int[] { 6 }, "\"25-9\": { " + Ok + ", \"curDay\": 1, \"time_str\": \"1-7\", \"remainingTime\": 7200, \"listvo\": [ " + day + " ] }, \"25-10\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Sent(server, "25-9", "{\"activity_id\":6}");
+            Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/Label", "每日儲值[ffff00]60[-]金判可領取：[00FFFF]第1天禮包[-]");
+            Item(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ScrollView/ListContent", 1);
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ReceiveBtn"));
+            Sent(server, "25-10", "{\"day\":1,\"activity_id\":6}");
+            Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ReceiveBtn/Label", "已領取");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+        });
+    }
+
+    [Fact]
+    public void FirstChargeShowsItsRewardsAndOpensTheRechargeWithoutPaying()
+    {
+        string descs = string.Concat(Enumerable.Range(0, 15).Select(i => "<data vip_level=\"" + i + "\" vip_desc=\"VIP" + i + "\" />"));
+        PlayActivities(new int[] { 2 }, "", new string[] { "XmlVipLevel", "<data id=\"0\" rewards_desc=\"1,1001,2|1,1002,1\" />", "XmlVipDesc", descs, "XmlItemDirect", Directs }, server =>
+        {
+            Assert.Equal(2, Item(City + "MoreActivity/FirstCharge/Reward/ScrollView/ListContent", 1).parent.childCount);
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/FirstCharge/CenterCanvas/RechargeBtn"));
+            TestGame.WaitFor("RechargePopup(Clone)/Canvas/RechargeCanvas");
+            Sent(server, "25-1", "{}");
+            Assert.Equal(0, GlobalModel.GetUser().haspay);
         });
     }
 
