@@ -532,6 +532,76 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void ChartShowsTheCollectionOfEachTab()
+    {
+        string drops = "<data id=\"1\" name=\"A\" major_type=\"7\" race=\"1\" /><data id=\"2\" name=\"B\" major_type=\"7\" race=\"1\" />"
+            + "<data id=\"3\" name=\"C\" major_type=\"1\" minor_type=\"1\" /><data id=\"4\" name=\"D\" major_type=\"3\" minor_type=\"5\" />";
+        Play("\"34-1\": { " + Ok + ", \"herodata\": [ [1, 1] ], \"itemdata\": [], \"treasuredata\": [ [4, 1] ] }", new string[] { "XmlDropSearch", drops }, server =>
+        {
+            Open(More + "Chart");
+            Sent(server, "34-1", "{}");
+            Assert.True(Tab(City + "Chart/Border/Tab/TabHero").value);
+            Shows(City + "Chart/Canvas/LabelNum", "完成度1/2");
+            Assert.Equal(2, Item(City + "Chart/Canvas/HeroPanel/Grid", 1).parent.childCount);
+            Shows(City + "Chart/Canvas/Minor/ProgressBgEquip/Label", "0/1");
+            Assert.Null(TestGame.Find(City + "Chart/ChartTreasureTip"));
+
+            TestGame.Click(TestGame.WaitFor(City + "Chart/Border/Tab/TabTreasure"));
+            Assert.False(Tab(City + "Chart/Border/Tab/TabHero").value);
+            Shows(City + "Chart/Canvas/LabelNum", "完成度1/1");
+        });
+    }
+
+    private const string Boards = "\"29-1\": { " + Ok + ", \"listVO\": [ "
+        + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
+        + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
+
+    [Fact]
+    public void NewBulletinBoardOpensOnEnteringTheCityAndShowsTheChosenNews()
+    {
+        // The City opens it for a player of level 5 or more.
+        Play(Boards + ", " + Player("level", 5), new string[0], server =>
+        {
+            Sent(server, "29-1", "{}");
+            string popup = City + "NewBulletinBoard/Popup/";
+            Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "New heroes");
+            // The first title is marked chosen once the list has started.
+            TestGame.WaitFor(popup + "TittleCanvas/ScrollView/NewBuletinBoardTittleItemRenderer(Clone)/Select");
+            TestGame.Click(Item(popup + "TittleCanvas/ScrollView", 1).gameObject);
+            Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "Double drops");
+        });
+    }
+
+    [Fact]
+    public void BulletinBoardListsTheNewsInItsScrollView()
+    {
+        Play(Boards, new string[0], server =>
+        {
+            // No screen of the game opens it; it is shown as ModuleManager shows any module.
+            Show("BulletinBoard");
+            Sent(server, "29-1", "{}");
+            Shows(Item(City + "BulletinBoard/Panel/ListContent", 1), "From/Title", "[BD0007]Event");
+            Assert.Equal("[BD0007]Update", Item(City + "BulletinBoard/Panel/ListContent", 0).Find("From/Title").GetComponent<UILabel>().text);
+        });
+    }
+
+    [Fact]
+    public void ReportReplaysTheBattleOfAKeyAndRefusesAnEmptyOne()
+    {
+        Play("", new string[0], server =>
+        {
+            // As SettingController opens it (its button shows in debug builds).
+            Show("Report");
+            TestGame.Click(TestGame.WaitFor(City + "Report/Center/Confirm"));
+            Shows("Alert(Clone)/uiText", "請輸入戰報KEY!");
+            TestGame.Type(TestGame.WaitFor(City + "Report/Center/Input"), "key42");
+            TestGame.Click(TestGame.WaitFor(City + "Report/Center/Confirm"));
+            Sent(server, "20-1", "{\"battle_key\":\"key42\"}");
+        });
+    }
+
     #endregion
 
     #region Activities
