@@ -447,6 +447,34 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void SevenDayShowsTheDaysGiftsClaimsOneAndSwitchesTabs()
+    {
+        string replies = "\"32-9\": { " + Ok + ", \"info\": [ { \"day\": 1, \"red\": [1] } ] }, \"32-8\": " + Done() + ", "
+            + "\"32-7\": { " + Ok + ", \"info\": [ { \"id\": 1, \"num\": 0, \"finish\": 1 }, { \"id\": 2, \"num\": 0, \"finish\": 0 } ], \"remainTime\": 3600, \"days\": 1, \"type\": 1 }";
+        string[] tables = { "XmlLoginGift", "<data day_id=\"1\" up_rewards=\"1,1001,1\" total_recharge=\"0\" /><data day_id=\"2\" up_rewards=\"1,1002,1\" total_recharge=\"0\" />",
+            "XmlSeven", "<data day=\"1\" misstion_name=\"Dungeon,Arena\" />", "XmlItemDirect", Directs };
+        Play(replies, tables, server =>
+        {
+            Open(More + "SevenDay");
+            Assert.True(Tab(City + "SevenDay/Tab/TabAward").value);
+            Sent(server, "32-7", "{\"type\":1,\"day\":1}");
+            // The login gifts come in reverse order: the first day's is last.
+            string list = City + "SevenDay/Canvas/ScrollView";
+            Shows(Item(list, 1), "Label", "[00ff00]今日登入贈送");
+            TestGame.RunUntil(() => Item(list, 1).Find("BtnReward").GetComponent<UIButton>().isEnabled);
+            Assert.False(Item(list, 0).Find("BtnReward").GetComponent<UIButton>().isEnabled);
+            Click(Item(list, 1), "BtnReward");
+            Sent(server, "32-8", "{\"id\":1,\"type\":1,\"day\":1}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            TestGame.Click(TestGame.WaitFor(City + "SevenDay/Tab/TabDay1"));
+            Sent(server, "32-7", "{\"type\":2,\"day\":1}");
+            Assert.False(Tab(City + "SevenDay/Tab/TabAward").value);
+        });
+    }
+
     #endregion
 
     #region Social
