@@ -475,6 +475,47 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void LuxuryDrawDrawsInTheChosenTier()
+    {
+        string tiers = "\"item\": [ { \"type\": 1, \"point\": 10, \"consume\": { \"bid\": 9, \"id\": 99902, \"num\": 20 }, \"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 }, { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] }, "
+            + "{ \"type\": 2, \"point\": 30, \"consume\": { \"bid\": 9, \"id\": 99902, \"num\": 60 }, \"list\": [ { \"bid\": 1, \"id\": 1002, \"num\": 2 } ] } ]";
+        PlayActivities(new int[] { 22 }, "\"24-15\": { " + Ok + ", " + tiers + ", \"scoreCur\": 10, \"scoreMax\": 100, \"levelFirCur\": 1, \"levelFirMax\": 5, \"levelTwoMax\": 5, \"item_reward\": [], \"remainingTime\": 7200 }, \"24-16\": { " + Ok + ", \"item\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }",
+            new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            string canvas = City + "MoreActivity/LuxuryDraw/Canvas/";
+            Assert.True(Tab(canvas + "Tab/TabFir").value);
+            Shows(canvas + "Bg/BtnDraw/Sprite/Icon/Label", "20");
+            Assert.Equal(2, Item(canvas + "Bg/Grid", 1).parent.childCount);
+            TestGame.Click(TestGame.WaitFor(canvas + "Bg/BtnDraw"));
+            Sent(server, "24-16", "{\"ltype\":1,\"activity_id\":22,\"ten\":0}");
+
+            TestGame.Click(TestGame.WaitFor(canvas + "Tab/TabTwo"));
+            Assert.False(Tab(canvas + "Tab/TabFir").value);
+            // The second tier draws ten at a time, from its own button.
+            Shows(canvas + "Bottom/Sprite/Label", "今日次數：5");
+            Assert.Null(TestGame.Find(canvas + "Bg/BtnDraw"));
+        });
+    }
+
+    [Fact]
+    public void ShareBlissClaimsTheRewardOfAReachedShareCount()
+    {
+        PlayActivities(new int[] { 25 }, "\"24-25\": { " + Ok + ", \"listInfo\": [ { \"sid\": 1, \"hget\": 1, \"cur_num\": 5 }, { \"sid\": 2, \"hget\": 0, \"cur_num\": 1 } ] }, "
+            + "\"24-26\": { " + Ok + ", \"rewardinfo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }",
+            new string[] { "XmlShare", "<data id=\"1\" reach_desc=\"Share once\" reach_rewards=\"1,1001,1\" reach_guys=\"5\" /><data id=\"2\" reach_desc=\"Share five\" reach_rewards=\"1,1002,1\" reach_guys=\"10\" />", "XmlItemDirect", Directs }, server =>
+        {
+            string list = City + "MoreActivity/ShareBliss/Reward/ScrollView/ListContent";
+            Shows(Item(list, 1), "Progress", "[FF0000]1/10[-]");
+            Assert.Null(TestGame.Find(list + "/ShareBlissRewardItemRenderer(Clone)[1]/Get"));
+            Shows(Item(list, 0), "Progress", "[00FF00]5/5[-]");
+            Click(Item(list, 0), "Get");
+            Sent(server, "24-26", "{\"sid\":1}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+        });
+    }
+
     #endregion
 
     #region Social
