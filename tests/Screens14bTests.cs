@@ -711,6 +711,45 @@ public class Screens14bTests
     #region Games
 
     [Fact]
+    public void LuckyPlateRollsTheChosenPlateAndShowsItsReward()
+    {
+        string list = "\"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 }, { \"bid\": 1, \"id\": 1002, \"num\": 2 } ]";
+        string plates = string.Join(", ", new int[] { 0, 0, 2 }.Select((n, i) => "{ \"type\": " + (i + 1) + ", \"pmoney\": " + (i * 250) + ", \"pnum\": " + n + ", " + list + " }"));
+        PlayActivities(new int[] { 24 }, "\"24-13\": { " + Ok + ", \"remainingTime\": 7200, \"listInfo\": [ " + plates + " ] }, \"24-14\": { " + Ok + ", \"rewardinfo\": { \"bid\": 1, \"id\": 1002, \"num\": 2 }, \"inkey\": 1 }",
+            new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            string plate = City + "MoreActivity/LuckyPlate/LuckPlate/";
+            Shows(plate + "RollPlate/Times", "次數:2");
+            Transform goods = Item(plate + "Background", 1).parent;
+            Assert.Equal(2, Enumerable.Range(0, goods.childCount).Count(i => goods.GetChild(i).gameObject.activeSelf));
+            TestGame.Click(TestGame.WaitFor(plate + "RollPlate"));
+            Sent(server, "24-14", "{\"ltype\":3,\"activity_id\":24}");
+            // The pointer turns for five seconds before the reward shows.
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            // A plate with no rolls left is greyed.
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/LuckyPlate/Level/GreenQuality"));
+            TestGame.RunUntil(() => TestGame.Find(plate + "RollPlate").GetComponent<UISprite>().spriteName == "Gray_Plate");
+            Assert.Equal("Gray_Plate", TestGame.Find(plate + "RollPlate").GetComponent<UISprite>().spriteName);
+        });
+    }
+
+    [Fact]
+    public void EatFruitServesTheMealAndShowsWhatItGave()
+    {
+        PlayActivities(new int[] { 1 }, "\"24-1\": { " + Ok + ", \"status\": 1 }, \"24-2\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"orders\": 60 }", new string[0], server =>
+        {
+            string canvas = City + "MoreActivity/EatFruit/MoveCanvas/";
+            Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]壽司已經\n準備好了，\n快嚐嚐吧！[-]");
+            TestGame.Click(TestGame.WaitFor(canvas + "EatBtn"));
+            Sent(server, "24-2", "{}");
+            Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]記得按時\n再來哦！[-]");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            Assert.Null(TestGame.Find(canvas + "EatBtn"));
+        });
+    }
+
+    [Fact]
     public void GhostCatchesTwiceCountingTheCatchesDownThenRefusesARefresh()
     {
         string choose = "\"choose\": [ " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "{ \"pos\": " + i + ", \"targetid\": " + (100 + i) + ", \"status\": 0 }")) + " ], ";
