@@ -711,6 +711,27 @@ public class Screens14bTests
     #region Games
 
     [Fact]
+    public void WishingWishesShowsTheGoldWonAndStopsAtTheLastChance()
+    {
+        PlayActivities(new int[] { 9 }, "\"24-22\": { " + Ok + ", \"remainingTime\": 3600, \"curNum\": 1, \"maxNum\": 2, \"goldConsume\": 50, \"goldRestore\": 200, \"notice\": [ \"Ann won 100\", \"Bob won 80\" ] }, "
+            + "\"24-23\": { \"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"You won 120\", \"gold\": 120 }, \"curNum\": 2, \"maxNum\": 2 }", new string[0], server =>
+        {
+            string wishing = City + "MoreActivity/Wishing/";
+            Shows(wishing + "Machine/AwardDesc", "本輪最高可獲得200金判");
+            TestGame.Click(TestGame.WaitFor(wishing + "ActivityDesc/ButtonWish"));
+            Sent(server, "24-23", "{\"activity_id\":9}");
+            // The gold columns roll, then the reward shows and the broadcast tells it.
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            UILabel broadcast = TestGame.WaitFor(wishing + "Broadcast").GetComponent<UILabel>();
+            TestGame.RunUntil(() => broadcast.text.Contains("You won 120"));
+            Assert.Contains("You won 120", broadcast.text);
+            TestGame.Click(TestGame.WaitFor("RewardPopup(Clone)/Popup/Confirm"));
+            TestGame.RunUntil(() => !TestGame.Find(wishing + "ActivityDesc/ButtonWish").GetComponent<UIButton>().isEnabled);
+            Assert.False(TestGame.Find(wishing + "ActivityDesc/ButtonWish").GetComponent<UIButton>().isEnabled);
+        });
+    }
+
+    [Fact]
     public void LuckyPlateRollsTheChosenPlateAndShowsItsReward()
     {
         string list = "\"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 }, { \"bid\": 1, \"id\": 1002, \"num\": 2 } ]";
