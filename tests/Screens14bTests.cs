@@ -711,6 +711,33 @@ public class Screens14bTests
     #region Games
 
     [Fact]
+    public void DragonSmeltsTheIdleHeroesAndRefusesWhenNothingQualifies()
+    {
+        string heroes = "\"2-1\": { " + Ok + ", \"max\": 50, \"herolist\": [ { \"htid\": 11, \"hero_id\": 2, \"hero_level\": 5, \"is_on\": 8 }, { \"htid\": 12, \"hero_id\": 3, \"hero_level\": 4, \"is_on\": 8 } ] }";
+        string xml = "<data id=\"1\" name=\"H\" head_icon=\"head_1\" quality=\"3\" /><data id=\"2\" name=\"Guan\" head_icon=\"head_2\" quality=\"3\" qualifications=\"10\" decompose_able=\"1\" />"
+            + "<data id=\"3\" name=\"Zhang\" head_icon=\"head_3\" quality=\"3\" qualifications=\"11\" decompose_able=\"1\" />";
+        Play(heroes + ", \"26-3\": { " + Ok + ", \"reward_info\": [ { \"bid\": 1, \"id\": 1001, \"num\": 3 } ] }", new string[] { "XmlHero", xml, "XmlItemDirect", Directs }, server =>
+        {
+            Open("AnchorBottom/SubNavigations/Dragon");
+            string smelt = City + "Dragon/DragonSmelt/";
+            Assert.True(Tab(City + "Dragon/Border/Tab/TabSmelt").value);
+            TestGame.Click(TestGame.WaitFor(smelt + "Bottom/BtnEquip"));
+            Alerted("目前沒有符合熔鍊條件的裝備");
+
+            TestGame.Click(TestGame.WaitFor(smelt + "Bottom/BtnHero"));
+            // The two idle heroes fill the first slots.
+            TestGame.WaitFor(smelt + "Materials/Item2/GoodsItemRenderer(Clone)");
+            Assert.NotNull(TestGame.Find(smelt + "Materials/Item3/Default/Add"));
+            TestGame.Click(TestGame.WaitFor(smelt + "Materials/BtnSmelt"));
+            Sent(server, "26-3", "{\"type\":1,\"smelt_list\":\"11,12,\"}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            TestGame.Click(TestGame.WaitFor(City + "Dragon/Border/Tab/TabRecast"));
+            Assert.False(Tab(City + "Dragon/Border/Tab/TabSmelt").value);
+        });
+    }
+
+    [Fact]
     public void WishingWishesShowsTheGoldWonAndStopsAtTheLastChance()
     {
         PlayActivities(new int[] { 9 }, "\"24-22\": { " + Ok + ", \"remainingTime\": 3600, \"curNum\": 1, \"maxNum\": 2, \"goldConsume\": 50, \"goldRestore\": 200, \"notice\": [ \"Ann won 100\", \"Bob won 80\" ] }, "
