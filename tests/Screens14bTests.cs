@@ -516,6 +516,26 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void LevelGiftClaimsTheGiftOfAReachedLevel()
+    {
+        // Flag 2: claimable, 3: level not reached.
+        string gifts = "{ \"flag\": 2, \"level\": 3, \"award\": [ { \"bid\": 1, \"id\": 1001, \"num\": 2 } ] }, { \"flag\": 3, \"level\": 10, \"award\": [ { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] }";
+        Play("\"24-9\": { " + Ok + ", \"levelAwardList\": [ " + gifts + " ] }, \"24-10\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Open(More + "LevelGift");
+            string list = City + "LevelGift/Popup/ScrollView";
+            Shows(Item(list, 1), "Tittle/TittleLabel", "達到10級可領取");
+            Assert.False(Item(list, 1).Find("BtnReward").GetComponent<UIButton>().isEnabled);
+            TestGame.RunUntil(() => Item(list, 0).Find("BtnReward").GetComponent<UIButton>().isEnabled);
+            Click(Item(list, 0), "BtnReward");
+            Sent(server, "24-10", "{\"level\":3}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            Shows(Item(list, 0), "BtnReward", "已領取");
+        });
+    }
+
     #endregion
 
     #region Social
