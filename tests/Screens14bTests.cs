@@ -61,7 +61,7 @@ public class Screens14bTests
         ModuleManager.Show(module);
     }
 
-    // The sample world's player (its 1-2 reply) with one field changed.
+    // The sample world's player (its 1-2 reply) with one field changed ("ext_icon[9]" an element).
     private static string Player(string field, int value)
     {
         DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
@@ -70,7 +70,15 @@ public class Screens14bTests
             dir = dir.Parent;
         }
         JsonNode reply = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
-        reply["playerVO"][field] = value;
+        int bracket = field.IndexOf('[');
+        if (bracket < 0)
+        {
+            reply["playerVO"][field] = value;
+        }
+        else
+        {
+            reply["playerVO"][field.Substring(0, bracket)][int.Parse(field.Substring(bracket + 1).TrimEnd(']'))] = value;
+        }
         return "\"1-2\": " + reply.ToJsonString();
     }
 
@@ -533,6 +541,28 @@ public class Screens14bTests
             Sent(server, "24-10", "{\"level\":3}");
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
             Shows(Item(list, 0), "BtnReward", "已領取");
+        });
+    }
+
+
+    [Fact]
+    public void RewardCenterClaimsOneRewardThenAllTheRest()
+    {
+        string awards = "{ \"tid\": 7, \"title\": \"Arena\", \"content\": \"Rank 3\", \"mtime\": 0, \"rewarddata\": [ { \"bid\": 1, \"id\": 1001, \"num\": 2 } ] }, "
+            + "{ \"tid\": 8, \"title\": \"Boss\", \"content\": \"Last hit\", \"mtime\": 0, \"rewarddata\": [ { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] }";
+        // The City shows the reward centre's button while the player has rewards.
+        Play(Player("ext_icon[9]", 2) + ", \"10-1\": { " + Ok + ", \"awardList\": [ " + awards + " ] }, \"10-2\": " + Done() + ", \"10-3\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Open(More + "RewardCenter");
+            string list = City + "RewardCenter/Center/ScrollView/ListContent";
+            Shows(Item(list, 1), "Title/Label", "Boss");
+            Click(Item(list, 0), "Button");
+            Sent(server, "10-2", "{\"tid\":7}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            TestGame.Click(TestGame.WaitFor(City + "RewardCenter/Center/GetAll"));
+            Sent(server, "10-3", "{}");
+            Shows("Alert(Clone)/uiText", "領取成功\n獎勵已經發放到背包中");
         });
     }
 
