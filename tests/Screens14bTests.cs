@@ -566,6 +566,28 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void OnlineRewardClaimsTheReadyRewardAndWaitsForTheNext()
+    {
+        Func<int, int, int, string> award = (action, id, cd) => "{ " + Ok + ", \"awardList\": { \"action\": " + action + ", \"id\": " + id + ", \"reward_cd\": " + cd
+            + ", \"online_award\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 }, { \"bid\": 1, \"id\": 1002, \"num\": 2 } ] } }";
+        // The City asks once as it starts, the screen once as it opens and again after the claim.
+        Play("\"23-1\": [ " + award(1, 1, 0) + ", " + award(1, 1, 0) + ", " + award(0, 2, 600) + " ], \"23-2\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Open("AnchorTop/SubNavigations/OnlineReward");
+            string canvas = City + "OnlineReward/Canvas/";
+            Assert.Equal(2, Item(canvas + "RewardPanel/RewardList", 1).parent.childCount);
+            TestGame.RunUntil(() => TestGame.Find(canvas + "BtnReward").GetComponent<UIButton>().isEnabled);
+            TestGame.Click(TestGame.WaitFor(canvas + "BtnReward"));
+            Sent(server, "23-2", "{\"id\":1}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            // The next reward is not ready yet.
+            TestGame.RunUntil(() => !TestGame.Find(canvas + "BtnReward").GetComponent<UIButton>().isEnabled);
+            Assert.False(TestGame.Find(canvas + "BtnReward").GetComponent<UIButton>().isEnabled);
+        });
+    }
+
     #endregion
 
     #region Social
