@@ -588,6 +588,31 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void ServiceGiftClaimsTheLoginDaysGiftAndShowsTheLuxuryGifts()
+    {
+        Func<int, int, string, string> day = (n, flag, type) => "{ \"day\": " + n + ", \"flag\": " + flag + ", \"type\": " + type + ", \"award\": [ { \"bid\": 1, \"id\": 1001, \"num\": " + n + " } ] }";
+        Play("\"24-5\": { " + Ok + ", \"dayAwardList\": [ " + day(1, 2, "1") + ", " + day(2, 3, "1") + " ] }, \"24-6\": " + Done() + ", \"24-27\": { " + Ok + ", \"dayAwardList\": [ " + day(1, 3, "2") + " ] }",
+            new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Open(More + "ServiceGift");
+            string popup = City + "ServiceGift/LevelGiftModule(Clone)/Popup/";
+            // Each row holds the level gift's row it builds as it starts.
+            string row = popup + "ScrollView/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
+            Shows(string.Format(row, 1), "未達成");
+            Shows(string.Format(row, 0), "領取");
+            TestGame.Click(TestGame.WaitFor(string.Format(row, 0)));
+            Sent(server, "24-6", "{\"day\":1}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            // The chosen gift list's button is the one turned off.
+            TestGame.Click(TestGame.WaitFor(popup + "BtnSpecial"));
+            TestGame.RunUntil(() => TestGame.Find(popup + "BtnNormal").GetComponent<UIButton>().isEnabled);
+            Assert.False(TestGame.Find(popup + "BtnSpecial").GetComponent<UIButton>().isEnabled);
+        });
+    }
+
     #endregion
 
     #region Social
