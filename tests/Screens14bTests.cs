@@ -613,6 +613,23 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void CommonActivityShowsItsGoalsAndTheProgressOfEach()
+    {
+        string goals = "{ \"chtype\": 1, \"neednum\": 3, \"cpro\": 3, \"rget\": 1, \"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }, "
+            + "{ \"chtype\": 1, \"neednum\": 10, \"cpro\": 4, \"rget\": 0, \"list\": [ { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] }";
+        PlayActivities(new int[] { 26 }, "\"24-29\": { " + Ok + ", \"aname\": \"Feast\", \"desc\": \"Win battles\", \"remainingTime\": 7200, \"list\": [ " + goals + " ] }",
+            new string[] { "XmlFuliNew", "<data id=\"1\" mission_title=\"W\" mission_target=\"Win ,battles\" />", "XmlItemDirect", Directs }, server =>
+        {
+            Sent(server, "24-29", "{\"activity_id\":26}");
+            Shows(City + "MoreActivity/CommonActivity/Tittle", "Feast");
+            string list = City + "MoreActivity/CommonActivity/ScrollView";
+            Shows(list + "/CommonActivityItemRenderer(Clone)[1]/Label", "[00ff00]Win 10battles[ff0000](4/10)");
+            Shows(list + "/CommonActivityItemRenderer(Clone)[0]/Label", "[00ff00]Win 3battles(3/3)");
+        });
+    }
+
     #endregion
 
     #region Social
