@@ -630,6 +630,21 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void BoxPresentsShowsTheBoxesLeftToTheNextGift()
+    {
+        PlayActivities(new int[] { 16 }, "\"24-20\": { " + Ok + ", \"aname\": \"Boxes\", \"time_str\": \"1-7\", \"desc\": \"Open boxes\", \"count\": 3, \"next_count\": 5, "
+            + "\"can_get_reward\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 }, { \"bid\": 1, \"id\": 1002, \"num\": 1 } ] }", new string[] { "XmlItemDirect", Directs }, server =>
+        {
+            Sent(server, "24-20", "{}");
+            string box = City + "MoreActivity/BoxPresents/";
+            Shows(box + "ActivityProgress/ProgressLabel", "[FF0000]3[-][00FF00]/5[-]");
+            Shows(box + "ActivityReward/Reward/RewardConditions", "[000000]再開啟[-][00ff00]2[-][000000]個寶箱後即可獲得[-]");
+            Assert.Equal(2, Item(box + "ActivityReward/Reward/ScrollPanel", 1).parent.childCount);
+        });
+    }
+
     #endregion
 
     #region Social
