@@ -645,6 +645,21 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void WelfareActivityShowsTheChosenWelfare()
+    {
+        Func<string, string> welfare = name => "{ " + Ok + ", \"aname\": \"" + name + "\", \"desc\": \"All day\", \"remainingTime\": 7200 }";
+        PlayActivities(new int[] { 10, 11 }, "\"24-17\": [ " + welfare("Double EXP") + ", " + welfare("Half price") + " ]", new string[0], server =>
+        {
+            Sent(server, "24-17", "{\"active_id\":10}");
+            Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Double EXP");
+            ClickActivity(1);
+            Sent(server, "24-17", "{\"active_id\":11}");
+            Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Half price");
+        });
+    }
+
     #endregion
 
     #region Social
