@@ -660,6 +660,21 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void ActiveNumSendsTheGiftCodeAndShowsTheServersAnswer()
+    {
+        Play("\"25-11\": { \"status\": 0, \"result\": 0, \"msg\": \"Code already used\" }", new string[0], server =>
+        {
+            // As SettingController's exchange button opens it.
+            Show("ActiveNum");
+            TestGame.Type(TestGame.WaitFor(City + "ActiveNum/Popup/Input"), "GIFT2016");
+            TestGame.Click(TestGame.WaitFor(City + "ActiveNum/Popup/Btn"));
+            Sent(server, "25-11", "{\"activeNum\":\"GIFT2016\"}");
+            Alerted("Code already used");
+        });
+    }
+
     #endregion
 
     #region Social
