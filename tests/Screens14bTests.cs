@@ -675,6 +675,27 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void BecomeStrongClaimsADoneDailyTask()
+    {
+        string tasks = "\"list_task\": [ { \"id\": 1, \"num\": 2, \"finish\": 1 }, { \"id\": 2, \"num\": 0, \"finish\": 0 } ]";
+        Play("\"32-1\": { " + Ok + ", " + tasks + ", \"list_score\": [], \"score\": 10 }, \"32-5\": { " + Ok + ", \"list_task\": [] }, \"32-2\": " + Done(),
+            new string[] { "XmlEveryday", "<data id=\"1\" mission_info=\"Win twice\" mission_limit=\"2\" main_reward=\"10\" /><data id=\"2\" mission_info=\"Buy once\" mission_limit=\"1\" main_reward=\"5\" />" }, server =>
+        {
+            Open(More + "BecomeStrong");
+            Assert.True(Tab(City + "BecomeStrong/Canvas/Top/TabEveryday").value);
+            Sent(server, "32-1", "{}");
+            string list = City + "BecomeStrong/Canvas/ScrollView/ListContent/DailyTasksItemRenderer(Clone)[{0}]/Center/";
+            Shows(string.Format(list, 0) + "CompleteLabel", "[663300]進度:[-][000000]2/2[-]");
+            TestGame.Click(TestGame.WaitFor(string.Format(list, 0) + "ReceiveBtn"));
+            Sent(server, "32-2", "{\"task_id\":1}");
+
+            TestGame.Click(TestGame.WaitFor(City + "BecomeStrong/Canvas/Top/TabAchievement"));
+            Assert.False(Tab(City + "BecomeStrong/Canvas/Top/TabEveryday").value);
+        });
+    }
+
     #endregion
 
     #region Social
