@@ -696,6 +696,26 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void FestivalActivityAsksForEachTabsListAndItsTabsExcludeEachOther()
+    {
+        Play("\"24-34\": { " + Ok + ", \"info\": [ { \"day\": 1, \"red\": [1] } ] }, "
+            + "\"24-32\": { " + Ok + ", \"info\": [], \"remainTime\": 3600, \"days\": 1, \"type\": 1, \"templeId\": \"\", \"rewardId\": 12093 }",
+            new string[] { "XmlSevenA", "<data day=\"1\" misstion_name=\"Dungeon,Arena\" />", "XmlItemDirect", Directs }, server =>
+        {
+            Open(More + "FestivalActivity");
+            Sent(server, "24-32", "{\"type\":1,\"day\":1}");
+            string tab = City + "FestivalActivity/Tab/";
+            Shows(tab + "TabDay1/LabelNormal", "Dungeon");
+            TestGame.Click(TestGame.WaitFor(tab + "TabDay1"));
+            Sent(server, "24-32", "{\"type\":3,\"day\":1}");
+            TestGame.Click(TestGame.WaitFor(tab + "TabHalf"));
+            Assert.False(Tab(tab + "TabDay1").value);
+            Assert.True(Tab(tab + "TabHalf").value);
+        });
+    }
+
     #endregion
 
     #region Social
