@@ -716,6 +716,30 @@ public class Screens14bTests
         });
     }
 
+
+    [Fact]
+    public void BoxActivityOpensTheFreeBoxAndOffersTheOthersForSale()
+    {
+        Func<int, int, string> box = (ctid, ctime) => "{ \"ctid\": " + ctid + ", \"ctime\": " + ctime + ", \"keynum\": 0, \"boxnum\": 0 }";
+        string items = string.Concat(new int[] { 70001, 70002, 70003, 71001, 71002, 71003 }.Select(i => "<data id=\"" + i + "\" name=\"B" + i + "\" head_icon=\"i" + i + "\" quality=\"3\" />"));
+        string shop = string.Concat(new int[] { 70001, 70002, 70003, 71001, 71002, 71003 }.Select((g, i) => "<data id=\"" + (i + 1) + "\" gold_cost=\"100\" goods_show=\"6," + g + "\" need_cost_change=\"0,0,0\" />"));
+        PlayActivities(new int[] { 31 }, "\"22-8\": { " + Ok + ", \"dis\": \"\", \"time_str\": \"\", \"list\": [ " + box(1, 5) + ", " + box(2, 5) + ", " + box(3, 0) + " ] }, "
+            + "\"3-13\": { " + Ok + ", \"list\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }",
+            new string[] { "XmlItemDirect", Directs + items, "XmlItemShop", shop, "XmlShowBaoxiang", "<data id=\"1\" show=\"1,1001,1|1,1002,1\" />" }, server =>
+        {
+            string canvas = City + "MoreActivity/BoxActivity/Canvas/BoxActivityItemRenderer(Clone)[{0}]";
+            UISprite free = TestGame.WaitFor(string.Format(canvas, 2) + "/Item").GetComponent<UISprite>();
+            TestGame.RunUntil(() => free.spriteName == "i70001");
+            Assert.Null(TestGame.Find(City + "MoreActivity/BoxActivity/RewardPopup"));
+            TestGame.Click(TestGame.WaitFor(string.Format(canvas, 2)));
+            Sent(server, "3-13", "{\"type\":1,\"is_free\":3}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+
+            TestGame.Click(TestGame.WaitFor(string.Format(canvas, 0)));
+            TestGame.WaitFor(City + "MoreActivity/BoxActivity/BoxActivityBuyCanvas");
+        });
+    }
+
     #endregion
 
     #region Social
