@@ -935,6 +935,32 @@ public class Screens14bTests
     #region Games
 
     [Fact]
+    public void SnatchTreasureShowsTheFragmentsHeldAndAsksWhoHoldsAMissingOne()
+    {
+        Func<int, string, string> frags = (id, nums) => "{ \"treaid\": " + id + ", \"tpye\": 1, \"frag\": [ "
+            + string.Join(", ", nums.Select((n, i) => "{ \"etid\": " + (i + 1) + ", \"item_id\": " + (id * 10 + i + 1) + ", \"num\": " + n + " }")) + " ] }";
+        string fragments = string.Concat(new int[] { 5011, 5012, 5013, 5021, 5022, 5023 }.Select(i => "<data id=\"" + i + "\" name=\"F" + i + "\" head_icon=\"f" + i + "\" quality=\"4\" />"));
+        Play("\"16-1\": { " + Ok + ", \"times\": 0, \"num\": 5, \"fragment\": [ " + frags(501, "101") + ", " + frags(502, "112") + " ] }, \"16-2\": { " + Ok + ", \"userlist\": [] }",
+            new string[] { "XmlOpenConditions", "<data id=\"SnatchTreasure\" name=\"S\" open_point=\"1\" point_out=\"\" />",
+                "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" minor_type=\"6\" /><data id=\"502\" name=\"Dilu\" head_icon=\"t502\" quality=\"3\" minor_type=\"6\" />",
+                "XmlItemTreasureFragment", fragments }, server =>
+        {
+            Open(Bottom + "Activity", "SnatchTreasure");
+            Sent(server, "16-1", "{\"typeid\":1,\"treasureid\":0}");
+            Assert.True(Tab(City + "SnatchTreasure/Treasure/Top/TabHorse").value);
+            string hare = City + "SnatchTreasure/Treasure/TreasureBody/Body1/";
+            Shows(hare + "treasureName", "[ff00ff]Red Hare[-]");
+            Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
+            // A fragment held shows its count; a missing one asks who holds it.
+            TestGame.Click(TestGame.WaitFor(hare + "frag0"));
+            Shows(City + "SnatchTreasure/Treasure/PartInfo/InfoArea/NowPartNumber", "當擁有數量: 1");
+            TestGame.Click(TestGame.WaitFor(hare + "frag1"));
+            Sent(server, "16-2", "{\"fragmentid\":5012}");
+            Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
+        });
+    }
+
+    [Fact]
     public void DragonSmeltsTheIdleHeroesAndRefusesWhenNothingQualifies()
     {
         string heroes = "\"2-1\": { " + Ok + ", \"max\": 50, \"herolist\": [ { \"htid\": 11, \"hero_id\": 2, \"hero_level\": 5, \"is_on\": 8 }, { \"htid\": 12, \"hero_id\": 3, \"hero_level\": 4, \"is_on\": 8 } ] }";
