@@ -43,6 +43,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(source.name, true);
 			go.mActiveSelf = source.mActiveSelf;
 			go.mPlaceholder = source.mPlaceholder;
+			go.mAbsent = source.mAbsent;
 			go.layer = source.layer;
 			go.tag = source.tag;
 			map[source] = go;

@@ -104,6 +104,15 @@ namespace UnityEngine
 		// One token: a node path, then parts that each start with a sign (see the table's header).
 		static void Apply(GameObject root, string token, string prefab, bool members)
 		{
+			if (token.EndsWith("?"))
+			{
+				// A node the prefab doesn't hold: its parent makes none of that name on lookup.
+				string absent = token.TrimEnd('?');
+				int slash = absent.LastIndexOf('/');
+				GameObject parent = slash < 0 ? root : Node(root.mTransform, absent.Substring(0, slash)).mGameObject;
+				if (!members) parent.mAbsent.Add(absent.Substring(slash + 1));
+				return;
+			}
 			int start = token.IndexOfAny(Signs.ToCharArray());
 			GameObject node = Node(root.mTransform, start < 0 ? token : token.Substring(0, start)).mGameObject;
 			while (start >= 0)
