@@ -11,12 +11,14 @@ public class Screens13bTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
+    private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
+
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
     {
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
-        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" stat_max=\"\" />",
+        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
@@ -57,8 +59,7 @@ public class Screens13bTests
     public void StoneInsertsAStoneInItsSlot()
     {
         Dev();
-        Server server = TestGame.Start(
-            "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }, "
+        Server server = TestGame.Start(Stones + ", "
             + "\"31-7\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"suit\": 11, \"is_can\": 1, \"wash_add\": [] } ] }",
             Tables);
         try
@@ -180,6 +181,48 @@ public class Screens13bTests
         }
     }
 
+    [Fact]
+    public void StonePackageFiltersByTypeAndTheSellerSells()
+    {
+        Dev();
+        Server server = TestGame.Start(Stones, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabPackage"));
+            GameObject list = TestGame.WaitFor("City/anchorModule/Stone/Package/ScrollView/Layout");
+            Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name" && l.transform.parent.parent == list.transform).Select(l => l.text).OrderBy(n => n).ToArray();
+            TestGame.RunUntil(() => names().Length == 2);
+            Assert.Equal(new string[] { "F1", "F2" }, names());
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Package/Menu/Filter2"));
+            ClickHooked("City/anchorModule/Stone/Package/StoneTypePopup(Clone)/Grid/Button2");
+            TestGame.RunUntil(() => names().Length == 1);
+            Assert.Equal(new string[] { "F2" }, names());
+
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/BtnSeller"));
+            const string seller = "City/anchorModule/Stone/Seller/";
+            TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
+            AssertAlert("還沒有選擇需要出售的符石");
+            TestGame.Click(TestGame.WaitFor(seller + "ScrollView/Layout/StoneSellRender(Clone)/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":14") && r.Contains(":1|"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    // Clicks a button once the script that made it has hooked it.
+    private static void ClickHooked(string path)
+    {
+        UIButton button = TestGame.WaitFor(path).GetComponent<UIButton>();
+        TestGame.RunUntil(() => button.onClick.Count > 0);
+        TestGame.Click(button.gameObject);
+    }
+
     private static void AssertAlert(string text)
     {
         Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
@@ -204,6 +247,7 @@ public class Screens13bTests
 
     private static void Dev()
     {
+        if (Environment.GetEnvironmentVariable("S13B_DEV") == null) return;
         System.IO.StreamWriter w = new System.IO.StreamWriter("/tmp/s13b/err.log", true);
         w.AutoFlush = true;
         Console.SetError(w);
