@@ -13,6 +13,10 @@ public class Screens13bTests
 
     private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
 
+    private const string Treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1, "
+        + "\"listStone\": [ { \"etid\": 31, \"item_id\": 701, \"num\": 1, \"position\": 1 }, { \"etid\": 32, \"item_id\": 702, \"num\": 1, \"position\": 2 } ] }, "
+        + "{ \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 1, \"listStone\": [] } ], \"max\": 100 }";
+
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
     {
@@ -23,6 +27,8 @@ public class Screens13bTests
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
+        "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
+        "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
     };
 
@@ -87,9 +93,7 @@ public class Screens13bTests
     public void TreasureStrengthenTakesAMaterialByItsSlot()
     {
         Dev();
-        Server server = TestGame.Start(
-            "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1 }, { \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 1 } ], \"max\": 100 }",
-            Tables);
+        Server server = TestGame.Start(Treasures, Tables);
         try
         {
             TestGame.EnterCity();
@@ -221,6 +225,29 @@ public class Screens13bTests
         UIButton button = TestGame.WaitFor(path).GetComponent<UIButton>();
         TestGame.RunUntil(() => button.onClick.Count > 0);
         TestGame.Click(button.gameObject);
+    }
+
+    [Fact]
+    public void TreasureUnionPopupShowsItsGemsAndTheGemModuleWaitsForLevel40()
+    {
+        Dev();
+        Server server = TestGame.Start(Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/Item/Icon"));
+            const string popup = "TreasureUnionPopup(Clone)/Content/";
+            AssertShows(popup + "StoneInfo/Attribute/Label1", ColorConfig.YellowString + "HP +50");
+            AssertShows(popup + "StoneInfo/Attribute/Label2", ColorConfig.YellowString + "ATK +30%");
+            ClickHooked(popup + "UnionInfo/TreasureStone");
+            AssertAlert("寶石等級40開放");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
 
     private static void AssertAlert(string text)
