@@ -15,7 +15,7 @@ public class Screens13bTests
 
     private const string Treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1, "
         + "\"listStone\": [ { \"etid\": 31, \"item_id\": 701, \"num\": 1, \"position\": 1 }, { \"etid\": 32, \"item_id\": 702, \"num\": 1, \"position\": 2 } ] }, "
-        + "{ \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 1, \"listStone\": [] } ], \"max\": 100 }";
+        + "{ \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }";
 
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
@@ -23,7 +23,7 @@ public class Screens13bTests
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" />",
-        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
+        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
@@ -225,6 +225,36 @@ public class Screens13bTests
         UIButton button = TestGame.WaitFor(path).GetComponent<UIButton>();
         TestGame.RunUntil(() => button.onClick.Count > 0);
         TestGame.Click(button.gameObject);
+    }
+
+    [Fact]
+    public void TreasureRefineTakesItsMaterialAndSilver()
+    {
+        Dev();
+        Server server = TestGame.Start(Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            const string rows = "City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)";
+            // The second treasure's refine needs two of the first, which the player lacks.
+            TestGame.Click(TestGame.WaitFor(rows + "[1]/ButtonRefine"));
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Refine");
+            AssertAlert("材料不足");
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Back");
+            TestGame.RunUntil(() => TestGame.Find("TreasureRefinePopup(Clone)") == null);
+
+            TestGame.Click(TestGame.WaitFor(rows + "[0]/ButtonRefine"));
+            AssertShows("TreasureRefinePopup(Clone)/Content/Material/Item/number", "1/1");
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Refine");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-16 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-16 ") && r.Contains("\"etid\":11"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
 
     [Fact]
