@@ -22,7 +22,7 @@ public class Screens13bTests
     {
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
-        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" />",
+        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
@@ -178,6 +178,33 @@ public class Screens13bTests
                 .First(h => ((FormationItemValue)h.Data).isTactics).gameObject;
             TestGame.Click(tactics);
             AssertAlert("需要42級開放");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void StoneIdentifyTakesAStoneOfTheChosenQuality()
+    {
+        Dev();
+        Server server = TestGame.Start(Stones, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabIdentify"));
+            const string top = "City/anchorModule/Stone/Identify/Top/";
+            ClickHooked(top + "Identify");
+            AssertAlert("請先放入一塊符石!");
+            // The world's stones are of quality 2, which the quality popup's second button picks.
+            ClickHooked(top + "Quality");
+            ClickHooked("City/anchorModule/Stone/Identify/StoneQuality2Popup(Clone)/Grid/Button2");
+            ClickHooked(top + "AutoPut");
+            ClickHooked(top + "Identify");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("31-8 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("31-8 ") && r.Contains("\"etid\":"));
         }
         finally
         {
