@@ -11,6 +11,8 @@ public class Screens13bTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
+    private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }";
+
     private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
 
     private const string Treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1, "
@@ -29,7 +31,9 @@ public class Screens13bTests
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
         "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
         "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
-        "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
+        "XmlItemEvolve", "<data id=\"1\" evolve_spend=\"0_9,99901,100|0_9,99901,200\" evolve_exp=\"10,20,30\" add_attribute=\"0_1,10|0_1,20\" change_id=\"\" deal_dec=\"\" />",
+        "XmlItemEvolveRandom", "<data id=\"1\" info=\"R\" info_color=\"2\" evolve_exp=\"\" />",
+        "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" strengthenfee_id=\"1\" forge_able=\"1\" evolve_id=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" strengthenfee_id=\"1\" />",
     };
 
     [Fact]
@@ -178,6 +182,33 @@ public class Screens13bTests
                 .First(h => ((FormationItemValue)h.Data).isTactics).gameObject;
             TestGame.Click(tactics);
             AssertAlert("需要42級開放");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void ForgeEquipForgesTheChosenGear()
+    {
+        Dev();
+        Server server = TestGame.Start(Gear + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
+            ClickHooked("City/anchorModule/Dragon/Border/BtnForge");
+            const string forge = "City/anchorModule/ForgeEquip/";
+            ClickHooked(forge + "Bottom/Forge");
+            AssertAlert("請先選定一件裝備");
+            ClickHooked(forge + "Top/OldEquip/Add");
+            ClickHooked(forge + "ForgeEquipListPopup/ScrollPanel/ForgeEquipListItemRenderer(Clone)/Setup");
+            AssertShows(forge + "Bottom/Exp", "鍛造值 3/10");
+            ClickHooked(forge + "Bottom/Forge");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-34 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-33 ") && r.Contains("\"etid\":1"));
+            Assert.Contains(server.Received, r => r.StartsWith("3-34 ") && r.Contains("\"etid\":1"));
         }
         finally
         {
@@ -348,7 +379,7 @@ public class Screens13bTests
     public void EquipListsTheWorldsGearAtOpen()
     {
         Server server = TestGame.Start(
-            "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }",
+            Gear,
             Tables);
         try
         {
