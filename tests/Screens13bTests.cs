@@ -27,12 +27,15 @@ public class Screens13bTests
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
-        "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
+        "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />"
+            + "<data id=\"12118\" name=\"Luck\" head_icon=\"d3\" quality=\"3\" minor_type=\"4\" /><data id=\"12119\" name=\"Progress\" head_icon=\"d4\" quality=\"3\" minor_type=\"4\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
         "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
         "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
         "XmlItemEvolve", "<data id=\"1\" evolve_spend=\"0_9,99901,100|0_9,99901,200\" evolve_exp=\"10,20,30\" add_attribute=\"0_1,10|0_1,20\" change_id=\"\" deal_dec=\"\" />",
         "XmlItemEvolveRandom", "<data id=\"1\" info=\"R\" info_color=\"2\" evolve_exp=\"\" />",
+        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
+            + "<data id=\"3\" Info=\"\" spend=\"6,12118,3\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"4\" Info=\"\" spend=\"0,0,100\" random=\"3,501,1\" fail_gain=\"6,601,1\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" strengthenfee_id=\"1\" forge_able=\"1\" evolve_id=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" strengthenfee_id=\"1\" />",
     };
 
@@ -217,6 +220,46 @@ public class Screens13bTests
     }
 
     [Fact]
+    public void TreasureEvoluationEvolvesTheChosenTreasure()
+    {
+        Dev();
+        Server server = TestGame.Start("\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
+            + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Activity");
+            UIActivityItemRenderer row = null;
+            TestGame.RunUntil(() => (row = UIRoot.list[0].GetComponentsInChildren<UIActivityItemRenderer>().FirstOrDefault(r => (r.Data as ActivityValue)?.module == "TreasureEvoluation")) != null);
+            ClickListener(row.transform.Find("Image").gameObject);
+            const string screen = "City/anchorModule/TreasureEvoluation/";
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            AssertAlert("請先選擇一個寶物進化");
+
+            ClickListener(TestGame.WaitFor(screen + "Center/Treasure/Add"));
+            UITreasureEvoluationListRenderer treasure = null;
+            TestGame.RunUntil(() => (treasure = UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().FirstOrDefault(r => r.Data != null)) != null);
+            Assert.Equal(2, UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().Count(r => r.Data != null));
+            int etid = (treasure.Data as TreasureValue).etid;
+            ClickButton(treasure.transform.Find("ButtonEvoluation").gameObject);
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("42-1 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("42-1 ") && r.Contains("\"etid\":" + etid) && r.Contains("\"id\":1"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    // Clicks the node once its script has set its click listener.
+    private static void ClickListener(GameObject node)
+    {
+        TestGame.RunUntil(() => node.GetComponents<UIEventListener>().Any(l => l.onClick != null));
+        TestGame.Click(node);
+    }
+
+    [Fact]
     public void StoneIdentifyTakesAStoneOfTheChosenQuality()
     {
         Dev();
@@ -280,9 +323,14 @@ public class Screens13bTests
     // Clicks a button once the script that made it has hooked it.
     private static void ClickHooked(string path)
     {
-        UIButton button = TestGame.WaitFor(path).GetComponent<UIButton>();
+        ClickButton(TestGame.WaitFor(path));
+    }
+
+    private static void ClickButton(GameObject node)
+    {
+        UIButton button = node.GetComponent<UIButton>();
         TestGame.RunUntil(() => button.onClick.Count > 0);
-        TestGame.Click(button.gameObject);
+        TestGame.Click(node);
     }
 
     [Fact]
