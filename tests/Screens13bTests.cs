@@ -13,6 +13,8 @@ public class Screens13bTests
 
     private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }";
 
+    private const string Heroes = "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }";
+
     private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
 
     private const string Treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1, "
@@ -42,11 +44,9 @@ public class Screens13bTests
     [Fact]
     public void FormationShowsTheLineupHeroesNamesAndLevels()
     {
-        Dev();
-        Server server = TestGame.Start(
-            "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }, "
+        Server server = TestGame.Start(Gear + ", "
             + "\"3-17\": { " + Ok + ", \"itemvo\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"hpos\": 1 } ], \"treasurevo\": [] }, "
-            + "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }",
+            + Heroes,
             Tables);
         try
         {
@@ -71,7 +71,6 @@ public class Screens13bTests
     [Fact]
     public void StoneInsertsAStoneInItsSlot()
     {
-        Dev();
         Server server = TestGame.Start(Stones + ", "
             + "\"31-7\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"suit\": 11, \"is_can\": 1, \"wash_add\": [] } ] }",
             Tables);
@@ -99,7 +98,6 @@ public class Screens13bTests
     [Fact]
     public void TreasureStrengthenTakesAMaterialByItsSlot()
     {
-        Dev();
         Server server = TestGame.Start(Treasures, Tables);
         try
         {
@@ -130,7 +128,6 @@ public class Screens13bTests
     [Fact]
     public void BagUsesAndSellsItsItems()
     {
-        Dev();
         Server server = TestGame.Start(
             "\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 21, \"item_id\": 601, \"num\": 1 }, { \"etid\": 22, \"item_id\": 602, \"num\": 1 } ], \"max\": 50 }",
             Tables);
@@ -164,7 +161,6 @@ public class Screens13bTests
     [Fact]
     public void CheckFormationShowsAnotherPlayersLineup()
     {
-        Dev();
         Server server = TestGame.Start(
             "\"2-11\": { " + Ok + ", \"upform\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 30, \"hpos\": 1, \"is_on\": 1, \"qua\": 3 }, "
             + "{ \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 28, \"hpos\": 2, \"is_on\": 2, \"qua\": 4 } ], "
@@ -195,7 +191,6 @@ public class Screens13bTests
     [Fact]
     public void ForgeEquipForgesTheChosenGear()
     {
-        Dev();
         Server server = TestGame.Start(Gear + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }", Tables);
         try
         {
@@ -222,7 +217,6 @@ public class Screens13bTests
     [Fact]
     public void TreasureEvoluationEvolvesTheChosenTreasure()
     {
-        Dev();
         Server server = TestGame.Start("\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
             + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }", Tables);
         try
@@ -260,9 +254,37 @@ public class Screens13bTests
     }
 
     [Fact]
+    public void FailedInsertAndSetupRepliesShowTheirMessageAndChangeNothing()
+    {
+        const string Fail = "\"actionResult\": { \"status\": 0, \"result\": 0, \"msg\": \"Refused\" }";
+        Server server = TestGame.Start(Stones + ", " + Gear + ", " + Heroes + ", "
+            + "\"31-7\": { " + Fail + ", \"stoneList\": [] }, \"3-17\": { " + Fail + ", \"itemvo\": [], \"treasurevo\": [] }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Insert/Bottom/Stone/Part1"));
+            ClickHooked("City/anchorModule/Stone/Insert/StoneListPopup(Clone)/ScrollView/ListContent/StoneInsertRender(Clone)/Insert");
+            AssertAlert("Refused");
+            Assert.NotEqual("f1", TestGame.Find("City/anchorModule/Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>().spriteName);
+
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
+            ClickHooked("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup");
+            TestGame.RunUntil(() => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused") == 2);
+            Assert.Equal(2, UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused"));
+            // The backup list stays open on a refused setup.
+            Assert.NotNull(TestGame.Find("City/anchorModule/Formation/backupController"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void StoneIdentifyTakesAStoneOfTheChosenQuality()
     {
-        Dev();
         Server server = TestGame.Start(Stones, Tables);
         try
         {
@@ -289,7 +311,6 @@ public class Screens13bTests
     [Fact]
     public void StonePackageFiltersByTypeAndTheSellerSells()
     {
-        Dev();
         Server server = TestGame.Start(Stones, Tables);
         try
         {
@@ -336,7 +357,6 @@ public class Screens13bTests
     [Fact]
     public void TreasureRefineTakesItsMaterialAndSilver()
     {
-        Dev();
         Server server = TestGame.Start(Treasures, Tables);
         try
         {
@@ -366,7 +386,6 @@ public class Screens13bTests
     [Fact]
     public void TreasureUnionPopupShowsItsGemsAndTheGemModuleWaitsForLevel40()
     {
-        Dev();
         Server server = TestGame.Start(Treasures, Tables);
         try
         {
@@ -393,28 +412,6 @@ public class Screens13bTests
         Assert.True(shown(), "no alert " + text);
     }
 
-
-    private static void Dump(Transform t, string path)
-    {
-        for (int i = 0; i < t.childCount; i++)
-        {
-            Transform c = t.GetChild(i);
-            if (!c.gameObject.activeSelf) continue;
-            string p = path + "/" + c.name;
-            UILabel l = c.GetComponent<UILabel>();
-            UISprite sp = c.GetComponent<UISprite>();
-            Console.Error.WriteLine("DUMP " + p + (l != null ? " [" + l.text + "]" : "") + (sp != null ? " {" + sp.spriteName + "}" : ""));
-            Dump(c, p);
-        }
-    }
-
-    private static void Dev()
-    {
-        if (Environment.GetEnvironmentVariable("S13B_DEV") == null) return;
-        System.IO.StreamWriter w = new System.IO.StreamWriter("/tmp/s13b/err.log", true);
-        w.AutoFlush = true;
-        Console.SetError(w);
-    }
 
     private static void AssertShows(string path, string text)
     {
