@@ -54,6 +54,12 @@ public class Screens13bTests
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
             AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
             AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
+            // The second head of the lineup brings its hero up.
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[1]"));
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Zhang");
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "7/3");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[0]"));
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
 
             // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
