@@ -27,7 +27,7 @@ public class Screens13bTests
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
-        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
+        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" add_position=\"0,0,5,10\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />"
             + "<data id=\"12118\" name=\"Luck\" head_icon=\"d3\" quality=\"3\" minor_type=\"4\" /><data id=\"12119\" name=\"Progress\" head_icon=\"d4\" quality=\"3\" minor_type=\"4\" />",
@@ -358,6 +358,34 @@ public class Screens13bTests
         UIButton button = node.GetComponent<UIButton>();
         TestGame.RunUntil(() => button.onClick.Count > 0);
         TestGame.Click(node);
+    }
+
+    [Fact]
+    public void TreasureStoneShowsTheGemsOfTheTreasureItCameFromAndKeepsLockedSocketsShut()
+    {
+        // The sample world's player at level 40, where the gem module opens.
+        string player = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
+            + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
+            + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
+        Server server = TestGame.Start(player + ", " + Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)[0]/Item/Icon"));
+            ClickHooked("TreasureUnionPopup(Clone)/Content/UnionInfo/TreasureStone");
+            const string screen = "City/anchorModule/TreasureStone/";
+            AssertShows(screen + "Bottom/AttributeAdd/Label1", ColorConfig.YellowString + "HP +50");
+            AssertShows(screen + "Bottom/AttributeAdd/Label2", ColorConfig.YellowString + "ATK +30%");
+            // Sockets 3 and 4 open at refine 5 and 10.
+            ClickListener(TestGame.WaitFor(screen + "Bottom/Grid/TreasureStoneInsertItemRenderer(Clone)[3]"));
+            AssertAlert("開啟孔位需要提升寶物的精煉等級");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
 
     [Fact]
