@@ -457,9 +457,7 @@ public class Screens13bTests
     [Fact]
     public void EquipListsTheWorldsGearAtOpen()
     {
-        Server server = TestGame.Start(
-            Gear,
-            Tables);
+        Server server = TestGame.Start(Gear + ", \"3-2\": { " + Ok + ", \"itemvo\": { \"etid\": 2, \"item_id\": 302, \"level\": 6 }, \"dodge\": 0, \"d_lv\": 1 }", Tables);
         try
         {
             TestGame.EnterCity();
@@ -476,7 +474,8 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));
             AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
-            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-2 ")));
+            // The popup shows the level of the reply once its hammer has struck.
+            AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
         }
         finally
