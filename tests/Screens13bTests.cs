@@ -11,7 +11,7 @@ public class Screens13bTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
-    private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }";
+    private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"property_add\": {} }, { \"etid\": 2, \"item_id\": 302, \"level\": 5, \"property_add\": {} } ], \"max\": 100 }";
 
     private const string Heroes = "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }";
 
