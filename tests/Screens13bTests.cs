@@ -13,7 +13,7 @@ public class Screens13bTests
 
     private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"property_add\": {} }, { \"etid\": 2, \"item_id\": 302, \"level\": 5, \"property_add\": {} } ], \"max\": 100 }";
 
-    private const string Heroes = "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }";
+    private const string Heroes = "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1, \"form_id\": 2 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2, \"form_id\": 4 } ], \"max\": 10 }";
 
     private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
 
@@ -67,6 +67,11 @@ public class Screens13bTests
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
             AssertShows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
+
+            // The design view puts each hero's card on the grid cell of its form_id.
+            ClickHooked("City/anchorModule/Formation/lineupController/design");
+            AssertShows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
+            AssertShows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
         }
         finally
         {
