@@ -257,13 +257,6 @@ public class Screens13bTests
         }
     }
 
-    // Clicks the node once its script has set its click listener.
-    private static void ClickListener(GameObject node)
-    {
-        TestGame.RunUntil(() => node.GetComponents<UIEventListener>().Any(l => l.onClick != null));
-        TestGame.Click(node);
-    }
-
     [Fact]
     public void FailedInsertAndSetupRepliesShowTheirMessageAndChangeNothing()
     {
@@ -352,19 +345,6 @@ public class Screens13bTests
         }
     }
 
-    // Clicks a button once the script that made it has hooked it.
-    private static void ClickHooked(string path)
-    {
-        ClickButton(TestGame.WaitFor(path));
-    }
-
-    private static void ClickButton(GameObject node)
-    {
-        UIButton button = node.GetComponent<UIButton>();
-        TestGame.RunUntil(() => button.onClick.Count > 0);
-        TestGame.Click(node);
-    }
-
     [Fact]
     public void TreasureStoneShowsTheGemsOfTheTreasureItCameFromAndKeepsLockedSocketsShut()
     {
@@ -444,20 +424,6 @@ public class Screens13bTests
         }
     }
 
-    private static void AssertAlert(string text)
-    {
-        Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
-        TestGame.RunUntil(shown);
-        Assert.True(shown(), "no alert " + text);
-    }
-
-
-    private static void AssertShows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 
     [Fact]
     public void EquipListsTheWorldsGearAtOpen()
@@ -487,5 +453,39 @@ public class Screens13bTests
         {
             TestGame.Stop(server);
         }
+    }
+
+    // Clicks the node once its script has set its click listener.
+    private static void ClickListener(GameObject node)
+    {
+        TestGame.RunUntil(() => node.GetComponents<UIEventListener>().Any(l => l.onClick != null));
+        TestGame.Click(node);
+    }
+
+    // Clicks a button once the script that made it has hooked it.
+    private static void ClickHooked(string path)
+    {
+        ClickButton(TestGame.WaitFor(path));
+    }
+
+    private static void ClickButton(GameObject node)
+    {
+        UIButton button = node.GetComponent<UIButton>();
+        TestGame.RunUntil(() => button.onClick.Count > 0);
+        TestGame.Click(node);
+    }
+
+    private static void AssertAlert(string text)
+    {
+        Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
+        TestGame.RunUntil(shown);
+        Assert.True(shown(), "no alert " + text);
+    }
+
+    private static void AssertShows(string path, string text)
+    {
+        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
+        TestGame.RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
     }
 }
