@@ -181,7 +181,7 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            // As a rank row or a friend's card opens it.
+            // As a portrait of the ability ranking opens it (the sample channel hides that ranking).
             CheckFormationPopup.Show(20002);
             AssertShows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
             AssertShows("CheckFormationPopup(Clone)/heroAttribute/level", "30/30");
