@@ -11,27 +11,42 @@ public class Screens13bTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
+    private const string Gear = "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"property_add\": {} }, { \"etid\": 2, \"item_id\": 302, \"level\": 5, \"property_add\": {} } ], \"max\": 100 }";
+
+    private const string Heroes = "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1, \"form_id\": 2 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2, \"form_id\": 4 } ], \"max\": 10 }";
+
+    private const string Stones = "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }";
+
+    private const string Treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1, "
+        + "\"listStone\": [ { \"etid\": 31, \"item_id\": 701, \"num\": 1, \"position\": 1 }, { \"etid\": 32, \"item_id\": 702, \"num\": 1, \"position\": 2 } ] }, "
+        + "{ \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }";
+
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
     {
         "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
-        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" stat_max=\"\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" stat_max=\"\" />",
-        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" />",
+        "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
+        "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" add_position=\"0,0,5,10\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
-        "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />",
+        "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />"
+            + "<data id=\"12118\" name=\"Luck\" head_icon=\"d3\" quality=\"3\" minor_type=\"4\" /><data id=\"12119\" name=\"Progress\" head_icon=\"d4\" quality=\"3\" minor_type=\"4\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
-        "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" />",
+        "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
+        "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
+        "XmlItemEvolve", "<data id=\"1\" evolve_spend=\"0_9,99901,100|0_9,99901,200\" evolve_exp=\"10,20,30\" add_attribute=\"0_1,10|0_1,20\" change_id=\"\" deal_dec=\"\" />",
+        "XmlItemEvolveRandom", "<data id=\"1\" info=\"R\" info_color=\"2\" evolve_exp=\"\" />",
+        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
+            + "<data id=\"3\" Info=\"\" spend=\"6,12118,3\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"4\" Info=\"\" spend=\"0,0,100\" random=\"3,501,1\" fail_gain=\"6,601,1\" />",
+        "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" strengthenfee_id=\"1\" forge_able=\"1\" evolve_id=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" strengthenfee_id=\"1\" />",
     };
 
     [Fact]
     public void FormationShowsTheLineupHeroesNamesAndLevels()
     {
-        Dev();
-        Server server = TestGame.Start(
-            "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }, "
+        Server server = TestGame.Start(Gear + ", "
             + "\"3-17\": { " + Ok + ", \"itemvo\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2, \"hpos\": 1 } ], \"treasurevo\": [] }, "
-            + "\"2-1\": { " + Ok + ", \"herolist\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 5, \"hpos\": 1, \"is_on\": 1 }, { \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 7, \"hpos\": 2, \"is_on\": 2 } ], \"max\": 10 }",
+            + Heroes,
             Tables);
         try
         {
@@ -39,6 +54,12 @@ public class Screens13bTests
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
             AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
             AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
+            // The second head of the lineup brings its hero up.
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[1]"));
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Zhang");
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "7/3");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[0]"));
+            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
 
             // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
@@ -46,6 +67,11 @@ public class Screens13bTests
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
             AssertShows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
+
+            // The design view puts each hero's card on the grid cell of its form_id.
+            ClickHooked("City/anchorModule/Formation/lineupController/design");
+            AssertShows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
+            AssertShows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
         }
         finally
         {
@@ -56,9 +82,7 @@ public class Screens13bTests
     [Fact]
     public void StoneInsertsAStoneInItsSlot()
     {
-        Dev();
-        Server server = TestGame.Start(
-            "\"31-6\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"is_can\": 1, \"wash_add\": [] }, { \"etid\": 2, \"item_id\": 402, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }, "
+        Server server = TestGame.Start(Stones + ", "
             + "\"31-7\": { " + Ok + ", \"stoneList\": [ { \"etid\": 1, \"item_id\": 401, \"num\": 1, \"suit\": 11, \"is_can\": 1, \"wash_add\": [] } ] }",
             Tables);
         try
@@ -85,10 +109,7 @@ public class Screens13bTests
     [Fact]
     public void TreasureStrengthenTakesAMaterialByItsSlot()
     {
-        Dev();
-        Server server = TestGame.Start(
-            "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 1 }, { \"etid\": 12, \"item_id\": 502, \"num\": 1, \"level\": 1 } ], \"max\": 100 }",
-            Tables);
+        Server server = TestGame.Start(Treasures, Tables);
         try
         {
             TestGame.EnterCity();
@@ -118,7 +139,6 @@ public class Screens13bTests
     [Fact]
     public void BagUsesAndSellsItsItems()
     {
-        Dev();
         Server server = TestGame.Start(
             "\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 21, \"item_id\": 601, \"num\": 1 }, { \"etid\": 22, \"item_id\": 602, \"num\": 1 } ], \"max\": 50 }",
             Tables);
@@ -152,7 +172,6 @@ public class Screens13bTests
     [Fact]
     public void CheckFormationShowsAnotherPlayersLineup()
     {
-        Dev();
         Server server = TestGame.Start(
             "\"2-11\": { " + Ok + ", \"upform\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 30, \"hpos\": 1, \"is_on\": 1, \"qua\": 3 }, "
             + "{ \"htid\": 2, \"hero_id\": 12, \"hero_name\": \"Zhang\", \"hero_level\": 28, \"hpos\": 2, \"is_on\": 2, \"qua\": 4 } ], "
@@ -162,7 +181,7 @@ public class Screens13bTests
         try
         {
             TestGame.EnterCity();
-            // As a rank row or a friend's card opens it.
+            // As a portrait of the ability ranking opens it (the sample channel hides that ranking).
             CheckFormationPopup.Show(20002);
             AssertShows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
             AssertShows("CheckFormationPopup(Clone)/heroAttribute/level", "30/30");
@@ -180,48 +199,236 @@ public class Screens13bTests
         }
     }
 
-    private static void AssertAlert(string text)
+    [Fact]
+    public void ForgeEquipForgesTheChosenGear()
     {
-        Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
-        TestGame.RunUntil(shown);
-        Assert.True(shown(), "no alert " + text);
-    }
-
-
-    private static void Dump(Transform t, string path)
-    {
-        for (int i = 0; i < t.childCount; i++)
+        Server server = TestGame.Start(Gear + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }", Tables);
+        try
         {
-            Transform c = t.GetChild(i);
-            if (!c.gameObject.activeSelf) continue;
-            string p = path + "/" + c.name;
-            UILabel l = c.GetComponent<UILabel>();
-            UISprite sp = c.GetComponent<UISprite>();
-            Console.Error.WriteLine("DUMP " + p + (l != null ? " [" + l.text + "]" : "") + (sp != null ? " {" + sp.spriteName + "}" : ""));
-            Dump(c, p);
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
+            ClickHooked("City/anchorModule/Dragon/Border/BtnForge");
+            const string forge = "City/anchorModule/ForgeEquip/";
+            ClickHooked(forge + "Bottom/Forge");
+            AssertAlert("請先選定一件裝備");
+            ClickHooked(forge + "Top/OldEquip/Add");
+            ClickHooked(forge + "ForgeEquipListPopup/ScrollPanel/ForgeEquipListItemRenderer(Clone)/Setup");
+            AssertShows(forge + "Bottom/Exp", "鍛造值 3/10");
+            ClickHooked(forge + "Bottom/Forge");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-34 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-33 ") && r.Contains("\"etid\":1"));
+            Assert.Contains(server.Received, r => r.StartsWith("3-34 ") && r.Contains("\"etid\":1"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
         }
     }
 
-    private static void Dev()
+    [Fact]
+    public void TreasureEvoluationEvolvesTheChosenTreasure()
     {
-        System.IO.StreamWriter w = new System.IO.StreamWriter("/tmp/s13b/err.log", true);
-        w.AutoFlush = true;
-        Console.SetError(w);
+        Server server = TestGame.Start("\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
+            + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Activity");
+            UIActivityItemRenderer row = null;
+            TestGame.RunUntil(() => (row = UIRoot.list[0].GetComponentsInChildren<UIActivityItemRenderer>().FirstOrDefault(r => (r.Data as ActivityValue)?.module == "TreasureEvoluation")) != null);
+            ClickListener(row.transform.Find("Image").gameObject);
+            const string screen = "City/anchorModule/TreasureEvoluation/";
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            AssertAlert("請先選擇一個寶物進化");
+
+            ClickListener(TestGame.WaitFor(screen + "Center/Treasure/Add"));
+            UITreasureEvoluationListRenderer treasure = null;
+            TestGame.RunUntil(() => (treasure = UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().FirstOrDefault(r => r.Data != null)) != null);
+            Assert.Equal(2, UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().Count(r => r.Data != null));
+            int etid = (treasure.Data as TreasureValue).etid;
+            ClickButton(treasure.transform.Find("ButtonEvoluation").gameObject);
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("42-1 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("42-1 ") && r.Contains("\"etid\":" + etid) && r.Contains("\"id\":1"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
 
-    private static void AssertShows(string path, string text)
+    [Fact]
+    public void FailedInsertAndSetupRepliesShowTheirMessageAndChangeNothing()
     {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
+        const string Fail = "\"actionResult\": { \"status\": 0, \"result\": 0, \"msg\": \"Refused\" }";
+        Server server = TestGame.Start(Stones + ", " + Gear + ", " + Heroes + ", "
+            + "\"31-7\": { " + Fail + ", \"stoneList\": [] }, \"3-17\": { " + Fail + ", \"itemvo\": [], \"treasurevo\": [] }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Insert/Bottom/Stone/Part1"));
+            ClickHooked("City/anchorModule/Stone/Insert/StoneListPopup(Clone)/ScrollView/ListContent/StoneInsertRender(Clone)/Insert");
+            AssertAlert("Refused");
+            Assert.NotEqual("f1", TestGame.Find("City/anchorModule/Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>().spriteName);
+
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
+            ClickHooked("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup");
+            TestGame.RunUntil(() => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused") == 2);
+            Assert.Equal(2, UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused"));
+            // The backup list stays open on a refused setup.
+            Assert.NotNull(TestGame.Find("City/anchorModule/Formation/backupController"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
+
+    [Fact]
+    public void StoneIdentifyTakesAStoneOfTheChosenQuality()
+    {
+        Server server = TestGame.Start(Stones, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabIdentify"));
+            const string top = "City/anchorModule/Stone/Identify/Top/";
+            ClickHooked(top + "Identify");
+            AssertAlert("請先放入一塊符石!");
+            // The world's stones are of quality 2, which the quality popup's second button picks.
+            ClickHooked(top + "Quality");
+            ClickHooked("City/anchorModule/Stone/Identify/StoneQuality2Popup(Clone)/Grid/Button2");
+            ClickHooked(top + "AutoPut");
+            ClickHooked(top + "Identify");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("31-8 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("31-8 ") && r.Contains("\"etid\":"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void StonePackageFiltersByTypeAndTheSellerSells()
+    {
+        Server server = TestGame.Start(Stones, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabPackage"));
+            GameObject list = TestGame.WaitFor("City/anchorModule/Stone/Package/ScrollView/Layout");
+            Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name" && l.transform.parent.parent == list.transform).Select(l => l.text).OrderBy(n => n).ToArray();
+            TestGame.RunUntil(() => names().Length == 2);
+            Assert.Equal(new string[] { "F1", "F2" }, names());
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Package/Menu/Filter2"));
+            ClickHooked("City/anchorModule/Stone/Package/StoneTypePopup(Clone)/Grid/Button2");
+            TestGame.RunUntil(() => names().Length == 1);
+            Assert.Equal(new string[] { "F2" }, names());
+
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/BtnSeller"));
+            const string seller = "City/anchorModule/Stone/Seller/";
+            TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
+            AssertAlert("還沒有選擇需要出售的符石");
+            TestGame.Click(TestGame.WaitFor(seller + "ScrollView/Layout/StoneSellRender(Clone)/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":14") && r.Contains(":1|"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TreasureStoneShowsTheGemsOfTheTreasureItCameFromAndKeepsLockedSocketsShut()
+    {
+        // The sample world's player at level 40, where the gem module opens.
+        string player = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
+            + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
+            + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
+        Server server = TestGame.Start(player + ", " + Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)[0]/Item/Icon"));
+            ClickHooked("TreasureUnionPopup(Clone)/Content/UnionInfo/TreasureStone");
+            const string screen = "City/anchorModule/TreasureStone/";
+            AssertShows(screen + "Bottom/AttributeAdd/Label1", ColorConfig.YellowString + "HP +50");
+            AssertShows(screen + "Bottom/AttributeAdd/Label2", ColorConfig.YellowString + "ATK +30%");
+            // Sockets 3 and 4 open at refine 5 and 10.
+            ClickListener(TestGame.WaitFor(screen + "Bottom/Grid/TreasureStoneInsertItemRenderer(Clone)[3]"));
+            AssertAlert("開啟孔位需要提升寶物的精煉等級");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TreasureRefineTakesItsMaterialAndSilver()
+    {
+        Server server = TestGame.Start(Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            const string rows = "City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)";
+            // The second treasure's refine needs two of the first, which the player lacks.
+            TestGame.Click(TestGame.WaitFor(rows + "[1]/ButtonRefine"));
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Refine");
+            AssertAlert("材料不足");
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Back");
+            TestGame.RunUntil(() => TestGame.Find("TreasureRefinePopup(Clone)") == null);
+
+            TestGame.Click(TestGame.WaitFor(rows + "[0]/ButtonRefine"));
+            AssertShows("TreasureRefinePopup(Clone)/Content/Material/Item/number", "1/1");
+            ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Refine");
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-16 ")));
+            Assert.Contains(server.Received, r => r.StartsWith("3-16 ") && r.Contains("\"etid\":11"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TreasureUnionPopupShowsItsGemsAndTheGemModuleWaitsForLevel40()
+    {
+        Server server = TestGame.Start(Treasures, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/Item/Icon"));
+            const string popup = "TreasureUnionPopup(Clone)/Content/";
+            AssertShows(popup + "StoneInfo/Attribute/Label1", ColorConfig.YellowString + "HP +50");
+            AssertShows(popup + "StoneInfo/Attribute/Label2", ColorConfig.YellowString + "ATK +30%");
+            ClickHooked(popup + "UnionInfo/TreasureStone");
+            AssertAlert("寶石等級40開放");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
 
     [Fact]
     public void EquipListsTheWorldsGearAtOpen()
     {
-        Server server = TestGame.Start(
-            "\"3-1\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 301, \"level\": 2 }, { \"etid\": 2, \"item_id\": 302, \"level\": 5 } ], \"max\": 100 }",
-            Tables);
+        Server server = TestGame.Start(Gear + ", \"3-2\": { " + Ok + ", \"itemvo\": { \"etid\": 2, \"item_id\": 302, \"level\": 6 }, \"dodge\": 0, \"d_lv\": 1 }", Tables);
         try
         {
             TestGame.EnterCity();
@@ -238,12 +445,47 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));
             AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
-            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-2 ")));
+            // The popup shows the level of the reply once its hammer has struck.
+            AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
         }
         finally
         {
             TestGame.Stop(server);
         }
+    }
+
+    // Clicks the node once its script has set its click listener.
+    private static void ClickListener(GameObject node)
+    {
+        TestGame.RunUntil(() => node.GetComponents<UIEventListener>().Any(l => l.onClick != null));
+        TestGame.Click(node);
+    }
+
+    // Clicks a button once the script that made it has hooked it.
+    private static void ClickHooked(string path)
+    {
+        ClickButton(TestGame.WaitFor(path));
+    }
+
+    private static void ClickButton(GameObject node)
+    {
+        UIButton button = node.GetComponent<UIButton>();
+        TestGame.RunUntil(() => button.onClick.Count > 0);
+        TestGame.Click(node);
+    }
+
+    private static void AssertAlert(string text)
+    {
+        Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
+        TestGame.RunUntil(shown);
+        Assert.True(shown(), "no alert " + text);
+    }
+
+    private static void AssertShows(string path, string text)
+    {
+        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
+        TestGame.RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
     }
 }
