@@ -957,6 +957,8 @@ public class Screens14bTests
             TestGame.Click(TestGame.WaitFor(hare + "frag1"));
             Sent(server, "16-2", "{\"fragmentid\":5012}");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
+            // The reply opens the list of those who hold it.
+            TestGame.WaitFor(City + "SnatchTreasure/Enemy");
         });
     }
 
