@@ -958,7 +958,8 @@ public class Screens14bTests
             Sent(server, "16-2", "{\"fragmentid\":5012}");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
             // The reply opens the list of those who hold it.
-            TestGame.WaitFor(City + "SnatchTreasure/Enemy");
+            TestGame.RunUntil(() => TestGame.Find(City + "SnatchTreasure/Enemy")?.GetComponents<SnatchTreasureEnemyListPopup>().Length == 1, 5f);
+            Assert.Single(TestGame.Find(City + "SnatchTreasure/Enemy").GetComponents<SnatchTreasureEnemyListPopup>());
         });
     }
 
