@@ -83,7 +83,8 @@ public class CityTests
             const string badge = "City/AnchorBottom/SubNavigations/Mail/NumberFlag";
 
             model.UpdateFlag("Mail", true);
-            TestGame.WaitFor(badge);
+            // The badge is the NumberFlag prefab's copy, not a node that the lookup made.
+            Assert.Single(TestGame.WaitFor(badge).GetComponents<UISprite>());
             model.UpdateFlag("Mail", false);
             TestGame.RunUntil(() => TestGame.Find(badge) == null);
             Assert.Null(TestGame.Find(badge));
