@@ -251,4 +251,200 @@ public class GamesTests
     }
 
     #endregion
+
+    #region City and Training: Dragon, AttributeGame
+
+    private const string Smelt = City + "Dragon/DragonSmelt/";
+
+    private static string[] DragonTables()
+    {
+        string sample = File.ReadAllText(Path.Combine(Folder(), "stubs", "GameServer", "xml", "XmlHero.xml"));
+        int start = sample.IndexOf("<root>") + 6;
+        return new string[] { "XmlHero", sample.Substring(start, sample.IndexOf("</root>") - start)
+            + "<data id=\"2\" name=\"Ayu\" head_icon=\"head_2\" quality=\"3\" qualifications=\"10\" decompose_able=\"1\" /><data id=\"3\" name=\"Bo\" head_icon=\"head_3\" quality=\"3\" qualifications=\"11\" decompose_able=\"1\" />" };
+    }
+
+    [Fact]
+    public void DragonSmeltsTheIdleHeroesAndShowsTheReward()
+    {
+        Play("\"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ { \"htid\": 11, \"hero_id\": 2, \"is_on\": 8 }, { \"htid\": 12, \"hero_id\": 3, \"is_on\": 8 } ] }, "
+            + "\"26-3\": { " + Ok + ", \"reward_info\": [ { \"bid\": 9, \"id\": 99902, \"num\": 30 } ] }", DragonTables(), server =>
+        {
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
+            Click(Smelt + "Bottom/BtnHero");
+            Shows(Smelt + "Materials/Material1/GoodsItemRenderer(Clone)/Name", "Ayu");
+            Shows(Smelt + "Materials/Material2/GoodsItemRenderer(Clone)/Name", "Bo");
+            Click(Smelt + "Materials/BtnSmelt");
+            Sent(server, "26-3", "{\"type\":1,\"smelt_list\":\"11,12,\"}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+        });
+    }
+
+    [Fact]
+    public void DragonSaysNoHeroCanBeSmeltedAndItsTabsExcludeEachOther()
+    {
+        Play("", new string[0], server =>
+        {
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
+            Click(Smelt + "Bottom/BtnHero");
+            Alerted("目前沒有符合熔鍊條件的夥伴");
+            Assert.False(TestGame.Find(Smelt + "Materials/BtnSmelt").GetComponent<UIButton>().isEnabled);
+            UIToggle smelt = TestGame.Find(City + "Dragon/Border/Tab/TabSmelt").GetComponent<UIToggle>();
+            Click(City + "Dragon/Border/Tab/TabRecast");
+            Assert.True(TestGame.Find(City + "Dragon/Border/Tab/TabRecast").GetComponent<UIToggle>().value);
+            Assert.False(smelt.value);
+        });
+    }
+
+    private const string Attribute = City + "AttributeGame/";
+
+    private static string AttributeWorld(int free)
+    {
+        return "\"41-1\": { " + Ok + ", \"natureFlag\": 0, \"info\": { \"num_free\": " + free + ", \"num_cost\": 0, \"score\": 5, \"score_award\": [], \"route\": [], \"attribute\": [] } }";
+    }
+
+    private static readonly string[] AttributeTables =
+    {
+        "XmlAttributegameRoute", "<data id=\"1\" level_style_01=\"101\" level_next_levelid=\"2|3\" position=\"0,-100\" level_style=\"1\" /><data id=\"2\" level_style_01=\"201\" level_next_levelid=\"\" position=\"-100,-300\" level_style=\"2\" /><data id=\"3\" level_style_01=\"301\" level_next_levelid=\"\" position=\"100,-300\" level_style=\"3\" />",
+        "XmlAttributeGameLevel", "<data id=\"101\" level_num=\"3\" />",
+        "XmlVip", "<data vip_level=\"0\" xunbao_limit=\"0\" xunbao_cost=\"\" /><data vip_level=\"1\" xunbao_limit=\"1\" xunbao_cost=\"1,20\" />"
+    };
+
+    [Fact]
+    public void AttributeGameShowsTheOpponentOfTheFirstStage()
+    {
+        Play(AttributeWorld(1) + ", \"41-2\": { " + Ok + ", \"info\": { \"nickName\": \"Mirror\", \"level\": 9, \"family_name\": \"\", \"power\": 420, \"level_num\": 3, \"rule\": 0, \"heroId\": [ 1 ] } }", AttributeTables, server =>
+        {
+            Open("AnchorBottom/Navigations/Training", "AttributeGame");
+            string stage = Attribute + "ViewCanvas/ScrollView/Background/AtrributeGameItemRenderer(Clone)";
+            Shows(stage + "[0]/Label", "[00ff00]3鑑識點");
+            Assert.Equal("treasure_disabled", TestGame.WaitFor(stage + "[1]/Box/Sprite").GetComponent<UISprite>().spriteName);
+            Click(stage + "[0]");
+            Sent(server, "41-2", "{\"route_id\":1}");
+            Shows(Attribute + "AttributeGameUserinfo/Panel/Nickname", "Lv.9 [ffff00]Mirror[-]");
+            Shows(Attribute + "AttributeGameUserinfo/Panel/Ability/Label", "420");
+        });
+    }
+
+    [Fact]
+    public void AttributeGameRefusesAResetWithNoneLeft()
+    {
+        Play(AttributeWorld(0), AttributeTables, server =>
+        {
+            Open("AnchorBottom/Navigations/Training", "AttributeGame");
+            Shows(Attribute + "Background/Pnl/Bottom/Label", "剩餘免費重置次數：0");
+            Click(Attribute + "Background/Pnl/Bottom/BtnReset");
+            Alerted("達到VIP1或以上時，每日可獲得額外的重置機會");
+        });
+    }
+
+    #endregion
+
+    #region MoreActivity: EatFruit, Wishing, LuckyPlate
+
+    private const string More = City + "MoreActivity/";
+
+    [Fact]
+    public void EatFruitServesTheSushiAndShowsTheStamina()
+    {
+        Play(MoreReplies("\"24-1\": { " + Ok + ", \"status\": 1 }, \"24-2\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"orders\": 30, \"gold\": 0 }"), MoreTables, server =>
+        {
+            OpenMore(0);
+            Shows(More + "EatFruit/MoveCanvas/Human/TalkCanvas/Label", "[5E1F00]壽司已經\n準備好了，\n快嚐嚐吧！[-]");
+            Click(More + "EatFruit/MoveCanvas/EatBtn");
+            Sent(server, "24-2", "{}");
+            Shows(More + "EatFruit/MoveCanvas/Human/TalkCanvas/Label", "[5E1F00]記得按時\n再來哦！[-]");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            Assert.Null(TestGame.Find(More + "EatFruit/MoveCanvas/EatBtn"));
+        });
+    }
+
+    [Fact]
+    public void EatFruitHidesTheSushiOutOfHoursAndShowsAFailedMealsMessage()
+    {
+        Play(MoreReplies("\"24-1\": [ { " + Ok + ", \"status\": 0 }, { " + Ok + ", \"status\": 1 } ], \"24-2\": { \"status\": 0, \"result\": 0, \"msg\": \"Come back at 17\" }"), MoreTables, server =>
+        {
+            OpenMore(0);
+            Shows(More + "EatFruit/MoveCanvas/Human/TalkCanvas/Label", "[5E1F00]再等一會，\n壽司馬上就\n捏好了！[-]");
+            Assert.Null(TestGame.Find(More + "EatFruit/MoveCanvas/EatBtn"));
+            // Opened again from the list, the sushi is ready but the server refuses the meal.
+            TestGame.Click(Item(More + "Top/ScrollView/ListContent", 1).gameObject);
+            TestGame.WaitFor(More + "Wishing");
+            TestGame.Click(Item(More + "Top/ScrollView/ListContent", 0).gameObject);
+            Click(More + "EatFruit/MoveCanvas/EatBtn");
+            Alerted("Come back at 17");
+        });
+    }
+
+    private static string WishingWorld(int used)
+    {
+        return MoreReplies("\"24-22\": { \"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"gold\": 0 }, \"remainingTime\": 3600, \"time_str\": \"12/1-12/31\", \"curNum\": " + used + ", \"maxNum\": 2, \"goldConsume\": 50, \"goldRestore\": 120, \"notice\": [ \"Mei won 80\", \"Bo won 60\" ] }, "
+            + "\"24-23\": { \"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"Tester won 75\", \"gold\": 75 }, \"curNum\": 1 }");
+    }
+
+    [Fact]
+    public void WishingReturnsTheGoldAndBroadcastsIt()
+    {
+        Play(WishingWorld(0), MoreTables, server =>
+        {
+            OpenMore(1);
+            Shows(More + "Wishing/ActivityDesc/LabelCost", "消耗金判：50");
+            Shows(More + "Wishing/Broadcast", "Bo won 60\nMei won 80");
+            Click(More + "Wishing/ActivityDesc/ButtonWish");
+            Sent(server, "24-23", "{\"activity_id\":9}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            Shows(More + "Wishing/Broadcast", "Bo won 60\nMei won 80\nTester won 75");
+        });
+    }
+
+    [Fact]
+    public void WishingRefusesAWishOnceTheChancesAreUsed()
+    {
+        Play(WishingWorld(2), MoreTables, server =>
+        {
+            OpenMore(1);
+            Shows(More + "Wishing/ActivityDesc/LabelCost", "您本次活動機會已全部用完");
+            Assert.False(TestGame.Find(More + "Wishing/ActivityDesc/ButtonWish").GetComponent<UIButton>().isEnabled);
+        });
+    }
+
+    private static string PlateWorld()
+    {
+        string list = "[ " + string.Join(", ", Enumerable.Range(1, 10).Select(n => "{ \"bid\": 9, \"id\": 99902, \"num\": " + (n * 10) + " }")) + " ]";
+        return MoreReplies("\"24-13\": { " + Ok + ", \"remainingTime\": 7200, \"time_str\": \"\", \"listInfo\": [ "
+            + "{ \"type\": 1, \"pmoney\": 60, \"score\": 0, \"pnum\": 0, \"list\": " + list + " }, "
+            + "{ \"type\": 2, \"pmoney\": 300, \"score\": 0, \"pnum\": 0, \"list\": " + list + " }, "
+            + "{ \"type\": 3, \"pmoney\": 1000, \"score\": 1000, \"pnum\": 1, \"list\": " + list + " } ] }, "
+            + "\"24-14\": { " + Ok + ", \"rewardinfo\": { \"bid\": 9, \"id\": 99902, \"num\": 30 }, \"inkey\": 2 }");
+    }
+
+    [Fact]
+    public void LuckyPlateSpinsTheDiamondPlateAndShowsItsReward()
+    {
+        Play(PlateWorld(), MoreTables, server =>
+        {
+            OpenMore(2);
+            Shows(More + "LuckyPlate/LuckPlate/RollPlate/Times", "次數:1");
+            Assert.Equal(10, TestGame.WaitFor(More + "LuckyPlate/LuckPlate/Background").transform.childCount);
+            Assert.Null(TestGame.Find(More + "LuckyPlate/BoxColloder"));
+            Click(More + "LuckyPlate/LuckPlate/RollPlate");
+            Sent(server, "24-14", "{\"ltype\":3,\"activity_id\":24}");
+            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+        });
+    }
+
+    [Fact]
+    public void LuckyPlatesBronzePlateAsksForTheDaysRecharge()
+    {
+        Play(PlateWorld(), MoreTables, server =>
+        {
+            OpenMore(2);
+            Click(More + "LuckyPlate/Level/GreenQuality");
+            Shows(More + "LuckyPlate/LuckPlate/RollPlate/Times", "次數:0");
+            Assert.Equal("Gray_Plate", TestGame.Find(More + "LuckyPlate/LuckPlate/RollPlate").GetComponent<UISprite>().spriteName);
+            Shows(More + "LuckyPlate/Level/Description/Desc", "[ff8400]當日累積儲值[-][fff600]60[-][ff8400]金判\n即可開啟[-][00fefb]青銅[-][ff8400]檔幸運轉盤[-]\n[ffffff]每日僅限一次[-]");
+        });
+    }
+
+    #endregion
 }
