@@ -447,4 +447,59 @@ public class GamesTests
     }
 
     #endregion
+
+    #region The family's GrabPearl
+
+    private const string Grab = City + "GrabPearl/";
+
+    private const string GrabWorld = "\"9-37\": { " + Ok + ", \"grab_num\": 5, \"recover_time\": 100, \"hostile_list\": [], "
+        + "\"family_list\": [ { \"family_id\": 7, \"family_name\": \"Dragons\", \"level\": 2, \"dragon_ball_num\": 12, \"crew_num\": 5, \"battle_num\": 900, \"defend_rate\": \"10\" }, "
+        + "{ \"family_id\": 8, \"family_name\": \"Tigers\", \"level\": 1, \"dragon_ball_num\": 3, \"crew_num\": 2, \"battle_num\": 300, \"defend_rate\": \"0\" } ], "
+        + "\"crew_list\": [ { \"user_id\": 10001, \"img_id\": 1, \"nick_name\": \"Tester\" }, { \"user_id\": 21, \"img_id\": 1, \"nick_name\": \"Mei\" }, { \"user_id\": 22, \"img_id\": 1, \"nick_name\": \"Bo\" } ] }";
+
+    private static readonly string[] GrabTables = { "XmlBallRob", "<data can_rob=\"10\" building_change=\"0,1|5,2|10,3\" recover_time=\"3600\" />", "XmlBpMenbers", "<data id=\"1\" />" };
+
+    // The family screen opens GrabPearl from its activity list (ArmyNavigations.OnShow); then the
+    // richest family's window and the team window.
+    private static void OpenTeam()
+    {
+        ModuleManager.Show("GrabPearl");
+        Transform page = Item(Grab + "ScrollView/ListContent", 0);
+        TestGame.RunUntil(() => page.Find("Grid") != null && page.Find("Grid").childCount == 2);
+        TestGame.Click(page.Find("Grid").GetChild(0).gameObject);
+        Shows(Grab + "SnatchWin/From/GangName/GangNameLabel", "Dragons");
+        Click(Grab + "SnatchWin/From/SnatchBtn");
+        Shows(Grab + "GrabTeamWin/Bom/BomCanvas/ScrollView/PlayCanvas/Play1/Name", "Tester");
+    }
+
+    [Fact]
+    public void GrabPearlLeadsATeamOfThreeAgainstTheRichestFamily()
+    {
+        Play(GrabWorld, GrabTables, server =>
+        {
+            OpenTeam();
+            Transform members = TestGame.WaitFor(Grab + "GrabTeamWin/Top/TopCanvas/ScrollView/ListContent").transform;
+            TestGame.RunUntil(() => members.childCount == 2 && members.GetChild(1).Find("Name").GetComponent<UILabel>().text == "Bo");
+            TestGame.Click(members.GetChild(0).Find("CheckToggle").gameObject);
+            TestGame.Click(members.GetChild(1).Find("CheckToggle").gameObject);
+            Shows(Grab + "GrabTeamWin/Bom/BomCanvas/ScrollView/PlayCanvas/Play3/Name", "Bo");
+            Click(Grab + "GrabTeamWin/Bom/PlayBtn");
+            Shows("Alert(Clone)/uiText", "確定要帶領隊伍攻打Dragons家族了嗎？");
+            Click("Alert(Clone)/yesButton");
+            Sent(server, "9-38", "{\"fight_ids\":\"10001|21|22\",\"enemy_family_id\":7,\"dragon_type\":99913}");
+        });
+    }
+
+    [Fact]
+    public void GrabPearlRefusesATeamOfLessThanThree()
+    {
+        Play(GrabWorld, GrabTables, server =>
+        {
+            OpenTeam();
+            Click(Grab + "GrabTeamWin/Bom/PlayBtn");
+            Alerted("請組織好一個3人隊伍再開戰");
+        });
+    }
+
+    #endregion
 }
