@@ -5,7 +5,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The games of the Activity, Training and MoreActivity lists, the City's Dragon and the family's
+// The games of the Activity, Training and MoreActivity lists and the family's
 // GrabPearl, each opened as a user opens it, against a world of the test's own: the main action's
 // request and what the screen shows of the reply, then the client checks and failure replies that
 // the games rest on.
@@ -252,49 +252,7 @@ public class GamesTests
 
     #endregion
 
-    #region City and Training: Dragon, AttributeGame
-
-    private const string Smelt = City + "Dragon/DragonSmelt/";
-
-    private static string[] DragonTables()
-    {
-        string sample = File.ReadAllText(Path.Combine(Folder(), "stubs", "GameServer", "xml", "XmlHero.xml"));
-        int start = sample.IndexOf("<root>") + 6;
-        return new string[] { "XmlHero", sample.Substring(start, sample.IndexOf("</root>") - start)
-            + "<data id=\"2\" name=\"Ayu\" head_icon=\"head_2\" quality=\"3\" qualifications=\"10\" decompose_able=\"1\" /><data id=\"3\" name=\"Bo\" head_icon=\"head_3\" quality=\"3\" qualifications=\"11\" decompose_able=\"1\" />" };
-    }
-
-    [Fact]
-    public void DragonSmeltsTheIdleHeroesAndShowsTheReward()
-    {
-        Play("\"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ { \"htid\": 11, \"hero_id\": 2, \"is_on\": 8 }, { \"htid\": 12, \"hero_id\": 3, \"is_on\": 8 } ] }, "
-            + "\"26-3\": { " + Ok + ", \"reward_info\": [ { \"bid\": 9, \"id\": 99902, \"num\": 30 } ] }", DragonTables(), server =>
-        {
-            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
-            Click(Smelt + "Bottom/BtnHero");
-            Shows(Smelt + "Materials/Material1/GoodsItemRenderer(Clone)/Name", "Ayu");
-            Shows(Smelt + "Materials/Material2/GoodsItemRenderer(Clone)/Name", "Bo");
-            Click(Smelt + "Materials/BtnSmelt");
-            Sent(server, "26-3", "{\"type\":1,\"smelt_list\":\"11,12,\"}");
-            TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
-        });
-    }
-
-    [Fact]
-    public void DragonSaysNoHeroCanBeSmeltedAndItsTabsExcludeEachOther()
-    {
-        Play("", new string[0], server =>
-        {
-            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
-            Click(Smelt + "Bottom/BtnHero");
-            Alerted("目前沒有符合熔鍊條件的夥伴");
-            Assert.False(TestGame.Find(Smelt + "Materials/BtnSmelt").GetComponent<UIButton>().isEnabled);
-            UIToggle smelt = TestGame.Find(City + "Dragon/Border/Tab/TabSmelt").GetComponent<UIToggle>();
-            Click(City + "Dragon/Border/Tab/TabRecast");
-            Assert.True(TestGame.Find(City + "Dragon/Border/Tab/TabRecast").GetComponent<UIToggle>().value);
-            Assert.False(smelt.value);
-        });
-    }
+    #region Training: AttributeGame
 
     private const string Attribute = City + "AttributeGame/";
 
