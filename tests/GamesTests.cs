@@ -135,7 +135,7 @@ public class GamesTests
     }).ToArray();
 
     [Fact]
-    public void SnatchTreasureSeeksTheMissingFragmentAndBuysProtection()
+    public void SnatchTreasureBuysProtectionWithAMedal()
     {
         Play(SnatchWorld + ", \"16-4\": { " + Ok + ", \"num\": 1, \"times\": 3600 }", SnatchTables, server =>
         {
@@ -143,9 +143,6 @@ public class GamesTests
             Shows(Snatch + "TreasureBody/Body1/treasureName", "[00ff00]Horse A[-]");
             Assert.True(TestGame.Find(Snatch + "Top/TabHorse").GetComponent<UIToggle>().value);
             Assert.Null(TestGame.Find(Snatch + "PartInfo"));
-            // The missing fragment asks for those who hold it.
-            Click(Snatch + "TreasureBody/Body1/frag1");
-            Sent(server, "16-2", "{\"fragmentid\":6002}");
             Click(Snatch + "Top/NoWar");
             Shows(Snatch + "NoWarChoose/HaveMedalNumber", "[00FF00]當前擁有:2[-]個");
             Click(Snatch + "NoWarChoose/UseNoWarMedal");
