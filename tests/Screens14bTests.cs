@@ -688,6 +688,8 @@ public class Screens14bTests
             Sent(server, "32-1", "{}");
             string list = City + "BecomeStrong/Canvas/ScrollView/ListContent/DailyTasksItemRenderer(Clone)[{0}]/Center/";
             Shows(string.Format(list, 0) + "CompleteLabel", "[663300]進度:[-][000000]2/2[-]");
+            // The done task badges its tab with the City's NumberFlag prefab.
+            Assert.Single(TestGame.WaitFor(City + "BecomeStrong/Canvas/Top/TabEveryday/NumberFlag").GetComponents<UISprite>());
             TestGame.Click(TestGame.WaitFor(string.Format(list, 0) + "ReceiveBtn"));
             Sent(server, "32-2", "{\"task_id\":1}");
 
