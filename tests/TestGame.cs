@@ -183,4 +183,26 @@ static class TestGame
         PlayerLoop.RunFrame(1f / 60f);
         return module;
     }
+
+    /// <summary>
+    /// As Start, with one setting of the channel list's dataset (e.g. "vip") set to this value.
+    /// </summary>
+    public static Server StartWithChannel(string setting, int value, string replies = "", params string[] tables)
+    {
+        StartServer(true, replies, tables).Stop();
+        string file = Path.Combine(sWorldFolder, "world.json");
+        JsonNode world = JsonNode.Parse(File.ReadAllText(file));
+        world["channel"]["dataset"][setting] = value;
+        File.WriteAllText(file, world.ToJsonString());
+        Server server = new Server(World.Load(file));
+        server.Start(0);
+        AssetURI.ServerUrl = "http://" + server.Host + ":" + server.Port;
+        Application.dataPath = Path.Combine(Folder(), "src");
+        Application.persistentDataPath = Path.Combine(sWorldFolder, "persistent");
+
+        Program.BuildScene();
+        UILabel channel = WaitFor("Login/Bottom/ChannelButton/Label").GetComponent<UILabel>();
+        RunUntil(() => channel.text == "Local");
+        return server;
+    }
 }
