@@ -57,7 +57,7 @@ public class Screens14dTests
     // The hero show's activities (show 1), with the gift that the City's button scrolls.
     private static readonly string[] HeroShowTables =
     {
-        "XmlHuodongHeroShow", "<data id=\"118\" name=\"A\" huodongid=\"18\" show=\"1\" gift=\"0:1001:2\" realid=\"18\" /><data id=\"119\" name=\"B\" huodongid=\"19\" show=\"1\" gift=\"\" realid=\"19\" />"
+        "XmlHuodongHeroShow", "<data id=\"118\" name=\"A\" huodongid=\"18\" show=\"1\" gift=\"6:1001:2\" realid=\"18\" /><data id=\"119\" name=\"B\" huodongid=\"19\" show=\"1\" gift=\"\" realid=\"19\" />"
     };
 
     // HeroShowActivity from the City's button, which shows on a channel with its vip setting on.
@@ -75,15 +75,120 @@ public class Screens14dTests
     [Fact]
     public void HeroShowActivityListsItsActivitiesAndClaimsItsBox()
     {
-        Server server = OpenHeroShow("{ " + Ok + ", \"cget\": 2, \"awardvo\": [ { \"bid\": 0, \"id\": 1001, \"num\": 2 } ] }");
+        Server server = OpenHeroShow("{ " + Ok + ", \"cget\": 2, \"awardvo\": [ { \"bid\": 6, \"id\": 1001, \"num\": 2 } ] }");
         try
         {
+            // The City's button scrolls the gift of the listed activities and says the box is ready.
+            Shows("City/AnchorBottom/HeroShowActivityButton/Bg/ScrollView/Grid/GoodsItemRenderer(Clone)[0]/Name", "Herb");
+            Shows("City/AnchorBottom/HeroShowActivityButton/Bg/Label", "[00ff00]點選可領取神祕獎勵");
+            // The activities of the hero show (show 1), the first shown.
             Sent(server, "24-12", "{\"show\":\"1\"}");
+            Shows(City + "HeroShowActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/GiveGold", "每日贈送100金判");
+            Assert.Equal(2, TestGame.Find(City + "HeroShowActivity/MoreActivityModule(Clone)/Top/ScrollView/ListContent").transform.childCount);
             TestGame.Click(TestGame.WaitFor(City + "HeroShowActivity/RewardPanel/Bg/Box"));
             Sent(server, "23-4", "{}");
             TestGame.WaitFor("RewardPopup(Clone)");
             TestGame.RunUntil(() => TestGame.Find(City + "HeroShowActivity/RewardPanel") == null);
             Assert.Null(TestGame.Find(City + "HeroShowActivity/RewardPanel"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void HeroShowActivitysFailedClaimSaysWhyAndKeepsTheBox()
+    {
+        Server server = OpenHeroShow("{ \"actionResult\": { \"status\": 99906, \"result\": 0, \"msg\": \"Come back later\" } }");
+        try
+        {
+            TestGame.Click(TestGame.WaitFor(City + "HeroShowActivity/RewardPanel/Bg/Box"));
+            Sent(server, "23-4", "{}");
+            Shows("LabelAlert(Clone)/label", "Come back later");
+            Assert.NotNull(TestGame.Find(City + "HeroShowActivity/RewardPanel"));
+            Assert.Null(TestGame.Find("RewardPopup(Clone)"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    #endregion
+
+    #region CollectActivity
+
+    // Two heroes of the collection, the first owned and not yet activated; 9 of the item 12093 that
+    // activations cost; the hero and equipment tabs open at level 1, the treasure tab at 50.
+    private const string Collection =
+        "\"27-2\": { " + Ok + ", \"heroShenmoList\": [ { \"hero_id\": 1, \"quality\": 3, \"is_have\": 1, \"activate\": 0 }, { \"hero_id\": 2, \"quality\": 2, \"is_have\": 1, \"activate\": 1 } ] }, "
+        + "\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 1001, \"num\": 2 }, { \"etid\": 3, \"item_id\": 12093, \"num\": 9 } ], \"max\": 50 }, "
+        + "\"36-9\": { " + Ok + ", \"info\": {} }";
+
+    private static readonly string[] CollectionTables =
+    {
+        "XmlHero", "<data id=\"1\" name=\"Hero\" head_icon=\"head_1\" quality=\"3\" list_attribute=\"1,100:cost,12093,5:cost,99901,1000\" />"
+            + "<data id=\"2\" name=\"Mei\" head_icon=\"head_2\" quality=\"2\" list_attribute=\"1,50:cost,12093,3:cost,99901,500\" />",
+        "XmlItemDirect", "<data id=\"1001\" name=\"Herb\" head_icon=\"item_1001\" quality=\"1\" /><data id=\"12093\" name=\"Soul\" head_icon=\"soul\" quality=\"1\" />",
+        "XmlOpenConditions", "<data id=\"HeroCollect\" name=\"Heroes\" open_point=\"1\" point_out=\" at level 1\" /><data id=\"EquipCollect\" name=\"Equips\" open_point=\"1\" point_out=\" at level 1\" />"
+            + "<data id=\"TreasureCollect\" name=\"Treasures\" open_point=\"50\" point_out=\" at level 50\" />",
+        "XmlNumericBaseCell", "<data id=\"1\" display=\"Attack\" num_type=\"1\" />"
+    };
+
+    private const string Items = City + "CollectActivity/ItemPanel/Grid/HeroBuffItemRenderer(Clone)[{0}]/";
+    private const string Tabs = City + "CollectActivity/TopCanvas/Tab/Grid/ToggleTab(Clone)[{0}]";
+
+    // CollectActivity from the City's Training list.
+    private static Server OpenCollection(string replies)
+    {
+        Server server = TestGame.Start(Collection + replies, CollectionTables);
+        TestGame.EnterCity();
+        TestGame.OpenFromCity("AnchorBottom/Navigations/Training");
+        Transform list = TestGame.WaitFor(City + "Training/ScrollView/ListContent").transform;
+        Func<GameObject> item = () => Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Image")).Where(t => t.GetComponent<UISprite>().spriteName == "CollectActivity").Select(t => t.gameObject).FirstOrDefault();
+        TestGame.RunUntil(() => item() != null);
+        TestGame.Click(item());
+        TestGame.WaitFor(City + "CollectActivity");
+        return server;
+    }
+
+    [Fact]
+    public void CollectActivityListsItsHeroesAndActivatesOne()
+    {
+        Server server = OpenCollection(", \"27-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }");
+        try
+        {
+            Shows(City + "CollectActivity/TopCanvas/ItemHave/LabelDesc/Icon/Label", "[01fd30]9");
+            Shows(string.Format(Items, 0) + "Buff/Label", "Attack+100");
+            Shows(string.Format(Items, 0) + "Btn/Label", "啟用");
+            Shows(string.Format(Items, 1) + "Btn/Label", "已啟用");
+            // The collect button of the hero tab opens nothing yet.
+            TestGame.Click(TestGame.WaitFor(City + "CollectActivity/TopCanvas/Button/BtnCollect"));
+            Shows("LabelAlert(Clone)/label", "暫未開放，敬請期待");
+
+            TestGame.Click(TestGame.WaitFor(string.Format(Items, 0) + "Btn"));
+            TestGame.Click(TestGame.WaitFor("HeroBuffAlert(Clone)/Canvas/BtnYes"));
+            Sent(server, "27-5", "{\"hero_id\":1}");
+            Shows(string.Format(Items, 0) + "Btn/Label", "已啟用");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void CollectActivitysTabBelowItsLevelSaysSoAndKeepsTheHeroTab()
+    {
+        Server server = OpenCollection("");
+        try
+        {
+            Shows(string.Format(Items, 0) + "LabelName", "Hero");
+            TestGame.Click(TestGame.WaitFor(string.Format(Tabs, 2)));
+            Shows("LabelAlert(Clone)/label", "Treasures at level 50");
+            Assert.True(TestGame.Find(string.Format(Tabs, 0)).GetComponent<UIToggle>().value);
+            Assert.False(TestGame.Find(string.Format(Tabs, 2)).GetComponent<UIToggle>().value);
         }
         finally
         {
