@@ -45,10 +45,11 @@ public class Screens14dTests
 
     #region HeroShowActivity
 
-    // The hero show's box ready to claim (cget 1), and its claim's reply.
+    // The hero show's box ready to claim (cget 1) for the City and the screen, claimed (cget 2)
+    // when the City asks again; and the claim's reply.
     private static string HeroShow(string claim)
     {
-        return "\"23-3\": { " + Ok + ", \"cget\": 1, \"ctime\": 0 }, \"23-4\": " + claim + ", "
+        return "\"23-3\": [ { " + Ok + ", \"cget\": 1, \"ctime\": 0 }, { " + Ok + ", \"cget\": 1, \"ctime\": 0 }, { " + Ok + ", \"cget\": 2, \"ctime\": 0 } ], \"23-4\": " + claim + ", "
             + "\"24-12\": { " + Ok + ", \"active\": [ { \"id\": 18, \"active\": 1, \"ctype\": 0, \"seri\": 18 }, { \"id\": 19, \"active\": 1, \"ctype\": 0, \"seri\": 19 } ] }, "
             + "\"25-12\": { " + Ok + ", \"buy_status\": 0, \"reward\": [ { \"bid\": 9, \"id\": 99902, \"num\": 100 } ], \"max_day\": 30, \"have_pay\": 60, \"need_gold\": 60, "
             + "\"luxury\": { \"lux_buy_status\": 0, \"lux_reward\": [ { \"bid\": 9, \"id\": 99902, \"num\": 200 } ], \"lux_max_day\": 30, \"lux_have_pay\": 0, \"lux_need_gold\": 300 } }";
@@ -87,8 +88,9 @@ public class Screens14dTests
             Assert.Equal(2, TestGame.Find(City + "HeroShowActivity/MoreActivityModule(Clone)/Top/ScrollView/ListContent").transform.childCount);
             TestGame.Click(TestGame.WaitFor(City + "HeroShowActivity/RewardPanel/Bg/Box"));
             Sent(server, "23-4", "{}");
-            TestGame.WaitFor("RewardPopup(Clone)");
-            TestGame.RunUntil(() => TestGame.Find(City + "HeroShowActivity/RewardPanel") == null);
+            Shows("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)/Name", "Herb");
+            // The box closes and the City's button, asking again, says the day's reward is taken.
+            Shows("City/AnchorBottom/HeroShowActivityButton/Bg/Label", "今日獎勵已領完");
             Assert.Null(TestGame.Find(City + "HeroShowActivity/RewardPanel"));
         }
         finally
