@@ -4,26 +4,34 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The screens of issue 13 (first half): Login's windows, Chat, Setting, Blackuser, Hero and its
-// popups, Awake, Fate, Dress, Tactics, Genuine, Linkage and Training, each opened from the City,
-// its main action done, and the world's reply and the request shown.
+// The screens of issue 13's first half: Login's windows, Hero and its popups, Dress, Tactics,
+// Chat, Setting, Blackuser, Awake, Fate, Genuine, Linkage and Training, each opened as a user opens
+// it, its main action done, and what the screen shows from the world's reply and the request that
+// the server received.
 [Collection("PlayerLoop")]
 public class Screens13aTests
 {
 	private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
-	// Two heroes of the player (htid 11 in the lineup, 12 not) and a material hero (13).
-	private const string Heroes = "\"2-1\": { " + Ok + ", \"max\": 3, \"herolist\": ["
-		+ "{ \"htid\": 11, \"hero_id\": 1, \"hero_level\": 2, \"num\": 1, \"is_on\": 1, \"relive_level\": 0 },"
-		+ "{ \"htid\": 12, \"hero_id\": 2, \"hero_level\": 1, \"num\": 1, \"is_on\": 0, \"relive_level\": 0 },"
-		+ "{ \"htid\": 13, \"hero_id\": 3, \"hero_level\": 1, \"num\": 1, \"is_on\": 0, \"relive_level\": 0 } ] }";
+	// A hero of the player as the server sends it.
+	private static string Hero(int htid, int heroId, int level, int isOn, int relive = 0)
+	{
+		return "{ \"htid\": " + htid + ", \"hero_id\": " + heroId + ", \"hero_level\": " + level + ", \"num\": 1, \"is_on\": " + isOn
+			+ ", \"relive_level\": " + relive + ", \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} }";
+	}
+
+	// The player's heroes: 11 in the lineup, 12 on the bench, 13 and 14 (a copy of 12) spare (is_on 8).
+	private static readonly string Heroes = "\"2-1\": { " + Ok + ", \"max\": 4, \"herolist\": [ " + Hero(11, 1, 2, 1) + ", " + Hero(12, 2, 1, 0)
+		+ ", " + Hero(13, 3, 1, 8) + ", " + Hero(14, 2, 1, 8) + " ] }";
 
 	private static readonly string[] HeroTables =
 	{
-		"XmlHero", "<data id=\"1\" name=\"少俠\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
+		"XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
 			+ "<data id=\"2\" name=\"Alpha\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
 			+ "<data id=\"3\" name=\"Beta\" head_icon=\"h3\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" />",
-		"XmlHeroLevelUp", "<data id=\"1\" lv=\"100,200,300,400\" />",
+		"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
+		// Relive to +1 costs 100 silver and one spare copy of the hero.
+		"XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"1,1\" change_charter_lv1=\"0\" />",
 	};
 
 	[Fact]
@@ -32,10 +40,10 @@ public class Screens13aTests
 		Server server = TestGame.Start();
 		try
 		{
-			TestGame.Click(TestGame.WaitFor("Login/Bottom/ChannelButton"));
+			Press(TestGame.WaitFor("Login/Bottom/ChannelButton"));
 			GameObject item = TestGame.WaitFor("Login/ChannelWindow(Clone)/ScrollView/Layout/ChannelItemRenderer(Clone)");
 			TestGame.RunUntil(() => item.GetComponentInChildren<UILabel>().text == "Local");
-			TestGame.Click(item);
+			Press(item);
 			TestGame.RunUntil(() => TestGame.Find("Login/ChannelWindow(Clone)") == null);
 			Assert.Null(TestGame.Find("Login/ChannelWindow(Clone)"));
 			Assert.Equal("Local", TestGame.Find("Login/Bottom/ChannelButton/Label").GetComponent<UILabel>().text);
@@ -52,17 +60,163 @@ public class Screens13aTests
 		Server server = TestGame.Start(Heroes, HeroTables);
 		try
 		{
-			TestGame.EnterCity();
-			ModuleManager.Show("Hero");
-			GameObject list = TestGame.WaitFor("Hero/ListPanel/ListContent");
-			Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
-			TestGame.RunUntil(() => names().Length == 3);
-			Assert.Contains("[ffffff]Lv.2[-] " + ColorConfig.FormatText("少俠", ColorConfig.GetColorStr(4)), names());
-			Assert.Equal(3, names().Length);
+			GameObject hero = OpenModule("Hero");
+			Assert.Equal(4, Rows(hero, "ListPanel/ListContent").Length);
+			Assert.Contains("[ffffff]Lv.2[-] " + ColorConfig.FormatText("Lead", ColorConfig.GetColorStr(4)), Texts(hero, "ListPanel/ListContent", "Name"));
 		}
 		finally
 		{
 			TestGame.Stop(server);
 		}
+	}
+
+	[Fact]
+	public void HeroStrengthenTakesTheMaterialChosenInItsSlot()
+	{
+		Server server = TestGame.Start(Heroes + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(12, 2, 3, 0) + " }", HeroTables);
+		try
+		{
+			GameObject hero = OpenModule("Hero");
+			// Alpha (12), the second row in the list's order, is strengthened.
+			Press(Rows(hero, "ListPanel/ListContent")[1].transform.Find("ButtonOperate").gameObject);
+			Press(TestGame.WaitFor("HeroStrengthenPopup(Clone)/Content/Materials/Material1"));
+			GameObject material = Rows(TestGame.WaitFor("StrengthenMaterialPopup(Clone)"), "ScrollView/ListContent")[0];
+			Press(material.transform.Find("CheckBox").gameObject);
+			int chosen = ((HeroCheckValue)material.GetComponent<UIItemRenderer>().Data).hero.htid;
+			Press(TestGame.Find("StrengthenMaterialPopup(Clone)/Bottom/Confirm"));
+			Assert.True(TestGame.WaitFor("HeroStrengthenPopup(Clone)/Content/Materials/Material1/heroItem").activeSelf);
+			Press(TestGame.Find("HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen"));
+
+			// The list shows the strengthened hero of the reply.
+			string alpha = "[ffffff]Lv.3[-] " + ColorConfig.FormatText("Alpha", ColorConfig.GetColorStr(4));
+			TestGame.RunUntil(() => Texts(hero, "ListPanel/ListContent", "Name").Contains(alpha));
+			Assert.Contains(alpha, Texts(hero, "ListPanel/ListContent", "Name"));
+			Assert.Contains(server.Received, r => r.StartsWith("2-10 ") && r.EndsWith("{\"htid\":12,\"stype\":1,\"istr\":\"" + chosen + "\"}"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void DressListsTheWorldsDressesAndTheCollection()
+	{
+		Server server = TestGame.Start("\"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ "
+			+ "{ \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": 1, \"hpos\": 0 }, { \"etid\": 52, \"item_id\": 702, \"num\": 1, \"level\": 2, \"hpos\": 0 } ] }",
+			"XmlDress", Dress(701, "Robe", 2) + Dress(702, "Cape", 3));
+		try
+		{
+			GameObject dress = OpenModule("Dress");
+			// No dress is worn: the empty slot opens the spare list.
+			Press(dress.transform.Find("DressForm/Center/DressItem").gameObject);
+			Assert.Equal(new string[] { "Cape", "Robe" }, Texts(dress, "DressList/ScrollPanel/ListContent", "Name"));
+
+			Press(dress.transform.Find("DressList/Top/Back").gameObject);
+			Press(dress.transform.Find("DressForm/House").gameObject);
+			Assert.Equal(new string[] { "Robe", "Cape" }, Texts(dress, "DressHouse/ScrollPanel/Layout", "Label"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void TacticsShowsItsFormationsAndStrengthensOne()
+	{
+		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "
+			+ "\"31-10\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 2, 1) + " ] }",
+			"XmlFormation", Formation(801, "Wind") + Formation(802, "Fire"),
+			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />");
+		try
+		{
+			GameObject tactics = OpenModule("Tactics");
+			// The carousel centres the first formation, the active one.
+			AssertShows(tactics, "Check/Bottom/Name/Label", "Wind");
+			Assert.Equal(3, tactics.transform.Find("Check/Center/ScrollView/Content").GetComponentsInChildren<UITacticsBodyRender>().Length);
+
+			Press(tactics.transform.Find("Menu/TabStrengthen").gameObject);
+			AssertShows(tactics, "Strengthen/Top/Attribute/Name", "Wind");
+			AssertShows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/100");
+			// Without fragments the strengthen is paid in gold.
+			Press(tactics.transform.Find("Strengthen/Bottom/Nothing/GoldStrengthen").gameObject);
+
+			AssertShows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/200");
+			Assert.Contains("31-10 sn=", server.Received.Last(r => r.StartsWith("31-10 ")));
+			Assert.Contains("\"tid\":61", server.Received.Last(r => r.StartsWith("31-10 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	private static string Dress(int id, string name, int quality)
+	{
+		return "<data id=\"" + id + "\" name=\"" + name + "\" head_icon=\"d" + id + "\" quality=\"" + quality + "\" gender=\"1\" grow_hp=\"1\" grow_attack=\"1\""
+			+ " grow_physical_defend=\"1\" grow_magic_defend=\"1\" grow_final_damage=\"0\" grow_final_immune=\"0\" />";
+	}
+
+	private static string Tactics(int tid, int fid, int level, int isOn)
+	{
+		return "{ \"tid\": " + tid + ", \"fid\": " + fid + ", \"level\": " + level + ", \"exp\": 0, \"combine\": 1, \"is_on\": " + isOn + " }";
+	}
+
+	private static string Formation(int id, string name)
+	{
+		return "<data id=\"" + id + "\" name=\"" + name + "\" body_img=\"f" + id + "\" swing_type=\"1,1\" quality=\"2\" max_level=\"10\" levelup_exp=\"1\""
+			+ " formation_type=\"A\" formation_att=\"1:1\" fragment_nums=\"5\" />";
+	}
+
+	// Enters the City and opens the module as the City's navigation does.
+	private static GameObject OpenModule(string name)
+	{
+		TestGame.EnterCity();
+		ModuleManager.Show(name);
+		TestGame.RunUntil(() => ModuleManager.Current != null && ModuleManager.Current.name == name);
+		GameObject module = ModuleManager.Current;
+		Assert.Equal(name, module.name);
+		// Its scripts start in the next frames.
+		TestGame.RunUntil(() => false, 0.2f);
+		return module;
+	}
+
+	// The active rows of a list under the node, once it has any.
+	private static GameObject[] Rows(GameObject under, string list)
+	{
+		Transform content = under.transform.Find(list);
+		Func<GameObject[]> rows = () => Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).gameObject).Where(go => go.activeSelf).ToArray();
+		TestGame.RunUntil(() => rows().Length > 0);
+		// The rows start and show their data in the next frames.
+		TestGame.RunUntil(() => false, 0.2f);
+		return rows();
+	}
+
+	// The texts of the labels of that name in the rows of a list.
+	private static string[] Texts(GameObject under, string list, string label)
+	{
+		return Rows(under, list).SelectMany(row => row.GetComponentsInChildren<UILabel>()).Where(l => l.name == label).Select(l => l.text).ToArray();
+	}
+
+	// A click, and the frames in which what it opens starts.
+	private static void Press(GameObject go)
+	{
+		TestGame.Click(go);
+		TestGame.RunUntil(() => false, 0.2f);
+	}
+
+	private static void AssertShows(GameObject under, string path, string text)
+	{
+		UILabel label = under.transform.Find(path).GetComponent<UILabel>();
+		TestGame.RunUntil(() => label.text == text);
+		Assert.Equal(text, label.text);
+	}
+
+	private static void AssertShows(string path, string text)
+	{
+		UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
+		TestGame.RunUntil(() => label.text == text);
+		Assert.Equal(text, label.text);
 	}
 }
