@@ -60,7 +60,7 @@ public class Screens13aTests
 		Server server = TestGame.Start(Heroes, HeroTables);
 		try
 		{
-			GameObject hero = OpenModule("Hero");
+			GameObject hero = OpenModule("SubNavigations/Hero");
 			Assert.Equal(4, Rows(hero, "ListPanel/ListContent").Length);
 			Assert.Contains("[ffffff]Lv.2[-] " + ColorConfig.FormatText("Lead", ColorConfig.GetColorStr(4)), Texts(hero, "ListPanel/ListContent", "Name"));
 		}
@@ -76,7 +76,7 @@ public class Screens13aTests
 		Server server = TestGame.Start(Heroes + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(12, 2, 3, 0) + " }", HeroTables);
 		try
 		{
-			GameObject hero = OpenModule("Hero");
+			GameObject hero = OpenModule("SubNavigations/Hero");
 			// Alpha (12), the second row in the list's order, is strengthened.
 			Press(Rows(hero, "ListPanel/ListContent")[1].transform.Find("ButtonOperate").gameObject);
 			Press(TestGame.WaitFor("HeroStrengthenPopup(Clone)/Content/Materials/Material1"));
@@ -102,12 +102,16 @@ public class Screens13aTests
 	[Fact]
 	public void DressListsTheWorldsDressesAndTheCollection()
 	{
-		Server server = TestGame.Start("\"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ "
+		Server server = TestGame.Start(Heroes + ", \"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ "
 			+ "{ \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": 1, \"hpos\": 0 }, { \"etid\": 52, \"item_id\": 702, \"num\": 1, \"level\": 2, \"hpos\": 0 } ] }",
-			"XmlDress", Dress(701, "Robe", 2) + Dress(702, "Cape", 3));
+			HeroTables.Concat(new string[] { "XmlDress", Dress(701, "Robe", 2) + Dress(702, "Cape", 3) }).ToArray());
 		try
 		{
-			GameObject dress = OpenModule("Dress");
+			// The lineup hero's button in the Hero list opens the dresses.
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[0].transform.Find("ButtonOperate").gameObject);
+			GameObject dress = TestGame.WaitFor("City/anchorModule/Dress");
+			TestGame.RunUntil(() => false, 0.2f);
 			// No dress is worn: the empty slot opens the spare list.
 			Press(dress.transform.Find("DressForm/Center/DressItem").gameObject);
 			Assert.Equal(new string[] { "Cape", "Robe" }, Texts(dress, "DressList/ScrollPanel/ListContent", "Name"));
@@ -128,10 +132,10 @@ public class Screens13aTests
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "
 			+ "\"31-10\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 2, 1) + " ] }",
 			"XmlFormation", Formation(801, "Wind") + Formation(802, "Fire"),
-			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />");
+			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />", "XmlOpenConditions", "");
 		try
 		{
-			GameObject tactics = OpenModule("Tactics");
+			GameObject tactics = OpenModule("SubNavigations/Tactics");
 			// The carousel centres the first formation, the active one.
 			AssertShows(tactics, "Check/Bottom/Name/Label", "Wind");
 			Assert.Equal(3, tactics.transform.Find("Check/Center/ScrollView/Content").GetComponentsInChildren<UITacticsBodyRender>().Length);
@@ -169,15 +173,12 @@ public class Screens13aTests
 			+ " formation_type=\"A\" formation_att=\"1:1\" fragment_nums=\"5\" />";
 	}
 
-	// Enters the City and opens the module as the City's navigation does.
-	private static GameObject OpenModule(string name)
+	// Enters the City and opens the module by its navigation button under AnchorBottom.
+	private static GameObject OpenModule(string button)
 	{
 		TestGame.EnterCity();
-		ModuleManager.Show(name);
-		TestGame.RunUntil(() => ModuleManager.Current != null && ModuleManager.Current.name == name);
-		GameObject module = ModuleManager.Current;
-		Assert.Equal(name, module.name);
-		// Its scripts start in the next frames.
+		GameObject module = TestGame.OpenFromCity("AnchorBottom/" + button);
+		// Its parts start in the next frames.
 		TestGame.RunUntil(() => false, 0.2f);
 		return module;
 	}
