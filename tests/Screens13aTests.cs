@@ -100,6 +100,50 @@ public class Screens13aTests
 	}
 
 	[Fact]
+	public void HeroReliveTakesItsMaterialsAndShowsTheSuccess()
+	{
+		Server server = TestGame.Start(Heroes + ", \"2-9\": { " + Ok + ", \"heroinfo\": " + Hero(12, 2, 1, 0, 1) + " }", HeroTables);
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[1].transform.Find("ButtonRelive").gameObject);
+			// The silver goes in its label, the spare copy of Alpha in the last slot.
+			AssertShows("HeroRelivePopup(Clone)/Content/Silver/Label", "消耗銀幣:   100");
+			AssertShows("HeroRelivePopup(Clone)/Content/Attribute/Materials/Grid/Material4/number", "1/1");
+			Press(TestGame.Find("HeroRelivePopup(Clone)/Border/Bottom/Relive"));
+
+			GameObject success = TestGame.WaitFor("HeroReliveSuccPopup(Clone)");
+			Assert.Equal("relive_succ", success.transform.Find("Light/RefineSuccess").GetComponent<UISprite>().spriteName);
+			Assert.Contains("2-9 sn=", server.Received.Last(r => r.StartsWith("2-9 ")));
+			Assert.EndsWith("{\"htid\":12}", server.Received.Last(r => r.StartsWith("2-9 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void HeroExpandAsksAndOnYesBuysFiveSlots()
+	{
+		Server server = TestGame.Start(Heroes + ", \"3-8\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }", HeroTables);
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(hero.transform.Find("Menu/ButtonExpand").gameObject);
+			AssertShows("Alert(Clone)/uiText", "購買5個夥伴背包攜帶數量\n需要花費0金判");
+			Press(TestGame.Find("Alert(Clone)/yesButton"));
+
+			AssertShows(hero, "Bottom/LabelCapacity", "攜帶數: [00ff00]4/9");
+			Assert.EndsWith("{\"bid\":7}", server.Received.Last(r => r.StartsWith("3-8 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void DressListsTheWorldsDressesAndTheCollection()
 	{
 		Server server = TestGame.Start(Heroes + ", \"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ "
