@@ -200,6 +200,160 @@ public class Screens13aTests
 		}
 	}
 
+	[Fact]
+	public void AwakeOpensFromTheHeroPopupWithTheHerosAwakening()
+	{
+		// Sage (15) is a five-star +5 hero of level 70, as awakening needs.
+		string sage = "{ \"htid\": 15, \"hero_id\": 4, \"hero_level\": 70, \"qua\": 5, \"num\": 1, \"is_on\": 1, \"relive_level\": 5, \"exp\": 0, \"awaken_lv\": 1, \"awaken_skill\": [], \"awaken_equip\": {} }";
+		Server server = TestGame.Start("\"2-1\": { " + Ok + ", \"max\": 2, \"herolist\": [ " + sage + " ] }, \"2-14\": { " + Ok + ", \"heroinfo\": " + sage + " }",
+			"XmlHero", "<data id=\"4\" name=\"Sage\" head_icon=\"h4\" quality=\"5\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />",
+			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" />");
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[0].transform.Find("Head/Icon").gameObject);
+			Press(TestGame.WaitFor("HeroPopup(Clone)/Panel/BtnAwake"));
+
+			GameObject awake = TestGame.WaitFor("City/anchorModule/Awake");
+			AssertShows(awake, "AwakeCanvas/Bottom/AwakeTittle/Label", "[ff0000]覺醒 [00ff00]+1");
+			Assert.EndsWith("{\"etid\":15}", server.Received.Last(r => r.StartsWith("2-14 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void ChatSendsTheTypedMessageOnItsTab()
+	{
+		Server server = TestGame.Start("\"11-1\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }");
+		try
+		{
+			GameObject chat = OpenModule("SubNavigations/Chat");
+			// The world tab is on at open; the tabs exclude each other.
+			Assert.True(chat.transform.Find("Form/TabMenu/TabWorld").GetComponent<UIToggle>().value);
+			Press(chat.transform.Find("Form/TabMenu/TabFamily").gameObject);
+			Assert.False(chat.transform.Find("Form/TabMenu/TabWorld").GetComponent<UIToggle>().value);
+			Press(chat.transform.Find("Form/TabMenu/TabWorld").gameObject);
+			Assert.False(chat.transform.Find("Form/TabMenu/TabFamily").GetComponent<UIToggle>().value);
+
+			TestGame.Type(chat.transform.Find("Form/ChatInput").gameObject, "hello");
+			Press(chat.transform.Find("Form/ButtonSend").gameObject);
+
+			TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("11-1 ")));
+			Assert.EndsWith("{\"playerId\":10001,\"playerName\":\"Tester\",\"channelId\":0,\"specilId\":\"\",\"msg\":\"hello\"}", server.Received.Last(r => r.StartsWith("11-1 ")));
+			Assert.Equal(string.Empty, chat.transform.Find("Form/ChatInput").GetComponent<UIInput>().value);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void SettingKeepsTheMusicSwitchedOff()
+	{
+		Server server = TestGame.Start();
+		try
+		{
+			TestGame.EnterCity();
+			GameObject setting = TestGame.OpenFromCity("AnchorBottom/SubNavigations/More/OtherNavigations/Buttons/Setting");
+			TestGame.RunUntil(() => false, 0.2f);
+			UIToggle music = setting.transform.Find("ScrollView/Grid/Music/Toggle").GetComponent<UIToggle>();
+			Assert.True(music.value);
+			Press(music.gameObject);
+
+			Assert.False(music.value);
+			Assert.Equal(0, PlayerPrefs.GetInt("Music", 1));
+			Assert.False(AudioManager.GetInstance().IsMusic);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void BlackuserRemovesAPlayerOnYes()
+	{
+		Server server = TestGame.Start();
+		try
+		{
+			// The blacklist that the chat kept for server 1 and player 10001.
+			PlayerPrefs.SetString("1-10001-b", "20001,Foe|20002,Pest");
+			TestGame.EnterCity();
+			TestGame.OpenFromCity("AnchorBottom/SubNavigations/More/OtherNavigations/Buttons/Other");
+			Press(TestGame.WaitFor("City/anchorModule/Other/Center/Navigation/Blackuser"));
+			GameObject black = TestGame.WaitFor("City/anchorModule/Blackuser");
+			Assert.Equal(new string[] { "Foe", "Pest" }, Texts(black, "Center/ScrollView/Layout", "Label"));
+
+			Press(Rows(black, "Center/ScrollView/Layout")[0].transform.Find("Remove").gameObject);
+			AssertShows("Alert(Clone)/uiText", "是否將Foe在黑名單中移除？");
+			Press(TestGame.Find("Alert(Clone)/yesButton"));
+
+			Assert.Equal(new string[] { "Pest" }, Texts(black, "Center/ScrollView/Layout", "Label"));
+			Assert.Null(ModelManager.GetModel<ChatModel>().GetBlackUser("20001"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void FateLightsTheBallOfItsLevel()
+	{
+		Server server = TestGame.Start(Heroes + ", \"5-1\": { " + Ok + ", \"fate_level\": 1, \"star\": 30 }, "
+			+ "\"5-2\": { " + Ok + ", \"fate_level\": 2, \"star\": 20 }",
+			new string[] { "XmlFate", string.Concat(Enumerable.Range(1, 8).Select(i => "<data fate_level=\"" + i + "\" name=\"F" + i + "\" fate_icon=\"f\" star_cost=\"10\""
+				+ " coins_cost=\"100\" fate_supply_c=\"1,100\" />")) }.Concat(HeroTables).ToArray());
+		try
+		{
+			// Training's list opens Fate.
+			GameObject training = OpenModule("Navigations/Training");
+			GameObject[] rows = Rows(training, "ScrollView/ListContent");
+			Assert.Equal(Config.Awaken ? 10 : 9, rows.Length);
+			Press(rows[1].transform.Find("Image").gameObject);
+			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
+			AssertShows(fate, "Costs/Stars/StarsValue", "X30");
+
+			GameObject ball = fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject;
+			Press(ball);
+
+			AssertShows(fate, "Costs/Stars/StarsValue", "X20");
+			Assert.Contains(server.Received, r => r.StartsWith("5-2 "));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void GenuineDrawsIntoItsList()
+	{
+		Server server = TestGame.Start(
+			"\"6-1\": { " + Ok + ", \"cur_star\": 1, \"gold\": 150, \"status\": 1, \"listvo\": [ { \"etid\": 7, \"item_id\": 501 } ] }, "
+			+ "\"6-2\": { " + Ok + ", \"cur_star\": 1, \"listvo\": [ { \"etid\": 8, \"item_id\": 502 } ] }",
+			"XmlZhenqiChoose", "<data id=\"1\" quality=\"2\" zhenqi_cost=\"20\" />",
+			"XmlZhenqi", "<data id=\"501\" name=\"A\" head_icon=\"zq_1\" quality=\"2\" /><data id=\"502\" name=\"B\" head_icon=\"zq_2\" quality=\"3\" />");
+		try
+		{
+			GameObject genuine = OpenModule("SubNavigations/Genuine");
+			Assert.Single(Rows(genuine, "GenuineGet/pnlGernuine/Layout"));
+			Press(genuine.transform.Find("GenuineGet/btnSatrt").gameObject);
+
+			TestGame.RunUntil(() => Rows(genuine, "GenuineGet/pnlGernuine/Layout").Length == 2);
+			Assert.Equal(2, Rows(genuine, "GenuineGet/pnlGernuine/Layout").Length);
+			Assert.EndsWith("{\"num\":1}", server.Received.Last(r => r.StartsWith("6-2 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
 	private static string Dress(int id, string name, int quality)
 	{
 		return "<data id=\"" + id + "\" name=\"" + name + "\" head_icon=\"d" + id + "\" quality=\"" + quality + "\" gender=\"1\" grow_hp=\"1\" grow_attack=\"1\""
