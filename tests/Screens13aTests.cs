@@ -354,6 +354,36 @@ public class Screens13aTests
 		}
 	}
 
+	[Fact]
+	public void LinkageStrengthensASkillOfItsList()
+	{
+		Server server = TestGame.Start("\"37-1\": { " + Ok + ", \"list\": [ { \"id\": 901, \"lv\": 1, \"st\": 1, \"pos\": 1 }, { \"id\": 902, \"lv\": 3, \"st\": 1, \"pos\": 2 } ] }, "
+			+ "\"37-3\": { " + Ok + ", \"list\": [ { \"id\": 901, \"lv\": 2, \"st\": 1, \"pos\": 1 } ] }",
+			"XmlLinkage", Linkage(901, "Sword", 5) + Linkage(902, "Bow", 3), "XmlResourceBaseCell", "<data id=\"5\" name=\"Seyen\" quality=\"2\" head_icon=\"s\" />");
+		try
+		{
+			GameObject linkage = OpenModule("SubNavigations/Linkage");
+			Press(linkage.transform.Find("Top/Style1/TabStrengthen").gameObject);
+			GameObject[] rows = Rows(linkage, "ScrollView/Layout");
+			Assert.Equal(new string[] { "[00A8FF]Bow[-]  [00ff00](3/3)[-]", "[00A8FF]Sword[-]  [ffff00](1/5)[-]" }, Texts(linkage, "ScrollView/Layout", "Name"));
+			Press(rows[1].transform.Find("Button").gameObject);
+			Press(TestGame.WaitFor("City/anchorModule/Linkage/LinkageStrengthenPopup(Clone)/Confirm"));
+
+			AssertShows(rows[1], "Head/Level/Label", "2");
+			Assert.EndsWith("{\"id\":901}", server.Received.Last(r => r.StartsWith("37-3 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	private static string Linkage(int id, string name, int limit)
+	{
+		return "<data id=\"" + id + "\" name=\"" + name + "\" icon=\"l" + id + "\" quality=\"3\" level_limit=\"" + limit + "\" info=\"up\" addition_pre=\"1,1,10\""
+			+ " levelup_cost=\"2,9:5:100\" levelup_coins=\"1,100|2,200\" />";
+	}
+
 	private static string Dress(int id, string name, int quality)
 	{
 		return "<data id=\"" + id + "\" name=\"" + name + "\" head_icon=\"d" + id + "\" quality=\"" + quality + "\" gender=\"1\" grow_hp=\"1\" grow_attack=\"1\""
