@@ -384,6 +384,117 @@ public class Screens13aTests
 			+ " levelup_cost=\"2,9:5:100\" levelup_coins=\"1,100|2,200\" />";
 	}
 
+	// The client checks of the Hero screen and its popups, each with its message.
+	[Fact]
+	public void HeroChecksSayWhatIsMissing()
+	{
+		// 300 slots is the most that can be bought.
+		Server server = TestGame.Start(Heroes.Replace("\"max\": 4", "\"max\": 300"), HeroTables);
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			GameObject[] rows = Rows(hero, "ListPanel/ListContent");
+			Press(hero.transform.Find("Menu/ButtonExpand").gameObject);
+			AssertAlerted("攜帶數量已達上限，無法繼續購買");
+
+			// Beta is a two-star spare hero.
+			Press(rows[3].transform.Find("ButtonRelive").gameObject);
+			AssertAlerted("此夥伴不能進階");
+			// No spare copy of Lead is there for its relive.
+			Press(rows[0].transform.Find("ButtonRelive").gameObject);
+			Press(TestGame.WaitFor("HeroRelivePopup(Clone)/Border/Bottom/Relive"));
+			AssertAlerted("材料不足");
+			HeroRelivePopup.Hide();
+
+			Press(rows[1].transform.Find("ButtonOperate").gameObject);
+			Press(TestGame.WaitFor("HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen"));
+			AssertAlerted("請選擇作為強化材料的卡牌");
+			HeroStrengthenPopup.Hide();
+
+			Press(rows[0].transform.Find("Head/Icon").gameObject);
+			Press(TestGame.WaitFor("HeroPopup(Clone)/Panel/BtnAwake"));
+			AssertAlerted("5星夥伴，且達到70級以及進階+5才可進行覺醒");
+			Assert.DoesNotContain(server.Received, r => r.StartsWith("3-8 ") || r.StartsWith("2-9 ") || r.StartsWith("2-10 ") || r.StartsWith("2-14 "));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void ChatChecksTheMessageAndThePrivateTarget()
+	{
+		Server server = TestGame.Start();
+		try
+		{
+			GameObject chat = OpenModule("SubNavigations/Chat");
+			Press(chat.transform.Find("Form/ButtonSend").gameObject);
+			AssertAlerted("請說點什麼");
+
+			Press(chat.transform.Find("Form/TabMenu/TabPrivate").gameObject);
+			TestGame.Type(chat.transform.Find("Form/ChatInput").gameObject, "hello");
+			Press(chat.transform.Find("Form/ButtonSend").gameObject);
+			AssertAlerted("請輸入私聊物件!");
+			Assert.DoesNotContain(server.Received, r => r.StartsWith("11-1 "));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void TacticsStrengthenNeedsAFormationInUse()
+	{
+		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ { \"tid\": 61, \"fid\": 801, \"level\": 1, \"exp\": 0, \"combine\": 0, \"is_on\": 0 } ] }",
+			"XmlFormation", Formation(801, "Wind"), "XmlOpenConditions", "");
+		try
+		{
+			GameObject tactics = OpenModule("SubNavigations/Tactics");
+			Press(tactics.transform.Find("Menu/TabStrengthen").gameObject);
+
+			AssertAlerted("請先啟用一個陣法!");
+			Assert.True(tactics.transform.Find("Menu/TabCheck").GetComponent<UIToggle>().value);
+			Assert.True(tactics.transform.Find("Check").gameObject.activeSelf);
+			Assert.False(tactics.transform.Find("Strengthen").gameObject.activeSelf);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	// A trial above the player's level stays shut, and Fate shows the failure of its light.
+	[Fact]
+	public void TrainingLockAndFateFailureShowTheirMessages()
+	{
+		Server server = TestGame.Start(Heroes + ", \"5-1\": { " + Ok + ", \"fate_level\": 1, \"star\": 5 }, "
+			+ "\"5-2\": { \"actionResult\": { \"status\": 0, \"result\": 0, \"msg\": \"星數不足\" } }",
+			new string[] { "XmlFate", "<data fate_level=\"1\" name=\"F1\" fate_icon=\"f\" star_cost=\"10\" coins_cost=\"100\" fate_supply_c=\"1,100\" />" }.Concat(HeroTables).ToArray());
+		try
+		{
+			GameObject training = OpenModule("Navigations/Training");
+			GameObject[] rows = Rows(training, "ScrollView/ListContent");
+			// The sample world opens TreasureStone, the last trial, at level 40.
+			Press(rows[rows.Length - 1].transform.Find("Image").gameObject);
+			AssertAlerted("等級40開放");
+			Assert.Null(TestGame.Find("City/anchorModule/TreasureStone"));
+
+			Press(rows[1].transform.Find("Image").gameObject);
+			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
+			AssertShows(fate, "Costs/Stars/StarsValue", "X5");
+			Press(fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject);
+			AssertAlerted("星數不足");
+			// The overlay that held the screen during the request is gone.
+			Assert.False(fate.transform.Find("Overlay/Overlay").gameObject.activeSelf);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
 	private static string Dress(int id, string name, int quality)
 	{
 		return "<data id=\"" + id + "\" name=\"" + name + "\" head_icon=\"d" + id + "\" quality=\"" + quality + "\" gender=\"1\" grow_hp=\"1\" grow_attack=\"1\""
@@ -433,6 +544,14 @@ public class Screens13aTests
 	{
 		TestGame.Click(go);
 		TestGame.RunUntil(() => false, 0.2f);
+	}
+
+	// A LabelAlert shows the text.
+	private static void AssertAlerted(string text)
+	{
+		Func<bool> shown = () => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Any(a => a.label.text == text);
+		TestGame.RunUntil(shown);
+		Assert.True(shown(), "no LabelAlert " + text);
 	}
 
 	private static void AssertShows(GameObject under, string path, string text)
