@@ -55,6 +55,41 @@ public class Screens13aTests
 	}
 
 	[Fact]
+	public void CreateMakesTheBoyOfItsStartAndEntersTheCity()
+	{
+		// An account without a character (status 1) goes to Create.
+		Server server = TestGame.Start("\"99-1\": { " + Ok + ", \"info\": { \"type\": \"ok\", \"status\": 1, \"server_id\": 1, \"user_id\": 10001,"
+			+ " \"user_name\": \"tester\", \"p_name\": \"test\", \"p_uid\": \"tester\", \"p_status\": 0, \"is_ios_version\": 0, \"is_ios_update\": 0,"
+			+ " \"is_ios_url\": \"\", \"check_key\": \"local\" } }");
+		try
+		{
+			const string form = "Login/AccountWindow(Clone)/NormalGame/Login/";
+			Press(TestGame.WaitFor("Login/Bottom/AccountButton"));
+			TestGame.Type(TestGame.WaitFor(form + "Form/Username/Input"), "tester");
+			TestGame.Type(TestGame.WaitFor(form + "Form/Password/Input"), "secret");
+			Press(TestGame.WaitFor(form + "Login"));
+			TestGame.RunUntil(() => TestGame.Find(form) == null);
+			Press(TestGame.WaitFor("Login/Bottom/EnterButton"));
+
+			GameObject create = TestGame.WaitFor("Create");
+			TestGame.RunUntil(() => false, 0.2f);
+			Assert.True(create.transform.Find("AnchorBottom/Boy").GetComponent<UIToggle>().value);
+			Assert.False(create.transform.Find("AnchorBottom/Girl").GetComponent<UIToggle>().value);
+			Press(TestGame.WaitFor("Create/AnchorBottom/NextStep"));
+			string name = TestGame.WaitFor("Create/AnchorBottom/Nickname").GetComponent<UIInput>().value;
+			Assert.NotEqual(string.Empty, name);
+			Press(TestGame.WaitFor("Create/AnchorBottom/Create"));
+
+			TestGame.WaitFor("City");
+			Assert.Contains(server.Received, r => r.StartsWith("1-1 ") && r.Contains("\"userName\":\"" + name + "\"") && r.Contains("\"sex_id\":1"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void HeroListShowsTheWorldsHeroes()
 	{
 		Server server = TestGame.Start(Heroes, HeroTables);
