@@ -28,7 +28,7 @@ public class Screens13aTests
 	{
 		"XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
 			+ "<data id=\"2\" name=\"Alpha\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
-			+ "<data id=\"3\" name=\"Beta\" head_icon=\"h3\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" />",
+			+ "<data id=\"3\" name=\"Beta\" head_icon=\"h3\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" sell_able=\"1\" />",
 		"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
 		// Relive to +1 costs 100 silver and one spare copy of the hero.
 		"XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"1,1\" change_charter_lv1=\"0\" />",
@@ -127,6 +127,58 @@ public class Screens13aTests
 			TestGame.RunUntil(() => Texts(hero, "ListPanel/ListContent", "Name").Contains(alpha));
 			Assert.Contains(alpha, Texts(hero, "ListPanel/ListContent", "Name"));
 			Assert.Contains(server.Received, r => r.StartsWith("2-10 ") && r.EndsWith("{\"htid\":12,\"stype\":1,\"istr\":\"" + chosen + "\"}"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void HeroDebrisTabCombinesAFullSet()
+	{
+		Server server = TestGame.Start(Heroes + ", \"2-2\": { " + Ok + ", \"listvo\": [ { \"etid\": 71, \"id\": 301, \"num\": 10 }, { \"etid\": 72, \"id\": 302, \"num\": 3 } ] }, "
+			+ "\"2-3\": { " + Ok + " }",
+			HeroTables.Concat(new string[] { "XmlHerosDebris", "<data id=\"301\" name=\"a\" compose_num=\"10\" compose_hero_id=\"2\" /><data id=\"302\" name=\"b\" compose_num=\"10\" compose_hero_id=\"3\" />" }).ToArray());
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(hero.transform.Find("Menu/TabDebris").gameObject);
+			Assert.False(hero.transform.Find("Menu/TabHero").GetComponent<UIToggle>().value);
+			GameObject[] rows = Rows(hero, "ListPanel/ListContent");
+			Assert.Equal(new string[] { "Alpha", "Beta" }, Texts(hero, "ListPanel/ListContent", "Name"));
+			// Alpha's ten of ten can be combined, Beta's three cannot.
+			Assert.True(rows[0].transform.Find("Combine").gameObject.activeSelf);
+			Assert.False(rows[1].transform.Find("Combine").gameObject.activeSelf);
+			Press(rows[0].transform.Find("Combine").gameObject);
+
+			AssertAlerted("招募成功");
+			Assert.EndsWith("{\"etid\":71}", server.Received.Last(r => r.StartsWith("2-3 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void HeroSellSendsTheCheckedHero()
+	{
+		Server server = TestGame.Start(Heroes + ", \"3-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }", HeroTables);
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(hero.transform.Find("Menu/ButtonSell").gameObject);
+			GameObject popup = TestGame.WaitFor("SellItemPopup(Clone)");
+			// Nothing checked yet.
+			Press(popup.transform.Find("Bottom/Sell").gameObject);
+			AssertAlerted("還沒有選擇需要出售的夥伴");
+			GameObject row = Rows(popup, "ScrollView").First(r => r.transform.Find("Name").GetComponent<UILabel>().text.Contains("Beta"));
+			Press(row.transform.Find("CheckBox").gameObject);
+			Press(popup.transform.Find("Bottom/Sell").gameObject);
+
+			AssertAlerted("出售成功");
+			Assert.EndsWith("{\"bid\":7,\"istr\":\"13:1|\"}", server.Received.Last(r => r.StartsWith("3-5 ")));
 		}
 		finally
 		{
