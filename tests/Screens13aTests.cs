@@ -258,6 +258,34 @@ public class Screens13aTests
 	}
 
 	[Fact]
+	public void DressPopupTakesOffTheWornDress()
+	{
+		Server server = TestGame.Start(Heroes + ", \"3-9\": { " + Ok + ", \"max\": 1, \"collection\": [], \"dressList\": [ "
+			+ "{ \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": 1, \"hpos\": 1 } ] }, "
+			+ "\"3-11\": { " + Ok + ", \"dressList\": [ { \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": 1, \"hpos\": 0 } ] }",
+			HeroTables.Concat(new string[] { "XmlDress", Dress(701, "Robe", 2) }).ToArray());
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[0].transform.Find("ButtonOperate").gameObject);
+			GameObject dress = TestGame.WaitFor("City/anchorModule/Dress");
+			TestGame.RunUntil(() => false, 0.2f);
+			Assert.True(dress.transform.Find("DressForm/Center/DressItem/Icon").gameObject.activeSelf);
+			Press(dress.transform.Find("DressForm/Center/DressItem").gameObject);
+			AssertShows("DressPopup(Clone)/DressInfo/Name", "Robe");
+			Press(TestGame.Find("DressPopup(Clone)/ButtonGrid/Setdown"));
+
+			TestGame.RunUntil(() => !dress.transform.Find("DressForm/Center/DressItem/Icon").gameObject.activeSelf);
+			Assert.False(dress.transform.Find("DressForm/Center/DressItem/Icon").gameObject.activeSelf);
+			Assert.EndsWith("{\"etid\":51}", server.Received.Last(r => r.StartsWith("3-11 ")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void TacticsShowsItsFormationsAndStrengthensOne()
 	{
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "
