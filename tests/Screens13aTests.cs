@@ -98,6 +98,8 @@ public class Screens13aTests
 			GameObject hero = OpenModule("SubNavigations/Hero");
 			Assert.Equal(4, Rows(hero, "ListPanel/ListContent").Length);
 			Assert.Contains("[ffffff]Lv.2[-] " + ColorConfig.FormatText("Lead", ColorConfig.GetColorStr(4)), Texts(hero, "ListPanel/ListContent", "Name"));
+			// Two-star Beta, the last row, shows two stars.
+			Assert.Equal(2, Rows(hero, "ListPanel/ListContent")[3].transform.Find("Quality").GetComponentsInChildren<UISprite>().Length);
 		}
 		finally
 		{
@@ -432,6 +434,7 @@ public class Screens13aTests
 			Press(rows[1].transform.Find("Image").gameObject);
 			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
 			AssertShows(fate, "Costs/Stars/StarsValue", "X30");
+			Assert.False(fate.transform.Find("Overlay/Overlay").gameObject.activeSelf);
 
 			GameObject ball = fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject;
 			Press(ball);
@@ -603,6 +606,30 @@ public class Screens13aTests
 			AssertAlerted("星數不足");
 			// The overlay that held the screen during the request is gone.
 			Assert.False(fate.transform.Find("Overlay/Overlay").gameObject.activeSelf);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
+	public void BlackuserKeepsThePlayerOnNo()
+	{
+		Server server = TestGame.Start();
+		try
+		{
+			PlayerPrefs.SetString("1-10001-b", "20001,Foe");
+			TestGame.EnterCity();
+			TestGame.OpenFromCity("AnchorBottom/SubNavigations/More/OtherNavigations/Buttons/Other");
+			Press(TestGame.WaitFor("City/anchorModule/Other/Center/Navigation/Blackuser"));
+			GameObject black = TestGame.WaitFor("City/anchorModule/Blackuser");
+			Press(Rows(black, "Center/ScrollView/Layout")[0].transform.Find("Remove").gameObject);
+			Press(TestGame.WaitFor("Alert(Clone)/noButton"));
+
+			Assert.Null(TestGame.Find("Alert(Clone)"));
+			Assert.Equal(new string[] { "Foe" }, Texts(black, "Center/ScrollView/Layout", "Label"));
+			Assert.NotNull(ModelManager.GetModel<ChatModel>().GetBlackUser("20001"));
 		}
 		finally
 		{
