@@ -175,7 +175,7 @@ public class Screens13aTests
 			// Nothing checked yet.
 			Press(popup.transform.Find("Bottom/Sell").gameObject);
 			AssertAlerted("還沒有選擇需要出售的夥伴");
-			GameObject row = Rows(popup, "ScrollView").First(r => r.transform.Find("Name").GetComponent<UILabel>().text.Contains("Beta"));
+			GameObject row = Rows(popup, "ScrollView/ListContent").First(r => r.transform.Find("Name").GetComponent<UILabel>().text.Contains("Beta"));
 			Press(row.transform.Find("CheckBox").gameObject);
 			Press(popup.transform.Find("Bottom/Sell").gameObject);
 
