@@ -128,6 +128,8 @@ public class Screens13aTests
 			string alpha = "[ffffff]Lv.3[-] " + ColorConfig.FormatText("Alpha", ColorConfig.GetColorStr(4));
 			TestGame.RunUntil(() => Texts(hero, "ListPanel/ListContent", "Name").Contains(alpha));
 			Assert.Contains(alpha, Texts(hero, "ListPanel/ListContent", "Name"));
+			// The popup shows the new level once its effect has played.
+			AssertShows("HeroStrengthenPopup(Clone)/Content/HeroInfo/Attribute/level", "3");
 			Assert.Contains(server.Received, r => r.StartsWith("2-10 ") && r.EndsWith("{\"htid\":12,\"stype\":1,\"istr\":\"" + chosen + "\"}"));
 		}
 		finally
