@@ -325,8 +325,12 @@ public class Screens13aTests
 		// Sage (15) is a five-star +5 hero of level 70, as awakening needs.
 		string sage = "{ \"htid\": 15, \"hero_id\": 4, \"hero_level\": 70, \"qua\": 5, \"num\": 1, \"is_on\": 1, \"relive_level\": 5, \"exp\": 0, \"awaken_lv\": 1, \"awaken_skill\": [], \"awaken_equip\": {} }";
 		Server server = TestGame.Start("\"2-1\": { " + Ok + ", \"max\": 2, \"herolist\": [ " + sage + " ] }, \"2-14\": { " + Ok + ", \"heroinfo\": " + sage + " }",
-			"XmlHero", "<data id=\"4\" name=\"Sage\" head_icon=\"h4\" quality=\"5\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />",
-			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" />");
+			"XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" /><data id=\"4\" name=\"Sage\" head_icon=\"h4\" quality=\"5\" level_exp=\"1\" value_exp=\"10\" awaken_line=\"1\" />",
+			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" />",
+			// Awakening to +2 takes a ring in the first slot and 100 silver.
+			"XmlHeroAwaken", "<data id=\"1\" awaken_spend=\"2_15:1201:1\" special_spend=\"\" nomal_spend=\"2_9:99901:100\" add_baseskill=\"10\" add_awaken_skill=\"5,1|10,2|15,3\" />",
+			"XmlHeroAwakenDirect", "<data id=\"1201\" name=\"Ring\" info=\"r\" quality=\"3\" add_attribute=\"1,10\" icon=\"r\" buy_price=\"50\" />",
+			"XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" />");
 		try
 		{
 			GameObject hero = OpenModule("SubNavigations/Hero");
@@ -336,6 +340,11 @@ public class Screens13aTests
 			GameObject awake = TestGame.WaitFor("City/anchorModule/Awake");
 			AssertShows(awake, "AwakeCanvas/Bottom/AwakeTittle/Label", "[ff0000]覺醒 [00ff00]+1");
 			Assert.EndsWith("{\"etid\":15}", server.Received.Last(r => r.StartsWith("2-14 ")));
+
+			// The ring's slot opens its popup, which keeps what it shows.
+			Press(awake.transform.Find("AwakeCanvas/Bottom/ItemCanvas/ItemSelect/Bg/Grid").GetChild(0).gameObject);
+			AssertShows("AwakeEquipPopup(Clone)/Background/Canvas/Equip/LabelName", "Ring");
+			Assert.Single(TestGame.Find("AwakeEquipPopup(Clone)").GetComponents<AwakeEquipPopup>());
 		}
 		finally
 		{
