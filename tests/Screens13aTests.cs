@@ -4,7 +4,7 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The screens of issue 13's first half: Login's windows, Hero and its popups, Dress, Tactics,
+// The screens of issue 13's first half: Login's windows, Create, Hero and its popups, Dress, Tactics,
 // Chat, Setting, Blackuser, Awake, Fate, Genuine, Linkage and Training, each opened as a user opens
 // it, its main action done, and what the screen shows from the world's reply and the request that
 // the server received.
