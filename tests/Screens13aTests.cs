@@ -13,6 +13,9 @@ public class Screens13aTests
 {
 	private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
+	// The sample world's open conditions without Tactics' level 15.
+	private const string OpenConditions = "<data id=\"EquipForce\" name=\"a\" open_point=\"10\" point_out=\"b\" />";
+
 	// A hero of the player as the server sends it.
 	private static string Hero(int htid, int heroId, int level, int isOn, int relive = 0)
 	{
@@ -30,8 +33,9 @@ public class Screens13aTests
 			+ "<data id=\"2\" name=\"Alpha\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
 			+ "<data id=\"3\" name=\"Beta\" head_icon=\"h3\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" sell_able=\"1\" />",
 		"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
-		// Relive to +1 costs 100 silver and one spare copy of the hero.
-		"XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"1,1\" change_charter_lv1=\"0\" />",
+		// Relive to +1 costs 100 silver and one spare copy of the hero, to +2 200 silver and a copy.
+		"XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"1,1\" change_charter_lv1=\"0\""
+			+ " level_limit_lv2=\"1\" spend_resouce_lv2=\"9,0,200\" spend_oneself_lv2=\"1,1\" change_charter_lv2=\"0\" />",
 	};
 
 	[Fact]
@@ -295,7 +299,7 @@ public class Screens13aTests
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "
 			+ "\"31-10\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 2, 1) + " ] }",
 			"XmlFormation", Formation(801, "Wind") + Formation(802, "Fire"),
-			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />", "XmlOpenConditions", "");
+			"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />", "XmlOpenConditions", OpenConditions);
 		try
 		{
 			GameObject tactics = OpenModule("SubNavigations/Tactics");
@@ -577,7 +581,7 @@ public class Screens13aTests
 	public void TacticsStrengthenNeedsAFormationInUse()
 	{
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ { \"tid\": 61, \"fid\": 801, \"level\": 1, \"exp\": 0, \"combine\": 0, \"is_on\": 0 } ] }",
-			"XmlFormation", Formation(801, "Wind"), "XmlOpenConditions", "");
+			"XmlFormation", Formation(801, "Wind"), "XmlOpenConditions", OpenConditions);
 		try
 		{
 			GameObject tactics = OpenModule("SubNavigations/Tactics");
