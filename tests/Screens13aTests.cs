@@ -112,6 +112,31 @@ public class Screens13aTests
 	}
 
 	[Fact]
+	public void HeroPopupShowsTheHerosAwakeSkills()
+	{
+		string[] tables = HeroTables.Select(t => t.Replace("name=\"Alpha\"", "name=\"Alpha\" awakeskill_id_group=\"1,901|3,902\"")).Concat(new string[]
+		{
+			"XmlAwakeSkill", "<data awake_id=\"901\" name=\"Swift\" info=\"a\" attribute_type=\"\" attribute_value=\"\" />"
+				+ "<data awake_id=\"902\" name=\"Stone\" info=\"b\" attribute_type=\"\" attribute_value=\"\" />"
+		}).ToArray();
+		Server server = TestGame.Start(Heroes, tables);
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[1].transform.Find("Head/Icon").gameObject);
+
+			GameObject skills = TestGame.WaitFor("HeroPopup(Clone)/Panel/LayoutBox/AwakeSkill/Form");
+			Func<string[]> titles = () => skills.GetComponentsInChildren<UILabel>().Where(l => l.name == "Title").Select(l => l.text).ToArray();
+			TestGame.RunUntil(() => titles().Length == 2 && titles()[0] != "");
+			Assert.Equal(new string[] { "Swift", "Stone" }, titles());
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void HeroStrengthenTakesTheMaterialChosenInItsSlot()
 	{
 		Server server = TestGame.Start(Heroes + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(12, 2, 3, 0) + " }", HeroTables);
