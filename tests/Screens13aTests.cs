@@ -331,6 +331,11 @@ public class Screens13aTests
 			// The carousel centres the first formation, the active one.
 			AssertShows(tactics, "Check/Bottom/Name/Label", "Wind");
 			Assert.Equal(3, tactics.transform.Find("Check/Center/ScrollView/Content").GetComponentsInChildren<UITacticsBodyRender>().Length);
+			// The catalog lists both.
+			Press(tactics.transform.Find("Check/Top/BtnCatalog/Button").gameObject);
+			Assert.Equal(new string[] { "frame_color_2", "frame_color_2" }, Rows(tactics, "Check/Top/BtnCatalog/TacticsCatalog(Clone)/Content/ScrollView/Layout")
+				.Select(r => r.transform.Find("Color").GetComponent<UISprite>().spriteName).ToArray());
+			Press(tactics.transform.Find("Check/Top/BtnCatalog/Button").gameObject);
 
 			Press(tactics.transform.Find("Menu/TabStrengthen").gameObject);
 			AssertShows(tactics, "Strengthen/Top/Attribute/Name", "Wind");
