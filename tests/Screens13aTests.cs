@@ -552,7 +552,8 @@ public class Screens13aTests
 	public void HeroChecksSayWhatIsMissing()
 	{
 		// 300 slots is the most that can be bought.
-		Server server = TestGame.Start(Heroes.Replace("\"max\": 4", "\"max\": 300"), HeroTables);
+		Server server = TestGame.Start(Heroes.Replace("\"max\": 4", "\"max\": 300")
+			+ ", \"2-10\": { \"actionResult\": { \"status\": 0, \"result\": 0, \"msg\": \"銀幣不足\" } }", HeroTables);
 		try
 		{
 			GameObject hero = OpenModule("SubNavigations/Hero");
@@ -572,12 +573,16 @@ public class Screens13aTests
 			Press(rows[1].transform.Find("ButtonOperate").gameObject);
 			Press(TestGame.WaitFor("HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen"));
 			AssertAlerted("請選擇作為強化材料的卡牌");
+			// With materials added the server's refusal is shown.
+			Press(TestGame.Find("HeroStrengthenPopup(Clone)/Border/Bottom/HeroAutoAdd"));
+			Press(TestGame.Find("HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen"));
+			AssertAlerted("銀幣不足");
 			HeroStrengthenPopup.Hide();
 
 			Press(rows[0].transform.Find("Head/Icon").gameObject);
 			Press(TestGame.WaitFor("HeroPopup(Clone)/Panel/BtnAwake"));
 			AssertAlerted("5星夥伴，且達到70級以及進階+5才可進行覺醒");
-			Assert.DoesNotContain(server.Received, r => r.StartsWith("3-8 ") || r.StartsWith("2-9 ") || r.StartsWith("2-10 ") || r.StartsWith("2-14 "));
+			Assert.DoesNotContain(server.Received, r => r.StartsWith("3-8 ") || r.StartsWith("2-9 ") || r.StartsWith("2-14 "));
 		}
 		finally
 		{
