@@ -160,6 +160,11 @@ public class Screens13aTests
 			// The popup shows the new level once its effect has played.
 			AssertShows("HeroStrengthenPopup(Clone)/Content/HeroInfo/Attribute/level", "3");
 			Assert.Contains(server.Received, r => r.StartsWith("2-10 ") && r.EndsWith("{\"htid\":12,\"stype\":1,\"istr\":\"" + chosen + "\"}"));
+			// The hero tab shows the materials; the soul tab shows the soul page in their place.
+			Assert.Null(TestGame.Find("HeroStrengthenPopup(Clone)/Content/SoulInfo"));
+			Press(TestGame.Find("HeroStrengthenPopup(Clone)/Content/HeroInfo/TabSoul"));
+			TestGame.WaitFor("HeroStrengthenPopup(Clone)/Content/SoulInfo");
+			Assert.Null(TestGame.Find("HeroStrengthenPopup(Clone)/Content/Materials"));
 		}
 		finally
 		{

@@ -129,9 +129,15 @@ namespace UnityEngine
 			}
 		}
 
-		// "." is the node itself; other paths are found (and made) under it.
+		// "." is the node itself, a path that starts with "/" is from the prefab's root; other paths are found (and made) under it.
 		static Transform Node(Transform from, string path)
 		{
+			if (path.StartsWith("/"))
+			{
+				// From the prefab's root.
+				while (from.mParent != null) from = from.mParent;
+				path = path.Length == 1 ? "." : path.Substring(1);
+			}
 			return path == "." ? from : from.Find(path);
 		}
 
