@@ -3,6 +3,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Each feature screen opened from the City as the game opens it; its model's first request goes
 // to the stand-in server, and the screen shows the world's reply.
@@ -24,7 +25,7 @@ public class FeatureTests
             TestGame.EnterCity();
             ModuleManager.Show("Genuine");
 
-            AssertShows("Genuine/GenuineGet/lblCallPrice", "150");
+            Shows("Genuine/GenuineGet/lblCallPrice", "150");
             TestGame.Click(TestGame.WaitFor("Genuine/tabGenuineShop"));
             // The shop list's entries show the names of the reply's items.
             GameObject shop = TestGame.WaitFor("Genuine/GenuineShop/pnlShop/ListContent");
@@ -49,7 +50,7 @@ public class FeatureTests
             ModelManager.GetModel<MoreActivityModel>().selectID = 9;
             ModuleManager.Show("Wishing", UIRoot.list[0].transform, false);
 
-            AssertShows("Wishing/ActivityDesc/LabelCost", "消耗金判：50");
+            Shows("Wishing/ActivityDesc/LabelCost", "消耗金判：50");
         }
         finally
         {
@@ -69,8 +70,8 @@ public class FeatureTests
             // As LockDemonTowerModule offers it after a tower run.
             LimitShopPopup.Show(1);
 
-            AssertShows("LimitShopPopup(Clone)/Goods/Name", "D");
-            AssertShows("LimitShopPopup(Clone)/Description/Time", "[00FF00]領取剩餘時間:00:01:00");
+            Shows("LimitShopPopup(Clone)/Goods/Name", "D");
+            Shows("LimitShopPopup(Clone)/Description/Time", "[00FF00]領取剩餘時間:00:01:00");
             // Its own close clears the popup's single instance for a later Show.
             TestGame.Click(TestGame.WaitFor("LimitShopPopup(Clone)/Button/Cancel"));
         }
@@ -80,10 +81,4 @@ public class FeatureTests
         }
     }
 
-    private static void AssertShows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The games of the Activity, Training and MoreActivity lists and the family's
 // GrabPearl, each opened as a user opens it, against a world of the test's own: the main action's
@@ -81,30 +82,8 @@ public class GamesTests
         return dir.FullName;
     }
 
-    private static void Shows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 
-    // A floating message of LabelAlert (an earlier one may still be shown).
-    private static void Alerted(string text)
-    {
-        Transform root = UIRoot.list[0].transform;
-        Func<bool> shown = () => Enumerable.Range(0, root.childCount).Select(root.GetChild)
-            .Any(c => c.name == "LabelAlert(Clone)" && c.gameObject.activeSelf && c.Find("label").GetComponent<UILabel>().text == text);
-        TestGame.RunUntil(shown);
-        Assert.True(shown(), text + " is not shown");
-    }
 
-    // The request line that the server received: "dest-cmd sn=N args", args as JSON.
-    private static void Sent(Server server, string command, string args)
-    {
-        Func<bool> found = () => { lock (server.Received) { return server.Received.Any(l => l.StartsWith(command + " ") && l.EndsWith(" " + args)); } };
-        TestGame.RunUntil(found);
-        Assert.True(found(), command + " " + args + " was not sent");
-    }
 
     // The n-th item (from 0) under path.
     private static Transform Item(string path, int n)

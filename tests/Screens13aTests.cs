@@ -3,6 +3,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The screens of issue 13's first half: Login's windows, Create, Hero and its popups, Dress, Tactics,
 // Chat, Setting, Blackuser, Awake, Fate, Genuine, Linkage and Training, each opened as a user opens
@@ -158,7 +159,7 @@ public class Screens13aTests
 			TestGame.RunUntil(() => Texts(hero, "ListPanel/ListContent", "Name").Contains(alpha));
 			Assert.Contains(alpha, Texts(hero, "ListPanel/ListContent", "Name"));
 			// The popup shows the new level once its effect has played.
-			AssertShows("HeroStrengthenPopup(Clone)/Content/HeroInfo/Attribute/level", "3");
+			TestGame.Shows("HeroStrengthenPopup(Clone)/Content/HeroInfo/Attribute/level", "3");
 			Assert.Contains(server.Received, r => r.StartsWith("2-10 ") && r.EndsWith("{\"htid\":12,\"stype\":1,\"istr\":\"" + chosen + "\"}"));
 			// The hero tab shows the materials; the soul tab shows the soul page in their place.
 			Assert.Null(TestGame.Find("HeroStrengthenPopup(Clone)/Content/SoulInfo"));
@@ -233,8 +234,8 @@ public class Screens13aTests
 			GameObject hero = OpenModule("SubNavigations/Hero");
 			Press(Rows(hero, "ListPanel/ListContent")[1].transform.Find("ButtonRelive").gameObject);
 			// The silver goes in its label, the spare copy of Alpha in the last slot.
-			AssertShows("HeroRelivePopup(Clone)/Content/Silver/Label", "消耗銀幣:   100");
-			AssertShows("HeroRelivePopup(Clone)/Content/Attribute/Materials/Grid/Material4/number", "1/1");
+			TestGame.Shows("HeroRelivePopup(Clone)/Content/Silver/Label", "消耗銀幣:   100");
+			TestGame.Shows("HeroRelivePopup(Clone)/Content/Attribute/Materials/Grid/Material4/number", "1/1");
 			Press(TestGame.Find("HeroRelivePopup(Clone)/Border/Bottom/Relive"));
 
 			GameObject success = TestGame.WaitFor("HeroReliveSuccPopup(Clone)");
@@ -256,10 +257,10 @@ public class Screens13aTests
 		{
 			GameObject hero = OpenModule("SubNavigations/Hero");
 			Press(hero.transform.Find("Menu/ButtonExpand").gameObject);
-			AssertShows("Alert(Clone)/uiText", "購買5個夥伴背包攜帶數量\n需要花費0金判");
+			TestGame.Shows("Alert(Clone)/uiText", "購買5個夥伴背包攜帶數量\n需要花費0金判");
 			Press(TestGame.Find("Alert(Clone)/yesButton"));
 
-			AssertShows(hero, "Bottom/LabelCapacity", "攜帶數: [00ff00]4/9");
+			Shows(hero, "Bottom/LabelCapacity", "攜帶數: [00ff00]4/9");
 			Assert.EndsWith("{\"bid\":7}", server.Received.Last(r => r.StartsWith("3-8 ")));
 		}
 		finally
@@ -310,7 +311,7 @@ public class Screens13aTests
 			TestGame.RunUntil(() => false, 0.2f);
 			Assert.True(dress.transform.Find("DressForm/Center/DressItem/Icon").gameObject.activeSelf);
 			Press(dress.transform.Find("DressForm/Center/DressItem").gameObject);
-			AssertShows("DressPopup(Clone)/DressInfo/Name", "Robe");
+			TestGame.Shows("DressPopup(Clone)/DressInfo/Name", "Robe");
 			Press(TestGame.Find("DressPopup(Clone)/ButtonGrid/Setdown"));
 
 			TestGame.RunUntil(() => !dress.transform.Find("DressForm/Center/DressItem/Icon").gameObject.activeSelf);
@@ -334,7 +335,7 @@ public class Screens13aTests
 		{
 			GameObject tactics = OpenModule("SubNavigations/Tactics");
 			// The carousel centres the first formation, the active one.
-			AssertShows(tactics, "Check/Bottom/Name/Label", "Wind");
+			Shows(tactics, "Check/Bottom/Name/Label", "Wind");
 			Assert.Equal(3, tactics.transform.Find("Check/Center/ScrollView/Content").GetComponentsInChildren<UITacticsBodyRender>().Length);
 			// The catalog lists both.
 			Press(tactics.transform.Find("Check/Top/BtnCatalog/Button").gameObject);
@@ -343,12 +344,12 @@ public class Screens13aTests
 			Press(tactics.transform.Find("Check/Top/BtnCatalog/Button").gameObject);
 
 			Press(tactics.transform.Find("Menu/TabStrengthen").gameObject);
-			AssertShows(tactics, "Strengthen/Top/Attribute/Name", "Wind");
-			AssertShows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/100");
+			Shows(tactics, "Strengthen/Top/Attribute/Name", "Wind");
+			Shows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/100");
 			// Without fragments the strengthen is paid in gold.
 			Press(tactics.transform.Find("Strengthen/Bottom/Nothing/GoldStrengthen").gameObject);
 
-			AssertShows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/200");
+			Shows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/200");
 			Assert.Contains("31-10 sn=", server.Received.Last(r => r.StartsWith("31-10 ")));
 			Assert.Contains("\"tid\":61", server.Received.Last(r => r.StartsWith("31-10 ")));
 		}
@@ -377,12 +378,12 @@ public class Screens13aTests
 			Press(TestGame.WaitFor("HeroPopup(Clone)/Panel/BtnAwake"));
 
 			GameObject awake = TestGame.WaitFor("City/anchorModule/Awake");
-			AssertShows(awake, "AwakeCanvas/Bottom/AwakeTittle/Label", "[ff0000]覺醒 [00ff00]+1");
+			Shows(awake, "AwakeCanvas/Bottom/AwakeTittle/Label", "[ff0000]覺醒 [00ff00]+1");
 			Assert.EndsWith("{\"etid\":15}", server.Received.Last(r => r.StartsWith("2-14 ")));
 
 			// The ring's slot opens its popup, which keeps what it shows.
 			Press(awake.transform.Find("AwakeCanvas/Bottom/ItemCanvas/ItemSelect/Bg/Grid").GetChild(0).gameObject);
-			AssertShows("AwakeEquipPopup(Clone)/Background/Canvas/Equip/LabelName", "Ring");
+			TestGame.Shows("AwakeEquipPopup(Clone)/Background/Canvas/Equip/LabelName", "Ring");
 			Assert.Single(TestGame.Find("AwakeEquipPopup(Clone)").GetComponents<AwakeEquipPopup>());
 		}
 		finally
@@ -456,7 +457,7 @@ public class Screens13aTests
 			Assert.Equal(new string[] { "Foe", "Pest" }, Texts(black, "Center/ScrollView/Layout", "Label"));
 
 			Press(Rows(black, "Center/ScrollView/Layout")[0].transform.Find("Remove").gameObject);
-			AssertShows("Alert(Clone)/uiText", "是否將Foe在黑名單中移除？");
+			TestGame.Shows("Alert(Clone)/uiText", "是否將Foe在黑名單中移除？");
 			Press(TestGame.Find("Alert(Clone)/yesButton"));
 
 			Assert.Equal(new string[] { "Pest" }, Texts(black, "Center/ScrollView/Layout", "Label"));
@@ -483,13 +484,13 @@ public class Screens13aTests
 			Assert.Equal(Config.Awaken ? 10 : 9, rows.Length);
 			Press(rows[1].transform.Find("Image").gameObject);
 			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
-			AssertShows(fate, "Costs/Stars/StarsValue", "X30");
+			Shows(fate, "Costs/Stars/StarsValue", "X30");
 			Assert.False(fate.transform.Find("Overlay/Overlay").gameObject.activeSelf);
 
 			GameObject ball = fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject;
 			Press(ball);
 
-			AssertShows(fate, "Costs/Stars/StarsValue", "X20");
+			Shows(fate, "Costs/Stars/StarsValue", "X20");
 			Assert.Contains(server.Received, r => r.StartsWith("5-2 "));
 		}
 		finally
@@ -537,7 +538,7 @@ public class Screens13aTests
 			Press(rows[1].transform.Find("Button").gameObject);
 			Press(TestGame.WaitFor("City/anchorModule/Linkage/LinkageStrengthenPopup(Clone)/Confirm"));
 
-			AssertShows(rows[1], "Head/Level/Label", "2");
+			Shows(rows[1], "Head/Level/Label", "2");
 			Assert.EndsWith("{\"id\":901}", server.Received.Last(r => r.StartsWith("37-3 ")));
 		}
 		finally
@@ -656,7 +657,7 @@ public class Screens13aTests
 
 			Press(rows[1].transform.Find("Image").gameObject);
 			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
-			AssertShows(fate, "Costs/Stars/StarsValue", "X5");
+			Shows(fate, "Costs/Stars/StarsValue", "X5");
 			Press(fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject);
 			AssertAlerted("星數不足");
 			// The overlay that held the screen during the request is gone.
@@ -751,17 +752,11 @@ public class Screens13aTests
 		Assert.True(shown(), "no LabelAlert " + text);
 	}
 
-	private static void AssertShows(GameObject under, string path, string text)
+	private static void Shows(GameObject under, string path, string text)
 	{
 		UILabel label = under.transform.Find(path).GetComponent<UILabel>();
 		TestGame.RunUntil(() => label.text == text);
 		Assert.Equal(text, label.text);
 	}
 
-	private static void AssertShows(string path, string text)
-	{
-		UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-		TestGame.RunUntil(() => label.text == text);
-		Assert.Equal(text, label.text);
-	}
 }

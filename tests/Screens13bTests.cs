@@ -3,6 +3,7 @@ using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The equipment, bag, formation, stone and treasure screens, each opened as the game opens it, with
 // a world that gives it two items or more.
@@ -52,26 +53,26 @@ public class Screens13bTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
-            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
-            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
+            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
+            Shows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
             // The second head of the lineup brings its hero up.
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[1]"));
-            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Zhang");
-            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/level", "7/3");
+            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Zhang");
+            Shows("City/anchorModule/Formation/lineupController/heroAttribute/level", "7/3");
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[0]"));
-            AssertShows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
+            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
 
             // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
-            AssertShows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
+            Shows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
 
             // The design view puts each hero's card on the grid cell of its form_id.
             ClickHooked("City/anchorModule/Formation/lineupController/design");
-            AssertShows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
-            AssertShows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
+            Shows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
+            Shows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
         }
         finally
         {
@@ -183,8 +184,8 @@ public class Screens13bTests
             TestGame.EnterCity();
             // As a portrait of the ability ranking opens it (the sample channel hides that ranking).
             CheckFormationPopup.Show(20002);
-            AssertShows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
-            AssertShows("CheckFormationPopup(Clone)/heroAttribute/level", "30/30");
+            Shows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
+            Shows("CheckFormationPopup(Clone)/heroAttribute/level", "30/30");
             Assert.Contains(server.Received, r => r.StartsWith("2-11 ") && r.Contains("20002"));
 
             // The viewer's own level 3 keeps the tactics head locked.
@@ -213,7 +214,7 @@ public class Screens13bTests
             AssertAlert("請先選定一件裝備");
             ClickHooked(forge + "Top/OldEquip/Add");
             ClickHooked(forge + "ForgeEquipListPopup/ScrollPanel/ForgeEquipListItemRenderer(Clone)/Setup");
-            AssertShows(forge + "Bottom/Exp", "鍛造值 3/10");
+            Shows(forge + "Bottom/Exp", "鍛造值 3/10");
             ClickHooked(forge + "Bottom/Forge");
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-34 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-33 ") && r.Contains("\"etid\":1"));
@@ -361,8 +362,8 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)[0]/Item/Icon"));
             ClickHooked("TreasureUnionPopup(Clone)/Content/UnionInfo/TreasureStone");
             const string screen = "City/anchorModule/TreasureStone/";
-            AssertShows(screen + "Bottom/AttributeAdd/Label1", ColorConfig.YellowString + "HP +50");
-            AssertShows(screen + "Bottom/AttributeAdd/Label2", ColorConfig.YellowString + "ATK +30%");
+            Shows(screen + "Bottom/AttributeAdd/Label1", ColorConfig.YellowString + "HP +50");
+            Shows(screen + "Bottom/AttributeAdd/Label2", ColorConfig.YellowString + "ATK +30%");
             // Sockets 3 and 4 open at refine 5 and 10.
             ClickListener(TestGame.WaitFor(screen + "Bottom/Grid/TreasureStoneInsertItemRenderer(Clone)[3]"));
             AssertAlert("開啟孔位需要提升寶物的精煉等級");
@@ -391,7 +392,7 @@ public class Screens13bTests
             TestGame.RunUntil(() => TestGame.Find("TreasureRefinePopup(Clone)") == null);
 
             TestGame.Click(TestGame.WaitFor(rows + "[0]/ButtonRefine"));
-            AssertShows("TreasureRefinePopup(Clone)/Content/Material/Item/number", "1/1");
+            Shows("TreasureRefinePopup(Clone)/Content/Material/Item/number", "1/1");
             ClickHooked("TreasureRefinePopup(Clone)/Border/Bottom/Refine");
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-16 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-16 ") && r.Contains("\"etid\":11"));
@@ -413,8 +414,8 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/TabTreasure"));
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/ListPanel/ListContent/BagTreasureRenderer(Clone)/Item/Icon"));
             const string popup = "TreasureUnionPopup(Clone)/Content/";
-            AssertShows(popup + "StoneInfo/Attribute/Label1", ColorConfig.YellowString + "HP +50");
-            AssertShows(popup + "StoneInfo/Attribute/Label2", ColorConfig.YellowString + "ATK +30%");
+            Shows(popup + "StoneInfo/Attribute/Label1", ColorConfig.YellowString + "HP +50");
+            Shows(popup + "StoneInfo/Attribute/Label2", ColorConfig.YellowString + "ATK +30%");
             ClickHooked(popup + "UnionInfo/TreasureStone");
             AssertAlert("寶石等級40開放");
         }
@@ -443,10 +444,10 @@ public class Screens13bTests
             TestGame.Click(TestGame.WaitFor(row + "ButtonRefine"));
             AssertAlert("需26級開放");
             TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));
-            AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
+            Shows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/ItemName", "Armour");
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/buttonGroup/StrengthenBtn"));
             // The popup shows the level of the reply once its hammer has struck.
-            AssertShows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
+            Shows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
         }
         finally
@@ -482,10 +483,4 @@ public class Screens13bTests
         Assert.True(shown(), "no alert " + text);
     }
 
-    private static void AssertShows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 }

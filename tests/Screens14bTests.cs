@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The social, shop, activity and game screens, each opened from the City as the game opens it,
 // against a world of the test's own: its main action's request and what the screen shows of the
@@ -110,30 +111,8 @@ public class Screens14bTests
         return tables.Concat(new string[] { "XmlHuodongHeroShow", rows }).ToArray();
     }
 
-    private static void Shows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 
-    // A floating message of LabelAlert (an earlier one may still be shown).
-    private static void Alerted(string text)
-    {
-        Transform root = UIRoot.list[0].transform;
-        Func<bool> shown = () => Enumerable.Range(0, root.childCount).Select(root.GetChild)
-            .Any(c => c.name == "LabelAlert(Clone)" && c.gameObject.activeSelf && c.Find("label").GetComponent<UILabel>().text == text);
-        TestGame.RunUntil(shown);
-        Assert.True(shown(), text + " is not shown");
-    }
 
-    // The request line that the server received: "dest-cmd sn=N args", args as JSON.
-    private static void Sent(Server server, string command, string args)
-    {
-        Func<bool> found = () => { lock (server.Received) { return server.Received.Any(l => l.StartsWith(command + " ") && l.EndsWith(" " + args)); } };
-        TestGame.RunUntil(found);
-        Assert.True(found(), command + " " + args + " was not sent");
-    }
 
     private static bool Received(Server server, string command)
     {
@@ -268,8 +247,8 @@ public class Screens14bTests
             new string[] { "XmlMystery", "<data id=\"1\" spend_type=\"99906\" spend_num=\"30\" /><data id=\"2\" spend_type=\"99902\" spend_num=\"50\" />", "XmlItemDirect", Directs }, server =>
         {
             Open(More + "SecretStore");
-            Shows(City + "SecretStore/TopInfo/JingyuanValue", "[FFFF00]120[-]");
-            Shows(City + "SecretStore/BottomInfo/RefreshTime", "可免費重新整理[00FF00]2[-]次");
+            TestGame.Shows(City + "SecretStore/TopInfo/JingyuanValue", "[FFFF00]120[-]");
+            TestGame.Shows(City + "SecretStore/BottomInfo/RefreshTime", "可免費重新整理[00FF00]2[-]次");
             BuyInStore(server, City + "SecretStore/GoodsBackground/GoodsGrid", "Buy", "ItemPrice/Price", "22-6");
             Alerted("兌換成功!");
         });
@@ -283,7 +262,7 @@ public class Screens14bTests
         {
             // As HellBattleController opens it.
             Show("HellStore");
-            Shows(City + "HellStore/TopInfo/Jingyuan", "[FFFF00]您當前Soul數:");
+            TestGame.Shows(City + "HellStore/TopInfo/Jingyuan", "[FFFF00]您當前Soul數:");
             BuyInStore(server, City + "HellStore/GoodsBackground/GoodsGrid", "Buy", "ItemPrice/Price", "33-11");
             Alerted("兌換成功");
         });
@@ -297,7 +276,7 @@ public class Screens14bTests
         {
             // As DiamondBattleController opens it.
             Show("DiamondBattleStore");
-            Shows(City + "DiamondBattleStore/TopInfo/Title", "紅鑽商城");
+            TestGame.Shows(City + "DiamondBattleStore/TopInfo/Title", "紅鑽商城");
             BuyInStore(server, City + "DiamondBattleStore/GoodsBackground/GoodsGrid", "HellStoreItemRenderer(Clone)/Buy", "HellStoreItemRenderer(Clone)/ItemPrice/Price", "39-6");
             Alerted("Not enough red diamonds");
         });
@@ -317,7 +296,7 @@ public class Screens14bTests
     {
         PlayActivities(new int[] { 18, 19 }, MonthCardWorld + ", \"25-15\": " + Done(), VipTables, server =>
         {
-            Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/GiveGold", "每日贈送100金判");
+            TestGame.Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/GiveGold", "每日贈送100金判");
             Assert.Equal("FirstChargeIcon", ModelManager.GetModel<MoreActivityModel>().GetActivityData("FirstCharge").activityIcon);
             ClickActivity(1);
             Sent(server, "25-15", "{}");
@@ -332,7 +311,7 @@ public class Screens14bTests
     {
         PlayActivities(new int[] { 18 }, MonthCardWorld + ", \"25-14\": " + Done(), new string[0], server =>
         {
-            Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/Condition", "儲值達到   [00FF00]60/60[-] 即可購買");
+            TestGame.Shows(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/Condition", "儲值達到   [00FF00]60/60[-] 即可購買");
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/MonthCard/CenterCanvas/CommonMonthCard/Description/Buy"));
             Sent(server, "25-14", "{\"type\":0}");
             Alerted("購買成功");
@@ -344,7 +323,7 @@ public class Screens14bTests
     {
         PlayActivities(new int[] { 19 }, Player("vip_lv", 1) + ", \"25-15\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"cold_time\": 1 }, \"25-16\": " + Done(), VipTables, server =>
         {
-            Shows(City + "MoreActivity/VipWelfare/VipWelfare/Title/Label", "VIP1每日福利");
+            TestGame.Shows(City + "MoreActivity/VipWelfare/VipWelfare/Title/Label", "VIP1每日福利");
             Assert.Equal(2, Item(City + "MoreActivity/VipWelfare/VipWelfare/ScrollPanel", 1).parent.childCount);
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/VipWelfare/VipWelfare/GetWelfare"));
             Sent(server, "25-16", "{}");
@@ -360,7 +339,7 @@ public class Screens14bTests
         PlayActivities(new int[] { 18, 19, 3 }, MonthCardWorld + ", \"25-15\": " + Done() + ", \"24-7\": { " + Ok + ", \"get\": 0, \"buy\": 500, \"list\": \"10|100|1,20|200|0\" }",
             VipTables.Concat(new string[] { "XmlResourceBaseCell", "<data id=\"99902\" name=\"Gold\" head_icon=\"gold\" quality=\"4\" />" }).ToArray(), server =>
         {
-            Shows(City + "MoreActivity/MonthCard/CenterCanvas/LuxuryMonthCard/Description/Buy/Label", "購買");
+            TestGame.Shows(City + "MoreActivity/MonthCard/CenterCanvas/LuxuryMonthCard/Description/Buy/Label", "購買");
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/MonthCard/CenterCanvas/LuxuryMonthCard/Description/Buy"));
             Alerted("儲值條件未達成");
             ClickActivity(1);
@@ -432,11 +411,11 @@ public class Screens14bTests
         PlayActivities(new int[] { 6 }, "\"25-9\": { " + Ok + ", \"curDay\": 1, \"time_str\": \"1-7\", \"remainingTime\": 7200, \"listvo\": [ " + day + " ] }, \"25-10\": " + Done(), new string[] { "XmlItemDirect", Directs }, server =>
         {
             Sent(server, "25-9", "{\"activity_id\":6}");
-            Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/Label", "每日儲值[ffff00]60[-]金判可領取：[00FFFF]第1天禮包[-]");
+            TestGame.Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/Label", "每日儲值[ffff00]60[-]金判可領取：[00FFFF]第1天禮包[-]");
             Item(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ScrollView/ListContent", 1);
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ReceiveBtn"));
             Sent(server, "25-10", "{\"day\":1,\"activity_id\":6}");
-            Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ReceiveBtn/Label", "已領取");
+            TestGame.Shows(City + "MoreActivity/RechargeRelax/Center/DayRwardCanvas/ReceiveBtn/Label", "已領取");
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
         });
     }
@@ -494,7 +473,7 @@ public class Screens14bTests
         {
             string canvas = City + "MoreActivity/LuxuryDraw/Canvas/";
             Assert.True(Tab(canvas + "Tab/TabFir").value);
-            Shows(canvas + "Bg/BtnDraw/Sprite/Icon/Label", "20");
+            TestGame.Shows(canvas + "Bg/BtnDraw/Sprite/Icon/Label", "20");
             Assert.Equal(2, Item(canvas + "Bg/Grid", 1).parent.childCount);
             TestGame.Click(TestGame.WaitFor(canvas + "Bg/BtnDraw"));
             Sent(server, "24-16", "{\"ltype\":1,\"activity_id\":22,\"ten\":0}");
@@ -502,7 +481,7 @@ public class Screens14bTests
             TestGame.Click(TestGame.WaitFor(canvas + "Tab/TabTwo"));
             Assert.False(Tab(canvas + "Tab/TabFir").value);
             // The second tier draws ten at a time, from its own button.
-            Shows(canvas + "Bottom/Sprite/Label", "今日次數：5");
+            TestGame.Shows(canvas + "Bottom/Sprite/Label", "今日次數：5");
             Assert.Null(TestGame.Find(canvas + "Bg/BtnDraw"));
         });
     }
@@ -562,7 +541,7 @@ public class Screens14bTests
 
             TestGame.Click(TestGame.WaitFor(City + "RewardCenter/Center/GetAll"));
             Sent(server, "10-3", "{}");
-            Shows("Alert(Clone)/uiText", "領取成功\n獎勵已經發放到背包中");
+            TestGame.Shows("Alert(Clone)/uiText", "領取成功\n獎勵已經發放到背包中");
         });
     }
 
@@ -600,8 +579,8 @@ public class Screens14bTests
             string popup = City + "ServiceGift/LevelGiftModule(Clone)/Popup/";
             // Each row holds the level gift's row it builds as it starts.
             string row = popup + "ScrollView/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
-            Shows(string.Format(row, 1), "未達成");
-            Shows(string.Format(row, 0), "領取");
+            TestGame.Shows(string.Format(row, 1), "未達成");
+            TestGame.Shows(string.Format(row, 0), "領取");
             TestGame.Click(TestGame.WaitFor(string.Format(row, 0)));
             Sent(server, "24-6", "{\"day\":1}");
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
@@ -623,10 +602,10 @@ public class Screens14bTests
             new string[] { "XmlFuliNew", "<data id=\"1\" mission_title=\"W\" mission_target=\"Win ,battles\" />", "XmlItemDirect", Directs }, server =>
         {
             Sent(server, "24-29", "{\"activity_id\":26}");
-            Shows(City + "MoreActivity/CommonActivity/Tittle", "Feast");
+            TestGame.Shows(City + "MoreActivity/CommonActivity/Tittle", "Feast");
             string list = City + "MoreActivity/CommonActivity/ScrollView";
-            Shows(list + "/CommonActivityItemRenderer(Clone)[1]/Label", "[00ff00]Win 10battles[ff0000](4/10)");
-            Shows(list + "/CommonActivityItemRenderer(Clone)[0]/Label", "[00ff00]Win 3battles(3/3)");
+            TestGame.Shows(list + "/CommonActivityItemRenderer(Clone)[1]/Label", "[00ff00]Win 10battles[ff0000](4/10)");
+            TestGame.Shows(list + "/CommonActivityItemRenderer(Clone)[0]/Label", "[00ff00]Win 3battles(3/3)");
         });
     }
 
@@ -639,8 +618,8 @@ public class Screens14bTests
         {
             Sent(server, "24-20", "{}");
             string box = City + "MoreActivity/BoxPresents/";
-            Shows(box + "ActivityProgress/ProgressLabel", "[FF0000]3[-][00FF00]/5[-]");
-            Shows(box + "ActivityReward/Reward/RewardConditions", "[000000]再開啟[-][00ff00]2[-][000000]個寶箱後即可獲得[-]");
+            TestGame.Shows(box + "ActivityProgress/ProgressLabel", "[FF0000]3[-][00FF00]/5[-]");
+            TestGame.Shows(box + "ActivityReward/Reward/RewardConditions", "[000000]再開啟[-][00ff00]2[-][000000]個寶箱後即可獲得[-]");
             Assert.Equal(2, Item(box + "ActivityReward/Reward/ScrollPanel", 1).parent.childCount);
         });
     }
@@ -653,10 +632,10 @@ public class Screens14bTests
         PlayActivities(new int[] { 10, 11 }, "\"24-17\": [ " + welfare("Double EXP") + ", " + welfare("Half price") + " ]", new string[0], server =>
         {
             Sent(server, "24-17", "{\"active_id\":10}");
-            Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Double EXP");
+            TestGame.Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Double EXP");
             ClickActivity(1);
             Sent(server, "24-17", "{\"active_id\":11}");
-            Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Half price");
+            TestGame.Shows(City + "MoreActivity/WelfareActivity/Center/Title", "Half price");
         });
     }
 
@@ -687,7 +666,7 @@ public class Screens14bTests
             Assert.True(Tab(City + "BecomeStrong/Canvas/Top/TabEveryday").value);
             Sent(server, "32-1", "{}");
             string list = City + "BecomeStrong/Canvas/ScrollView/ListContent/DailyTasksItemRenderer(Clone)[{0}]/Center/";
-            Shows(string.Format(list, 0) + "CompleteLabel", "[663300]進度:[-][000000]2/2[-]");
+            TestGame.Shows(string.Format(list, 0) + "CompleteLabel", "[663300]進度:[-][000000]2/2[-]");
             // The done task badges its tab with the City's NumberFlag prefab.
             Assert.Single(TestGame.WaitFor(City + "BecomeStrong/Canvas/Top/TabEveryday/NumberFlag").GetComponents<UISprite>());
             TestGame.Click(TestGame.WaitFor(string.Format(list, 0) + "ReceiveBtn"));
@@ -709,7 +688,7 @@ public class Screens14bTests
             Open(More + "FestivalActivity");
             Sent(server, "24-32", "{\"type\":1,\"day\":1}");
             string tab = City + "FestivalActivity/Tab/";
-            Shows(tab + "TabDay1/LabelNormal", "Dungeon");
+            TestGame.Shows(tab + "TabDay1/LabelNormal", "Dungeon");
             TestGame.Click(TestGame.WaitFor(tab + "TabDay1"));
             Sent(server, "24-32", "{\"type\":3,\"day\":1}");
             TestGame.Click(TestGame.WaitFor(tab + "TabHalf"));
@@ -783,7 +762,7 @@ public class Screens14bTests
             Shows(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn/Label", "回覆");
             Click(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/CenterBtn");
             TestGame.Click(TestGame.WaitFor(City + "Mail/ReplyWin/SendBtn"));
-            Shows("Alert(Clone)/uiText", "請填寫回復內容！！");
+            TestGame.Shows("Alert(Clone)/uiText", "請填寫回復內容！！");
             Assert.False(Received(server, "12-3"));
         });
     }
@@ -800,7 +779,7 @@ public class Screens14bTests
         {
             Open(More + "Friend");
             Sent(server, "13-1", "{\"page_id\":1}");
-            Shows(City + "Friend/MyFriendCanvas/HasFriendLabel", "[EEAD0E]當前好友：[-][ffff00]2/100[-]");
+            TestGame.Shows(City + "Friend/MyFriendCanvas/HasFriendLabel", "[EEAD0E]當前好友：[-][ffff00]2/100[-]");
             Shows(Item(City + "Friend/ScrollView/ListContent", 1), "FriendType/InfoCanvs/Name", "Bob");
             Assert.Null(TestGame.Find(City + "Friend/FriendsCanvas"));
             Assert.Null(TestGame.Find(City + "Friend/InterfloCanvas"));
@@ -838,14 +817,14 @@ public class Screens14bTests
             Open(More + "Chart");
             Sent(server, "34-1", "{}");
             Assert.True(Tab(City + "Chart/Border/Tab/TabHero").value);
-            Shows(City + "Chart/Canvas/LabelNum", "完成度1/2");
+            TestGame.Shows(City + "Chart/Canvas/LabelNum", "完成度1/2");
             Assert.Equal(2, Item(City + "Chart/Canvas/HeroPanel/Grid", 1).parent.childCount);
-            Shows(City + "Chart/Canvas/Minor/ProgressBgEquip/Label", "0/1");
+            TestGame.Shows(City + "Chart/Canvas/Minor/ProgressBgEquip/Label", "0/1");
             Assert.Null(TestGame.Find(City + "Chart/ChartTreasureTip"));
 
             TestGame.Click(TestGame.WaitFor(City + "Chart/Border/Tab/TabTreasure"));
             Assert.False(Tab(City + "Chart/Border/Tab/TabHero").value);
-            Shows(City + "Chart/Canvas/LabelNum", "完成度1/1");
+            TestGame.Shows(City + "Chart/Canvas/LabelNum", "完成度1/1");
         });
     }
 
@@ -861,11 +840,11 @@ public class Screens14bTests
         {
             Sent(server, "29-1", "{}");
             string popup = City + "NewBulletinBoard/Popup/";
-            Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "New heroes");
+            TestGame.Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "New heroes");
             // The first title is marked chosen once the list has started.
             TestGame.WaitFor(popup + "TittleCanvas/ScrollView/NewBuletinBoardTittleItemRenderer(Clone)/Select");
             TestGame.Click(Item(popup + "TittleCanvas/ScrollView", 1).gameObject);
-            Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "Double drops");
+            TestGame.Shows(popup + "DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "Double drops");
         });
     }
 
@@ -890,7 +869,7 @@ public class Screens14bTests
             // As SettingController opens it (its button shows in debug builds).
             Show("Report");
             TestGame.Click(TestGame.WaitFor(City + "Report/Center/Confirm"));
-            Shows("Alert(Clone)/uiText", "請輸入戰報KEY!");
+            TestGame.Shows("Alert(Clone)/uiText", "請輸入戰報KEY!");
             TestGame.Type(TestGame.WaitFor(City + "Report/Center/Input"), "key42");
             TestGame.Click(TestGame.WaitFor(City + "Report/Center/Confirm"));
             Sent(server, "20-1", "{\"battle_key\":\"key42\"}");
@@ -951,11 +930,11 @@ public class Screens14bTests
             Sent(server, "16-1", "{\"typeid\":1,\"treasureid\":0}");
             Assert.True(Tab(City + "SnatchTreasure/Treasure/Top/TabHorse").value);
             string hare = City + "SnatchTreasure/Treasure/TreasureBody/Body1/";
-            Shows(hare + "treasureName", "[ff00ff]Red Hare[-]");
+            TestGame.Shows(hare + "treasureName", "[ff00ff]Red Hare[-]");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
             // A fragment held shows its count; a missing one asks who holds it.
             TestGame.Click(TestGame.WaitFor(hare + "frag0"));
-            Shows(City + "SnatchTreasure/Treasure/PartInfo/InfoArea/NowPartNumber", "當擁有數量: 1");
+            TestGame.Shows(City + "SnatchTreasure/Treasure/PartInfo/InfoArea/NowPartNumber", "當擁有數量: 1");
             TestGame.Click(TestGame.WaitFor(hare + "frag1"));
             Sent(server, "16-2", "{\"fragmentid\":5012}");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
@@ -999,7 +978,7 @@ public class Screens14bTests
             + "\"24-23\": { \"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"You won 120\", \"gold\": 120 }, \"curNum\": 2, \"maxNum\": 2 }", new string[0], server =>
         {
             string wishing = City + "MoreActivity/Wishing/";
-            Shows(wishing + "Machine/AwardDesc", "本輪最高可獲得200金判");
+            TestGame.Shows(wishing + "Machine/AwardDesc", "本輪最高可獲得200金判");
             TestGame.Click(TestGame.WaitFor(wishing + "ActivityDesc/ButtonWish"));
             Sent(server, "24-23", "{\"activity_id\":9}");
             // The gold columns roll, then the reward shows and the broadcast tells it.
@@ -1022,7 +1001,7 @@ public class Screens14bTests
             new string[] { "XmlItemDirect", Directs }, server =>
         {
             string plate = City + "MoreActivity/LuckyPlate/LuckPlate/";
-            Shows(plate + "RollPlate/Times", "次數:2");
+            TestGame.Shows(plate + "RollPlate/Times", "次數:2");
             Transform goods = Item(plate + "Background", 1).parent;
             Assert.Equal(2, Enumerable.Range(0, goods.childCount).Count(i => goods.GetChild(i).gameObject.activeSelf));
             TestGame.Click(TestGame.WaitFor(plate + "RollPlate"));
@@ -1043,10 +1022,10 @@ public class Screens14bTests
         PlayActivities(new int[] { 1 }, "\"24-1\": { " + Ok + ", \"status\": 1 }, \"24-2\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"orders\": 60 }", new string[0], server =>
         {
             string canvas = City + "MoreActivity/EatFruit/MoveCanvas/";
-            Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]壽司已經\n準備好了，\n快嚐嚐吧！[-]");
+            TestGame.Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]壽司已經\n準備好了，\n快嚐嚐吧！[-]");
             TestGame.Click(TestGame.WaitFor(canvas + "EatBtn"));
             Sent(server, "24-2", "{}");
-            Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]記得按時\n再來哦！[-]");
+            TestGame.Shows(canvas + "Human/TalkCanvas/Label", "[5E1F00]記得按時\n再來哦！[-]");
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
             Assert.Null(TestGame.Find(canvas + "EatBtn"));
         });
@@ -1064,16 +1043,16 @@ public class Screens14bTests
         {
             Open(Bottom + "Training", "Ghost");
             string times = City + "Ghost/ghostChoose/todayTimes";
-            Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
+            TestGame.Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
 
             Click(Item(City + "Ghost/ghostChoose/grid", 0));
             Sent(server, "7-2", "{\"pos\":1}");
             // The catch plays its effect, then the list shows the count left.
-            Shows(times, "今日捉賊次數：[00FF00]1/2[-]");
+            TestGame.Shows(times, "今日捉賊次數：[00FF00]1/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
             Click(Item(City + "Ghost/ghostChoose/grid", 1));
-            Shows(times, "今日捉賊次數：[00FF00]0/2[-]");
+            TestGame.Shows(times, "今日捉賊次數：[00FF00]0/2[-]");
             Assert.Equal(2, server.Received.Count(l => l.StartsWith("7-2 ")));
 
             TestGame.Click(TestGame.WaitFor(City + "Ghost/refresh"));

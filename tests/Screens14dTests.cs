@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // CollectActivity and HeroShowActivity, each opened from the City as the game opens it, against a
 // world of the test's own: its main action's request and what the screen shows of the reply, then
@@ -28,20 +29,7 @@ public class Screens14dTests
         return "\"1-2\": " + reply.ToJsonString();
     }
 
-    private static void Shows(string path, string text)
-    {
-        UILabel label = TestGame.WaitFor(path).GetComponent<UILabel>();
-        TestGame.RunUntil(() => label.text == text);
-        Assert.Equal(text, label.text);
-    }
 
-    // The request line that the server received: "dest-cmd sn=N args", args as JSON.
-    private static void Sent(Server server, string command, string args)
-    {
-        Func<bool> found = () => { lock (server.Received) { return server.Received.Any(l => l.StartsWith(command + " ") && l.EndsWith(" " + args)); } };
-        TestGame.RunUntil(found);
-        Assert.True(found(), command + " " + args + " was not sent");
-    }
 
     #region HeroShowActivity
 

@@ -205,4 +205,36 @@ static class TestGame
         RunUntil(() => channel.text == "Local");
         return server;
     }
+
+    /// <summary>
+    /// Waits until the label at path shows text.
+    /// </summary>
+    public static void Shows(string path, string text)
+    {
+        UILabel label = WaitFor(path).GetComponent<UILabel>();
+        RunUntil(() => label.text == text);
+        Assert.Equal(text, label.text);
+    }
+
+    /// <summary>
+    /// Waits for a floating message of LabelAlert (an earlier one may still be shown).
+    /// </summary>
+    public static void Alerted(string text)
+    {
+        Transform root = UIRoot.list[0].transform;
+        Func<bool> shown = () => Enumerable.Range(0, root.childCount).Select(root.GetChild)
+            .Any(c => c.name == "LabelAlert(Clone)" && c.gameObject.activeSelf && c.Find("label").GetComponent<UILabel>().text == text);
+        RunUntil(shown);
+        Assert.True(shown(), text + " is not shown");
+    }
+
+    /// <summary>
+    /// Waits for the request that the server received: "dest-cmd sn=N args", args as JSON.
+    /// </summary>
+    public static void Sent(Server server, string command, string args)
+    {
+        Func<bool> found = () => { lock (server.Received) { return server.Received.Any(l => l.StartsWith(command + " ") && l.EndsWith(" " + args)); } };
+        RunUntil(found);
+        Assert.True(found(), command + " " + args + " was not sent");
+    }
 }
