@@ -25,8 +25,14 @@ public class TreasureStoneDetailItemRender : UIItemRenderer
 	{
 		if (eventHandler != null)
 		{
-			eventHandler("DO_INSERT_STONE", mData);
+			eventHandler(ClickEvent, mData);
 		}
+	}
+
+	/// <summary>The event that a tap raises.</summary>
+	protected virtual string ClickEvent
+	{
+		get { return "DO_INSERT_STONE"; }
 	}
 
 	protected override void CommitData()
@@ -34,23 +40,7 @@ public class TreasureStoneDetailItemRender : UIItemRenderer
 		TreasureStoneValue value = mData as TreasureStoneValue;
 		if (value != null)
 		{
-			XmlItemTreasureGem gem = XmlModel.Get<XmlItemTreasureGem>(value.item_id);
-			mStone.spriteName = "stone_" + gem.type;
-			mShine.spriteName = "stone_shine_" + gem.quality;
-			mName.text = ColorConfig.GetTresureStoneColorStr(gem.type) + gem.name;
-
-			// add_attribute holds "attributeId,value", as in the socket screen's attribute list.
-			string[] attributes = gem.add_attribute.Split(',');
-			XmlNumericBaseCell numericBase = XmlModel.Get<XmlNumericBaseCell>(attributes[0]);
-			if (numericBase != null)
-			{
-				string addition = numericBase.display + " +" + attributes[1];
-				if (numericBase.num_type == 2)
-				{
-					addition += "%";
-				}
-				mAttribute.text = addition;
-			}
+			TreasureStoneHelper.ShowGem(value, mStone, mShine, mName, mAttribute);
 		}
 	}
 }

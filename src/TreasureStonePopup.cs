@@ -36,23 +36,7 @@ public class TreasureStonePopup : UIScriptBehaviour
 		TreasureStoneValue value = mData as TreasureStoneValue;
 		if (value != null)
 		{
-			XmlItemTreasureGem gem = XmlModel.Get<XmlItemTreasureGem>(value.item_id);
-			mStone.spriteName = "stone_" + gem.type;
-			mShine.spriteName = "stone_shine_" + gem.quality;
-			mName.text = ColorConfig.GetTresureStoneColorStr(gem.type) + gem.name;
-
-			// add_attribute holds "attributeId,value", as in the socket screen's attribute list.
-			string[] attributes = gem.add_attribute.Split(',');
-			XmlNumericBaseCell numericBase = XmlModel.Get<XmlNumericBaseCell>(attributes[0]);
-			if (numericBase != null)
-			{
-				string addition = numericBase.display + " +" + attributes[1];
-				if (numericBase.num_type == 2)
-				{
-					addition += "%";
-				}
-				mAttribute.text = addition;
-			}
+			TreasureStoneHelper.ShowGem(value, mStone, mShine, mName, mAttribute);
 			mChange.gameObject.SetActive(!mOnlyShow);
 		}
 	}
