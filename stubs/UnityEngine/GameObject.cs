@@ -13,8 +13,8 @@ namespace UnityEngine
 		internal bool mInScene = true;
 		// A placeholder node of a prefab: missing children and components are made on lookup.
 		internal bool mPlaceholder;
-		// Names of nodes that this placeholder's prefab doesn't hold: a lookup makes none of them.
-		internal HashSet<string> mAbsent = new HashSet<string>();
+		// Names of nodes that this placeholder's prefab doesn't hold (null: none): a lookup makes none of them.
+		internal HashSet<string> mAbsent;
 		internal bool mDontDestroyOnLoad;
 
 		public GameObject() : this("New Game Object") { }

@@ -110,7 +110,7 @@ namespace UnityEngine
 				string absent = token.TrimEnd('?');
 				int slash = absent.LastIndexOf('/');
 				GameObject parent = slash < 0 ? root : Node(root.mTransform, absent.Substring(0, slash)).mGameObject;
-				if (!members) parent.mAbsent.Add(absent.Substring(slash + 1));
+				if (!members) (parent.mAbsent ??= new HashSet<string>()).Add(absent.Substring(slash + 1));
 				return;
 			}
 			int start = token.IndexOfAny(Signs.ToCharArray());

@@ -144,7 +144,7 @@ namespace UnityEngine
 				}
 				if (next == null)
 				{
-					if (!t.mGameObject.mPlaceholder || t.mGameObject.mAbsent.Contains(part)) return null;
+					if (!t.mGameObject.mPlaceholder || (t.mGameObject.mAbsent != null && t.mGameObject.mAbsent.Contains(part))) return null;
 					next = Placeholders.MakeNode(t, part).mTransform;
 				}
 				t = next;
