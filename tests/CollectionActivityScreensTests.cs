@@ -11,7 +11,7 @@ using static TestGame;
 // world of the test's own: its main action's request and what the screen shows of the reply, then
 // the gates and failure replies that the screens rest on.
 [Collection("PlayerLoop")]
-public class Screens14dTests
+public class CollectionActivityScreensTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";

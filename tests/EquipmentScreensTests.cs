@@ -8,7 +8,7 @@ using static TestGame;
 // The equipment, bag, formation, stone and treasure screens, each opened as the game opens it, with
 // a world that gives it two items or more.
 [Collection("PlayerLoop")]
-public class Screens13bTests
+public class EquipmentScreensTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 

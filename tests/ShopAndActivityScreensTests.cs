@@ -11,7 +11,7 @@ using static TestGame;
 // against a world of the test's own: its main action's request and what the screen shows of the
 // reply, then the client checks and failure replies that the screens rest on.
 [Collection("PlayerLoop")]
-public class Screens14bTests
+public class ShopAndActivityScreensTests
 {
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";

@@ -10,7 +10,7 @@ using static TestGame;
 // it, its main action done, and what the screen shows from the world's reply and the request that
 // the server received.
 [Collection("PlayerLoop")]
-public class Screens13aTests
+public class HeroAndChatScreensTests
 {
 	private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
 
