@@ -207,6 +207,7 @@ public class MatchMagicCheerPopup : UIAutoCommitBehaviour
             this.mImgSelectLeft.gameObject.SetActive(true);
             this.mImgSelectRight.gameObject.SetActive(false);
             // Defaults to the ak side, matching the left highlight set just above.
+            this.mMatchMagicalModel.Name = this.mData.ak_name;
             this.mWin = 1;
             // The first stake option is preselected, which also enables OK; this expects support
             // to hold at least one entry, and an empty list throws here.

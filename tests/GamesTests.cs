@@ -226,6 +226,29 @@ public class GamesTests
         });
     }
 
+    // The final with two fights still to come (no battle key), each with two stakes to back.
+    private const string Final = "\"21-4\": { " + Ok + ", \"lefttime\": 3600, \"listvo\": [ { \"round\": 777705, "
+        + "\"support\": [ { \"bid\": 9, \"ctype\": \"1\", \"id\": 99901, \"num\": 1000, \"bet_id\": 1, \"bonus\": 10, \"select\": 0 }, { \"bid\": 9, \"ctype\": \"2\", \"id\": 99901, \"num\": 5000, \"bet_id\": 2, \"bonus\": 60, \"select\": 0 } ], "
+        + "\"battle_info\": [ { \"ak\": 5, \"ak_name\": \"Champ\", \"ak_hero_id\": 1, \"ak_fn\": \"\", \"df\": 6, \"df_name\": \"Rival\", \"df_hero_id\": 1, \"df_fn\": \"\", \"id\": 31, \"win\": -1, \"battle_key\": \"\", \"sup\": 1 }, "
+        + "{ \"ak\": 7, \"ak_name\": \"Mei\", \"ak_hero_id\": 1, \"ak_fn\": \"\", \"df\": 8, \"df_name\": \"Lu\", \"df_hero_id\": 1, \"df_fn\": \"\", \"id\": 32, \"win\": -1, \"battle_key\": \"\", \"sup\": 1 } ] } ] }, "
+        + "\"21-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
+
+    [Fact]
+    public void MatchMagicalCheersThePreselectedPlayer()
+    {
+        Play(Final, new string[] { "XmlDuelRule", "<data id=\"777704\" duel_round=\"Semi\" /><data id=\"777705\" duel_round=\"Final\" />" }, server =>
+        {
+            Open("AnchorBottom/Navigations/Activity", "MatchMagical");
+            // The fights to come open on the bracket; a cheer opens with the fight's left player
+            // and its first stake chosen.
+            Click(City + "MatchMagical/MagicBattleRevise/Grid/Grid2/MatchMagicalBattleCardItemRenderer(Clone)[1]/ImgClick");
+            Shows(City + "MatchMagical/MagicBattleRevise/CheerPopup/HeadFrameLeft/LabelName", "Mei");
+            Click(City + "MatchMagical/MagicBattleRevise/CheerPopup/BtnOK");
+            Sent(server, "21-5", "{\"round_id\":777705,\"id\":32,\"ctype\":1,\"win\":1}");
+            Alerted("成功對Mei助威1000銀幣，獲勝後可獲得10金判的分紅獎勵");
+        });
+    }
+
     #endregion
 
     #region Training: AttributeGame
