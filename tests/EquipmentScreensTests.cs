@@ -110,7 +110,7 @@ public class EquipmentScreensTests
     [Fact]
     public void TreasureStrengthenTakesAMaterialByItsSlot()
     {
-        Server server = TestGame.Start(Treasures, Tables);
+        Server server = TestGame.Start(Treasures + ", \"3-15\": { " + Ok + ", \"datavo\": { \"etid\": 11, \"item_id\": 501, \"num\": 1, \"level\": 2, \"listStone\": [] } }", Tables);
         try
         {
             TestGame.EnterCity();
@@ -125,11 +125,14 @@ public class EquipmentScreensTests
             TestGame.Click(TestGame.WaitFor(popup + "Content/Material/Material1"));
             TestGame.Click(TestGame.WaitFor("StrengthenMaterialPopup(Clone)/ScrollView/ListContent/TreasureMaterialItemRenderer(Clone)/CheckBox"));
             TestGame.Click(TestGame.WaitFor("StrengthenMaterialPopup(Clone)/Bottom/Confirm"));
-            UISprite icon = TestGame.WaitFor(popup + "Content/Material/Material1/itemIcon").GetComponent<UISprite>();
+            UISprite icon = TestGame.WaitFor(popup + "Content/Material/Material1/treasureItem/itemIcon").GetComponent<UISprite>();
             Assert.Equal("t2", icon.spriteName);
             TestGame.Click(TestGame.WaitFor(popup + "Border/Bottom/Strengthen"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-15 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-15 ") && r.Contains("\"etid\":11") && r.Contains("\"istr\":\"12\""));
+            // Once its effect has played, the used material leaves its slot empty.
+            TestGame.RunUntil(() => TestGame.Find(popup + "Content/Material/Material1/treasureItem") == null);
+            Assert.Null(TestGame.Find(popup + "Content/Material/Material1/treasureItem"));
         }
         finally
         {
