@@ -650,7 +650,10 @@ public class HeroAndChatScreensTests
 		{
 			GameObject training = OpenModule("Navigations/Training");
 			GameObject[] rows = Rows(training, "ScrollView/ListContent");
-			// The sample world opens TreasureStone, the last trial, at level 40.
+			// The sample world opens TreasureStone, the last trial, at level 40: its row shows the
+			// lock, and Fate's row, open at the player's level, none.
+			Assert.True(rows[rows.Length - 1].transform.Find("Image/Locker").gameObject.activeSelf);
+			Assert.False(rows[1].transform.Find("Image/Locker").gameObject.activeSelf);
 			Press(rows[rows.Length - 1].transform.Find("Image").gameObject);
 			AssertAlerted("等級40開放");
 			Assert.Null(TestGame.Find("City/anchorModule/TreasureStone"));
