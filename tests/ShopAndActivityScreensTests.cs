@@ -968,6 +968,13 @@ public class ShopAndActivityScreensTests
 
             TestGame.Click(TestGame.WaitFor(City + "Dragon/Border/Tab/TabRecast"));
             Assert.False(Tab(City + "Dragon/Border/Tab/TabSmelt").value);
+            // The recast's explain shows only on its button.
+            GameObject button = TestGame.WaitFor(City + "Dragon/DragonRecast/Border/BtnExplain");
+            Assert.Null(TestGame.Find(City + "Dragon/DragonRecast/Explain"));
+            TestGame.Click(button);
+            UILabel explain = TestGame.WaitFor(City + "Dragon/DragonRecast/Explain/Desc/LabelDesc").GetComponent<UILabel>();
+            TestGame.RunUntil(() => explain.text.StartsWith("1.點選"));
+            Assert.StartsWith("1.點選", explain.text);
         });
     }
 
