@@ -110,11 +110,12 @@ public class CollectionActivityScreensTests
     #region CollectActivity
 
     // Two heroes of the collection, the first owned and not yet activated; 9 of the item 12093 that
-    // activations cost; the hero and equipment tabs open at level 1, the treasure tab at 50.
+    // activations cost; the levels of two handbook items; the hero and equipment tabs open at
+    // level 1, the treasure tab at 50.
     private const string Collection =
         "\"27-2\": { " + Ok + ", \"heroShenmoList\": [ { \"hero_id\": 1, \"quality\": 3, \"is_have\": 1, \"activate\": 0 }, { \"hero_id\": 2, \"quality\": 2, \"is_have\": 1, \"activate\": 1 } ] }, "
         + "\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 1, \"item_id\": 1001, \"num\": 2 }, { \"etid\": 3, \"item_id\": 12093, \"num\": 9 } ], \"max\": 50 }, "
-        + "\"36-9\": { " + Ok + ", \"info\": {} }";
+        + "\"36-9\": { " + Ok + ", \"info\": { \"data\": [ { \"id\": 501, \"level\": 2 }, { \"id\": 502, \"level\": 0 } ], \"content\": [] } }";
 
     private static readonly string[] CollectionTables =
     {
@@ -130,9 +131,9 @@ public class CollectionActivityScreensTests
     private const string Tabs = City + "CollectActivity/TopCanvas/Tab/Grid/ToggleTab(Clone)[{0}]";
 
     // CollectActivity from the City's Training list.
-    private static Server OpenCollection(string replies)
+    private static Server OpenCollection(string replies, params string[] tables)
     {
-        Server server = TestGame.Start(Collection + replies, CollectionTables);
+        Server server = TestGame.Start(Collection + replies, CollectionTables.Concat(tables).ToArray());
         TestGame.EnterCity();
         TestGame.OpenFromCity("AnchorBottom/Navigations/Training");
         Transform list = TestGame.WaitFor(City + "Training/ScrollView/ListContent").transform;
@@ -179,6 +180,47 @@ public class CollectionActivityScreensTests
             Shows("LabelAlert(Clone)/label", "Treasures at level 50");
             Assert.True(TestGame.Find(string.Format(Tabs, 0)).GetComponent<UIToggle>().value);
             Assert.False(TestGame.Find(string.Format(Tabs, 2)).GetComponent<UIToggle>().value);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    // Two treasure handbooks, the first open with one set that the items' levels of the 36-9
+    // reply activate and one that they don't, the second locked.
+    private const string Handbooks =
+        "\"36-8\": { " + Ok + ", \"info\": [ { \"id\": 1, \"openF\": 1, \"curNum\": 1, \"maxNum\": 2 }, { \"id\": 2, \"openF\": 0, \"curNum\": 0, \"maxNum\": 1 } ] }";
+
+    private static readonly string[] HandbookTables =
+    {
+        "XmlHandbook", "<data id=\"1\" info=\"Horses\" type=\"3\" limit=\"2,1\" couple_group=\"11,12\" /><data id=\"2\" info=\"Seals\" type=\"3\" limit=\"1,1\" couple_group=\"21\" />",
+        "XmlHandbookCell", "<data id=\"11\" type=\"3\" couple_cell=\"3,501,1\" attribute=\"1,100\" /><data id=\"12\" type=\"3\" couple_cell=\"3,502,1|3,501,2\" attribute=\"1,50\" />"
+            + "<data id=\"21\" type=\"3\" couple_cell=\"3,502,3\" attribute=\"1,10\" />",
+        "XmlHandbookTarget", "<data id=\"1\" info=\"T\" type=\"3\" couple_group=\"1:1,20|2:1,40\" />",
+        "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" minor_type=\"6\" /><data id=\"502\" name=\"Dilu\" head_icon=\"t502\" quality=\"3\" minor_type=\"6\" />"
+    };
+
+    [Fact]
+    public void CollectActivitysHandbookListsItsHandbooksAndOpensOne()
+    {
+        Server server = OpenCollection(", " + Level(50) + ", " + Handbooks, HandbookTables);
+        try
+        {
+            // The treasure tab's collect button opens the handbooks.
+            TestGame.Click(TestGame.WaitFor(string.Format(Tabs, 2)));
+            TestGame.Click(TestGame.WaitFor(City + "CollectActivity/TopCanvas/Button/BtnCollect"));
+            Sent(server, "36-8", "{}");
+            string book = City + "CollectActivity/CollectHandbookCanvas(Clone)/";
+            Shows(book + "Center/ItemCanvas/Item1/Progress", ColorConfig.GreenString + "完成度:1/2");
+            Shows(book + "Center/ItemCanvas/Item2/Progress", ColorConfig.RedString + "Horses2項開啟");
+
+            TestGame.Click(TestGame.WaitFor(book + "Center/ItemCanvas/Item1"));
+            Shows(book + "Top/Title/Label", "Horses");
+            string sets = book + "Center/CollectHandbookDetailCanvas(Clone)/Left/Background/ScrollView/ListContent/CollectHandbookCellItemRenderer(Clone)[{0}]/Status/Label";
+            Shows(string.Format(sets, 0), ColorConfig.BlueString + "可啟用");
+            Shows(string.Format(sets, 1), ColorConfig.RedString + "未達成");
+            Shows(book + "Center/CollectHandbookDetailCanvas(Clone)/Right/Background/ScrollView/ListContent/CollectAchievementItemRenderer(Clone)[1]/Name", "完成1項");
         }
         finally
         {
