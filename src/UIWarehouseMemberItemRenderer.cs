@@ -96,6 +96,7 @@ public class UIWarehouseMemberItemRenderer : UIItemRenderer
 			LabelAlert.Show("只有族長有分配許可權！", null);
 			return;
 		}
+		eventHandler(ArmyGroupEventType.OPEN_WAREHOUSE_ALLOCATION, (mData as FamilyMemberInfoValue).user_id);
 	}
 	
 	#endregion
