@@ -274,6 +274,50 @@ public class GamesTests
 
     #endregion
 
+    #region Training: DaoHeng
+
+    private const string DaoHeng = City + "DaoHeng/";
+
+    private static string DaoHengHero(int id, int lv, int exp)
+    {
+        return "{ \"hero_id\": " + id + ", \"race\": 1, \"quality\": 3, \"daoheng_lv\": " + lv + ", \"is_have\": 1, \"now_exp\": " + exp + ", \"need_exp\": 100, \"baoji\": \"5%\", \"is_bj\": 0 }";
+    }
+
+    [Fact]
+    public void DaoHengShowsTheCentredHerosExpFeedsItAndListsTheShenmoHeroes()
+    {
+        string replies = "\"27-2\": { " + Ok + ", \"heroShenmoList\": [ " + DaoHengHero(1, 1, 20) + ", " + DaoHengHero(2, 1, 40) + " ] }, "
+            + "\"27-1\": { " + Ok + ", \"foodList\": [ { \"id\": 7, \"item_id\": 7, \"award_exp\": 30, \"num\": 2 }, { \"id\": 8, \"item_id\": 8, \"award_exp\": 50, \"num\": 1 } ] }, "
+            + "\"27-3\": { " + Ok + ", \"afterEatFoodList\": " + DaoHengHero(1, 1, 50) + " }";
+        string[] tables =
+        {
+            "XmlHero", "<data id=\"1\" name=\"少俠\" head_icon=\"head_1\" body_img=\"b1\" quality=\"3\" improvement=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"head_2\" body_img=\"b2\" quality=\"3\" improvement=\"1\" />",
+            "XmlImprovement", "<data id=\"1\" name=\"I\" spend_exp=\"0,0|1,100|2,200\" get_attribute=\"1,1_10|2,1_20\" />",
+            "XmlNumericBaseCell", "<data id=\"1\" display=\"攻擊\" num_type=\"1\" />"
+        };
+        Play(replies, tables, server =>
+        {
+            Open("AnchorBottom/Navigations/Training", "DaoHeng");
+            Shows(DaoHeng + "DaoHengCanvas/Bottom/LabelExp", "20/100");
+            Shows(DaoHeng + "DaoHengCanvas/NatureCanvas/LabelDesc", "少俠的屬性加成");
+            Assert.Null(TestGame.Find(DaoHeng + "DaoHengHeroPanel"));
+
+            string food = DaoHeng + "DaoHengCanvas/Bottom/Scrollview/ItemList/DaoHengFoodItemRenderer(Clone)[1]";
+            TestGame.WaitFor(food + "/LabelExp");
+            Click(food);
+            Sent(server, "27-3", "{\"hero_id\":1,\"food_id\":8}");
+            Alerted("獲得30點好感度");
+            Shows(DaoHeng + "DaoHengCanvas/Bottom/LabelExp", "50/100");
+
+            Click(DaoHeng + "BtnPnl/BtnShenmo");
+            GameObject heroes = TestGame.WaitFor(DaoHeng + "DaoHengHeroPanel/HeroPanel/Grid");
+            TestGame.RunUntil(() => heroes.transform.childCount == 2);
+            Assert.Equal(2, heroes.transform.childCount);
+        });
+    }
+
+    #endregion
+
     #region MoreActivity: EatFruit, Wishing, LuckyPlate
 
     private const string More = City + "MoreActivity/";
