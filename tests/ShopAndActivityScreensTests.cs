@@ -1037,14 +1037,15 @@ public class ShopAndActivityScreensTests
         string choose = "\"choose\": [ " + string.Join(", ", Enumerable.Range(1, 5).Select(i => "{ \"pos\": " + i + ", \"targetid\": " + (100 + i) + ", \"status\": 0 }")) + " ], ";
         string target = "\"target\": { \"title\": \"Targets\", \"list\": [ " + string.Join(", ", Enumerable.Range(1, 4).Select(i => "{ \"pos\": " + i + ", \"target\": " + (200 + i) + ", \"status\": 0 }")) + " ] }, ";
         Func<int, string> list = cur => "{ " + Ok + ", \"gold\": 10, \"cur\": " + cur + ", \"max\": 2, \"num\": 5, " + target + choose + "\"ghost_gas\": 3 }";
-        string replies = "\"7-1\": " + list(0) + ", \"7-2\": [ " + list(1) + ", " + list(2) + " ], \"7-4\": { " + Ok + ", \"change\": [], \"gold\": 20 }";
+        string replies = "\"7-1\": " + list(0) + ", \"7-2\": [ " + list(1) + ", " + list(2) + " ], \"7-4\": { " + Ok + ", \"change\": [], \"gold\": 20 }, \"7-8\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
         string ghosts = string.Concat(new int[] { 101, 102, 103, 104, 105, 201, 202, 203, 204 }.Select(i => "<data id=\"" + i + "\" name=\"Thief" + i + "\" ghost_head_icon=\"g" + i + "\" />"));
-        Play(replies, new string[] { "XmlGhost", ghosts }, server =>
+        Play(replies, new string[] { "XmlGhost", ghosts, "XmlVip", "<data vip_level=\"0\" ghost_reload_limit=\"2\" ghost_reload_cost=\"1,20|1,40\" />" }, server =>
         {
             Open(Bottom + "Training", "Ghost");
             string times = City + "Ghost/ghostChoose/todayTimes";
             TestGame.Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
+            Assert.Null(TestGame.Find(City + "Ghost/GhostResetCatchPanel(Clone)"));
 
             Click(Item(City + "Ghost/ghostChoose/grid", 0));
             Sent(server, "7-2", "{\"pos\":1}");
@@ -1058,6 +1059,15 @@ public class ShopAndActivityScreensTests
             TestGame.Click(TestGame.WaitFor(City + "Ghost/refresh"));
             Alerted("抓賊次數已用完！");
             Assert.False(Received(server, "7-3"));
+
+            // The reset panel shows its texts only when asked, and a reset closes it.
+            TestGame.Click(TestGame.WaitFor(City + "Ghost/ghostChoose/Ghost/ResetCatchTime"));
+            string reset = City + "Ghost/GhostResetCatchPanel(Clone)/Description/";
+            TestGame.Shows(reset + "Desc3", "[ffff00]您是VIP0的玩家,今天還可重置：[-][00ff00]2次[-]");
+            TestGame.Click(TestGame.WaitFor(City + "Ghost/GhostResetCatchPanel(Clone)/Confirm"));
+            Sent(server, "7-8", "{}");
+            TestGame.RunUntil(() => TestGame.Find(City + "Ghost/GhostResetCatchPanel(Clone)") == null);
+            Assert.Null(TestGame.Find(City + "Ghost/GhostResetCatchPanel(Clone)"));
         });
     }
 
