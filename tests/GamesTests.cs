@@ -122,6 +122,7 @@ public class GamesTests
             Shows(Snatch + "TreasureBody/Body1/treasureName", "[00ff00]Horse A[-]");
             Assert.True(TestGame.Find(Snatch + "Top/TabHorse").GetComponent<UIToggle>().value);
             Assert.Null(TestGame.Find(Snatch + "PartInfo"));
+            Assert.Null(TestGame.Find(City + "SnatchTreasure/Overlay"));
             Click(Snatch + "Top/NoWar");
             Shows(Snatch + "NoWarChoose/HaveMedalNumber", "[00FF00]當前擁有:2[-]個");
             Click(Snatch + "NoWarChoose/UseNoWarMedal");
