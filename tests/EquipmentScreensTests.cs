@@ -316,7 +316,9 @@ public class EquipmentScreensTests
     [Fact]
     public void StonePackageFiltersByTypeAndTheSellerSells()
     {
-        Server server = TestGame.Start(Stones, Tables);
+        // The sale's update of F1 comes before its reply.
+        Server server = TestGame.Start(Stones + ", \"3-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"pushBefore\": [ { \"dest-cmd\": \"120-14\", "
+            + "\"body\": { \"etid\": 1, \"item_id\": 401, \"num\": 0, \"is_can\": 1, \"wash_add\": [] } } ] }", Tables);
         try
         {
             TestGame.EnterCity();
@@ -335,10 +337,14 @@ public class EquipmentScreensTests
             const string seller = "City/anchorModule/Stone/Seller/";
             TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
             AssertAlert("還沒有選擇需要出售的符石");
-            TestGame.Click(TestGame.WaitFor(seller + "ScrollView/Layout/StoneSellRender(Clone)/CheckBox"));
+            GameObject rows = TestGame.WaitFor(seller + "ScrollView/Layout");
+            Func<string[]> sold = () => rows.GetComponentsInChildren<UIStoneSellRender>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n).ToArray();
+            TestGame.RunUntil(() => sold().SequenceEqual(new string[] { "F1", "F2" }));
+            TestGame.Click(rows.GetComponentsInChildren<UIStoneSellRender>().First(r => r.transform.Find("Name").GetComponent<UILabel>().text == "F1").transform.Find("CheckBox").gameObject);
             TestGame.Click(TestGame.WaitFor(seller + "Bottom/Sell"));
-            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
-            Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":14") && r.Contains(":1|"));
+            TestGame.Sent(server, "3-5", "{\"bid\":14,\"istr\":\"1:1|\"}");
+            TestGame.RunUntil(() => sold().Length == 1);
+            Assert.Equal(new string[] { "F2" }, sold());
         }
         finally
         {

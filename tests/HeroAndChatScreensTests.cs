@@ -31,7 +31,7 @@ public class HeroAndChatScreensTests
 	private static readonly string[] HeroTables =
 	{
 		"XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
-			+ "<data id=\"2\" name=\"Alpha\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" />"
+			+ "<data id=\"2\" name=\"Alpha\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" value_exp=\"10\" sell_able=\"1\" />"
 			+ "<data id=\"3\" name=\"Beta\" head_icon=\"h3\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" sell_able=\"1\" />",
 		"XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
 		// Relive to +1 costs 100 silver and one spare copy of the hero, to +2 200 silver and a copy.
@@ -203,7 +203,8 @@ public class HeroAndChatScreensTests
 	[Fact]
 	public void HeroSellSendsTheCheckedHero()
 	{
-		Server server = TestGame.Start(Heroes + ", \"3-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }", HeroTables);
+		// The sale's update of Beta comes before its reply.
+		Server server = TestGame.Start(Heroes + ", \"3-5\": { \"status\": 0, \"result\": 1, \"msg\": \"\", \"pushBefore\": [ { \"dest-cmd\": \"120-7\", \"body\": { \"htid\": 13, \"hero_id\": 3, \"num\": 0 } } ] }", HeroTables);
 		try
 		{
 			GameObject hero = OpenModule("SubNavigations/Hero");
@@ -218,6 +219,10 @@ public class HeroAndChatScreensTests
 
 			AssertAlerted("出售成功");
 			Assert.EndsWith("{\"bid\":7,\"istr\":\"13:1|\"}", server.Received.Last(r => r.StartsWith("3-5 ")));
+			// The popup stays open without the sold hero.
+			Func<string[]> names = () => popup.transform.Find("ScrollView/ListContent").GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
+			TestGame.RunUntil(() => names().Length == 1);
+			Assert.Contains("Alpha", Assert.Single(names()));
 		}
 		finally
 		{

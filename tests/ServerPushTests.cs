@@ -4,8 +4,9 @@ using GameServer;
 using UnityEngine;
 using Xunit;
 
-// The messages that a world pushes after a reply reach the game's push handlers: the Bag's list
-// after a sale, chat and the broadcast banner; and the channel host's pre-announcement page.
+// The messages that a world pushes before and after a reply reach the game's push handlers: the
+// Bag's list before a sale's reply, chat and the broadcast banner after theirs; and the channel
+// host's pre-announcement page.
 [Collection("PlayerLoop")]
 public class ServerPushTests
 {
@@ -28,11 +29,11 @@ public class ServerPushTests
     }
 
     [Fact]
-    public void SellingAnItemRemovesItFromTheBagWhenItsPushComes()
+    public void SellingAnItemRemovesItFromTheBagAndItsCapacityWhenItsPushComesFirst()
     {
         Server server = TestGame.Start(
             "\"3-12\": { \"actionResult\": { " + Ok + " }, \"itemVO\": [ { \"etid\": 1, \"item_id\": 1001, \"num\": 2 }, { \"etid\": 2, \"item_id\": 1002, \"num\": 5 } ], \"max\": 50 }, "
-            + "\"3-5\": { " + Ok + ", \"push\": [ { \"dest-cmd\": \"120-6\", \"body\": { \"etid\": 1, \"item_id\": 1001, \"num\": 0 } } ] }",
+            + "\"3-5\": { " + Ok + ", \"pushBefore\": [ { \"dest-cmd\": \"120-6\", \"body\": { \"etid\": 1, \"item_id\": 1001, \"num\": 0 } } ] }",
             "XmlItemDirect", "<data id=\"1001\" name=\"A\" quality=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"1002\" name=\"B\" quality=\"2\" sell_able=\"1\" sell_num=\"20\" />");
         try
         {
@@ -53,6 +54,8 @@ public class ServerPushTests
 
             TestGame.RunUntil(() => names().Length == 1);
             Assert.Equal(new string[] { "B" }, names());
+            // The sale's reply recounts the capacity from the list that its update already changed.
+            TestGame.Shows("City/anchorModule/Bag/Bottom/LabelCapacity", "攜帶數: [00ff00]1/50");
             Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"istr\":\"1:2|\""));
         }
         finally
@@ -118,9 +121,9 @@ public class ServerPushTests
     }
 
     [Fact]
-    public void WorldPushesComeAfterTheReplyInTheirOrder()
+    public void WorldPushesComeBeforeAndAfterTheReplyInTheirOrder()
     {
-        Server server = TestGame.Start("\"11-1\": { " + Ok + ", \"push\": [ " + Message(0, 20002, "Mei", "First") + ", " + Message(0, 20003, "Lin", "Second") + " ] }");
+        Server server = TestGame.Start("\"11-1\": { " + Ok + ", \"pushBefore\": [ " + Message(0, 20004, "Bo", "Zero") + " ], \"push\": [ " + Message(0, 20002, "Mei", "First") + ", " + Message(0, 20003, "Lin", "Second") + " ] }");
         try
         {
             TestGame.EnterCity();
@@ -132,11 +135,12 @@ public class ServerPushTests
             TestGame.Type(TestGame.WaitFor("City/anchorModule/Chat/Form/ChatInput"), "Hello");
             TestGame.Click(TestGame.WaitFor("City/anchorModule/Chat/Form/ButtonSend"));
 
-            TestGame.RunUntil(() => arrived.Count == 3);
-            Assert.Equal(new string[] { "reply", "First", "Second" }, arrived);
-            Assert.Equal(2, Messages().Length);
-            Assert.EndsWith("First", Messages()[0]);
-            Assert.EndsWith("Second", Messages()[1]);
+            TestGame.RunUntil(() => arrived.Count == 4);
+            Assert.Equal(new string[] { "Zero", "reply", "First", "Second" }, arrived);
+            Assert.Equal(3, Messages().Length);
+            Assert.EndsWith("Zero", Messages()[0]);
+            Assert.EndsWith("First", Messages()[1]);
+            Assert.EndsWith("Second", Messages()[2]);
         }
         finally
         {

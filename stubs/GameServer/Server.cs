@@ -16,8 +16,8 @@ namespace GameServer
     /// Accepts connections on 127.0.0.1. A connection whose first byte is an ASCII capital is HTTP
     /// (GET/POST, see HttpHandler); any other is the game socket, whose frames are those of the
     /// game's SocketClient: a 4-byte big-endian length of what follows, sn, dest and cmd as 4-byte
-    /// big-endian ints, time as an 8-byte big-endian long, then the AMF3 body. A reply is followed
-    /// by the messages that the world pushes after it (sn 0).
+    /// big-endian ints, time as an 8-byte big-endian long, then the AMF3 body. A reply comes
+    /// between the messages that the world pushes before and after it (sn 0).
     /// </summary>
     public class Server
     {
@@ -162,13 +162,19 @@ namespace GameServer
                     continue;
                 }
 
+                Push(stream, mWorld.PushesBefore(reply));
                 Send(stream, sn, dest, cmd, reply);
-                foreach (KeyValuePair<string, object> push in mWorld.Pushes(reply))
-                {
-                    string[] pair = push.Key.Split('-');
-                    Console.WriteLine("push " + push.Key + " " + JsonSerializer.Serialize(push.Value, PrintOptions));
-                    Send(stream, 0, int.Parse(pair[0]), int.Parse(pair[1]), push.Value);
-                }
+                Push(stream, mWorld.Pushes(reply));
+            }
+        }
+
+        private static void Push(NetworkStream stream, List<KeyValuePair<string, object>> pushes)
+        {
+            foreach (KeyValuePair<string, object> push in pushes)
+            {
+                string[] pair = push.Key.Split('-');
+                Console.WriteLine("push " + push.Key + " " + JsonSerializer.Serialize(push.Value, PrintOptions));
+                Send(stream, 0, int.Parse(pair[0]), int.Parse(pair[1]), push.Value);
             }
         }
 

@@ -21,20 +21,24 @@ namespace GameServer
     ///   "replies": {             socket answers by "dest-cmd"
     ///     "1-2": { ... },        one reply, given every time
     ///     "99-1": [ {...}, {...} ],  replies given in turn, the last one repeating
-    ///     "11-1": { ..., "push": [ { "dest-cmd": "130-2", "body": { ... } }, ... ] }
+    ///     "11-1": { ..., "push": [ { "dest-cmd": "130-2", "body": { ... } }, ... ] },
+    ///     "3-5": { ..., "pushBefore": [ { "dest-cmd": "120-6", "body": { ... } }, ... ] }
     ///   }
     /// }
     /// In replies, objects become AMF3 anonymous objects, arrays AMF3 arrays, numbers int when
     /// integral (and in int range) else double. A dest-cmd without replies is not answered.
-    /// A reply's "push" is not part of its body: it lists the messages that the server pushes
-    /// after that reply, in order, each with sn 0, its dest-cmd and its body, as the game's push
-    /// handlers read them (list updates after a sale, chat, broadcasts, invites).
+    /// A reply's "pushBefore" and "push" are not part of its body: they list the messages that the
+    /// server pushes before and after that reply, in order, each with sn 0, its dest-cmd and its
+    /// body, as the game's push handlers read them. List updates go before their reply (a sale's
+    /// 120-6, 120-7 or 120-14), as the reply handlers recount the lists they changed; chat,
+    /// broadcasts and invites after it.
     /// </summary>
     public class World
     {
         private Dictionary<string, List<object>> mReplies = new Dictionary<string, List<object>>();
         private Dictionary<string, int> mTurns = new Dictionary<string, int>();
         private Dictionary<object, List<KeyValuePair<string, object>>> mPushes = new Dictionary<object, List<KeyValuePair<string, object>>>(ReferenceEqualityComparer.Instance);
+        private Dictionary<object, List<KeyValuePair<string, object>>> mPushesBefore = new Dictionary<object, List<KeyValuePair<string, object>>>(ReferenceEqualityComparer.Instance);
         private Dictionary<string, string> mPages = new Dictionary<string, string>();
         private Dictionary<string, string> mDataset = new Dictionary<string, string>();
         private List<Dictionary<string, string>> mServers = new List<Dictionary<string, string>>();
@@ -106,24 +110,31 @@ namespace GameServer
             return world;
         }
 
-        // A reply's body, its "push" kept apart as the messages that follow it
+        // A reply's body, its "pushBefore" and "push" kept apart as the messages around it
         private object Reply(JsonElement element)
         {
             object reply = Value(element);
+            Messages(reply, "pushBefore", mPushesBefore);
+            Messages(reply, "push", mPushes);
+            return reply;
+        }
+
+        // Takes a reply's list of pushed messages out of its body
+        private static void Messages(object reply, string name, Dictionary<object, List<KeyValuePair<string, object>>> messages)
+        {
             ASObject body = reply as ASObject;
             object push;
-            if (body != null && body.TryGetValue("push", out push))
+            if (body != null && body.TryGetValue(name, out push))
             {
-                body.Remove("push");
+                body.Remove(name);
                 List<KeyValuePair<string, object>> pushes = new List<KeyValuePair<string, object>>();
                 foreach (object item in (object[])push)
                 {
                     ASObject message = (ASObject)item;
                     pushes.Add(new KeyValuePair<string, object>((string)message["dest-cmd"], message["body"]));
                 }
-                mPushes[reply] = pushes;
+                messages[reply] = pushes;
             }
-            return reply;
         }
 
         private static Dictionary<string, string> Attributes(JsonElement element)
@@ -200,6 +211,15 @@ namespace GameServer
         {
             List<KeyValuePair<string, object>> pushes;
             return mPushes.TryGetValue(reply, out pushes) ? pushes : new List<KeyValuePair<string, object>>();
+        }
+
+        /// <summary>
+        /// The messages pushed before a reply, as pairs of dest-cmd and body; none for most.
+        /// </summary>
+        public List<KeyValuePair<string, object>> PushesBefore(object reply)
+        {
+            List<KeyValuePair<string, object>> pushes;
+            return mPushesBefore.TryGetValue(reply, out pushes) ? pushes : new List<KeyValuePair<string, object>>();
         }
 
         /// <summary>
