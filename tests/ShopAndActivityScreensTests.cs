@@ -424,13 +424,23 @@ public class ShopAndActivityScreensTests
     public void FirstChargeShowsItsRewardsAndOpensTheRechargeWithoutPaying()
     {
         string descs = string.Concat(Enumerable.Range(0, 15).Select(i => "<data vip_level=\"" + i + "\" vip_desc=\"VIP" + i + "\" />"));
-        PlayActivities(new int[] { 2 }, "", new string[] { "XmlVipLevel", "<data id=\"0\" rewards_desc=\"1,1001,2|1,1002,1\" />", "XmlVipDesc", descs, "XmlItemDirect", Directs }, server =>
+        string charges = "<data id=\"1\" charge_type=\"8\" price=\"30\" coins_num=\"60\" gave_num=\"6\" /><data id=\"2\" charge_type=\"8\" price=\"150\" coins_num=\"300\" gave_num=\"30\" />";
+        string vip = "\"25-1\": { " + Ok + ", \"vipInfo\": { \"vip_lv\": 0, \"need_gold\": 60, \"need_gold_max\": 60, \"point\": 0, \"get_gift\": \"\" } }";
+        PlayActivities(new int[] { 2 }, vip, new string[] { "XmlVipLevel", "<data id=\"0\" rewards_desc=\"1,1001,2|1,1002,1\" />", "XmlVipDesc", descs, "XmlItemDirect", Directs, "XmlCharge", charges }, server =>
         {
             Assert.Equal(2, Item(City + "MoreActivity/FirstCharge/Reward/ScrollView/ListContent", 1).parent.childCount);
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/FirstCharge/CenterCanvas/RechargeBtn"));
             TestGame.WaitFor("RechargePopup(Clone)/Canvas/RechargeCanvas");
             Sent(server, "25-1", "{}");
             Assert.Equal(0, GlobalModel.GetUser().haspay);
+            // The packages show, not the VIP privilege page, and Close closes on one press.
+            string packages = "RechargePopup(Clone)/Canvas/RechargeCanvas/ScrollView/ListContent";
+            Shows(Item(packages, 1), "PriceLabel", "[351600]150NT$[-]");
+            Shows(Item(packages, 0), "Gold/LeftGoldNum", "[FFFAAF]60[-]");
+            Assert.Null(TestGame.Find("RechargePopup(Clone)/VipPrivilegeCanvas"));
+            TestGame.Click(TestGame.WaitFor("RechargePopup(Clone)/CloseBtn"));
+            TestGame.RunUntil(() => TestGame.Find("RechargePopup(Clone)") == null);
+            Assert.Null(TestGame.Find("RechargePopup(Clone)"));
         });
     }
 
@@ -688,6 +698,8 @@ public class ShopAndActivityScreensTests
             Open(More + "FestivalActivity");
             Sent(server, "24-32", "{\"type\":1,\"day\":1}");
             string tab = City + "FestivalActivity/Tab/";
+            // It opens on its award tab.
+            Assert.True(Tab(tab + "TabAward").value);
             TestGame.Shows(tab + "TabDay1/LabelNormal", "Dungeon");
             TestGame.Click(TestGame.WaitFor(tab + "TabDay1"));
             Sent(server, "24-32", "{\"type\":3,\"day\":1}");
