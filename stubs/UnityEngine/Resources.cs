@@ -74,6 +74,13 @@ namespace UnityEngine
 			if (sLoaded.TryGetValue(key, out loaded)) return (GameObject)loaded;
 			Dictionary<string, string> table = Table();
 			string listed, script;
+			// A prefab that no line lists takes its folder's "folder/*" line, if any, with * for its name.
+			string line = path;
+			if (!sTablePaths.ContainsKey(path) && path.Contains("/"))
+			{
+				string folder = path.Substring(0, path.LastIndexOf('/')) + "/*";
+				if (sTablePaths.ContainsKey(folder)) line = folder;
+			}
 			GameObject go = new GameObject(Name(sTablePaths.TryGetValue(path, out listed) ? listed : path), false);
 			go.mPlaceholder = true;
 			// The scripts added while the prefab is built get their placeholder fill after its member values.
@@ -81,10 +88,11 @@ namespace UnityEngine
 			Placeholders.sDeferred = added;
 			try
 			{
-				if (table.TryGetValue(path, out script)) AddScript(go, script, path);
+				if (table.TryGetValue(line, out script)) AddScript(go, script, path);
 				List<string> tokens;
-				if (sTableNodes.TryGetValue(path, out tokens))
+				if (sTableNodes.TryGetValue(line, out tokens))
 				{
+					if (line != path) tokens = tokens.ConvertAll(t => t.Replace("*", Name(path)));
 					// Nodes, scripts, tags and states first, so that members and clicks find every script.
 					foreach (string token in tokens) Apply(go, token, path, false);
 					foreach (string token in tokens) Apply(go, token, path, true);
