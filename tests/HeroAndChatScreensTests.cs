@@ -238,8 +238,10 @@ public class HeroAndChatScreensTests
 			TestGame.Shows("HeroRelivePopup(Clone)/Content/Attribute/Materials/Grid/Material4/number", "1/1");
 			Press(TestGame.Find("HeroRelivePopup(Clone)/Border/Bottom/Relive"));
 
-			GameObject success = TestGame.WaitFor("HeroReliveSuccPopup(Clone)");
-			Assert.Equal("relive_succ", success.transform.Find("Light/RefineSuccess").GetComponent<UISprite>().spriteName);
+			// The success shows once the effect has played to its end.
+			UISprite title = TestGame.WaitFor("HeroReliveSuccPopup(Clone)").transform.Find("Light/RefineSuccess").GetComponent<UISprite>();
+			TestGame.RunUntil(() => title.spriteName == "relive_succ");
+			Assert.Equal("relive_succ", title.spriteName);
 			Assert.Contains("2-9 sn=", server.Received.Last(r => r.StartsWith("2-9 ")));
 			Assert.EndsWith("{\"htid\":12}", server.Received.Last(r => r.StartsWith("2-9 ")));
 		}
