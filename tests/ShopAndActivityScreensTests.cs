@@ -921,7 +921,7 @@ public class ShopAndActivityScreensTests
         Func<int, string, string> frags = (id, nums) => "{ \"treaid\": " + id + ", \"tpye\": 1, \"frag\": [ "
             + string.Join(", ", nums.Select((n, i) => "{ \"etid\": " + (i + 1) + ", \"item_id\": " + (id * 10 + i + 1) + ", \"num\": " + n + " }")) + " ] }";
         string fragments = string.Concat(new int[] { 5011, 5012, 5013, 5021, 5022, 5023 }.Select(i => "<data id=\"" + i + "\" name=\"F" + i + "\" head_icon=\"f" + i + "\" quality=\"4\" />"));
-        Play("\"16-1\": { " + Ok + ", \"times\": 0, \"num\": 5, \"fragment\": [ " + frags(501, "101") + ", " + frags(502, "112") + " ] }, \"16-2\": { " + Ok + ", \"userlist\": [] }",
+        Play("\"16-1\": { " + Ok + ", \"times\": 0, \"num\": 5, \"fragment\": [ " + frags(501, "101") + ", " + frags(502, "112") + " ] }, \"16-2\": { " + Ok + ", \"userlist\": [] }, \"16-6\": " + Done(),
             new string[] { "XmlOpenConditions", "<data id=\"SnatchTreasure\" name=\"S\" open_point=\"1\" point_out=\"\" />",
                 "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" minor_type=\"6\" /><data id=\"502\" name=\"Dilu\" head_icon=\"t502\" quality=\"3\" minor_type=\"6\" />",
                 "XmlItemTreasureFragment", fragments }, server =>
@@ -941,6 +941,17 @@ public class ShopAndActivityScreensTests
             // The reply opens the list of those who hold it.
             TestGame.RunUntil(() => TestGame.Find(City + "SnatchTreasure/Enemy")?.GetComponents<SnatchTreasureEnemyListPopup>().Length == 1, 5f);
             Assert.Single(TestGame.Find(City + "SnatchTreasure/Enemy").GetComponents<SnatchTreasureEnemyListPopup>());
+
+            // Dilu's three fragments are all held: its compose plays the effect, then shows the treasure made and frees the screen.
+            TestGame.Click(TestGame.Find(City + "SnatchTreasure").GetComponentsInChildren<UISnatchTreasureHeadItemRenderer>().First(h => ((SnatchTreasureItemValue)h.Data).treaid == 502).gameObject);
+            TestGame.Click(TestGame.WaitFor(City + "SnatchTreasure/Treasure/Bottom/Compose"));
+            Sent(server, "16-6", "{\"treasureid\":502,\"num\":1}");
+            TestGame.WaitFor(City + "SnatchTreasure/ComposeEffectPanel/Effect/EffectStart/Effect3");
+            GameObject made = TestGame.WaitFor("TreasureUnionPopup(Clone)");
+            TestGame.RunUntil(() => made.GetComponentsInChildren<UILabel>().Any(l => l.text.Contains("Dilu")));
+            Assert.Contains(made.GetComponentsInChildren<UILabel>(), l => l.text.Contains("Dilu"));
+            Assert.Null(TestGame.Find(City + "SnatchTreasure/ComposeEffectPanel"));
+            Assert.Null(TestGame.Find(City + "SnatchTreasure/Overlay"));
         });
     }
 
@@ -983,6 +994,9 @@ public class ShopAndActivityScreensTests
             Sent(server, "24-23", "{\"activity_id\":9}");
             // The gold columns roll, then the reward shows and the broadcast tells it.
             TestGame.WaitFor("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)");
+            // The treasure effect under it plays to its end and hides.
+            TestGame.RunUntil(() => TestGame.Find(wishing + "EffectPanel/Effect") == null);
+            Assert.Null(TestGame.Find(wishing + "EffectPanel/Effect"));
             UILabel broadcast = TestGame.WaitFor(wishing + "Broadcast").GetComponent<UILabel>();
             TestGame.RunUntil(() => broadcast.text.Contains("You won 120"));
             Assert.Contains("You won 120", broadcast.text);
