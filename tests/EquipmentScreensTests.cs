@@ -219,6 +219,9 @@ public class EquipmentScreensTests
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-34 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-33 ") && r.Contains("\"etid\":1"));
             Assert.Contains(server.Received, r => r.StartsWith("3-34 ") && r.Contains("\"etid\":1"));
+            // The forge's fire plays to its end and hides.
+            TestGame.RunUntil(() => TestGame.Find(forge + "Bottom/Forge/Fire") == null);
+            Assert.Null(TestGame.Find(forge + "Bottom/Forge/Fire"));
         }
         finally
         {
@@ -230,7 +233,8 @@ public class EquipmentScreensTests
     public void TreasureEvoluationEvolvesTheChosenTreasure()
     {
         Server server = TestGame.Start("\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
-            + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }", Tables);
+            + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }, "
+            + "\"42-1\": { " + Ok + ", \"suc\": 1, \"listvo\": [ { \"bid\": 6, \"id\": 601, \"num\": 1 }, { \"bid\": 6, \"id\": 602, \"num\": 2 } ] }", Tables);
         try
         {
             TestGame.EnterCity();
@@ -241,6 +245,7 @@ public class EquipmentScreensTests
             const string screen = "City/anchorModule/TreasureEvoluation/";
             ClickHooked(screen + "Bottom/SupperEvolution");
             AssertAlert("請先選擇一個寶物進化");
+            Assert.Null(TestGame.Find(screen + "BoxColider/Overlay"));
 
             ClickListener(TestGame.WaitFor(screen + "Center/Treasure/Add"));
             UITreasureEvoluationListRenderer treasure = null;
@@ -251,6 +256,9 @@ public class EquipmentScreensTests
             ClickHooked(screen + "Bottom/SupperEvolution");
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("42-1 ")));
             Assert.Contains(server.Received, r => r.StartsWith("42-1 ") && r.Contains("\"etid\":" + etid) && r.Contains("\"id\":1"));
+            // The effect plays to its end: the reward shows and the overlay goes.
+            Shows("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)[1]/Name", "Scroll");
+            Assert.Null(TestGame.Find(screen + "BoxColider/Overlay"));
         }
         finally
         {

@@ -350,6 +350,11 @@ public class HeroAndChatScreensTests
 			Press(tactics.transform.Find("Strengthen/Bottom/Nothing/GoldStrengthen").gameObject);
 
 			Shows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/200");
+			// Its effect plays to its end and is gone.
+			Transform center = tactics.transform.Find("Strengthen/Center");
+			Func<bool> effect = () => Enumerable.Range(0, center.childCount).Any(i => center.GetChild(i).name == "EffectAnimation");
+			TestGame.RunUntil(() => !effect());
+			Assert.False(effect());
 			Assert.Contains("31-10 sn=", server.Received.Last(r => r.StartsWith("31-10 ")));
 			Assert.Contains("\"tid\":61", server.Received.Last(r => r.StartsWith("31-10 ")));
 		}
@@ -473,7 +478,7 @@ public class HeroAndChatScreensTests
 	public void FateLightsTheBallOfItsLevel()
 	{
 		Server server = TestGame.Start(Heroes + ", \"5-1\": { " + Ok + ", \"fate_level\": 1, \"star\": 30 }, "
-			+ "\"5-2\": { " + Ok + ", \"fate_level\": 2, \"star\": 20 }",
+			+ "\"5-2\": [ { " + Ok + ", \"fate_level\": 2, \"star\": 20 }, { " + Ok + ", \"fate_level\": 3, \"star\": 10 } ]",
 			new string[] { "XmlFate", string.Concat(Enumerable.Range(1, 8).Select(i => "<data fate_level=\"" + i + "\" name=\"F" + i + "\" fate_icon=\"f\" star_cost=\"10\""
 				+ " coins_cost=\"100\" fate_supply_c=\"1,100\" />")) }.Concat(HeroTables).ToArray());
 		try
@@ -491,7 +496,13 @@ public class HeroAndChatScreensTests
 			Press(ball);
 
 			Shows(fate, "Costs/Stars/StarsValue", "X20");
-			Assert.Contains(server.Received, r => r.StartsWith("5-2 "));
+			// The star effect ends, the balls turn and the overlay goes: the next level's ball can be lit.
+			GameObject overlay = fate.transform.Find("Overlay/Overlay").gameObject;
+			TestGame.RunUntil(() => !overlay.activeSelf);
+			Assert.False(overlay.activeSelf);
+			Press(fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 2).gameObject);
+			Shows(fate, "Costs/Stars/StarsValue", "X10");
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("5-2 ")));
 		}
 		finally
 		{
@@ -540,6 +551,10 @@ public class HeroAndChatScreensTests
 
 			Shows(rows[1], "Head/Level/Label", "2");
 			Assert.EndsWith("{\"id\":901}", server.Received.Last(r => r.StartsWith("37-3 ")));
+			// The popup's level-up effect plays to its end and hides.
+			Transform effect = TestGame.WaitFor("City/anchorModule/Linkage/LinkageStrengthenPopup(Clone)").transform.Find("Head2/Effect");
+			TestGame.RunUntil(() => !effect.gameObject.activeSelf);
+			Assert.False(effect.gameObject.activeSelf);
 		}
 		finally
 		{
