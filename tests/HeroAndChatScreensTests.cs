@@ -325,6 +325,42 @@ public class HeroAndChatScreensTests
 	}
 
 	[Fact]
+	public void DressStrengthenPlaysItsEffectsAndStrengthensAgain()
+	{
+		string dress = "{{ \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": {0}, \"hpos\": 1 }}";
+		Server server = TestGame.Start(Heroes + ", \"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ " + string.Format(dress, 1)
+			+ ", { \"etid\": 52, \"item_id\": 702, \"num\": 1, \"level\": 1, \"hpos\": 0 } ] }, "
+			+ "\"3-22\": [ { " + Ok + ", \"dressList\": [ " + string.Format(dress, 2) + " ] }, { " + Ok + ", \"dressList\": [ " + string.Format(dress, 3) + " ] } ]",
+			HeroTables.Concat(new string[] { "XmlDress", Dress(701, "Robe", 2).Replace(" />", " levelup_id=\"1\" />") + Dress(702, "Cape", 3),
+				"XmlDressLevel", "<data id=\"1\"" + string.Concat(Enumerable.Range(1, 4).Select(i => " LV" + i + "=\"1,1," + i + "00|6,12201," + i + "\"")) + " />" }).ToArray());
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[0].transform.Find("ButtonOperate").gameObject);
+			GameObject module = TestGame.WaitFor("City/anchorModule/Dress");
+			TestGame.RunUntil(() => false, 0.2f);
+			Press(module.transform.Find("DressForm/Center/DressItem").gameObject);
+			Press(TestGame.WaitFor("DressPopup(Clone)/ButtonGrid/Strengthen"));
+			GameObject popup = TestGame.WaitFor("City/anchorModule/Dress/DressStrengthenPopup(Clone)");
+			Shows(popup, "DressInfo/Level", "+1");
+			// Each strengthen plays the hammer and the strengthen effects to their end, then shows the new level and frees the button.
+			UIButton strengthen = popup.transform.Find("Strengthen").GetComponent<UIButton>();
+			foreach (string level in new string[] { "+2", "+3" })
+			{
+				Press(strengthen.gameObject);
+				Shows(popup, "DressInfo/Level", level);
+				TestGame.RunUntil(() => strengthen.isEnabled);
+				Assert.True(strengthen.isEnabled);
+			}
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("3-22 ") && r.EndsWith("{\"etid\":51}")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void TacticsShowsItsFormationsAndStrengthensOne()
 	{
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "

@@ -182,6 +182,27 @@ public class ShopAndActivityScreensTests
     }
 
     [Fact]
+    public void ShopDrawShowsTheDrawnHeroAndItsButtonsOnceAndTenTimes()
+    {
+        Play(ShopWorld.Replace("\"has\": 1", "\"has\": 1, \"cur_num\": 10") + "\"22-2\": [ { " + Ok + ", \"heroinfo\": [ 2 ] }, { " + Ok + ", \"heroinfo\": [ 1, 2 ] } ]",
+            ShopTables.Concat(new string[] { "XmlHero", "<data id=\"1\" name=\"少俠\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"2\" name=\"Mei\" head_icon=\"head_2\" body_img=\"body_2\" quality=\"4\" />" }).ToArray(), server =>
+        {
+            Open(Bottom + "Shop");
+            TestGame.Click(TestGame.WaitFor(City + "Shop/PackageHeroCanvs/CenterCanvas/PackageHero0/Image"));
+            Sent(server, "22-2", "{\"shopid\":3101,\"buy_proc\":1}");
+            // The draw's animations play to their end: the hero and the buttons show.
+            const string win = City + "Shop/ShopHeroShowWin(Clone)/";
+            TestGame.Shows(win + "Infomation/Name", "Mei");
+            TestGame.WaitFor(win + "OnceHero/Body");
+            TestGame.Click(TestGame.WaitFor(win + "Infomation/OnceButton/BuyTen"));
+            Sent(server, "22-2", "{\"shopid\":3101,\"buy_proc\":10}");
+            // The ten draw's heroes come at the second animation's frame 6, then its buttons.
+            TestGame.WaitFor(win + "Infomation/MoreButton/NormalBuyTen");
+            Assert.Equal(2, TestGame.Find(win + "MoreHero").GetComponentsInChildren<UIShopHeroItemRender>().Length);
+        });
+    }
+
+    [Fact]
     public void ShopRefusesTheSoldOutItemAndShowsAFailedBuysMessage()
     {
         Play(ShopWorld + "\"22-4\": { \"status\": 0, \"result\": 0, \"msg\": \"Not enough gold\" }", ShopTables, server =>
