@@ -194,6 +194,8 @@ public class ShopAndActivityScreensTests
             const string win = City + "Shop/ShopHeroShowWin(Clone)/";
             TestGame.Shows(win + "Infomation/Name", "Mei");
             TestGame.WaitFor(win + "OnceHero/Body");
+            TestGame.RunUntil(() => TestGame.Find(win + "Animation2") == null);
+            Assert.Null(TestGame.Find(win + "Animation2"));
             TestGame.Click(TestGame.WaitFor(win + "Infomation/OnceButton/BuyTen"));
             Sent(server, "22-2", "{\"shopid\":3101,\"buy_proc\":10}");
             // The ten draw's heroes come at the second animation's frame 6, then its buttons.
