@@ -332,6 +332,42 @@ public class HeroAndChatScreensTests
 	}
 
 	[Fact]
+	public void DressStrengthenPlaysItsEffectsAndStrengthensAgain()
+	{
+		string dress = "{{ \"etid\": 51, \"item_id\": 701, \"num\": 1, \"level\": {0}, \"hpos\": 1 }}";
+		Server server = TestGame.Start(Heroes + ", \"3-9\": { " + Ok + ", \"max\": 2, \"collection\": [], \"dressList\": [ " + string.Format(dress, 1)
+			+ ", { \"etid\": 52, \"item_id\": 702, \"num\": 1, \"level\": 1, \"hpos\": 0 } ] }, "
+			+ "\"3-22\": [ { " + Ok + ", \"dressList\": [ " + string.Format(dress, 2) + " ] }, { " + Ok + ", \"dressList\": [ " + string.Format(dress, 3) + " ] } ]",
+			HeroTables.Concat(new string[] { "XmlDress", Dress(701, "Robe", 2).Replace(" />", " levelup_id=\"1\" />") + Dress(702, "Cape", 3),
+				"XmlDressLevel", "<data id=\"1\"" + string.Concat(Enumerable.Range(1, 4).Select(i => " LV" + i + "=\"1,1," + i + "00|6,12201," + i + "\"")) + " />" }).ToArray());
+		try
+		{
+			GameObject hero = OpenModule("SubNavigations/Hero");
+			Press(Rows(hero, "ListPanel/ListContent")[0].transform.Find("ButtonOperate").gameObject);
+			GameObject module = TestGame.WaitFor("City/anchorModule/Dress");
+			TestGame.RunUntil(() => false, 0.2f);
+			Press(module.transform.Find("DressForm/Center/DressItem").gameObject);
+			Press(TestGame.WaitFor("DressPopup(Clone)/ButtonGrid/Strengthen"));
+			GameObject popup = TestGame.WaitFor("City/anchorModule/Dress/DressStrengthenPopup(Clone)");
+			Shows(popup, "DressInfo/Level", "+1");
+			// Each strengthen plays the hammer and the strengthen effects to their end, then shows the new level and frees the button.
+			UIButton strengthen = popup.transform.Find("Strengthen").GetComponent<UIButton>();
+			foreach (string level in new string[] { "+2", "+3" })
+			{
+				Press(strengthen.gameObject);
+				Shows(popup, "DressInfo/Level", level);
+				TestGame.RunUntil(() => strengthen.isEnabled);
+				Assert.True(strengthen.isEnabled);
+			}
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("3-22 ") && r.EndsWith("{\"etid\":51}")));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void TacticsShowsItsFormationsAndStrengthensOne()
 	{
 		Server server = TestGame.Start("\"31-1\": { " + Ok + ", \"fargmentList\": [], \"formList\": [ " + Tactics(61, 801, 1, 1) + ", " + Tactics(62, 802, 1, 0) + " ] }, "
@@ -357,6 +393,11 @@ public class HeroAndChatScreensTests
 			Press(tactics.transform.Find("Strengthen/Bottom/Nothing/GoldStrengthen").gameObject);
 
 			Shows(tactics, "Strengthen/Bottom/Experience/ProgressBar/Label", "0/200");
+			// Its effect plays to its end and is gone.
+			Transform center = tactics.transform.Find("Strengthen/Center");
+			Func<bool> effect = () => Enumerable.Range(0, center.childCount).Any(i => center.GetChild(i).name == "EffectAnimation");
+			TestGame.RunUntil(() => !effect());
+			Assert.False(effect());
 			Assert.Contains("31-10 sn=", server.Received.Last(r => r.StartsWith("31-10 ")));
 			Assert.Contains("\"tid\":61", server.Received.Last(r => r.StartsWith("31-10 ")));
 		}
@@ -480,7 +521,7 @@ public class HeroAndChatScreensTests
 	public void FateLightsTheBallOfItsLevel()
 	{
 		Server server = TestGame.Start(Heroes + ", \"5-1\": { " + Ok + ", \"fate_level\": 1, \"star\": 30 }, "
-			+ "\"5-2\": { " + Ok + ", \"fate_level\": 2, \"star\": 20 }",
+			+ "\"5-2\": [ { " + Ok + ", \"fate_level\": 2, \"star\": 20 }, { " + Ok + ", \"fate_level\": 3, \"star\": 10 } ]",
 			new string[] { "XmlFate", string.Concat(Enumerable.Range(1, 8).Select(i => "<data fate_level=\"" + i + "\" name=\"F" + i + "\" fate_icon=\"f\" star_cost=\"10\""
 				+ " coins_cost=\"100\" fate_supply_c=\"1,100\" />")) }.Concat(HeroTables).ToArray());
 		try
@@ -498,7 +539,13 @@ public class HeroAndChatScreensTests
 			Press(ball);
 
 			Shows(fate, "Costs/Stars/StarsValue", "X20");
-			Assert.Contains(server.Received, r => r.StartsWith("5-2 "));
+			// The star effect ends, the balls turn and the overlay goes: the next level's ball can be lit.
+			GameObject overlay = fate.transform.Find("Overlay/Overlay").gameObject;
+			TestGame.RunUntil(() => !overlay.activeSelf);
+			Assert.False(overlay.activeSelf);
+			Press(fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 2).gameObject);
+			Shows(fate, "Costs/Stars/StarsValue", "X10");
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("5-2 ")));
 		}
 		finally
 		{
@@ -547,6 +594,10 @@ public class HeroAndChatScreensTests
 
 			Shows(rows[1], "Head/Level/Label", "2");
 			Assert.EndsWith("{\"id\":901}", server.Received.Last(r => r.StartsWith("37-3 ")));
+			// The popup's level-up effect plays to its end and hides.
+			Transform effect = TestGame.WaitFor("City/anchorModule/Linkage/LinkageStrengthenPopup(Clone)").transform.Find("Head2/Effect");
+			TestGame.RunUntil(() => !effect.gameObject.activeSelf);
+			Assert.False(effect.gameObject.activeSelf);
 		}
 		finally
 		{
