@@ -829,8 +829,8 @@ public class ShopAndActivityScreensTests
     }
 
     private const string Boards = "\"29-1\": { " + Ok + ", \"listVO\": [ "
-        + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
-        + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
+        + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
+        + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
 
     [Fact]
     public void NewBulletinBoardOpensOnEnteringTheCityAndShowsTheChosenNews()
@@ -858,6 +858,11 @@ public class ShopAndActivityScreensTests
             Sent(server, "29-1", "{}");
             Shows(Item(City + "BulletinBoard/Panel/ListContent", 1), "From/Title", "[BD0007]Event");
             Assert.Equal("[BD0007]Update", Item(City + "BulletinBoard/Panel/ListContent", 0).Find("From/Title").GetComponent<UILabel>().text);
+            // Its rows are measured: the second starts below the first, where the first ends.
+            Transform first = Item(City + "BulletinBoard/Panel/ListContent", 0), second = Item(City + "BulletinBoard/Panel/ListContent", 1);
+            TestGame.RunUntil(() => second.localPosition.y == -first.GetComponent<UIWidget>().height);
+            Assert.True(second.localPosition.y < first.localPosition.y);
+            Assert.Equal(-first.GetComponent<UIWidget>().height, second.localPosition.y);
         });
     }
 
