@@ -22,10 +22,11 @@ public class ShopAndActivityScreensTests
         return "{ \"status\": 0, \"result\": 1, \"msg\": \"" + msg + "\" }";
     }
 
-    // The server with the sample world and these replies and tables, in the City; then the test.
-    private static void Play(string replies, string[] tables, Action<Server> test)
+    // The server with the sample world and these replies and tables (on a channel with vip on if
+    // asked), in the City; then the test.
+    private static void Play(string replies, string[] tables, Action<Server> test, bool vip = false)
     {
-        Server server = TestGame.Start(replies, tables);
+        Server server = vip ? TestGame.StartWithChannel("vip", 1, replies, tables) : TestGame.Start(replies, tables);
         try
         {
             TestGame.EnterCity();
@@ -84,13 +85,13 @@ public class ShopAndActivityScreensTests
     }
 
     // MoreActivity from the City's button, listing these activities; it shows the first.
-    private static void PlayActivities(int[] ids, string replies, string[] tables, Action<Server> test)
+    private static void PlayActivities(int[] ids, string replies, string[] tables, Action<Server> test, bool vip = false)
     {
         Play(Activities(ids) + (replies == "" ? "" : ", " + replies), ActivityTable(tables, ids), server =>
         {
             Open("AnchorTop/SubNavigations/MoreActivity");
             test(server);
-        });
+        }, vip);
     }
 
     // The n-th button of MoreActivity's list.
@@ -424,14 +425,22 @@ public class ShopAndActivityScreensTests
     public void FirstChargeShowsItsRewardsAndOpensTheRechargeWithoutPaying()
     {
         string descs = string.Concat(Enumerable.Range(0, 15).Select(i => "<data vip_level=\"" + i + "\" vip_desc=\"VIP" + i + "\" />"));
-        PlayActivities(new int[] { 2 }, "", new string[] { "XmlVipLevel", "<data id=\"0\" rewards_desc=\"1,1001,2|1,1002,1\" />", "XmlVipDesc", descs, "XmlItemDirect", Directs }, server =>
+        PlayActivities(new int[] { 2 }, "\"25-1\": { " + Ok + ", \"vipInfo\": { \"vip_lv\": 0, \"need_gold\": 60, \"need_gold_max\": 60 } }", new string[] { "XmlVipLevel", "<data id=\"0\" rewards_desc=\"1,1001,2|1,1002,1\" />", "XmlVipDesc", descs, "XmlItemDirect", Directs }, server =>
         {
             Assert.Equal(2, Item(City + "MoreActivity/FirstCharge/Reward/ScrollView/ListContent", 1).parent.childCount);
             TestGame.Click(TestGame.WaitFor(City + "MoreActivity/FirstCharge/CenterCanvas/RechargeBtn"));
             TestGame.WaitFor("RechargePopup(Clone)/Canvas/RechargeCanvas");
             Sent(server, "25-1", "{}");
             Assert.Equal(0, GlobalModel.GetUser().haspay);
-        });
+            // On a channel with vip on, the VIP privileges list a measured row a level: the second
+            // starts below the first, where the first ends.
+            TestGame.Click(TestGame.WaitFor("RechargePopup(Clone)/Canvas/CheckBtn"));
+            Shows(Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 1), "From/InfoLabel", "VIP1");
+            Transform first = Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 0), second = Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 1);
+            TestGame.RunUntil(() => second.localPosition.y == -first.GetComponent<UIWidget>().height);
+            Assert.True(second.localPosition.y < first.localPosition.y);
+            Assert.Equal(-first.GetComponent<UIWidget>().height, second.localPosition.y);
+        }, vip: true);
     }
 
 
