@@ -22,10 +22,11 @@ public class ShopAndActivityScreensTests
         return "{ \"status\": 0, \"result\": 1, \"msg\": \"" + msg + "\" }";
     }
 
-    // The server with the sample world and these replies and tables, in the City; then the test.
-    private static void Play(string replies, string[] tables, Action<Server> test)
+    // The server with the sample world and these replies and tables (on a channel with vip on if
+    // asked), in the City; then the test.
+    private static void Play(string replies, string[] tables, Action<Server> test, bool vip = false)
     {
-        Server server = TestGame.Start(replies, tables);
+        Server server = vip ? TestGame.StartWithChannel("vip", 1, replies, tables) : TestGame.Start(replies, tables);
         try
         {
             TestGame.EnterCity();
@@ -84,13 +85,13 @@ public class ShopAndActivityScreensTests
     }
 
     // MoreActivity from the City's button, listing these activities; it shows the first.
-    private static void PlayActivities(int[] ids, string replies, string[] tables, Action<Server> test)
+    private static void PlayActivities(int[] ids, string replies, string[] tables, Action<Server> test, bool vip = false)
     {
         Play(Activities(ids) + (replies == "" ? "" : ", " + replies), ActivityTable(tables, ids), server =>
         {
             Open("AnchorTop/SubNavigations/MoreActivity");
             test(server);
-        });
+        }, vip);
     }
 
     // The n-th button of MoreActivity's list.
@@ -464,7 +465,16 @@ public class ShopAndActivityScreensTests
             TestGame.Click(TestGame.WaitFor("RechargePopup(Clone)/CloseBtn"));
             TestGame.RunUntil(() => TestGame.Find("RechargePopup(Clone)") == null);
             Assert.Null(TestGame.Find("RechargePopup(Clone)"));
-        });
+            TestGame.Click(TestGame.WaitFor(City + "MoreActivity/FirstCharge/CenterCanvas/RechargeBtn"));
+            // On a channel with vip on, the VIP privileges list a measured row a level: the second
+            // starts below the first, where the first ends.
+            TestGame.Click(TestGame.WaitFor("RechargePopup(Clone)/Canvas/CheckBtn"));
+            Shows(Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 1), "From/InfoLabel", "VIP1");
+            Transform first = Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 0), second = Item("RechargePopup(Clone)/VipPrivilegeCanvas/ScrollView/ListContent", 1);
+            TestGame.RunUntil(() => second.localPosition.y == -first.GetComponent<UIWidget>().height);
+            Assert.True(second.localPosition.y < first.localPosition.y);
+            Assert.Equal(-first.GetComponent<UIWidget>().height, second.localPosition.y);
+        }, vip: true);
     }
 
 
@@ -864,8 +874,8 @@ public class ShopAndActivityScreensTests
     }
 
     private const string Boards = "\"29-1\": { " + Ok + ", \"listVO\": [ "
-        + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
-        + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
+        + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
+        + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
 
     [Fact]
     public void NewBulletinBoardOpensOnEnteringTheCityAndShowsTheChosenNews()
@@ -893,6 +903,11 @@ public class ShopAndActivityScreensTests
             Sent(server, "29-1", "{}");
             Shows(Item(City + "BulletinBoard/Panel/ListContent", 1), "From/Title", "[BD0007]Event");
             Assert.Equal("[BD0007]Update", Item(City + "BulletinBoard/Panel/ListContent", 0).Find("From/Title").GetComponent<UILabel>().text);
+            // Its rows are measured: the second starts below the first, where the first ends.
+            Transform first = Item(City + "BulletinBoard/Panel/ListContent", 0), second = Item(City + "BulletinBoard/Panel/ListContent", 1);
+            TestGame.RunUntil(() => second.localPosition.y == -first.GetComponent<UIWidget>().height);
+            Assert.True(second.localPosition.y < first.localPosition.y);
+            Assert.Equal(-first.GetComponent<UIWidget>().height, second.localPosition.y);
         });
     }
 
