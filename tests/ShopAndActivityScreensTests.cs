@@ -812,6 +812,20 @@ public class ShopAndActivityScreensTests
         });
     }
 
+    [Fact]
+    public void MailOpensOnTheSampleWorldsRepliesWithNoEmptyAlert()
+    {
+        Play("", new string[0], server =>
+        {
+            Open("AnchorBottom/SubNavigations/Mail");
+            Shows(Item(City + "Mail/ScrollView/ListContent", 0), "MailType/InfoLabel", "Welcome to the City.");
+            Sent(server, "12-2", "{}");
+            // The open notice's reply carries its result at the root, as MailModel reads it.
+            TestGame.RunUntil(() => TestGame.Find("LabelAlert(Clone)") != null, 1f);
+            Assert.Null(TestGame.Find("LabelAlert(Clone)"));
+        });
+    }
+
     private const string FriendWorld = "\"13-1\": { " + Ok + ", \"listvo\": [ "
         + "{ \"user_id\": 20001, \"nickname\": \"Alice\", \"level\": 12, \"btscore\": 3400, \"status\": 1, \"onls\": 1 }, "
         + "{ \"user_id\": 20002, \"nickname\": \"Bob\", \"level\": 9, \"btscore\": 2100, \"status\": 1, \"onls\": 0 } ] }, "
