@@ -141,7 +141,8 @@ public class GamesTests
             // Horse A, which lacks a fragment, offers the one-key snatch.
             Click(Snatch + "TreasuretList/ScrollView/SnatchTreasureHeadItemRenderer(Clone)[1]");
             Click(Snatch + "Bottom/OneKeySnatch");
-            Alerted("玩家等級達到35時開啟");
+            // The sample world's channel has vip on, so the VIP condition is named too.
+            Alerted("玩家等級達到35或vip等級達到4時開啟");
         });
     }
 
