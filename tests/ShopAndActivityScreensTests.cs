@@ -1113,17 +1113,17 @@ public class ShopAndActivityScreensTests
         Play(replies, new string[] { "XmlGhost", ghosts, "XmlVip", "<data vip_level=\"0\" ghost_reload_limit=\"2\" ghost_reload_cost=\"1,20|1,40\" />" }, server =>
         {
             Open(Bottom + "Training", "Ghost");
-            string times = City + "Ghost/ghostChoose/todayTimes";
+            string times = City + "Ghost/GhostChoose/todayTimes";
             TestGame.Shows(times, "今日捉賊次數：[00FF00]2/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
             Assert.Null(TestGame.Find(City + "Ghost/GhostResetCatchPanel(Clone)"));
 
-            Click(Item(City + "Ghost/ghostChoose/grid", 0));
+            Click(Item(City + "Ghost/GhostChoose/grid", 0));
             Sent(server, "7-2", "{\"pos\":1}");
             // The catch plays its effect, then the list shows the count left.
             TestGame.Shows(times, "今日捉賊次數：[00FF00]1/2[-]");
             Assert.Null(TestGame.Find(City + "Ghost/moveEffect"));
-            Click(Item(City + "Ghost/ghostChoose/grid", 1));
+            Click(Item(City + "Ghost/GhostChoose/grid", 1));
             TestGame.Shows(times, "今日捉賊次數：[00FF00]0/2[-]");
             Assert.Equal(2, server.Received.Count(l => l.StartsWith("7-2 ")));
 
@@ -1132,7 +1132,7 @@ public class ShopAndActivityScreensTests
             Assert.False(Received(server, "7-3"));
 
             // The reset panel shows its texts only when asked, and a reset closes it.
-            TestGame.Click(TestGame.WaitFor(City + "Ghost/ghostChoose/Ghost/ResetCatchTime"));
+            TestGame.Click(TestGame.WaitFor(City + "Ghost/GhostChoose/Ghost/ResetCatchTime"));
             string reset = City + "Ghost/GhostResetCatchPanel(Clone)/Description/";
             TestGame.Shows(reset + "Desc3", "[ffff00]您是VIP0的玩家,今天還可重置：[-][00ff00]2次[-]");
             TestGame.Click(TestGame.WaitFor(City + "Ghost/GhostResetCatchPanel(Clone)/Confirm"));
