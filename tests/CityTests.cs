@@ -119,6 +119,30 @@ public class CityTests
         }
     }
 
+    [Fact]
+    public void ALevelUpShowsItsPopupWhoseTextsPulseInTurn()
+    {
+        // After the City's 23-3 the server pushes the player's new level.
+        Server server = TestGame.Start("\"23-3\": { " + Ok + ", \"cget\": 2, \"ctime\": 0, \"awardvo\": [], \"push\": [ { \"dest-cmd\": \"100-101\", \"body\": { \"list\": [ { \"type\": \"level\", \"value\": 4 } ] } } ] }",
+            "XmlLevelupGifts", "<data level=\"4\" energy_gift=\"5\" endurance_gift=\"0\" gold_gift=\"20\" />");
+        try
+        {
+            EnterStartedCity();
+            Transform texts = TestGame.WaitFor("LevelupPopup(Clone)/Text").transform;
+            Assert.Equal("20", TestGame.WaitFor("LevelupPopup(Clone)/LevelReward/Value").GetComponent<UILabel>().text);
+            // The first text is raised for its pulse, then the next.
+            UISprite first = texts.GetChild(0).GetComponent<UISprite>();
+            UISprite second = texts.GetChild(1).GetComponent<UISprite>();
+            TestGame.RunUntil(() => first.depth == 9);
+            TestGame.RunUntil(() => second.depth == 9);
+            Assert.Equal(9, second.depth);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
     // The City once its Start has hooked its buttons and observers.
     private static void EnterStartedCity()
     {
