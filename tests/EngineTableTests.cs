@@ -82,7 +82,7 @@ public class EngineTableTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[0]/ButtonStrengthen"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/EquipListContent/EquipItemRenderer(Clone)[0]/ButtonStrengthen"));
             const string popup = "City/anchorModule/Equip/EquipStrengthenPopup(Clone)/";
             UILabel level = TestGame.WaitFor(popup + "CenterCanvas/RightPanel/WhitePanel/LvLabel").GetComponent<UILabel>();
             UIButton strengthen = TestGame.WaitFor(popup + "buttonGroup/StrengthenBtn").GetComponent<UIButton>();

@@ -451,13 +451,13 @@ public class EquipmentScreensTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
-            GameObject list = TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent");
+            GameObject list = TestGame.WaitFor("City/anchorModule/Equip/ScrollView/EquipListContent");
             Func<string[]> names = () => list.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).ToArray();
             TestGame.RunUntil(() => names().Length == 2);
             Assert.Equal(new string[] { "Armour", "Sword" }, names());
 
             // Refining waits for level 26.
-            const string row = "City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)/";
+            const string row = "City/anchorModule/Equip/ScrollView/EquipListContent/EquipItemRenderer(Clone)/";
             TestGame.Click(TestGame.WaitFor(row + "ButtonRefine"));
             AssertAlert("需26級開放");
             TestGame.Click(TestGame.WaitFor(row + "ButtonStrengthen"));

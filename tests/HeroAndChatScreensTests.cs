@@ -565,7 +565,7 @@ public class HeroAndChatScreensTests
 		{
 			GameObject genuine = OpenModule("SubNavigations/Genuine");
 			Assert.Single(Rows(genuine, "GenuineGet/pnlGernuine/Layout"));
-			Press(genuine.transform.Find("GenuineGet/btnSatrt").gameObject);
+			Press(genuine.transform.Find("GenuineGet/GenuineCtrl/BtnGenuine").gameObject);
 
 			TestGame.RunUntil(() => Rows(genuine, "GenuineGet/pnlGernuine/Layout").Length == 2);
 			Assert.Equal(2, Rows(genuine, "GenuineGet/pnlGernuine/Layout").Length);
