@@ -1010,8 +1010,9 @@ public class ShopAndActivityScreensTests
     {
         string heroes = "\"2-1\": { " + Ok + ", \"max\": 50, \"herolist\": [ { \"htid\": 11, \"hero_id\": 2, \"hero_level\": 5, \"is_on\": 8 }, { \"htid\": 12, \"hero_id\": 3, \"hero_level\": 4, \"is_on\": 8 } ] }";
         string xml = "<data id=\"1\" name=\"H\" head_icon=\"head_1\" quality=\"3\" /><data id=\"2\" name=\"Guan\" head_icon=\"head_2\" quality=\"3\" qualifications=\"10\" decompose_able=\"1\" />"
-            + "<data id=\"3\" name=\"Zhang\" head_icon=\"head_3\" quality=\"3\" qualifications=\"11\" decompose_able=\"1\" />";
-        Play(heroes + ", \"26-3\": { " + Ok + ", \"reward_info\": [ { \"bid\": 1, \"id\": 1001, \"num\": 3 } ] }", new string[] { "XmlHero", xml, "XmlItemDirect", Directs }, server =>
+            + "<data id=\"3\" name=\"Zhang\" head_icon=\"head_3\" quality=\"4\" qualifications=\"11\" decompose_able=\"1\" />";
+        string recast = "\"26-4\": { " + Ok + ", \"gold\": 20, \"reward_info\": [ { \"bid\": 6, \"id\": 1001, \"num\": 3 }, { \"bid\": 6, \"id\": 1002, \"num\": 1 } ] }";
+        Play(heroes + ", \"26-3\": { " + Ok + ", \"reward_info\": [ { \"bid\": 1, \"id\": 1001, \"num\": 3 } ] }, " + recast, new string[] { "XmlHero", xml, "XmlItemDirect", Directs }, server =>
         {
             Open("AnchorBottom/SubNavigations/Dragon");
             string smelt = City + "Dragon/DragonSmelt/";
@@ -1036,6 +1037,22 @@ public class ShopAndActivityScreensTests
             UILabel explain = TestGame.WaitFor(City + "Dragon/DragonRecast/Explain/Desc/LabelDesc").GetComponent<UILabel>();
             TestGame.RunUntil(() => explain.text.StartsWith("1.點選"));
             Assert.StartsWith("1.點選", explain.text);
+
+            // The quality-4 hero is recast: its preview and its result list the rewards and the hero.
+            TestGame.Click(TestGame.WaitFor("RewardPopup(Clone)/Popup/Confirm"));
+            TestGame.Click(TestGame.WaitFor(City + "Dragon/DragonRecast/Materials/Item"));
+            TestGame.Click(TestGame.WaitFor("DragonSelect(Clone)/ListPanel/ListContent/DragonHeroSellItemRenderer(Clone)/HeroSellItemRenderer(Clone)/CheckBox"));
+            TestGame.Click(TestGame.WaitFor("DragonSelect(Clone)/Bottom/Bottom/BtnOK"));
+            Sent(server, "26-4", "{\"type\":1,\"recastid\":12,\"is_start\":0}");
+            TestGame.Shows(City + "Dragon/DragonRecast/Bottom/Money/LabelMoney", "20");
+            TestGame.Click(TestGame.WaitFor(City + "Dragon/DragonRecast/Border/BtnPreview"));
+            const string grid = "RewardPopup(Clone)/Popup/RewardInfo/RewardPanel/Grid/GoodsItemRenderer(Clone)";
+            TestGame.Shows(grid + "[2]/Name", "Zhang");
+            TestGame.Click(TestGame.WaitFor("RewardPopup(Clone)/Popup/Confirm"));
+            TestGame.Click(TestGame.WaitFor(City + "Dragon/DragonRecast/Materials/BtnRecast"));
+            Sent(server, "26-4", "{\"type\":1,\"recastid\":12,\"is_start\":1}");
+            TestGame.Shows("RewardPopup(Clone)/Popup/Background/Title", "[ffd800]重鑄完成！成功回收如下資源：");
+            TestGame.Shows(grid + "[1]/Name", "Key");
         });
     }
 
