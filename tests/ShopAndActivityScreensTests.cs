@@ -197,6 +197,10 @@ public class ShopAndActivityScreensTests
             TestGame.WaitFor(win + "OnceHero/Body");
             TestGame.RunUntil(() => TestGame.Find(win + "Animation2") == null);
             Assert.Null(TestGame.Find(win + "Animation2"));
+            // Mei's quality 4 shows four stars, and no share code until Share is asked for.
+            Transform stars = TestGame.WaitFor(win + "Infomation/Quality/Stars").transform;
+            Assert.Equal(4, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
+            Assert.Null(TestGame.Find(win + "Share"));
             TestGame.Click(TestGame.WaitFor(win + "Infomation/OnceButton/BuyTen"));
             Sent(server, "22-2", "{\"shopid\":3101,\"buy_proc\":10}");
             // The ten draw's heroes come at the second animation's frame 6, then its buttons.

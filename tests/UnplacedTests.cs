@@ -23,6 +23,8 @@ public class UnplacedTests
             ModuleManager.Show("Diaoda");
             UILabel name = TestGame.WaitFor(Module + "Diaoda/Border/Button/LabelBossName").GetComponent<UILabel>();
             TestGame.RunUntil(() => name.text == "少俠");
+            // As BossBattle, whose controller it extends, it opens with its finish reward hidden.
+            Assert.Null(TestGame.Find(Module + "Diaoda/BossBattleFinish"));
             // The attack panel opens from the bottom's attack button, then its auto button is pressed.
             TestGame.Click(TestGame.WaitFor(Module + "Diaoda/Bottom/BtnAttack"));
             GameObject auto = TestGame.WaitFor(Module + "Diaoda/Bottom/Attack/btnAutoAttack");
