@@ -363,14 +363,15 @@ public class EquipmentScreensTests
         }
     }
 
+    // The sample world's player at level 40, where the gem module and the refining open.
+    private static readonly string Level40 = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
+        + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
+        + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
+
     [Fact]
     public void TreasureStoneShowsTheGemsOfTheTreasureItCameFromAndKeepsLockedSocketsShut()
     {
-        // The sample world's player at level 40, where the gem module opens.
-        string player = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
-            + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
-            + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
-        Server server = TestGame.Start(player + ", " + Treasures, Tables);
+        Server server = TestGame.Start(Level40 + ", " + Treasures, Tables);
         try
         {
             TestGame.EnterCity();
@@ -466,6 +467,32 @@ public class EquipmentScreensTests
             // The popup shows the level of the reply once its hammer has struck.
             Shows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void EquipSuccinctsTierIsTheOneToggleTicked()
+    {
+        Server server = TestGame.Start(Level40 + ", " + Gear, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
+            TestGame.Shows("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/Name", "Sword");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/ButtonRefine"));
+            // The window opens on Silver; General ticked is the one tier on, as its group has it.
+            const string win = "City/anchorModule/Equip/EquipSuccinctWin/";
+            TestGame.Shows(win + "TopPanel/WhitePanel/ItemName", "Sword");
+            TestGame.Click(TestGame.WaitFor(win + "BottomPanel/GeneralPanel/Toggle"));
+            TestGame.Click(TestGame.WaitFor(win + "SuccinctGroup/SuccinctOneBtn"));
+            Sent(server, "3-3", "{\"etid\":1,\"wtype\":1,\"proc\":1}");
+            TestGame.Click(TestGame.WaitFor(win + "BottomPanel/GoldPanel/Toggle"));
+            TestGame.Click(TestGame.WaitFor(win + "SuccinctGroup/SuccinctFiveBtn"));
+            Sent(server, "3-3", "{\"etid\":1,\"wtype\":3,\"proc\":5}");
         }
         finally
         {
