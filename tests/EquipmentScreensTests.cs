@@ -31,6 +31,7 @@ public class EquipmentScreensTests
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" add_position=\"0,0,5,10\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />"
+            + "<data id=\"603\" name=\"Box\" head_icon=\"d5\" quality=\"3\" minor_type=\"7\" preview=\"6,601,1|6,602,2\" />"
             + "<data id=\"12118\" name=\"Luck\" head_icon=\"d3\" quality=\"3\" minor_type=\"4\" /><data id=\"12119\" name=\"Progress\" head_icon=\"d4\" quality=\"3\" minor_type=\"4\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
         "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
@@ -166,6 +167,31 @@ public class EquipmentScreensTests
             TestGame.Click(TestGame.WaitFor("SellItemPopup(Clone)/Bottom/Sell"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-5 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-5 ") && r.Contains("\"bid\":6") && r.Contains("\"istr\":\"22:1|\""));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void BagsChoiceBoxListsItsRewardsInItsPopupAndGivesTheOneChosen()
+    {
+        Server server = TestGame.Start("\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 23, \"item_id\": 603, \"num\": 2 } ], \"max\": 50 }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            const string row = "City/anchorModule/Bag/ListPanel/ListContent/BagDirectRenderer(Clone)/";
+            TestGame.Shows(row + "Name", "Box");
+            // Its popup lists the two rewards, and so does the window that its use opens.
+            ClickListener(TestGame.WaitFor(row + "Item/Icon"));
+            Shows("DirectPopup(Clone)/Main/Form/SelectReward/ScrollView/ListContent/GoodsItemRenderer(Clone)[1]/Name", "Scroll");
+            TestGame.Click(TestGame.WaitFor(row + "ButtonUse"));
+            const string window = "City/anchorModule/Bag/BagSelectRewardWindow(Clone)/Background/";
+            TestGame.Click(TestGame.WaitFor(window + "ScrollView/ListContent/BagSelectRewardItemRenderer(Clone)[1]/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(window + "Confirm"));
+            Sent(server, "3-13", "{\"etid\":23,\"num\":1,\"inkey\":1}");
         }
         finally
         {
