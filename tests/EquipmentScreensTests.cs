@@ -38,7 +38,7 @@ public class EquipmentScreensTests
         "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
         "XmlItemEvolve", "<data id=\"1\" evolve_spend=\"0_9,99901,100|0_9,99901,200\" evolve_exp=\"10,20,30\" add_attribute=\"0_1,10|0_1,20\" change_id=\"\" deal_dec=\"\" />",
         "XmlItemEvolveRandom", "<data id=\"1\" info=\"R\" info_color=\"2\" evolve_exp=\"\" />",
-        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
+        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1|3,502,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
             + "<data id=\"3\" Info=\"\" spend=\"6,12118,3\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"4\" Info=\"\" spend=\"0,0,100\" random=\"3,501,1\" fail_gain=\"6,601,1\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" strengthenfee_id=\"1\" forge_able=\"1\" evolve_id=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" strengthenfee_id=\"1\" />",
     };
@@ -288,6 +288,18 @@ public class EquipmentScreensTests
             // The effect plays to its end: the reward shows and the overlay goes.
             Shows("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)[1]/Name", "Scroll");
             Assert.Null(TestGame.Find(screen + "BoxColider/Overlay"));
+
+            // With a chosen target, the targets are listed first: the one ticked goes with mode 3.
+            ClickListener(TestGame.WaitFor(screen + "Center/Treasure/Add"));
+            TestGame.RunUntil(() => (treasure = UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().FirstOrDefault(r => r.Data != null)) != null);
+            ClickButton(treasure.transform.Find("ButtonEvoluation").gameObject);
+            TestGame.Click(TestGame.WaitFor(screen + "Bottom/Extra/Extra2/CheckToggle"));
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            const string popup = screen + "TreasureEvoluationSelectPopup/Background/";
+            TestGame.Click(TestGame.WaitFor(popup + "ScrollView/ListContent/TreasureEvoluationSelectItemRenderer(Clone)[1]/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(popup + "Confirm"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("42-1 ") && r.Contains("\"id\":3")));
+            Assert.Contains(server.Received, r => r.StartsWith("42-1 ") && r.Contains("\"id\":3") && r.Contains("\"itemid\":502"));
         }
         finally
         {
