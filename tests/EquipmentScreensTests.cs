@@ -25,7 +25,8 @@ public class EquipmentScreensTests
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
     {
-        "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
+        "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />"
+            + "<data id=\"13\" name=\"Ma\" head_icon=\"h13\" quality=\"4\" qualifications=\"12\" /><data id=\"14\" name=\"Yun\" head_icon=\"h14\" quality=\"5\" qualifications=\"14\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" add_position=\"0,0,5,10\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
@@ -74,6 +75,32 @@ public class EquipmentScreensTests
             ClickHooked("City/anchorModule/Formation/lineupController/design");
             Shows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
             Shows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void FormationsPartnersShowTheRowsOfTheirBonuses()
+    {
+        string partners = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 12, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 }, "
+            + "{ \"htid\": 4, \"hero_id\": 14, \"hero_name\": \"Yun\", \"hero_level\": 3, \"qua\": 5, \"hpos\": 8, \"is_on\": 4 } ], \"max\"");
+        string bonus = "advanced=\"1:1,10;2,5|2:1,20;2,10\" strengthen=\"10:1,10;2,5|20:1,20;2,10\"";
+        Server server = TestGame.Start(partners + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 }, { \"value\": 1 } ] }", Tables.Concat(new string[] {
+            "XmlLittleFriend", "<data id=\"1\" type=\"10\" /><data id=\"2\" type=\"20\" />",
+            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" " + bonus + " /><data id=\"2\" qualifications=\"14\" " + bonus + " />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            ClickHooked("City/anchorModule/Formation/lineupController/enterPartner");
+            ClickHooked("City/anchorModule/Formation/lineupController/FormationPartner/Buttons/ToAttribute");
+            // Each partner's bonuses: the level reached and the next, then the relive pair.
+            const string rows = "City/anchorModule/Formation/lineupController/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)[{0}]/Attribute/ListContent/AttributeCellRenderer(Clone)[{1}]/Title";
+            Shows(string.Format(rows, 0, 1), "[FFFF00]強化目標：20");
+            Shows(string.Format(rows, 1, 3), "[FFFF00]進階目標：1");
         }
         finally
         {
