@@ -25,19 +25,21 @@ public class EquipmentScreensTests
     // The XML tables that these screens read: two items or more of each kind.
     private static readonly string[] Tables =
     {
-        "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />",
+        "XmlHero", "<data id=\"1\" name=\"P\" head_icon=\"head_1\" gender=\"1\" quality=\"3\" /><data id=\"11\" name=\"Guan\" head_icon=\"h11\" quality=\"3\" /><data id=\"12\" name=\"Zhang\" head_icon=\"h12\" quality=\"4\" />"
+            + "<data id=\"13\" name=\"Ma\" head_icon=\"h13\" quality=\"4\" qualifications=\"12\" /><data id=\"14\" name=\"Yun\" head_icon=\"h14\" quality=\"5\" qualifications=\"14\" />",
         "XmlFushiSet", "<data id=\"11\" name=\"S1\" next_set=\"21\" suit=\"2,1,50\" suit_desc=\"D1\" /><data id=\"21\" name=\"S2\" next_set=\"0\" suit=\"2,1,80\" suit_desc=\"D2\" />",
         "XmlFushi", "<data id=\"401\" name=\"F1\" head_icon=\"f1\" quality=\"2\" minor_type=\"1\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" /><data id=\"402\" name=\"F2\" head_icon=\"f2\" quality=\"2\" minor_type=\"2\" suit=\"11\" sell_able=\"1\" sell_num=\"20\" stat_max=\"\" normal_cost=\"1,1,1,10\" />",
         "XmlItemTreasure", "<data id=\"501\" name=\"Seal\" head_icon=\"t1\" quality=\"4\" minor_type=\"5\" value_exp=\"100\" level_exp=\"1\" base_attr1=\"\" add_position=\"0,0,5,10\" refine_cost=\"500|1000\" refine_item=\"502,1|502,2\" /><data id=\"502\" name=\"Book\" head_icon=\"t2\" quality=\"3\" minor_type=\"5\" value_exp=\"50\" level_exp=\"1\" base_attr1=\"\" refine_cost=\"100\" refine_item=\"501,2\" />",
         "XmlHeroLevelUp", "<data id=\"1\" name=\"L\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
         "XmlItemDirect", "<data id=\"601\" name=\"Pill\" head_icon=\"d1\" quality=\"2\" minor_type=\"1\" sell_able=\"1\" sell_num=\"10\" /><data id=\"602\" name=\"Scroll\" head_icon=\"d2\" quality=\"3\" minor_type=\"1\" sell_able=\"1\" sell_num=\"20\" />"
+            + "<data id=\"603\" name=\"Box\" head_icon=\"d5\" quality=\"3\" minor_type=\"7\" preview=\"6,601,1|6,602,2\" />"
             + "<data id=\"12118\" name=\"Luck\" head_icon=\"d3\" quality=\"3\" minor_type=\"4\" /><data id=\"12119\" name=\"Progress\" head_icon=\"d4\" quality=\"3\" minor_type=\"4\" />",
         "XmlReinforceFee", "<data id=\"1\" name=\"R\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" upgrade_cost_lv4=\"400\" upgrade_cost_lv5=\"500\" />",
         "XmlItemTreasureGem", "<data id=\"701\" name=\"G1\" type=\"1\" quality=\"2\" add_attribute=\"1,50\" icon=\"g1\" /><data id=\"702\" name=\"G2\" type=\"2\" quality=\"2\" add_attribute=\"2,30\" icon=\"g2\" />",
         "XmlNumericBaseCell", "<data id=\"1\" display=\"HP\" num_type=\"1\" display_st=\"\" /><data id=\"2\" display=\"ATK\" num_type=\"2\" display_st=\"\" />",
         "XmlItemEvolve", "<data id=\"1\" evolve_spend=\"0_9,99901,100|0_9,99901,200\" evolve_exp=\"10,20,30\" add_attribute=\"0_1,10|0_1,20\" change_id=\"\" deal_dec=\"\" />",
         "XmlItemEvolveRandom", "<data id=\"1\" info=\"R\" info_color=\"2\" evolve_exp=\"\" />",
-        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
+        "XmlTreasureEvolved", "<data id=\"1\" Info=\"\" spend=\"6,12118,1\" random=\"3,501,1|3,502,1\" fail_gain=\"6,601,1\" /><data id=\"2\" Info=\"\" spend=\"6,12118,2\" random=\"3,501,1\" fail_gain=\"6,601,1\" />"
             + "<data id=\"3\" Info=\"\" spend=\"6,12118,3\" random=\"3,501,1\" fail_gain=\"6,601,1\" /><data id=\"4\" Info=\"\" spend=\"0,0,100\" random=\"3,501,1\" fail_gain=\"6,601,1\" />",
         "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" strengthenfee_id=\"1\" forge_able=\"1\" evolve_id=\"1\" /><data id=\"302\" name=\"Armour\" head_icon=\"e2\" quality=\"3\" major_type=\"1\" minor_type=\"2\" strengthenfee_id=\"1\" />",
     };
@@ -73,6 +75,32 @@ public class EquipmentScreensTests
             ClickHooked("City/anchorModule/Formation/Lineup/design");
             Shows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
             Shows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void FormationsPartnersShowTheRowsOfTheirBonuses()
+    {
+        string partners = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 12, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 }, "
+            + "{ \"htid\": 4, \"hero_id\": 14, \"hero_name\": \"Yun\", \"hero_level\": 3, \"qua\": 5, \"hpos\": 8, \"is_on\": 4 } ], \"max\"");
+        string bonus = "advanced=\"1:1,10;2,5|2:1,20;2,10\" strengthen=\"10:1,10;2,5|20:1,20;2,10\"";
+        Server server = TestGame.Start(partners + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 }, { \"value\": 1 } ] }", Tables.Concat(new string[] {
+            "XmlLittleFriend", "<data id=\"1\" type=\"10\" /><data id=\"2\" type=\"20\" />",
+            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" " + bonus + " /><data id=\"2\" qualifications=\"14\" " + bonus + " />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
+            ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
+            // Each partner's bonuses: the level reached and the next, then the relive pair.
+            const string rows = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)[{0}]/Attribute/ListContent/AttributeCellRenderer(Clone)[{1}]/Title";
+            Shows(string.Format(rows, 0, 1), "[FFFF00]強化目標：20");
+            Shows(string.Format(rows, 1, 3), "[FFFF00]進階目標：1");
         }
         finally
         {
@@ -174,6 +202,31 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void BagsChoiceBoxListsItsRewardsInItsPopupAndGivesTheOneChosen()
+    {
+        Server server = TestGame.Start("\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 23, \"item_id\": 603, \"num\": 2 } ], \"max\": 50 }", Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            const string row = "City/anchorModule/Bag/ListPanel/ListContent/BagDirectRenderer(Clone)/";
+            TestGame.Shows(row + "Name", "Box");
+            // Its popup lists the two rewards, and so does the window that its use opens.
+            ClickListener(TestGame.WaitFor(row + "Item/Icon"));
+            Shows("DirectPopup(Clone)/Main/Form/SelectReward/ScrollView/ListContent/GoodsItemRenderer(Clone)[1]/Name", "Scroll");
+            TestGame.Click(TestGame.WaitFor(row + "ButtonUse"));
+            const string window = "City/anchorModule/Bag/BagSelectRewardWindow(Clone)/Background/";
+            TestGame.Click(TestGame.WaitFor(window + "ScrollView/ListContent/BagSelectRewardItemRenderer(Clone)[1]/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(window + "Confirm"));
+            Sent(server, "3-13", "{\"etid\":23,\"num\":1,\"inkey\":1}");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void CheckFormationShowsAnotherPlayersLineup()
     {
         Server server = TestGame.Start(
@@ -262,6 +315,18 @@ public class EquipmentScreensTests
             // The effect plays to its end: the reward shows and the overlay goes.
             Shows("RewardPopup(Clone)/Popup/Reward/GoodsItemRenderer(Clone)[1]/Name", "Scroll");
             Assert.Null(TestGame.Find(screen + "BoxColider/Overlay"));
+
+            // With a chosen target, the targets are listed first: the one ticked goes with mode 3.
+            ClickListener(TestGame.WaitFor(screen + "Center/Treasure/Add"));
+            TestGame.RunUntil(() => (treasure = UIRoot.list[0].GetComponentsInChildren<UITreasureEvoluationListRenderer>().FirstOrDefault(r => r.Data != null)) != null);
+            ClickButton(treasure.transform.Find("ButtonEvoluation").gameObject);
+            TestGame.Click(TestGame.WaitFor(screen + "Bottom/Extra/Extra2/CheckToggle"));
+            ClickHooked(screen + "Bottom/SupperEvolution");
+            const string popup = screen + "TreasureEvoluationSelectPopup/Background/";
+            TestGame.Click(TestGame.WaitFor(popup + "ScrollView/ListContent/TreasureEvoluationSelectItemRenderer(Clone)[1]/CheckBox"));
+            TestGame.Click(TestGame.WaitFor(popup + "Confirm"));
+            TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("42-1 ") && r.Contains("\"id\":3")));
+            Assert.Contains(server.Received, r => r.StartsWith("42-1 ") && r.Contains("\"id\":3") && r.Contains("\"itemid\":502"));
         }
         finally
         {
@@ -363,14 +428,15 @@ public class EquipmentScreensTests
         }
     }
 
+    // The sample world's player at level 40, where the gem module and the refining open.
+    private static readonly string Level40 = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
+        + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
+        + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
+
     [Fact]
     public void TreasureStoneShowsTheGemsOfTheTreasureItCameFromAndKeepsLockedSocketsShut()
     {
-        // The sample world's player at level 40, where the gem module opens.
-        string player = "\"1-2\": { " + Ok + ", \"playerVO\": { \"id\": 10001, \"accountId\": \"tester\", \"nickname\": \"Tester\", \"level\": 40, \"hero_id\": 1, \"exp\": 20, "
-            + "\"max_exp\": 100, \"sex\": 1, \"is_newer\": 0, \"step_point\": 0, \"family_id\": 0, \"family_name\": \"\", \"gold\": 100, \"silver\": 1000, \"vip_lv\": 0, \"vip_point\": 0, "
-            + "\"orders\": 60, \"orders_max\": 60, \"endurace\": 20, \"endu_max\": 20, \"diamond\": { \"ctime\": 0 }, \"ext_icon\": [" + string.Join(", ", Enumerable.Repeat("0", 25)) + "] } }";
-        Server server = TestGame.Start(player + ", " + Treasures, Tables);
+        Server server = TestGame.Start(Level40 + ", " + Treasures, Tables);
         try
         {
             TestGame.EnterCity();
@@ -466,6 +532,32 @@ public class EquipmentScreensTests
             // The popup shows the level of the reply once its hammer has struck.
             Shows("City/anchorModule/Equip/EquipStrengthenPopup(Clone)/CenterCanvas/RightPanel/WhitePanel/LvLabel", "[0033ff]等級[-][000000]6/6[-]");
             Assert.Contains(server.Received, r => r.StartsWith("3-2 ") && r.Contains("\"etid\":2"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void EquipSuccinctsTierIsTheOneToggleTicked()
+    {
+        Server server = TestGame.Start(Level40 + ", " + Gear, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
+            TestGame.Shows("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/Name", "Sword");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/ButtonRefine"));
+            // The window opens on Silver; General ticked is the one tier on, as its group has it.
+            const string win = "City/anchorModule/Equip/EquipSuccinctWin/";
+            TestGame.Shows(win + "TopPanel/WhitePanel/ItemName", "Sword");
+            TestGame.Click(TestGame.WaitFor(win + "BottomPanel/GeneralPanel/Toggle"));
+            TestGame.Click(TestGame.WaitFor(win + "SuccinctGroup/SuccinctOneBtn"));
+            Sent(server, "3-3", "{\"etid\":1,\"wtype\":1,\"proc\":1}");
+            TestGame.Click(TestGame.WaitFor(win + "BottomPanel/GoldPanel/Toggle"));
+            TestGame.Click(TestGame.WaitFor(win + "SuccinctGroup/SuccinctFiveBtn"));
+            Sent(server, "3-3", "{\"etid\":1,\"wtype\":3,\"proc\":5}");
         }
         finally
         {
