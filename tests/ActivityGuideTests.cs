@@ -1,0 +1,155 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The guide groups that open with a feature and go through the Activity list, the Arena and
+// MoreActivity: each started by its XmlOpenConditions row at the player's level (3), its screens
+// given their data, and its arrows followed to the group's last step.
+[Collection("PlayerLoop")]
+public class ActivityGuideTests
+{
+    private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
+    private const string City = "City/anchorModule/";
+
+    // A talker's row: the left side, the player's name, the sample's hero 1.
+    private static string Teach(params int[] ids)
+    {
+        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,0,1\" dialogue_fe=\"L,0,1\" dialogue=\"T" + id + "\" />"));
+    }
+
+    // The server with these replies and tables, the feature's row opening at level 3 with the
+    // group's first step, in the City; the group starts as the feature opens and its popup's Goto
+    // runs its steps. Then the test; the guide is gone at the group's last step.
+    private static void Play(string feature, int step, string replies, string[] tables, Action<Server> test)
+    {
+        string open = "<data id=\"" + feature + "\" name=\"" + feature + "\" open_point=\"3\" point_out=\"\" point_out_desc=\"\" guide_step=\"" + step + "\" />";
+        Server server = TestGame.Start(replies, new[] { "XmlOpenConditions", open }.Concat(tables).ToArray());
+        try
+        {
+            GameObject city = TestGame.EnterCity();
+            TestGame.RunUntil(() => ModuleManager.City == city);
+            Assert.True(ModelManager.GetModel<CityModel>().CheckGuide());
+            Next(step, "Guide/Popup/Goto");
+            test(server);
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            Assert.Null(TestGame.Find("Guide"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    private static int Step
+    {
+        get { return ModelManager.GetModel<GuideModel>().Step; }
+    }
+
+    // Once the guide's step has run, clicks the node that it points at (a path under the UI root,
+    // or a node), and sees the guide go on.
+    private static void Next(int step, Func<GameObject> node)
+    {
+        TestGame.RunUntil(() => Step == step + 1, 5f);
+        Assert.Equal(step + 1, Step);
+        TestGame.RunUntil(() => false, 0.1f);
+        TestGame.Click(node());
+        TestGame.RunUntil(() => Step > step + 1, 5f);
+        Assert.True(Step > step + 1, "step " + step + " does not go on");
+    }
+
+    private static void Next(int step, string path)
+    {
+        Next(step, () => TestGame.WaitFor(path));
+    }
+
+    // Taps through the talker of the step.
+    private static void Talk(int step)
+    {
+        Next(step, "Guide");
+    }
+
+    [Fact]
+    public void ArenaGroup()
+    {
+        Play("Arena", 52000, "", new[] { "XmlTeach", Teach(145) }, server =>
+        {
+            Next(52001, "City/AnchorTop/SubNavigations/Arena");
+            TestGame.WaitFor(City + "Arena");
+            Talk(52002);
+        });
+    }
+
+    // The Activity list's row of this game, once it shows: its image is the node the guide points at.
+    private static GameObject Row(string game)
+    {
+        UIActivityItemRenderer row = null;
+        TestGame.RunUntil(() => (row = UIRoot.list[0].GetComponentsInChildren<UIActivityItemRenderer>().FirstOrDefault(r => (r.Data as ActivityValue)?.module == game)) != null);
+        Assert.NotNull(row);
+        return row.transform.Find("Image").gameObject;
+    }
+
+    [Fact]
+    public void LockDemonTowerGroup()
+    {
+        string floor = "<data tower_floor=\"{0}\" cover_npc=\"1\" tower_name=\"F{0}\" tower_army=\"1\" army_level=\"1\" bg_show=\"t{0}\" />";
+        Play("LockDemonTower", 58000, "\"8-1\": { " + Ok + ", \"cur\": 2, \"max\": 5, \"reset_num\": 1, \"num\": 3, \"gold\": 10, \"status\": 0, \"left_time\": 0 }, "
+            + "\"25-19\": { " + Ok + ", \"type\": 0, \"buyid\": 0, \"coldtime\": 0 }",
+            new[] { "XmlTower", string.Format(floor, 1) + string.Format(floor, 2) + string.Format(floor, 3) }, server =>
+        {
+            Next(58001, "City/AnchorBottom/Navigations/Activity");
+            Next(58003, () => Row("LockDemonTower"));
+            LockDemonTowerModule tower = TestGame.WaitFor(City + "LockDemonTower").GetComponent<LockDemonTowerModule>();
+            Next(58006, () => tower.harfBodyRender.transform.Find("Body").gameObject);
+        });
+    }
+
+    [Fact]
+    public void CopperGroup()
+    {
+        string copper = "\"30-1\": { " + Ok + ", \"selfinfo\": [], \"pageinfo\": [] }";
+        Play("Copper", 65000, copper, new[] { "XmlTeach", Teach(158) }, server =>
+        {
+            Next(65001, "City/AnchorBottom/Navigations/Activity");
+            Next(65003, () => Row("Copper"));
+            TestGame.WaitFor(City + "Copper");
+            Talk(65004);
+        });
+    }
+
+    [Fact]
+    public void TreasureEvoluationGroup()
+    {
+        Play("TreasureEvoluation", 77000, "", new[] { "XmlTeach", Teach(261) }, server =>
+        {
+            Next(77001, "City/AnchorBottom/Navigations/Activity");
+            Next(77003, () => Row("TreasureEvoluation"));
+            TestGame.WaitFor(City + "TreasureEvoluation");
+            Talk(77004);
+        });
+    }
+
+    [Fact]
+    public void MatchMagicalGroup()
+    {
+        string match = "\"21-4\": { " + Ok + ", \"listvo\": [], \"lefttime\": 0 }, "
+            + "\"21-1\": { " + Ok + ", \"sign_status\": 1, \"wchamp\": [], \"worship\": [ 0, 1 ], \"lefttime\": 3600, "
+            + "\"last_champ\": { \"nickname\": \"Champ\", \"cuid\": 5, \"hero_id\": 1, \"family_name\": \"\", \"pattern\": \"\" } }";
+        Play("MatchMagical", 59000, match, new[] { "XmlTeach", Teach(153, 255, 256),
+            "XmlItemDirect", "<data id=\"1001\" name=\"Herb\" head_icon=\"i1\" minor_type=\"4\" quality=\"1\" /><data id=\"1002\" name=\"Fund\" head_icon=\"i2\" minor_type=\"8\" quality=\"2\" />" }, server =>
+        {
+            Next(59001, "City/AnchorBottom/Navigations/Activity");
+            Next(59003, () => Row("MatchMagical"));
+            TestGame.WaitFor(City + "MatchMagical");
+            Talk(59004);
+            Next(59005, "City/AnchorBottom/Navigations/Main");
+            Next(59006, "City/AnchorBottom/SubNavigations/Bag");
+            TestGame.WaitFor(City + "Bag");
+            Talk(59007);
+            // The growth fund (minor type 8) comes first, and its Use is the screen's.
+            Next(59009, () => TestGame.WaitFor(City + "Bag/ListPanel/ListContent").GetComponentsInChildren<UIItemRenderer>()[0].transform.Find("ButtonUse").gameObject);
+            Talk(59010);
+        });
+    }
+}
