@@ -152,4 +152,21 @@ public class ActivityGuideTests
             Talk(59010);
         });
     }
+
+    [Fact]
+    public void SignGroup()
+    {
+        string sign = "\"24-3\": { " + Ok + ", \"ctime\": 3600, \"dayAwardList\": [ { \"day\": 1, \"flag\": 2, \"award\": [ { \"bid\": 9, \"id\": 1, \"num\": 500 } ] }, "
+            + "{ \"day\": 2, \"flag\": 3, \"award\": [ { \"bid\": 9, \"id\": 2, \"num\": 20 } ] } ] }, \"24-4\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
+        Play("Sign", 51000, sign, new[] { "XmlTeach", Teach(151), "XmlResourceBaseCell", "<data id=\"1\" name=\"Silver\" quality=\"2\" head_icon=\"silver\" /><data id=\"2\" name=\"Gold\" quality=\"3\" head_icon=\"gold\" />" }, server =>
+        {
+            Next(51001, "City/AnchorTop/SubNavigations/MoreActivity");
+            GameObject popup = TestGame.WaitFor(City + "MoreActivity/Sign/LevelGiftModule(Clone)/Popup");
+            // The first day, to claim, of the sign-in list's rows.
+            Next(51003, () => popup.GetComponentsInChildren<LevelGiftItemRenderer>()[0].transform.Find("BtnReward").gameObject);
+            TestGame.Sent(server, "24-4", "{\"day\":1}");
+            Next(51006, "RewardPopup(Clone)/Popup/Confirm");
+            Talk(51007);
+        });
+    }
 }

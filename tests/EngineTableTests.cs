@@ -51,7 +51,7 @@ public class EngineTableTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity(More + "Sign");
-            GameObject day1 = TestGame.WaitFor("City/anchorModule/Sign/LevelGiftModule(Clone)/Popup/ScrollView/LevleGiftItemRenderer(Clone)");
+            GameObject day1 = TestGame.WaitFor("City/anchorModule/Sign/LevelGiftModule(Clone)/Popup/ScrollView/ListContent/LevleGiftItemRenderer(Clone)");
             UILabel button = day1.transform.Find("BtnReward").GetComponentInChildren<UILabel>();
             TestGame.RunUntil(() => button.text == "領取");
             TestGame.Click(day1.transform.Find("BtnReward").gameObject);

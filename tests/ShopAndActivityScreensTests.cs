@@ -621,7 +621,7 @@ public class ShopAndActivityScreensTests
             Open(More + "ServiceGift");
             string popup = City + "ServiceGift/LevelGiftModule(Clone)/Popup/";
             // Each row holds the level gift's row it builds as it starts.
-            string row = popup + "ScrollView/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
+            string row = popup + "ScrollView/ListContent/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
             TestGame.Shows(string.Format(row, 1), "未達成");
             TestGame.Shows(string.Format(row, 0), "領取");
             TestGame.Click(TestGame.WaitFor(string.Format(row, 0)));
