@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Base of every model. Observers are kept by notification name; a once observer is removed
@@ -56,8 +57,10 @@ public class Model : IModel
     }
 
     /// <summary>
-    /// Calls the observers of that name in the order they were added. Observers added while
-    /// notifying wait for the next notification; one removed by an earlier observer is not called.
+    /// Calls the observers of that name in the order they were added, the once observers after
+    /// the others: these wait for the notification to have been handled (a guide step reads what
+    /// the screen builds on it). Observers added while notifying wait for the next notification;
+    /// one removed by an earlier observer is not called.
     /// </summary>
     public void NotifyAnObserver(string name, object data = null)
     {
@@ -66,7 +69,10 @@ public class Model : IModel
         {
             return;
         }
-        NotificationObserver[] observers = list.ToArray();
+        List<NotificationObserver> waiting;
+        mOnceObservers.TryGetValue(name, out waiting);
+        NotificationObserver[] observers = list.FindAll(o => waiting == null || !waiting.Contains(o))
+            .Concat(list.FindAll(o => waiting != null && waiting.Contains(o))).ToArray();
         for (int i = 0; i < observers.Length; i++)
         {
             NotificationObserver observer = observers[i];
