@@ -169,4 +169,43 @@ public class ActivityGuideTests
             Talk(51007);
         });
     }
+
+    // A won battle of one hero a side, with three cards to draw from.
+    private const string Battle = "\"rewardInfo\": [ { \"bid\": 9, \"id\": 99902, \"num\": 5 }, { \"bid\": 9, \"id\": 99902, \"num\": 6 }, { \"bid\": 9, \"id\": 99902, \"num\": 7 } ], \"spoils\": [], "
+        + "\"battleInfo\": { \"akObj\": { \"serverid\": \"1\", \"userid\": \"10001\", \"nickName\": \"Tester\", \"power\": 100, \"skill_str\": \"\" }, "
+        + "\"dfObj\": { \"serverid\": \"1\", \"userid\": \"20002\", \"nickName\": \"Rival\", \"power\": 90, \"skill_str\": \"\" }, "
+        + "\"akArmy\": [ { \"hero_id\": 1, \"hp\": 100, \"maxHp\": 100, \"pos\": 1, \"userid\": \"10001\" } ], "
+        + "\"dfArmy\": [ { \"hero_id\": 1, \"hp\": 10, \"maxHp\": 10, \"pos\": 1, \"userid\": \"npc-1\" } ], "
+        + "\"result\": [], \"btResult\": \"ATTACKER\", \"rounds\": 0, \"battle_first\": 1, \"battle_key\": \"k\" }";
+
+    [Fact]
+    public void SnatchTreasureGroup()
+    {
+        Func<int, string, string> frags = (id, nums) => "{ \"treaid\": " + id + ", \"tpye\": 1, \"frag\": [ "
+            + string.Join(", ", nums.Select((n, i) => "{ \"etid\": " + (i + 1) + ", \"item_id\": " + (id * 10 + i + 1) + ", \"num\": " + n + " }")) + " ] }";
+        Func<string, string> list = nums => "{ " + Ok + ", \"times\": 0, \"num\": 5, \"fragment\": [ " + frags(501, nums) + ", " + frags(502, "112") + " ] }";
+        Func<int, string> enemy = id => "{ \"id\": " + id + ", \"name\": \"E" + id + "\", \"steal_type\": 2, \"level\": 3, \"steal_chance_desc\": \"high\", \"hero\": \"1\", \"fn\": \"100\" }";
+        string fragments = string.Concat(new int[] { 5011, 5012, 5013, 5021, 5022, 5023 }.Select(i => "<data id=\"" + i + "\" name=\"F" + i + "\" head_icon=\"f" + i + "\" quality=\"4\" />"));
+        Play("SnatchTreasure", 50000, "\"16-1\": [ " + list("110") + ", " + list("111") + " ], \"16-2\": { " + Ok + ", \"userlist\": [ " + enemy(7) + ", " + enemy(8) + " ] }, "
+            + "\"16-3\": { " + Ok + ", \"get_frag\": 1, " + Battle + " }, \"16-6\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }",
+            new[] { "XmlTeach", Teach(144),
+                "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" minor_type=\"6\" /><data id=\"502\" name=\"Dilu\" head_icon=\"t502\" quality=\"3\" minor_type=\"6\" />",
+                "XmlItemTreasureFragment", fragments }, server =>
+        {
+            Next(50001, "City/AnchorBottom/Navigations/Activity");
+            Next(50003, () => Row("SnatchTreasure"));
+            GameObject snatch = TestGame.WaitFor(City + "SnatchTreasure");
+            // The first treasure's missing fragment asks who holds it.
+            Next(50006, () => snatch.GetComponentsInChildren<UISnatchTreasureBodyItemRenderer>()[0].transform.Find("frag2").gameObject);
+            TestGame.Sent(server, "16-2", "{\"fragmentid\":5013}");
+            Next(50009, () => TestGame.WaitFor(City + "SnatchTreasure/Enemy").GetComponentsInChildren<UISnatchTreasureEnemyItemRenderer>()[0].transform.Find("Snatch").gameObject);
+            TestGame.Sent(server, "16-3", "{\"fragmentid\":5013,\"steal_type\":2,\"steal_id\":7}");
+            Next(50011, () => TestGame.WaitFor("Battle/BattleDragFinish(Clone)/Victory/Items").GetComponentsInChildren<UIBattleDrawItemRender>()[1].gameObject);
+            Next(50012, "Battle/BattleDragFinish(Clone)/Button/Confirm");
+            Next(50013, City + "SnatchTreasure/Treasure/Bottom/Compose");
+            TestGame.Sent(server, "16-6", "{\"treasureid\":501,\"num\":1}");
+            Next(50016, () => TestGame.WaitFor("TreasureUnionPopup(Clone)").GetComponentInChildren<PopupBtnItemRendererController>().transform.Find("Button").gameObject);
+            Talk(50017);
+        });
+    }
 }

@@ -119,7 +119,7 @@ public class GamesTests
         Play(SnatchWorld + ", \"16-4\": { " + Ok + ", \"num\": 1, \"times\": 3600 }", SnatchTables, server =>
         {
             Open("AnchorBottom/Navigations/Activity", "SnatchTreasure");
-            Shows(Snatch + "TreasureBody/Body1/treasureName", "[00ff00]Horse A[-]");
+            Shows(Snatch + "TreasureBody/Grid/Body1/treasureName", "[00ff00]Horse A[-]");
             Assert.True(TestGame.Find(Snatch + "Top/TabHorse").GetComponent<UIToggle>().value);
             Assert.Null(TestGame.Find(Snatch + "PartInfo"));
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Overlay"));

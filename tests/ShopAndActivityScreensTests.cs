@@ -979,7 +979,7 @@ public class ShopAndActivityScreensTests
             Open(Bottom + "Activity", "SnatchTreasure");
             Sent(server, "16-1", "{\"typeid\":1,\"treasureid\":0}");
             Assert.True(Tab(City + "SnatchTreasure/Treasure/Top/TabHorse").value);
-            string hare = City + "SnatchTreasure/Treasure/TreasureBody/Body1/";
+            string hare = City + "SnatchTreasure/Treasure/TreasureBody/Grid/Body1/";
             TestGame.Shows(hare + "treasureName", "[ff00ff]Red Hare[-]");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
             // A fragment held shows its count; a missing one asks who holds it.
