@@ -81,6 +81,12 @@ public class UIListContent : MonoBehaviour
                 mDataProvider.onChange += OnDataChange;
             }
             mInvalidate = true;
+            // Once the list has been built, new data is shown at once, so that the code that
+            // gives it (a guide step that follows the reply) finds its renderers.
+            if (mTrans != null)
+            {
+                Validate();
+            }
         }
     }
 
