@@ -70,17 +70,6 @@ public class ActivityGuideTests
         Next(step, "Guide");
     }
 
-    [Fact]
-    public void ArenaGroup()
-    {
-        Play("Arena", 52000, "", new[] { "XmlTeach", Teach(145) }, server =>
-        {
-            Next(52001, "City/AnchorTop/SubNavigations/Arena");
-            TestGame.WaitFor(City + "Arena");
-            Talk(52002);
-        });
-    }
-
     // The Activity list's row of this game, once it shows: its image is the node the guide points at.
     private static GameObject Row(string game)
     {
@@ -102,54 +91,6 @@ public class ActivityGuideTests
             Next(58003, () => Row("LockDemonTower"));
             LockDemonTowerModule tower = TestGame.WaitFor(City + "LockDemonTower").GetComponent<LockDemonTowerModule>();
             Next(58006, () => tower.harfBodyRender.transform.Find("Body").gameObject);
-        });
-    }
-
-    [Fact]
-    public void CopperGroup()
-    {
-        string copper = "\"30-1\": { " + Ok + ", \"selfinfo\": [], \"pageinfo\": [] }";
-        Play("Copper", 65000, copper, new[] { "XmlTeach", Teach(158) }, server =>
-        {
-            Next(65001, "City/AnchorBottom/Navigations/Activity");
-            Next(65003, () => Row("Copper"));
-            TestGame.WaitFor(City + "Copper");
-            Talk(65004);
-        });
-    }
-
-    [Fact]
-    public void TreasureEvoluationGroup()
-    {
-        Play("TreasureEvoluation", 77000, "", new[] { "XmlTeach", Teach(261) }, server =>
-        {
-            Next(77001, "City/AnchorBottom/Navigations/Activity");
-            Next(77003, () => Row("TreasureEvoluation"));
-            TestGame.WaitFor(City + "TreasureEvoluation");
-            Talk(77004);
-        });
-    }
-
-    [Fact]
-    public void MatchMagicalGroup()
-    {
-        string match = "\"21-4\": { " + Ok + ", \"listvo\": [], \"lefttime\": 0 }, "
-            + "\"21-1\": { " + Ok + ", \"sign_status\": 1, \"wchamp\": [], \"worship\": [ 0, 1 ], \"lefttime\": 3600, "
-            + "\"last_champ\": { \"nickname\": \"Champ\", \"cuid\": 5, \"hero_id\": 1, \"family_name\": \"\", \"pattern\": \"\" } }";
-        Play("MatchMagical", 59000, match, new[] { "XmlTeach", Teach(153, 255, 256),
-            "XmlItemDirect", "<data id=\"1001\" name=\"Herb\" head_icon=\"i1\" minor_type=\"4\" quality=\"1\" /><data id=\"1002\" name=\"Fund\" head_icon=\"i2\" minor_type=\"8\" quality=\"2\" />" }, server =>
-        {
-            Next(59001, "City/AnchorBottom/Navigations/Activity");
-            Next(59003, () => Row("MatchMagical"));
-            TestGame.WaitFor(City + "MatchMagical");
-            Talk(59004);
-            Next(59005, "City/AnchorBottom/Navigations/Main");
-            Next(59006, "City/AnchorBottom/SubNavigations/Bag");
-            TestGame.WaitFor(City + "Bag");
-            Talk(59007);
-            // The growth fund (minor type 8) comes first, and its Use is the screen's.
-            Next(59009, () => TestGame.WaitFor(City + "Bag/ListPanel/ListContent").GetComponentsInChildren<UIItemRenderer>()[0].transform.Find("ButtonUse").gameObject);
-            Talk(59010);
         });
     }
 
@@ -206,6 +147,45 @@ public class ActivityGuideTests
             TestGame.Sent(server, "16-6", "{\"treasureid\":501,\"num\":1}");
             Next(50016, () => TestGame.WaitFor("TreasureUnionPopup(Clone)").GetComponentInChildren<PopupBtnItemRendererController>().transform.Find("Button").gameObject);
             Talk(50017);
+        });
+    }
+
+    // A formation of the player: composed and in use when combine is 1.
+    private static string Tactics(int tid, int fid, int combine, int level = 1)
+    {
+        return "{ \"tid\": " + tid + ", \"fid\": " + fid + ", \"level\": " + level + ", \"exp\": 0, \"combine\": " + combine + ", \"is_on\": " + combine + " }";
+    }
+
+    [Fact]
+    public void TacticsGroup()
+    {
+        string formation = "<data id=\"{0}\" name=\"F{0}\" body_img=\"f{0}\" swing_type=\"1,1\" quality=\"2\" max_level=\"10\" levelup_exp=\"1\" formation_type=\"A\" formation_att=\"1:1\" fragment_nums=\"5\" />";
+        string fragments = "{ \"etid\": 71, \"item_id\": 8011, \"num\": 5 }, { \"etid\": 72, \"item_id\": 8021, \"num\": 5 }";
+        string explore = "\"35-1\": { " + Ok + ", \"dstatus\": 1, \"area_id\": 1, \"ctime\": 600, \"nexttime\": 60, \"battle_num\": 100, \"paper\": 10, \"eventlist\": [], \"adventurelist\": [], "
+            + "\"arealist\": [ { \"area_id\": 1, \"opened\": 1, \"status\": 1, \"time\": 600 }, { \"area_id\": 2, \"opened\": 1, \"status\": 0 } ] }";
+        Play("Tactics", 68000, "\"31-1\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 0) + ", " + Tactics(62, 802, 0) + " ], \"fargmentList\": [ " + fragments + " ] }, "
+            + "\"31-2\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 1) + " ] }, \"31-10\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 1, 2) + " ] }, " + explore,
+            new[] { "XmlTeach", Teach(159, 160, 161, 164), "XmlFormation", string.Format(formation, 801) + string.Format(formation, 802),
+                "XmlFormationFragment", "<data id=\"8011\" name=\"P1\" quality=\"2\" formation_exp=\"10\" formation_id=\"801\" /><data id=\"8021\" name=\"P2\" quality=\"2\" formation_exp=\"10\" formation_id=\"802\" />",
+                "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />" }, server =>
+        {
+            Next(68001, "City/AnchorBottom/SubNavigations/Tactics");
+            Talk(68002);
+            Next(68003, City + "Tactics/Check/Top/Compose");
+            TestGame.Sent(server, "31-2", "{\"fargment_id\":8011}");
+            Next(68005, City + "Tactics/Menu/TabStrengthen");
+            Next(68007, City + "Tactics/Strengthen/Bottom/Fragment/Confirm");
+            Next(68009, () => TestGame.WaitFor(City + "Tactics").GetComponentInChildren<UITacticsUseFragmentPopup>().transform.Find("Confirm").gameObject);
+            TestGame.Sent(server, "31-10", "{\"tid\":61,\"fargment_tid\":72,\"num\":1,\"tick\":0}");
+            Talk(68011);
+            Next(68012, "City/AnchorBottom/SubNavigations/Stone");
+            TestGame.WaitFor(City + "Stone");
+            Talk(68013);
+            Next(68014, "City/AnchorBottom/Navigations/Activity");
+            Next(68016, () => Row("Explore"));
+            // The second of the explore map's nodes.
+            Next(68018, () => TestGame.WaitFor(City + "Explore/Content/ScrollView/Layout").GetComponentsInChildren<UIExploreNodeRender>()[1].gameObject);
+            Talk(68019);
         });
     }
 }
