@@ -625,7 +625,7 @@ public class ShopAndActivityScreensTests
             Open(More + "ServiceGift");
             string popup = City + "ServiceGift/LevelGiftModule(Clone)/Popup/";
             // Each row holds the level gift's row it builds as it starts.
-            string row = popup + "ScrollView/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
+            string row = popup + "ScrollView/ListContent/ServiceGiftItemRenderer(Clone)[{0}]/LevleGiftItemRenderer(Clone)/BtnReward";
             TestGame.Shows(string.Format(row, 1), "未達成");
             TestGame.Shows(string.Format(row, 0), "領取");
             TestGame.Click(TestGame.WaitFor(string.Format(row, 0)));
@@ -997,7 +997,7 @@ public class ShopAndActivityScreensTests
             Open(Bottom + "Activity", "SnatchTreasure");
             Sent(server, "16-1", "{\"typeid\":1,\"treasureid\":0}");
             Assert.True(Tab(City + "SnatchTreasure/Treasure/Top/TabHorse").value);
-            string hare = City + "SnatchTreasure/Treasure/TreasureBody/Body1/";
+            string hare = City + "SnatchTreasure/Treasure/TreasureBody/Grid/Body1/";
             TestGame.Shows(hare + "treasureName", "[ff00ff]Red Hare[-]");
             Assert.Null(TestGame.Find(City + "SnatchTreasure/Treasure/PartInfo"));
             // A fragment held shows its count; a missing one asks who holds it.
