@@ -547,8 +547,8 @@ public class EquipmentScreensTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/SubNavigations/Equip");
-            TestGame.Shows("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/Name", "Sword");
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/ListContent/EquipItemRenderer(Clone)[1]/ButtonRefine"));
+            TestGame.Shows("City/anchorModule/Equip/ScrollView/EquipListContent/EquipItemRenderer(Clone)[1]/Name", "Sword");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Equip/ScrollView/EquipListContent/EquipItemRenderer(Clone)[1]/ButtonRefine"));
             // The window opens on Silver; General ticked is the one tier on, as its group has it.
             const string win = "City/anchorModule/Equip/EquipSuccinctWin/";
             TestGame.Shows(win + "TopPanel/WhitePanel/ItemName", "Sword");
