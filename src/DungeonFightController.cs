@@ -26,7 +26,7 @@ public class DungeonFightController : MonoBehaviour
 		mDifficulties = new DungeonNodeDifficulty[3];
 		for (int i = 0; i < mDifficulties.Length; i++)
 		{
-			mDifficulties[i] = UnityHelper.Get<DungeonNodeDifficulty>(transform, "Difficulty" + (i + 1));
+			mDifficulties[i] = UnityHelper.Get<DungeonNodeDifficulty>(transform, "NodeFightSelect/" + i);
 		}
 		mModel.AddObserver("DungeonGoldBuyFightResult", OnGoldBuyFightResult);
 	}

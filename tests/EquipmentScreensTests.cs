@@ -53,24 +53,24 @@ public class EquipmentScreensTests
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
-            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
-            Shows("City/anchorModule/Formation/lineupController/heroAttribute/level", "5/3");
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroAttribute/heroName", "Guan");
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroAttribute/level", "5/3");
             // The second head of the lineup brings its hero up.
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[1]"));
-            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Zhang");
-            Shows("City/anchorModule/Formation/lineupController/heroAttribute/level", "7/3");
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/headView/FormationHeadItemRenderer(Clone)[0]"));
-            Shows("City/anchorModule/Formation/lineupController/heroAttribute/heroName", "Guan");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/Lineup/HeadPanel/ScrollView/ListContent/FormationHeadItemRenderer(Clone)[1]"));
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroAttribute/heroName", "Zhang");
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroAttribute/level", "7/3");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/Lineup/HeadPanel/ScrollView/ListContent/FormationHeadItemRenderer(Clone)[0]"));
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroAttribute/heroName", "Guan");
 
             // The empty weapon cell offers the gear of its kind; setting it up sends 3-17.
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/Lineup/HeroPanel/HeroEquip/Equip1"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/Backup/ScrollPanel/ListContent/FormationBackupEquipItemRenderer(Clone)/Setup"));
             TestGame.RunUntil(() => server.Received.Any(r => r.StartsWith("3-17 ")));
             Assert.Contains(server.Received, r => r.StartsWith("3-17 ") && r.Contains("\"etid\":1"));
-            Shows("City/anchorModule/Formation/lineupController/heroEquip/Equip1/label", "Sword");
+            Shows("City/anchorModule/Formation/Lineup/HeroPanel/HeroEquip/Equip1/label", "Sword");
 
             // The design view puts each hero's card on the grid cell of its form_id.
-            ClickHooked("City/anchorModule/Formation/lineupController/design");
+            ClickHooked("City/anchorModule/Formation/Lineup/design");
             Shows("FormationDesignPopup(Clone)/Grid/Cell2/FormationDesignCardItemRenderer(Clone)/name", "Guan");
             Shows("FormationDesignPopup(Clone)/Grid/Cell4/FormationDesignCardItemRenderer(Clone)/name", "Zhang");
         }
@@ -285,12 +285,12 @@ public class EquipmentScreensTests
             Assert.NotEqual("f1", TestGame.Find("City/anchorModule/Stone/Insert/Bottom/Stone/Part1/icon").GetComponent<UISprite>().spriteName);
 
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
-            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/lineupController/heroEquip/Equip1"));
-            ClickHooked("City/anchorModule/Formation/backupController/scrollPanel/FormationBackupEquipItemRenderer(Clone)/Setup");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Formation/Lineup/HeroPanel/HeroEquip/Equip1"));
+            ClickHooked("City/anchorModule/Formation/Backup/ScrollPanel/ListContent/FormationBackupEquipItemRenderer(Clone)/Setup");
             TestGame.RunUntil(() => UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused") == 2);
             Assert.Equal(2, UIRoot.list[0].GetComponentsInChildren<LabelAlert>().Count(a => a.label.text == "Refused"));
             // The backup list stays open on a refused setup.
-            Assert.NotNull(TestGame.Find("City/anchorModule/Formation/backupController"));
+            Assert.NotNull(TestGame.Find("City/anchorModule/Formation/Backup"));
         }
         finally
         {
