@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+// The new player's guide past its first chapter and the guides of the battle nodes: each group
+// walked as a user follows its arrows, from where the game starts it (the City's CheckGuide with
+// the player's step_point, a node's first fight), against a world of the test's own.
+[Collection("PlayerLoop")]
+public class DungeonGuideTests
+{
+    private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
+    private const string City = "City/anchorModule/";
+
+    // The sample world's login with the player a new one at this guide step.
+    private static string Login(int step)
+    {
+        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
+        {
+            dir = dir.Parent;
+        }
+        JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
+        login["playerVO"]["is_newer"] = 0;
+        login["playerVO"]["step_point"] = step;
+        return "\"1-2\": " + login.ToJsonString();
+    }
+
+    private static int Step()
+    {
+        return ModelManager.GetModel<GuideModel>().Step;
+    }
+
+    // Waits until the guide has run the step before next, then clicks the node it points at (the
+    // Guide itself for a talker).
+    private static void Follow(int next, string path = "Guide")
+    {
+        TestGame.RunUntil(() => Step() == next);
+        Assert.True(next == Step(), "The guide waits at " + (Step() - 1) + ", not " + (next - 1));
+        GameObject go = TestGame.WaitFor(path);
+        if (path != "Guide")
+        {
+            TestGame.WaitFor("Guide/Arrow");
+        }
+        TestGame.RunUntil(() => false, 0.1f);
+        TestGame.Click(go);
+    }
+
+    // Clicks a node once its screen has started and hooked its buttons.
+    private static void Press(string path)
+    {
+        GameObject go = TestGame.WaitFor(path);
+        TestGame.RunUntil(() => false, 0.2f);
+        TestGame.Click(go);
+    }
+
+    // Talker rows of XmlTeach: the first of the sample heroes, on the left.
+    private static string Talkers(params int[] ids)
+    {
+        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,1,1\" dialogue=\"T" + id + "\" card_join=\"\" card_join_m=\"\" />"));
+    }
+
+    // A battle reply of one hero a side that the player wins at once.
+    private const string Battle = "\"battleInfo\": { \"akObj\": { \"serverid\": \"1\", \"userid\": \"10001\", \"nickName\": \"Tester\", \"power\": 100, \"skill_str\": \"\" }, "
+        + "\"dfObj\": { \"serverid\": \"1\", \"userid\": \"20002\", \"nickName\": \"S\", \"power\": 90, \"skill_str\": \"\" }, "
+        + "\"akArmy\": [ { \"hero_id\": 1, \"hp\": 100, \"maxHp\": 100, \"pos\": 1, \"userid\": \"10001\" } ], "
+        + "\"dfArmy\": [ { \"hero_id\": 1, \"hp\": 10, \"maxHp\": 10, \"pos\": 1, \"userid\": \"npc-1\" } ], "
+        + "\"result\": [], \"btResult\": \"ATTACKER\", \"rounds\": 0, \"battle_first\": 1, \"battle_key\": \"k\" }";
+
+    // Chapter 66002 of six stages (201-206, the last not yet beaten) and its copper box to claim,
+    // after it the closed 66003: the list shows 66003 first, as the reply's order is reversed.
+    private const string Chapters = "\"4-1\": { " + Ok + ", \"ctime\": 0, \"clean_time\": 0, \"listvo\": [ "
+        + "{ \"dungeon_id\": 66002, \"is_open\": 1, \"cur_star\": 15, \"all_stars\": 18, \"change\": [1, 0, 0], \"npc_info\": [ "
+        + "{ \"npc_id\": 201, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 202, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 203, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, "
+        + "{ \"npc_id\": 204, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 205, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 206, \"degree\": 0, \"show\": 1 } ] }, "
+        + "{ \"dungeon_id\": 66003, \"is_open\": 0, \"cur_star\": 0, \"all_stars\": 30, \"change\": [0, 0, 0], \"npc_info\": [] } ] }, "
+        + "\"4-7\": { " + Ok + ", \"herolist\": [ { \"hero_id\": 1, \"pos\": 1 } ] }, "
+        + "\"4-2\": { " + Ok + ", \"silver\": 50, \"getexp\": 10, \"hero_soul\": 5, \"spoils\": [], \"rewardInfo\": [], " + Battle + " }";
+
+    private static readonly string[] ChapterTables =
+    {
+        "XmlDungeon", "<data id=\"66002\" name=\"D2\" mission_show_name=\"\" star_level=\"3,6,9\" all_stars=\"18\" bgm_music=\"b\" level_limit1=\"1\" copper_box=\"1,1001,1\" "
+            + "cpoint1=\"201\" cpoint2=\"202\" cpoint3=\"203\" cpoint4=\"204\" cpoint5=\"205\" cpoint6=\"206\" />"
+            + "<data id=\"66003\" name=\"D3\" mission_show_name=\"未開放\" star_level=\"3,6,9\" all_stars=\"30\" level_limit1=\"1\" />",
+        "XmlStronghold", string.Concat(Enumerable.Range(201, 6).Select(id => "<data id=\"" + id + "\" name=\"S" + id + "\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-" + (id - 200) * 150 + "\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" />")),
+        "XmlArmy", "<data id=\"1\" name=\"A\" monster_id=\"5\" boss_id=\"0\" />",
+    };
+
+    [Fact]
+    public void TheDungeonsGuideFightsTheSixthStageClaimsTheCopperBoxAndShowsTheStarHeroToItsEnd()
+    {
+        Server server = TestGame.Start(Login(20000) + ", " + Chapters
+            + ", \"4-10\": { " + Ok + ", \"rewardvo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }"
+            + ", \"4-18\": { " + Ok + ", \"has\": 1, \"pnum\": 0, \"star_id\": 1 }",
+            ChapterTables.Concat(new[] { "XmlTeach", Talkers(80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 257, 258, 259),
+                "XmlCollectStar", "<data id=\"1\" star_need=\"15\" reward1=\"6,2,1\" reward2=\"6,2,1\" />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            const string map = City + "Dungeon/DungeonMap(Clone)/";
+            Follow(20001, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(20002, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(20005);
+            Follow(20006);
+            Follow(20007, map + "backGround/CpointSprite(Clone)[5]");
+            Follow(20008, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            Follow(20011);
+            Follow(20012);
+            Follow(20013);
+            Follow(20015);
+            Follow(20016);
+            Follow(20017);
+            // The battle's result is the game's own: its confirm returns to the map.
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            Follow(20020, map + "Reward/CopperBox");
+            Follow(20021, map + "DungeonBoxReward(Clone)/GetReward");
+            TestGame.Sent(server, "4-10", "{\"dungeon_id\":66002,\"cstar\":3}");
+            Follow(20024, "RewardPopup(Clone)/Popup/Confirm");
+            Follow(20025, map + "GoBack");
+            Follow(20026);
+            Follow(20027, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(21002);
+            Follow(21003, map + "Reward/HeroIcon");
+            Follow(21004);
+            Follow(21006, map + "DungeonCollectStar(Clone)/Background/Close");
+            Follow(21007);
+            // The guide is over, its last save point sent: the player is no longer new.
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1020}");
+            Assert.Null(TestGame.Find("Guide"));
+            Assert.Equal(1, GlobalModel.GetUser().is_newer);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TheShopsGuideTearsTheGoldCardAndClosesItsHeroOnToTheFormation()
+    {
+        Server server = TestGame.Start(Login(16000)
+            + ", \"22-1\": { " + Ok + ", \"shopList\": [ { \"shopid\": 3101, \"downtime\": 3600, \"cur_num\": 0 }, { \"shopid\": 3102, \"downtime\": 0, \"gold_cost\": 280 } ] }"
+            + ", \"22-2\": { " + Ok + ", \"heroinfo\": [ 2 ] }",
+            "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />");
+        try
+        {
+            TestGame.EnterCity();
+            Follow(16001, "City/AnchorBottom/Navigations/Shop");
+            Follow(16004, City + "Shop/PackageHeroCanvs/CenterCanvas/PackageHero1/Image");
+            TestGame.Sent(server, "22-2", "{\"shopid\":3102,\"buy_proc\":1}");
+            Follow(16007, City + "Shop/ShopHeroShowWin(Clone)/Infomation/Close");
+            // The hero's window is closed and the guide points at the Formation's button.
+            TestGame.RunUntil(() => Step() == 17001);
+            Assert.Equal(17001, Step());
+            Assert.Null(TestGame.Find(City + "Shop/ShopHeroShowWin(Clone)"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+}
