@@ -35,13 +35,13 @@ public class DungeonGuideTests
     }
 
     // Waits until the guide has run the step before next, then clicks the node it points at (the
-    // Guide itself for a talker).
-    private static void Follow(int next, string path = "Guide")
+    // Guide itself for a talker) once its arrow shows, where the step shows one.
+    private static void Follow(int next, string path = "Guide", bool arrow = true)
     {
         TestGame.RunUntil(() => Step() == next);
         Assert.True(next == Step(), "The guide waits at " + (Step() - 1) + ", not " + (next - 1));
         GameObject go = TestGame.WaitFor(path);
-        if (path != "Guide")
+        if (path != "Guide" && arrow)
         {
             TestGame.WaitFor("Guide/Arrow");
         }
@@ -70,12 +70,12 @@ public class DungeonGuideTests
         + "\"dfArmy\": [ { \"hero_id\": 1, \"hp\": 10, \"maxHp\": 10, \"pos\": 1, \"userid\": \"npc-1\" } ], "
         + "\"result\": [], \"btResult\": \"ATTACKER\", \"rounds\": 0, \"battle_first\": 1, \"battle_key\": \"k\" }";
 
-    // Chapter 66002 of six stages (201-206, the last not yet beaten) and its copper box to claim,
+    // Chapter 66002 of six stages (201-206, the last two not yet beaten) and its copper box to claim,
     // after it the closed 66003: the list shows 66003 first, as the reply's order is reversed.
     private const string Chapters = "\"4-1\": { " + Ok + ", \"ctime\": 0, \"clean_time\": 0, \"listvo\": [ "
         + "{ \"dungeon_id\": 66002, \"is_open\": 1, \"cur_star\": 15, \"all_stars\": 18, \"change\": [1, 0, 0], \"npc_info\": [ "
         + "{ \"npc_id\": 201, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 202, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 203, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, "
-        + "{ \"npc_id\": 204, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 205, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 206, \"degree\": 0, \"show\": 1 } ] }, "
+        + "{ \"npc_id\": 204, \"degree\": 3, \"is_beat\": 1, \"show\": 1 }, { \"npc_id\": 205, \"degree\": 0, \"show\": 1 }, { \"npc_id\": 206, \"degree\": 0, \"show\": 1 } ] }, "
         + "{ \"dungeon_id\": 66003, \"is_open\": 0, \"cur_star\": 0, \"all_stars\": 30, \"change\": [0, 0, 0], \"npc_info\": [] } ] }, "
         + "\"4-7\": { " + Ok + ", \"herolist\": [ { \"hero_id\": 1, \"pos\": 1 } ] }, "
         + "\"4-2\": { " + Ok + ", \"silver\": 50, \"getexp\": 10, \"hero_soul\": 5, \"spoils\": [], \"rewardInfo\": [], " + Battle + " }";
@@ -90,9 +90,9 @@ public class DungeonGuideTests
     };
 
     [Fact]
-    public void TheDungeonsGuideFightsTheSixthStageClaimsTheCopperBoxAndShowsTheStarHeroToItsEnd()
+    public void TheDungeonsGuideFightsTheLastStagesClaimsTheCopperBoxAndShowsTheStarHeroToItsEnd()
     {
-        Server server = TestGame.Start(Login(20000) + ", " + Chapters
+        Server server = TestGame.Start(Login(19000) + ", " + Chapters
             + ", \"4-10\": { " + Ok + ", \"rewardvo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }"
             + ", \"4-18\": { " + Ok + ", \"has\": 1, \"pnum\": 0, \"star_id\": 1 }",
             ChapterTables.Concat(new[] { "XmlTeach", Talkers(80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 257, 258, 259),
@@ -101,8 +101,12 @@ public class DungeonGuideTests
         {
             TestGame.EnterCity();
             const string map = City + "Dungeon/DungeonMap(Clone)/";
-            Follow(20001, "City/AnchorBottom/Navigations/Dungeon");
-            Follow(20002, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(19001, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(19002, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(19003, map + "backGround/CpointSprite(Clone)[4]");
+            Follow(19004, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            // Its battle ends, and on the map the guide goes on to the sixth stage.
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(20005);
             Follow(20006);
             Follow(20007, map + "backGround/CpointSprite(Clone)[5]");
@@ -132,6 +136,52 @@ public class DungeonGuideTests
             TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1020}");
             Assert.Null(TestGame.Find("Guide"));
             Assert.Equal(1, GlobalModel.GetUser().is_newer);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TheFormationsGuideRelivesTheLeadThenTheDungeonsGuideFightsTwoStagesOnToTheShop()
+    {
+        Server server = TestGame.Start(Login(13000) + ", " + Chapters
+            + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ { \"htid\": 1, \"hero_id\": 1, \"hero_level\": 3, \"hpos\": 1, \"is_on\": 1, \"num\": 1, \"relive_level\": 0, \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} } ] }"
+            + ", \"2-9\": { " + Ok + ", \"heroinfo\": { \"htid\": 1, \"hero_id\": 1, \"hero_level\": 3, \"hpos\": 1, \"is_on\": 1, \"num\": 1, \"relive_level\": 1, \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} } }",
+            ChapterTables.Concat(new[] { "XmlTeach", Talkers(238, 68, 69, 70, 71, 72, 73, 74, 75, 76, 78),
+                "XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"h2\" quality=\"4\" />",
+                "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
+                "XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"0\" change_charter_lv1=\"0\" />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            // The lead's body, its popup's only button (Relive), then the relive popup's Relive.
+            Follow(13001, "City/AnchorBottom/Navigations/Formation");
+            Follow(13002, City + "Formation/Lineup/HeroPanel/HeroBody/Grid/Body0");
+            Follow(13004, "HeroPopup(Clone)/Border/Bottom/PopupBtnItemRenderer(Clone)/Button");
+            Follow(13006, "HeroRelivePopup(Clone)/Border/Bottom/Relive");
+            TestGame.Sent(server, "2-9", "{\"htid\":1}");
+            Follow(13009);
+            Follow(13010, "HeroReliveSuccPopup(Clone)", false);
+            const string map = City + "Dungeon/DungeonMap(Clone)/";
+            Follow(14001, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(14002, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(14003, map + "backGround/CpointSprite(Clone)[2]");
+            Follow(14004, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            Follow(15005, map + "backGround/CpointSprite(Clone)[3]");
+            Follow(15006, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            foreach (int step in new[] { 15010, 15011, 15012, 15013, 15014, 15016, 15017, 15018 })
+            {
+                Follow(step);
+            }
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            Follow(15020);
+            // Back in the City, the guide points at the Shop's button, its save points sent.
+            TestGame.RunUntil(() => Step() == 16001);
+            Assert.Equal(16001, Step());
+            TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1014}");
         }
         finally
         {
