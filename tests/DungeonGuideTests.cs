@@ -15,8 +15,8 @@ public class DungeonGuideTests
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";
 
-    // The sample world's login with the player a new one at this guide step.
-    private static string Login(int step)
+    // The sample world's login with the player a new one at this guide step (and level).
+    private static string Login(int step, int level = 3)
     {
         DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
@@ -26,6 +26,7 @@ public class DungeonGuideTests
         JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
         login["playerVO"]["is_newer"] = 0;
         login["playerVO"]["step_point"] = step;
+        login["playerVO"]["level"] = level;
         return "\"1-2\": " + login.ToJsonString();
     }
 
@@ -125,11 +126,17 @@ public class DungeonGuideTests
             Follow(20024, "RewardPopup(Clone)/Popup/Confirm");
             Follow(20025, map + "GoBack");
             Follow(20026);
+            // The map has closed to the list, whose chapter the guide opens again.
+            Assert.Null(TestGame.Find(map));
             Follow(20027, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Follow(21002);
             Follow(21003, map + "Reward/HeroIcon");
+            // The star hero's popup is open, and its close closes it.
+            Assert.NotNull(TestGame.WaitFor(map + "DungeonCollectStar(Clone)").GetComponent<DungeonCollectStar>());
             Follow(21004);
             Follow(21006, map + "DungeonCollectStar(Clone)/Background/Close");
+            TestGame.RunUntil(() => TestGame.Find(map + "DungeonCollectStar(Clone)") == null);
+            Assert.Null(TestGame.Find(map + "DungeonCollectStar(Clone)"));
             Follow(21007);
             // The guide is over, its last save point sent: the player is no longer new.
             TestGame.RunUntil(() => TestGame.Find("Guide") == null);
@@ -190,12 +197,140 @@ public class DungeonGuideTests
     }
 
     [Fact]
+    public void TheFirstFightOfItsNodeRunsTheStarsGuideThroughTheNextAlertTheGoldBoxAndTheNodeAgain()
+    {
+        // Node 665010 opens chapter 66502 when it is first beaten; the player (no longer new) gets
+        // the next chapter's alert.
+        Server server = TestGame.Start("\"4-1\": { " + Ok + ", \"ctime\": 0, \"clean_time\": 0, \"listvo\": [ "
+            + "{ \"dungeon_id\": 66501, \"is_open\": 1, \"cur_star\": 0, \"all_stars\": 3, \"change\": [0, 0, 0], \"npc_info\": [ { \"npc_id\": 665010, \"degree\": 0, \"show\": 1 } ] }, "
+            + "{ \"dungeon_id\": 66502, \"is_open\": 0, \"cur_star\": 0, \"all_stars\": 3, \"change\": [0, 0, 0], \"npc_info\": [ { \"npc_id\": 665020, \"degree\": 0, \"show\": 0 } ] } ] }, "
+            + "\"4-7\": { " + Ok + ", \"herolist\": [ { \"hero_id\": 1, \"pos\": 1 } ] }, "
+            + "\"4-2\": { " + Ok + ", \"silver\": 50, \"getexp\": 10, \"hero_soul\": 5, \"spoils\": [], \"rewardInfo\": [], " + Battle + " }",
+            "XmlDungeon", "<data id=\"66501\" name=\"D1\" mission_show_name=\"\" star_level=\"1,2,3\" all_stars=\"3\" bgm_music=\"b\" level_limit1=\"1\" gold_box=\"1,1001,1\" cpoint1=\"665010\" />"
+                + "<data id=\"66502\" name=\"D2\" mission_show_name=\"\" star_level=\"1,2,3\" all_stars=\"3\" level_limit1=\"1\" cpoint1=\"665020\" />",
+            "XmlStronghold", "<data id=\"665010\" name=\"S1\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-300\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" next_mission_id=\"66502\" />"
+                + "<data id=\"665020\" name=\"S2\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-600\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" />",
+            "XmlArmy", "<data id=\"1\" name=\"A\" monster_id=\"5\" boss_id=\"0\" />",
+            "XmlTeach", Talkers(122, 123, 124, 125, 126, 235, 236, 237));
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Dungeon");
+            const string map = City + "Dungeon/DungeonMap(Clone)/";
+            Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Press(map + "backGround/CpointSprite(Clone)");
+            Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            foreach (int step in new[] { 27003, 27004, 27005, 27007, 27008 })
+            {
+                Follow(step);
+            }
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            // On the map: stay in the chapter, open the gold box, close it, then the node's
+            // second card.
+            Follow(27012, map + "DungeonNextAlert(Clone)/StayButton");
+            Follow(27013, map + "Reward/GoldBox");
+            Assert.NotNull(TestGame.WaitFor(map + "DungeonBoxReward(Clone)").GetComponent<DungeonBoxRewardController>());
+            Follow(27014);
+            Follow(27015);
+            Follow(27016, map + "DungeonBoxReward(Clone)/Background/Close");
+            TestGame.RunUntil(() => TestGame.Find(map + "DungeonBoxReward(Clone)") == null);
+            Assert.Null(TestGame.Find(map + "DungeonBoxReward(Clone)"));
+            // The map that the guide scrolls to the node is the screen's, clipped to the screen.
+            Assert.Equal(Config.RealHeight, TestGame.Find(map + "Map").GetComponent<UIPanel>().baseClipRegion.w);
+            Follow(27017, map + "backGround/CpointSprite(Clone)");
+            Follow(27018);
+            Follow(27019, map + "DungeonFightSelect(Clone)/NodeFightSelect/1/Fight");
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            Assert.Null(TestGame.Find("Guide"));
+            // The second card's fight is asked for.
+            TestGame.Sent(server, "4-7", "{\"dungeon_id\":66501,\"npc_id\":665010,\"type_army\":2}");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void TheFirstFightOfItsNodeRunsTheEquipGuideThroughTheFormationsGearAndItsStrengthen()
+    {
+        string sword = "{ \"etid\": 11, \"item_id\": 301, \"level\": LV, \"num\": 1, \"hpos\": HPOS, \"property_add\": {} }";
+        Server server = TestGame.Start("\"4-1\": { " + Ok + ", \"ctime\": 0, \"clean_time\": 0, \"listvo\": [ "
+            + "{ \"dungeon_id\": 66201, \"is_open\": 1, \"cur_star\": 0, \"all_stars\": 3, \"change\": [0, 0, 0], \"npc_info\": [ { \"npc_id\": 662007, \"degree\": 0, \"show\": 1 } ] }, "
+            + "{ \"dungeon_id\": 66202, \"is_open\": 0, \"cur_star\": 0, \"all_stars\": 3, \"change\": [0, 0, 0], \"npc_info\": [] } ] }, "
+            + "\"4-7\": { " + Ok + ", \"herolist\": [ { \"hero_id\": 1, \"pos\": 1 } ] }, "
+            + "\"4-2\": { " + Ok + ", \"silver\": 50, \"getexp\": 10, \"hero_soul\": 5, \"spoils\": [], \"rewardInfo\": [], " + Battle + " }, "
+            + "\"3-1\": { " + Ok + ", \"itemVO\": [ " + sword.Replace("LV", "1").Replace("HPOS", "0") + " ], \"max\": 50 }, "
+            + "\"3-19\": { " + Ok + ", \"itemvo\": [ " + sword.Replace("LV", "1").Replace("HPOS", "1") + " ], \"treasurevo\": [] }, "
+            + "\"3-20\": { " + Ok + ", \"itemvo\": " + sword.Replace("LV", "2").Replace("HPOS", "1") + ", \"proc_list\": [] }",
+            "XmlDungeon", "<data id=\"66201\" name=\"D1\" mission_show_name=\"\" star_level=\"1,2,3\" all_stars=\"3\" bgm_music=\"b\" level_limit1=\"1\" cpoint1=\"662007\" />"
+                + "<data id=\"66202\" name=\"D2\" mission_show_name=\"未開放\" star_level=\"1,2,3\" all_stars=\"3\" level_limit1=\"1\" />",
+            "XmlStronghold", "<data id=\"662007\" name=\"S1\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-300\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" />",
+            "XmlArmy", "<data id=\"1\" name=\"A\" monster_id=\"5\" boss_id=\"0\" />",
+            "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" base_attack=\"10\" strengthenfee_id=\"1\" />",
+            "XmlReinforceFee", "<data id=\"1\" name=\"fee\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" />",
+            "XmlTeach", Talkers(105, 106, 107, 108, 150));
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Dungeon");
+            const string map = City + "Dungeon/DungeonMap(Clone)/";
+            Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Press(map + "backGround/CpointSprite(Clone)");
+            Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            foreach (int step in new[] { 24004, 24005, 24006, 24007 })
+            {
+                Follow(step);
+            }
+            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            // In the City: the Formation's one-key equip, the sword's popup, its strengthen.
+            const string lineup = City + "Formation/Lineup/HeroPanel/";
+            Follow(24009);
+            Follow(24010, "City/AnchorBottom/Navigations/Formation");
+            Follow(24012, lineup + "HeroAttribute/Attribute/AutoEquip");
+            TestGame.Sent(server, "3-19", "{\"pos\":1}");
+            Follow(24014, lineup + "HeroEquip/Equip1");
+            Follow(24016, "EquipBasePopup(Clone)/ButtonGrid/PopupBtnItemRenderer(Clone)[2]/Button");
+            // The strengthen popup's automatic strengthen, then its return.
+            const string popup = City + "Formation/EquipStrengthenPopup(Clone)/";
+            Follow(24018, popup + "buttonGroup/AutomaticBtn");
+            TestGame.Sent(server, "3-20", "{\"etid\":11}");
+            Follow(24020, popup + "buttonGroup/ReturnBtn");
+            TestGame.RunUntil(() => TestGame.Find(City + "Formation/EquipStrengthenPopup(Clone)") == null);
+            Assert.Null(TestGame.Find(City + "Formation/EquipStrengthenPopup(Clone)"));
+            // On to the Dungeon's chapter, where the guide ends.
+            Follow(24021, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(24022, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            Assert.Null(TestGame.Find("Guide"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    // A hero of the player as the server sends it.
+    private static string Hero(int htid, int heroId, int hpos, int isOn, int level = 3)
+    {
+        return "{ \"htid\": " + htid + ", \"hero_id\": " + heroId + ", \"hero_level\": " + level + ", \"hpos\": " + hpos + ", \"is_on\": " + isOn
+            + ", \"num\": 1, \"relive_level\": 0, \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} }";
+    }
+
+    [Fact]
     public void TheShopsGuideTearsTheGoldCardAndClosesItsHeroOnToTheFormation()
     {
-        Server server = TestGame.Start(Login(16000)
+        Server server = TestGame.Start(Login(16000, 5)
             + ", \"22-1\": { " + Ok + ", \"shopList\": [ { \"shopid\": 3101, \"downtime\": 3600, \"cur_num\": 0 }, { \"shopid\": 3102, \"downtime\": 0, \"gold_cost\": 280 } ] }"
-            + ", \"22-2\": { " + Ok + ", \"heroinfo\": [ 2 ] }",
-            "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />");
+            + ", \"22-2\": { " + Ok + ", \"heroinfo\": [ 3 ] }"
+            + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ " + Hero(1, 1, 1, 1) + ", " + Hero(2, 2, 2, 2) + ", " + Hero(3, 3, 0, 0) + ", " + Hero(4, 4, 0, 8, 1) + " ] }"
+            + ", \"2-5\": { " + Ok + ", \"heroinfo\": [ " + Hero(3, 3, 3, 3) + " ] }"
+            + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(3, 3, 3, 3, 4) + " }",
+            "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />",
+            "XmlTeach", Talkers(240),
+            "XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" />"
+                + "<data id=\"3\" name=\"Drawn\" head_icon=\"h3\" quality=\"4\" level_exp=\"1\" /><data id=\"4\" name=\"Food\" head_icon=\"h4\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" />",
+            "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" lv4=\"400\" />");
         try
         {
             TestGame.EnterCity();
