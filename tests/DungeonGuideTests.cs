@@ -310,6 +310,41 @@ public class DungeonGuideTests
         }
     }
 
+    // The sample world's player at this level, and its open conditions with one that starts this
+    // guide at that level.
+    private static string[] Opens(int level, int step, params string[] tables)
+    {
+        return tables.Concat(new[] { "XmlOpenConditions", "<data id=\"Fate\" open_point=\"1\" point_out=\"\" guide_step=\"0\" /><data id=\"HeroShowActivity\" open_point=\"5\" point_out=\"\" guide_step=\"0\" />"
+            + "<data id=\"Guide" + step + "\" name=\"G\" open_point=\"" + level + "\" point_out=\"\" point_out_desc=\"\" guide_step=\"" + step + "\" />" }).ToArray();
+    }
+
+    [Fact]
+    public void TheEliteGuideOpensAsItsLevelComesAndPointsAtTheEliteTabItsChapterAndItsFight()
+    {
+        Server server = TestGame.Start(Login(0, 15).Replace("\"is_newer\":0", "\"is_newer\":1")
+            + ", \"4-4\": { " + Ok + ", \"proc\": [0, 3], \"listvo\": [ { \"elite_id\": 301, \"is_open\": 1 }, { \"elite_id\": 302, \"is_open\": 0 } ] }",
+            Opens(15, 53000, "XmlEliteDungeon", "<data id=\"301\" name=\"E1\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"101\" />"
+                + "<data id=\"302\" name=\"E2\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"102\" />"));
+        try
+        {
+            TestGame.EnterCity();
+            // As the level-up popup closes: the guide's popup tells of the feature.
+            ModelManager.GetModel<CityModel>().CheckGuide();
+            Follow(53001, "Guide/Popup/Goto", false);
+            Follow(53002, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(53004, City + "Dungeon/TabElite");
+            Follow(53007, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            Follow(53009, City + "Dungeon/DungeonEliteFight(Clone)/Fight");
+            TestGame.Sent(server, "4-8", "{\"elite_id\":301}");
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            Assert.Null(TestGame.Find("Guide"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
     // A hero of the player as the server sends it.
     private static string Hero(int htid, int heroId, int hpos, int isOn, int level = 3)
     {
