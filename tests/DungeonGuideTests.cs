@@ -345,6 +345,31 @@ public class DungeonGuideTests
         }
     }
 
+    [Fact]
+    public void TheActivityDungeonsGuideOpensAsItsLevelComesAndPointsAtItsTabAndItsThirdDungeon()
+    {
+        Server server = TestGame.Start(Login(0, 25).Replace("\"is_newer\":0", "\"is_newer\":1")
+            + ", \"4-11\": { " + Ok + ", \"listvo\": [ { \"dungeon_id\": 250001, \"proc\": 2 }, { \"dungeon_id\": 250002, \"proc\": 2 }, { \"dungeon_id\": 250004, \"proc\": 2 } ] }",
+            Opens(25, 57000, "XmlActivityDungeon", string.Concat(new[] { 250001, 250002, 250004 }.Select(id => "<data id=\"" + id + "\" name=\"A" + id + "\" head_icon=\"h1\" army_ids_simple=\"1\" fight_times=\"2\" open_lv=\"25\" />"))));
+        try
+        {
+            TestGame.EnterCity();
+            ModelManager.GetModel<CityModel>().CheckGuide();
+            Follow(57001, "Guide/Popup/Goto", false);
+            Follow(57002, "City/AnchorBottom/Navigations/Dungeon");
+            Follow(57004, City + "Dungeon/TabActivity");
+            Follow(57007, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[2]");
+            // The third dungeon's fight is asked for, and the guide ends.
+            TestGame.Sent(server, "4-12", "{\"dungeon_id\":250004}");
+            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
+            Assert.Null(TestGame.Find("Guide"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
     // A hero of the player as the server sends it.
     private static string Hero(int htid, int heroId, int hpos, int isOn, int level = 3)
     {
