@@ -44,7 +44,9 @@ public class UICenterOnChild : MonoBehaviour
 			if (sv.movement == UIScrollView.Movement.Horizontal) offset.y = 0f;
 			else if (sv.movement == UIScrollView.Movement.Vertical) offset.x = 0f;
 			offset.z = 0f;
-			SpringPanel.Begin(pt.gameObject, pt.localPosition - offset, 8f).onFinished = onFinished;
+			// The spring calls the onFinished that the centring has when it ends, so a handler added
+			// while it runs (the guide's, after the click that started it) hears its end.
+			SpringPanel.Begin(pt.gameObject, pt.localPosition - offset, 8f).onFinished = () => { if (onFinished != null) onFinished(); };
 		}
 		if (onCenter != null) onCenter(mCenteredObject);
 		// Without a scroll view to move, the centring is done at once.
