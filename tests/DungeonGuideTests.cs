@@ -15,7 +15,8 @@ public class DungeonGuideTests
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";
 
-    // The sample world's login with the player a new one at this guide step (and level).
+    // The sample world's login with the player at this level, a new one at this guide step (or,
+    // with step 0, one past the new player's guide).
     private static string Login(int step, int level = 3)
     {
         DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
@@ -24,7 +25,7 @@ public class DungeonGuideTests
             dir = dir.Parent;
         }
         JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
-        login["playerVO"]["is_newer"] = 0;
+        login["playerVO"]["is_newer"] = step == 0 ? 1 : 0;
         login["playerVO"]["step_point"] = step;
         login["playerVO"]["level"] = level;
         return "\"1-2\": " + login.ToJsonString();
@@ -48,6 +49,15 @@ public class DungeonGuideTests
         }
         TestGame.RunUntil(() => false, 0.1f);
         TestGame.Click(go);
+    }
+
+    // Taps through the guide's talkers up to each of these steps.
+    private static void Talk(params int[] steps)
+    {
+        foreach (int step in steps)
+        {
+            Follow(step);
+        }
     }
 
     // Clicks a node once its screen has started and hooked its buttons.
@@ -108,16 +118,10 @@ public class DungeonGuideTests
             Follow(19004, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             // Its battle ends, and on the map the guide goes on to the sixth stage.
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
-            Follow(20005);
-            Follow(20006);
+            Talk(20005, 20006);
             Follow(20007, map + "backGround/CpointSprite(Clone)[5]");
             Follow(20008, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
-            Follow(20011);
-            Follow(20012);
-            Follow(20013);
-            Follow(20015);
-            Follow(20016);
-            Follow(20017);
+            Talk(20011, 20012, 20013, 20015, 20016, 20017);
             // The battle's result is the game's own: its confirm returns to the map.
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(20020, map + "Reward/CopperBox");
@@ -179,10 +183,7 @@ public class DungeonGuideTests
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(15005, map + "backGround/CpointSprite(Clone)[3]");
             Follow(15006, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
-            foreach (int step in new[] { 15010, 15011, 15012, 15013, 15014, 15016, 15017, 15018 })
-            {
-                Follow(step);
-            }
+            Talk(15010, 15011, 15012, 15013, 15014, 15016, 15017, 15018);
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(15020);
             // Back in the City, the guide points at the Shop's button, its save points sent.
@@ -220,18 +221,14 @@ public class DungeonGuideTests
             Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Press(map + "backGround/CpointSprite(Clone)");
             Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
-            foreach (int step in new[] { 27003, 27004, 27005, 27007, 27008 })
-            {
-                Follow(step);
-            }
+            Talk(27003, 27004, 27005, 27007, 27008);
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             // On the map: stay in the chapter, open the gold box, close it, then the node's
             // second card.
             Follow(27012, map + "DungeonNextAlert(Clone)/StayButton");
             Follow(27013, map + "Reward/GoldBox");
             Assert.NotNull(TestGame.WaitFor(map + "DungeonBoxReward(Clone)").GetComponent<DungeonBoxRewardController>());
-            Follow(27014);
-            Follow(27015);
+            Talk(27014, 27015);
             Follow(27016, map + "DungeonBoxReward(Clone)/Background/Close");
             TestGame.RunUntil(() => TestGame.Find(map + "DungeonBoxReward(Clone)") == null);
             Assert.Null(TestGame.Find(map + "DungeonBoxReward(Clone)"));
@@ -278,10 +275,7 @@ public class DungeonGuideTests
             Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Press(map + "backGround/CpointSprite(Clone)");
             Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
-            foreach (int step in new[] { 24004, 24005, 24006, 24007 })
-            {
-                Follow(step);
-            }
+            Talk(24004, 24005, 24006, 24007);
             Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             // In the City: the Formation's one-key equip, the sword's popup, its strengthen.
             const string lineup = City + "Formation/Lineup/HeroPanel/";
@@ -321,7 +315,7 @@ public class DungeonGuideTests
     [Fact]
     public void TheEliteGuideOpensAsItsLevelComesAndPointsAtTheEliteTabItsChapterAndItsFight()
     {
-        Server server = TestGame.Start(Login(0, 15).Replace("\"is_newer\":0", "\"is_newer\":1")
+        Server server = TestGame.Start(Login(0, 15)
             + ", \"4-4\": { " + Ok + ", \"proc\": [0, 3], \"listvo\": [ { \"elite_id\": 301, \"is_open\": 1 }, { \"elite_id\": 302, \"is_open\": 0 } ] }",
             Opens(15, 53000, "XmlEliteDungeon", "<data id=\"301\" name=\"E1\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"101\" />"
                 + "<data id=\"302\" name=\"E2\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"102\" />"));
@@ -348,7 +342,7 @@ public class DungeonGuideTests
     [Fact]
     public void TheActivityDungeonsGuideOpensAsItsLevelComesAndPointsAtItsTabAndItsThirdDungeon()
     {
-        Server server = TestGame.Start(Login(0, 25).Replace("\"is_newer\":0", "\"is_newer\":1")
+        Server server = TestGame.Start(Login(0, 25)
             + ", \"4-11\": { " + Ok + ", \"listvo\": [ { \"dungeon_id\": 250001, \"proc\": 2 }, { \"dungeon_id\": 250002, \"proc\": 2 }, { \"dungeon_id\": 250004, \"proc\": 2 } ] }",
             Opens(25, 57000, "XmlActivityDungeon", string.Concat(new[] { 250001, 250002, 250004 }.Select(id => "<data id=\"" + id + "\" name=\"A" + id + "\" head_icon=\"h1\" army_ids_simple=\"1\" fight_times=\"2\" open_lv=\"25\" />"))));
         try
@@ -378,12 +372,12 @@ public class DungeonGuideTests
     }
 
     [Fact]
-    public void TheShopsGuideTearsTheGoldCardAndClosesItsHeroOnToTheFormation()
+    public void TheShopsGuideDrawsAHeroThatTheFormationsGuidesLineUpAndStrengthen()
     {
         Server server = TestGame.Start(Login(16000, 5)
             + ", \"22-1\": { " + Ok + ", \"shopList\": [ { \"shopid\": 3101, \"downtime\": 3600, \"cur_num\": 0 }, { \"shopid\": 3102, \"downtime\": 0, \"gold_cost\": 280 } ] }"
             + ", \"22-2\": { " + Ok + ", \"heroinfo\": [ 3 ] }"
-            + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ " + Hero(1, 1, 1, 1) + ", " + Hero(2, 2, 2, 2) + ", " + Hero(3, 3, 0, 0) + ", " + Hero(4, 4, 0, 8, 1) + " ] }"
+            + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ " + Hero(1, 1, 1, 1) + ", " + Hero(2, 2, 2, 2) + ", " + Hero(3, 3, 0, 8) + ", " + Hero(4, 4, 0, 8, 1) + " ] }"
             + ", \"2-5\": { " + Ok + ", \"heroinfo\": [ " + Hero(3, 3, 3, 3) + " ] }"
             + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(3, 3, 3, 3, 4) + " }",
             "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />",
@@ -398,10 +392,25 @@ public class DungeonGuideTests
             Follow(16004, City + "Shop/PackageHeroCanvs/CenterCanvas/PackageHero1/Image");
             TestGame.Sent(server, "22-2", "{\"shopid\":3102,\"buy_proc\":1}");
             Follow(16007, City + "Shop/ShopHeroShowWin(Clone)/Infomation/Close");
-            // The hero's window is closed and the guide points at the Formation's button.
-            TestGame.RunUntil(() => Step() == 17001);
-            Assert.Equal(17001, Step());
-            Assert.Null(TestGame.Find(City + "Shop/ShopHeroShowWin(Clone)"));
+            // The Formation's third head (open at level 5) and its empty body, the backup's first
+            // hero to line up.
+            const string lineup = City + "Formation/Lineup/";
+            Follow(17001, "City/AnchorBottom/Navigations/Formation");
+            Follow(17003, lineup + "HeadPanel/ScrollView/ListContent/FormationHeadItemRenderer(Clone)[2]");
+            Follow(17005, lineup + "HeroPanel/HeroBody/Grid/Body2");
+            Follow(17006, City + "Formation/Backup/ScrollPanel/ListContent/FormationBackupHeroItemRenderer(Clone)/lineup");
+            TestGame.Sent(server, "2-5", "{\"pos\":3,\"htid\":3}");
+            // Its body again: the popup's second button strengthens it with the food hero.
+            Follow(18005, lineup + "HeroPanel/HeroBody/Grid/Body2");
+            Follow(18007, "HeroPopup(Clone)/Border/Bottom/PopupBtnItemRenderer(Clone)[1]/Button");
+            Follow(18008);
+            Follow(18009, "HeroStrengthenPopup(Clone)/Border/Bottom/HeroAutoAdd");
+            Follow(18010, "HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen");
+            TestGame.Sent(server, "2-10", "{\"htid\":3,\"stype\":1,\"istr\":\"4\"}");
+            // The guide goes on to the Dungeon's button, its save point sent.
+            TestGame.RunUntil(() => Step() == 19001);
+            Assert.Equal(19001, Step());
+            TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1016}");
         }
         finally
         {
