@@ -13,28 +13,18 @@ public class ActivityGuideTests
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";
 
-    // A talker's row: the left side, the player's name, the sample's hero 1.
-    private static string Teach(params int[] ids)
-    {
-        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,0,1\" dialogue_fe=\"L,0,1\" dialogue=\"T" + id + "\" />"));
-    }
-
     // The server with these replies and tables, the feature's row opening at level 3 with the
     // group's first step, in the City; the group starts as the feature opens and its popup's Goto
     // runs its steps. Then the test; the guide is gone at the group's last step.
     private static void Play(string feature, int step, string replies, string[] tables, Action<Server> test)
     {
-        string open = "<data id=\"" + feature + "\" name=\"" + feature + "\" open_point=\"3\" point_out=\"\" point_out_desc=\"\" guide_step=\"" + step + "\" />";
-        Server server = TestGame.Start(replies, new[] { "XmlOpenConditions", open }.Concat(tables).ToArray());
+        Server server = TestGame.Start(replies, new[] { "XmlOpenConditions", TestGame.OpensAt(feature, 3, step) }.Concat(tables).ToArray());
         try
         {
-            GameObject city = TestGame.EnterCity();
-            TestGame.RunUntil(() => ModuleManager.City == city);
-            Assert.True(ModelManager.GetModel<CityModel>().CheckGuide());
+            TestGame.StartGuide();
             Next(step, "Guide/Popup/Goto");
             test(server);
-            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-            Assert.Null(TestGame.Find("Guide"));
+            TestGame.GuideEnds();
         }
         finally
         {
@@ -42,21 +32,15 @@ public class ActivityGuideTests
         }
     }
 
-    private static int Step
-    {
-        get { return ModelManager.GetModel<GuideModel>().Step; }
-    }
-
     // Once the guide's step has run, clicks the node that it points at (a path under the UI root,
     // or a node), and sees the guide go on.
     private static void Next(int step, Func<GameObject> node)
     {
-        TestGame.RunUntil(() => Step == step + 1, 5f);
-        Assert.Equal(step + 1, Step);
+        TestGame.GuideRan(step, 5f);
         TestGame.RunUntil(() => false, 0.1f);
         TestGame.Click(node());
-        TestGame.RunUntil(() => Step > step + 1, 5f);
-        Assert.True(Step > step + 1, "step " + step + " does not go on");
+        TestGame.RunUntil(() => TestGame.GuideStep > step + 1, 5f);
+        Assert.True(TestGame.GuideStep > step + 1, "step " + step + " does not go on");
     }
 
     private static void Next(int step, string path)
@@ -99,7 +83,7 @@ public class ActivityGuideTests
     {
         string sign = "\"24-3\": { " + Ok + ", \"ctime\": 3600, \"dayAwardList\": [ { \"day\": 1, \"flag\": 2, \"award\": [ { \"bid\": 9, \"id\": 1, \"num\": 500 } ] }, "
             + "{ \"day\": 2, \"flag\": 3, \"award\": [ { \"bid\": 9, \"id\": 2, \"num\": 20 } ] } ] }, \"24-4\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
-        Play("Sign", 51000, sign, new[] { "XmlTeach", Teach(151), "XmlResourceBaseCell", "<data id=\"1\" name=\"Silver\" quality=\"2\" head_icon=\"silver\" /><data id=\"2\" name=\"Gold\" quality=\"3\" head_icon=\"gold\" />" }, server =>
+        Play("Sign", 51000, sign, new[] { "XmlTeach", TestGame.Talkers(151), "XmlResourceBaseCell", "<data id=\"1\" name=\"Silver\" quality=\"2\" head_icon=\"silver\" /><data id=\"2\" name=\"Gold\" quality=\"3\" head_icon=\"gold\" />" }, server =>
         {
             Next(51001, "City/AnchorTop/SubNavigations/MoreActivity");
             GameObject popup = TestGame.WaitFor(City + "MoreActivity/Sign/LevelGiftModule(Clone)/Popup");
@@ -129,7 +113,7 @@ public class ActivityGuideTests
         string fragments = string.Concat(new int[] { 5011, 5012, 5013, 5021, 5022, 5023 }.Select(i => "<data id=\"" + i + "\" name=\"F" + i + "\" head_icon=\"f" + i + "\" quality=\"4\" />"));
         Play("SnatchTreasure", 50000, "\"16-1\": [ " + list("110") + ", " + list("111") + " ], \"16-2\": { " + Ok + ", \"userlist\": [ " + enemy(7) + ", " + enemy(8) + " ] }, "
             + "\"16-3\": { " + Ok + ", \"get_frag\": 1, " + Battle + " }, \"16-6\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }",
-            new[] { "XmlTeach", Teach(144),
+            new[] { "XmlTeach", TestGame.Talkers(144),
                 "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" minor_type=\"6\" /><data id=\"502\" name=\"Dilu\" head_icon=\"t502\" quality=\"3\" minor_type=\"6\" />",
                 "XmlItemTreasureFragment", fragments }, server =>
         {
@@ -165,7 +149,7 @@ public class ActivityGuideTests
             + "\"arealist\": [ { \"area_id\": 1, \"opened\": 1, \"status\": 1, \"time\": 600 }, { \"area_id\": 2, \"opened\": 1, \"status\": 0 } ] }";
         Play("Tactics", 68000, "\"31-1\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 0) + ", " + Tactics(62, 802, 0) + " ], \"fargmentList\": [ " + fragments + " ] }, "
             + "\"31-2\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 1) + " ] }, \"31-10\": { " + Ok + ", \"formList\": [ " + Tactics(61, 801, 1, 2) + " ] }, " + explore,
-            new[] { "XmlTeach", Teach(159, 160, 161, 164), "XmlFormation", string.Format(formation, 801) + string.Format(formation, 802),
+            new[] { "XmlTeach", TestGame.Talkers(159, 160, 161, 164), "XmlFormation", string.Format(formation, 801) + string.Format(formation, 802),
                 "XmlFormationFragment", "<data id=\"8011\" name=\"P1\" quality=\"2\" formation_exp=\"10\" formation_id=\"801\" /><data id=\"8021\" name=\"P2\" quality=\"2\" formation_exp=\"10\" formation_id=\"802\" />",
                 "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" />" }, server =>
         {

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -15,33 +12,11 @@ public class DungeonGuideTests
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string City = "City/anchorModule/";
 
-    // The sample world's login with the player at this level, a new one at this guide step (or,
-    // with step 0, one past the new player's guide).
-    private static string Login(int step, int level = 3)
-    {
-        DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
-        {
-            dir = dir.Parent;
-        }
-        JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
-        login["playerVO"]["is_newer"] = step == 0 ? 1 : 0;
-        login["playerVO"]["step_point"] = step;
-        login["playerVO"]["level"] = level;
-        return "\"1-2\": " + login.ToJsonString();
-    }
-
-    private static int Step()
-    {
-        return ModelManager.GetModel<GuideModel>().Step;
-    }
-
     // Waits until the guide has run the step before next, then clicks the node it points at (the
     // Guide itself for a talker) once its arrow shows, where the step shows one.
     private static void Follow(int next, string path = "Guide", bool arrow = true)
     {
-        TestGame.RunUntil(() => Step() == next);
-        Assert.True(next == Step(), "The guide waits at " + (Step() - 1) + ", not " + (next - 1));
+        TestGame.GuideRan(next - 1);
         GameObject go = TestGame.WaitFor(path);
         if (path != "Guide" && arrow)
         {
@@ -58,20 +33,6 @@ public class DungeonGuideTests
         {
             Follow(step);
         }
-    }
-
-    // Clicks a node once its screen has started and hooked its buttons.
-    private static void Press(string path)
-    {
-        GameObject go = TestGame.WaitFor(path);
-        TestGame.RunUntil(() => false, 0.2f);
-        TestGame.Click(go);
-    }
-
-    // Talker rows of XmlTeach: the first of the sample heroes, on the left.
-    private static string Talkers(params int[] ids)
-    {
-        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,1,1\" dialogue=\"T" + id + "\" card_join=\"\" card_join_m=\"\" />"));
     }
 
     // A battle reply of one hero a side that the player wins at once.
@@ -103,10 +64,10 @@ public class DungeonGuideTests
     [Fact]
     public void TheDungeonsGuideFightsTheLastStagesClaimsTheCopperBoxAndShowsTheStarHeroToItsEnd()
     {
-        Server server = TestGame.Start(Login(19000) + ", " + Chapters
+        Server server = TestGame.Start(TestGame.LoginReply(19000) + ", " + Chapters
             + ", \"4-10\": { " + Ok + ", \"rewardvo\": [ { \"bid\": 1, \"id\": 1001, \"num\": 1 } ] }"
             + ", \"4-18\": { " + Ok + ", \"has\": 1, \"pnum\": 0, \"star_id\": 1 }",
-            ChapterTables.Concat(new[] { "XmlTeach", Talkers(80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 257, 258, 259),
+            ChapterTables.Concat(new[] { "XmlTeach", TestGame.Talkers(80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 257, 258, 259),
                 "XmlCollectStar", "<data id=\"1\" star_need=\"15\" reward1=\"6,2,1\" reward2=\"6,2,1\" />" }).ToArray());
         try
         {
@@ -117,13 +78,13 @@ public class DungeonGuideTests
             Follow(19003, map + "backGround/CpointSprite(Clone)[4]");
             Follow(19004, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             // Its battle ends, and on the map the guide goes on to the sixth stage.
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Talk(20005, 20006);
             Follow(20007, map + "backGround/CpointSprite(Clone)[5]");
             Follow(20008, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             Talk(20011, 20012, 20013, 20015, 20016, 20017);
             // The battle's result is the game's own: its confirm returns to the map.
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(20020, map + "Reward/CopperBox");
             Follow(20021, map + "DungeonBoxReward(Clone)/GetReward");
             TestGame.Sent(server, "4-10", "{\"dungeon_id\":66002,\"cstar\":3}");
@@ -157,10 +118,10 @@ public class DungeonGuideTests
     [Fact]
     public void TheFormationsGuideRelivesTheLeadThenTheDungeonsGuideFightsTwoStagesOnToTheShop()
     {
-        Server server = TestGame.Start(Login(13000) + ", " + Chapters
+        Server server = TestGame.Start(TestGame.LoginReply(13000) + ", " + Chapters
             + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ { \"htid\": 1, \"hero_id\": 1, \"hero_level\": 3, \"hpos\": 1, \"is_on\": 1, \"num\": 1, \"relive_level\": 0, \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} } ] }"
             + ", \"2-9\": { " + Ok + ", \"heroinfo\": { \"htid\": 1, \"hero_id\": 1, \"hero_level\": 3, \"hpos\": 1, \"is_on\": 1, \"num\": 1, \"relive_level\": 1, \"exp\": 0, \"awaken_skill\": [], \"awaken_equip\": {} } }",
-            ChapterTables.Concat(new[] { "XmlTeach", Talkers(238, 68, 69, 70, 71, 72, 73, 74, 75, 76, 78),
+            ChapterTables.Concat(new[] { "XmlTeach", TestGame.Talkers(238, 68, 69, 70, 71, 72, 73, 74, 75, 76, 78),
                 "XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"h2\" quality=\"4\" />",
                 "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
                 "XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"0\" change_charter_lv1=\"0\" />" }).ToArray());
@@ -180,15 +141,15 @@ public class DungeonGuideTests
             Follow(14002, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Follow(14003, map + "backGround/CpointSprite(Clone)[2]");
             Follow(14004, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(15005, map + "backGround/CpointSprite(Clone)[3]");
             Follow(15006, map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             Talk(15010, 15011, 15012, 15013, 15014, 15016, 15017, 15018);
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(15020);
             // Back in the City, the guide points at the Shop's button, its save points sent.
-            TestGame.RunUntil(() => Step() == 16001);
-            Assert.Equal(16001, Step());
+            TestGame.RunUntil(() => TestGame.GuideStep == 16001);
+            Assert.Equal(16001, TestGame.GuideStep);
             TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1014}");
         }
         finally
@@ -212,17 +173,17 @@ public class DungeonGuideTests
             "XmlStronghold", "<data id=\"665010\" name=\"S1\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-300\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" next_mission_id=\"66502\" />"
                 + "<data id=\"665020\" name=\"S2\" star_num=\"3\" head_icon=\"h1\" difficulty=\"1\" coordinate=\"100,-600\" army_ids_simple=\"1\" fire_scene=\"s\" fire_music=\"m\" fight_times=\"5\" />",
             "XmlArmy", "<data id=\"1\" name=\"A\" monster_id=\"5\" boss_id=\"0\" />",
-            "XmlTeach", Talkers(122, 123, 124, 125, 126, 235, 236, 237));
+            "XmlTeach", TestGame.Talkers(122, 123, 124, 125, 126, 235, 236, 237));
         try
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Dungeon");
             const string map = City + "Dungeon/DungeonMap(Clone)/";
-            Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
-            Press(map + "backGround/CpointSprite(Clone)");
-            Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            TestGame.Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            TestGame.Press(map + "backGround/CpointSprite(Clone)");
+            TestGame.Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             Talk(27003, 27004, 27005, 27007, 27008);
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             // On the map: stay in the chapter, open the gold box, close it, then the node's
             // second card.
             Follow(27012, map + "DungeonNextAlert(Clone)/StayButton");
@@ -237,8 +198,7 @@ public class DungeonGuideTests
             Follow(27017, map + "backGround/CpointSprite(Clone)");
             Follow(27018);
             Follow(27019, map + "DungeonFightSelect(Clone)/NodeFightSelect/1/Fight");
-            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-            Assert.Null(TestGame.Find("Guide"));
+            TestGame.GuideEnds();
             // The second card's fight is asked for.
             TestGame.Sent(server, "4-7", "{\"dungeon_id\":66501,\"npc_id\":665010,\"type_army\":2}");
         }
@@ -266,17 +226,17 @@ public class DungeonGuideTests
             "XmlArmy", "<data id=\"1\" name=\"A\" monster_id=\"5\" boss_id=\"0\" />",
             "XmlItemArm", "<data id=\"301\" name=\"Sword\" head_icon=\"e1\" quality=\"2\" major_type=\"1\" minor_type=\"1\" base_attack=\"10\" strengthenfee_id=\"1\" />",
             "XmlReinforceFee", "<data id=\"1\" name=\"fee\" upgrade_cost_lv1=\"100\" upgrade_cost_lv2=\"200\" upgrade_cost_lv3=\"300\" />",
-            "XmlTeach", Talkers(105, 106, 107, 108, 150));
+            "XmlTeach", TestGame.Talkers(105, 106, 107, 108, 150));
         try
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Dungeon");
             const string map = City + "Dungeon/DungeonMap(Clone)/";
-            Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
-            Press(map + "backGround/CpointSprite(Clone)");
-            Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            TestGame.Press(City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            TestGame.Press(map + "backGround/CpointSprite(Clone)");
+            TestGame.Press(map + "DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             Talk(24004, 24005, 24006, 24007);
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             // In the City: the Formation's one-key equip, the sword's popup, its strengthen.
             const string lineup = City + "Formation/Lineup/HeroPanel/";
             Follow(24009);
@@ -295,8 +255,7 @@ public class DungeonGuideTests
             // On to the Dungeon's chapter, where the guide ends.
             Follow(24021, "City/AnchorBottom/Navigations/Dungeon");
             Follow(24022, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
-            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-            Assert.Null(TestGame.Find("Guide"));
+            TestGame.GuideEnds();
         }
         finally
         {
@@ -309,29 +268,27 @@ public class DungeonGuideTests
     private static string[] Opens(int level, int step, params string[] tables)
     {
         return tables.Concat(new[] { "XmlOpenConditions", "<data id=\"Fate\" open_point=\"1\" point_out=\"\" guide_step=\"0\" /><data id=\"HeroShowActivity\" open_point=\"5\" point_out=\"\" guide_step=\"0\" />"
-            + "<data id=\"Guide" + step + "\" name=\"G\" open_point=\"" + level + "\" point_out=\"\" point_out_desc=\"\" guide_step=\"" + step + "\" />" }).ToArray();
+            + TestGame.OpensAt("Guide" + step, level, step) }).ToArray();
     }
 
     [Fact]
     public void TheEliteGuideOpensAsItsLevelComesAndPointsAtTheEliteTabItsChapterAndItsFight()
     {
-        Server server = TestGame.Start(Login(0, 15)
+        Server server = TestGame.Start(TestGame.LoginReply(0, 15)
             + ", \"4-4\": { " + Ok + ", \"proc\": [0, 3], \"listvo\": [ { \"elite_id\": 301, \"is_open\": 1 }, { \"elite_id\": 302, \"is_open\": 0 } ] }",
             Opens(15, 53000, "XmlEliteDungeon", "<data id=\"301\" name=\"E1\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"101\" />"
                 + "<data id=\"302\" name=\"E2\" head_icon=\"h1\" coins=\"10\" general_soul=\"1\" mission_rewards=\"1,1001,1\" recommend_elite=\"100\" open_mission_id=\"102\" />"));
         try
         {
-            TestGame.EnterCity();
             // As the level-up popup closes: the guide's popup tells of the feature.
-            ModelManager.GetModel<CityModel>().CheckGuide();
+            TestGame.StartGuide();
             Follow(53001, "Guide/Popup/Goto", false);
             Follow(53002, "City/AnchorBottom/Navigations/Dungeon");
             Follow(53004, City + "Dungeon/TabElite");
             Follow(53007, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Follow(53009, City + "Dungeon/DungeonEliteFight(Clone)/Fight");
             TestGame.Sent(server, "4-8", "{\"elite_id\":301}");
-            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-            Assert.Null(TestGame.Find("Guide"));
+            TestGame.GuideEnds();
         }
         finally
         {
@@ -342,21 +299,19 @@ public class DungeonGuideTests
     [Fact]
     public void TheActivityDungeonsGuideOpensAsItsLevelComesAndPointsAtItsTabAndItsThirdDungeon()
     {
-        Server server = TestGame.Start(Login(0, 25)
+        Server server = TestGame.Start(TestGame.LoginReply(0, 25)
             + ", \"4-11\": { " + Ok + ", \"listvo\": [ { \"dungeon_id\": 250001, \"proc\": 2 }, { \"dungeon_id\": 250002, \"proc\": 2 }, { \"dungeon_id\": 250004, \"proc\": 2 } ] }",
             Opens(25, 57000, "XmlActivityDungeon", string.Concat(new[] { 250001, 250002, 250004 }.Select(id => "<data id=\"" + id + "\" name=\"A" + id + "\" head_icon=\"h1\" army_ids_simple=\"1\" fight_times=\"2\" open_lv=\"25\" />"))));
         try
         {
-            TestGame.EnterCity();
-            ModelManager.GetModel<CityModel>().CheckGuide();
+            TestGame.StartGuide();
             Follow(57001, "Guide/Popup/Goto", false);
             Follow(57002, "City/AnchorBottom/Navigations/Dungeon");
             Follow(57004, City + "Dungeon/TabActivity");
             Follow(57007, City + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[2]");
             // The third dungeon's fight is asked for, and the guide ends.
             TestGame.Sent(server, "4-12", "{\"dungeon_id\":250004}");
-            TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-            Assert.Null(TestGame.Find("Guide"));
+            TestGame.GuideEnds();
         }
         finally
         {
@@ -374,14 +329,14 @@ public class DungeonGuideTests
     [Fact]
     public void TheShopsGuideDrawsAHeroThatTheFormationsGuidesLineUpAndStrengthen()
     {
-        Server server = TestGame.Start(Login(16000, 5)
+        Server server = TestGame.Start(TestGame.LoginReply(16000, 5)
             + ", \"22-1\": { " + Ok + ", \"shopList\": [ { \"shopid\": 3101, \"downtime\": 3600, \"cur_num\": 0 }, { \"shopid\": 3102, \"downtime\": 0, \"gold_cost\": 280 } ] }"
             + ", \"22-2\": { " + Ok + ", \"heroinfo\": [ 3 ] }"
             + ", \"2-1\": { " + Ok + ", \"max\": 10, \"herolist\": [ " + Hero(1, 1, 1, 1) + ", " + Hero(2, 2, 2, 2) + ", " + Hero(3, 3, 0, 8) + ", " + Hero(4, 4, 0, 8, 1) + " ] }"
             + ", \"2-5\": { " + Ok + ", \"heroinfo\": [ " + Hero(3, 3, 3, 3) + " ] }"
             + ", \"2-10\": { " + Ok + ", \"heroinfo\": " + Hero(3, 3, 3, 3, 4) + " }",
             "XmlHerosShop", "<data id=\"3101\" name=\"Silver\" gift=\"\" /><data id=\"3102\" name=\"Gold\" gift=\"\" />",
-            "XmlTeach", Talkers(240),
+            "XmlTeach", TestGame.Talkers(240),
             "XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"h2\" quality=\"4\" level_exp=\"1\" />"
                 + "<data id=\"3\" name=\"Drawn\" head_icon=\"h3\" quality=\"4\" level_exp=\"1\" /><data id=\"4\" name=\"Food\" head_icon=\"h4\" quality=\"2\" level_exp=\"1\" value_exp=\"10\" />",
             "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" lv4=\"400\" />");
@@ -408,8 +363,8 @@ public class DungeonGuideTests
             Follow(18010, "HeroStrengthenPopup(Clone)/Border/Bottom/HeroStrengthen");
             TestGame.Sent(server, "2-10", "{\"htid\":3,\"stype\":1,\"istr\":\"4\"}");
             // The guide goes on to the Dungeon's button, its save point sent.
-            TestGame.RunUntil(() => Step() == 19001);
-            Assert.Equal(19001, Step());
+            TestGame.RunUntil(() => TestGame.GuideStep == 19001);
+            Assert.Equal(19001, TestGame.GuideStep);
             TestGame.Sent(server, "1-4", "{\"user_id\":10001,\"step_id\":1016}");
         }
         finally

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameServer;
@@ -13,28 +12,12 @@ public class NewPlayerGuideTests
     private const string Ok = "\"actionResult\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }";
     private const string Module = "City/anchorModule/";
 
-    // The sample world's player, new (is_newer 0) at the guide's first step.
-    private static string NewPlayer()
-    {
-        DirectoryInfo dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))
-        {
-            dir = dir.Parent;
-        }
-        JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(dir.FullName, "stubs", "GameServer", "world.json")))["replies"]["1-2"];
-        login["playerVO"]["is_newer"] = 0;
-        login["playerVO"]["step_point"] = 9000;
-        return login.ToJsonString();
-    }
-
-    // The XmlTeach rows that groups 9000-12000 read: talkers (the sample's hero 1 on the left), cards
-    // and battles of one hero, the scenes.
+    // The XmlTeach rows that groups 9000-12000 read: talkers, cards and battles of one hero, the scenes.
     private static string Teach()
     {
         int[] talkers = { 4, 6, 7, 8, 10, 12, 34, 14, 16, 18, 35, 21, 22, 246, 248, 250, 252, 254, 23, 27, 28, 39, 40, 41, 42, 43, 44, 45, 47, 48, 49, 66, 51, 52, 53, 54, 55, 58, 60, 62, 63, 67 };
         int[] cards = { 3, 9, 11, 13, 15, 17, 245, 247, 249, 251, 253, 31, 38, 57, 59 };
-        return string.Concat(talkers.Select(id => "<data id=\"" + id + "\" dialogue_m=\"L,0,1\" dialogue=\"Hi\" />"))
-            + string.Concat(cards.Select(id => "<data id=\"" + id + "\" card_join=\"\" card_join_m=\"\" />"))
+        return TestGame.Talkers(talkers.Concat(cards).ToArray())
             + "<data id=\"1\" sence_set=\"s\" /><data id=\"29\" sence_set=\"s\" />"
             + "<data id=\"2\" fight_m=\"1:1\" /><data id=\"19\" fight_m=\"1:1\" /><data id=\"30\" fight_m=\"1:1\" />";
     }
@@ -59,7 +42,6 @@ public class NewPlayerGuideTests
     // Runs the game, tapping the guide's talkers, until the guide waits at this step.
     private static void Follow(int step)
     {
-        GuideModel guide = ModelManager.GetModel<GuideModel>();
         TestGame.RunUntil(() =>
         {
             GameObject talker = TestGame.Find("Guide");
@@ -67,16 +49,9 @@ public class NewPlayerGuideTests
             {
                 TestGame.Click(talker);
             }
-            return guide.Step == step;
+            return TestGame.GuideStep == step;
         }, 60f);
-        Assert.Equal(step, guide.Step);
-    }
-
-    private static void Press(string path)
-    {
-        GameObject go = TestGame.WaitFor(path);
-        TestGame.RunUntil(() => false, 0.2f);
-        TestGame.Click(go);
+        Assert.Equal(step, TestGame.GuideStep);
     }
 
     [Fact]
@@ -84,7 +59,7 @@ public class NewPlayerGuideTests
     {
         Server server = TestGame.Start("\"99-1\": { " + Ok + ", \"info\": { \"type\": \"ok\", \"status\": 1, \"server_id\": 1, \"user_id\": 10001,"
             + " \"user_name\": \"tester\", \"p_name\": \"test\", \"p_uid\": \"tester\", \"p_status\": 0, \"is_ios_version\": 0, \"is_ios_update\": 0,"
-            + " \"is_ios_url\": \"\", \"check_key\": \"local\" } }, \"1-2\": " + NewPlayer() + ", "
+            + " \"is_ios_url\": \"\", \"check_key\": \"local\" } }, " + TestGame.LoginReply(9000) + ", "
             + "\"1-5\": { " + Ok + ", \"battleInfo\": { \"akObj\": { \"serverid\": \"1\", \"userid\": \"10001\", \"nickName\": \"Tester\", \"power\": 100, \"skill_str\": \"\" }, "
             + "\"dfObj\": { \"serverid\": \"1\", \"userid\": \"20002\", \"nickName\": \"Bandits\", \"power\": 90, \"skill_str\": \"\" }, \"akArmy\": [], \"dfArmy\": [], "
             + "\"result\": [], \"btResult\": \"ATTACKER\", \"rounds\": 0, \"battle_first\": 1, \"battle_key\": \"k\" } }, "
@@ -98,45 +73,45 @@ public class NewPlayerGuideTests
         try
         {
             const string form = "Login/AccountWindow(Clone)/NormalGame/Login/";
-            Press("Login/Bottom/AccountButton");
+            TestGame.Press("Login/Bottom/AccountButton");
             TestGame.Type(TestGame.WaitFor(form + "Form/Username/Input"), "tester");
             TestGame.Type(TestGame.WaitFor(form + "Form/Password/Input"), "secret");
-            Press(form + "Login");
+            TestGame.Press(form + "Login");
             TestGame.RunUntil(() => TestGame.Find(form) == null);
-            Press("Login/Bottom/EnterButton");
-            Press("Create/AnchorBottom/NextStep");
-            Press("Create/AnchorBottom/Create");
+            TestGame.Press("Login/Bottom/EnterButton");
+            TestGame.Press("Create/AnchorBottom/NextStep");
+            TestGame.Press("Create/AnchorBottom/Create");
             // Load opens the guide on its first step, the first battle's caption.
             TestGame.WaitFor("Guide/GuideText1(Clone)");
 
             // The first battle, the second and its reward; then the Formation: the second head
             // centres its body, whose click opens the backup list, where the spare hero lines up.
             Follow(10022);
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             Follow(11001);
-            Press("City/AnchorBottom/Navigations/Formation");
+            TestGame.Press("City/AnchorBottom/Navigations/Formation");
             Follow(11003);
-            Press(Module + "Formation/Lineup/HeadPanel/ScrollView/ListContent/FormationHeadItemRenderer(Clone)[1]");
+            TestGame.Press(Module + "Formation/Lineup/HeadPanel/ScrollView/ListContent/FormationHeadItemRenderer(Clone)[1]");
             Follow(11005);
             Assert.Equal(2, ModelManager.GetModel<FormationModel>().selectHero.hpos);
-            Press(Module + "Formation/Lineup/HeroPanel/HeroBody/Grid/Body1");
+            TestGame.Press(Module + "Formation/Lineup/HeroPanel/HeroBody/Grid/Body1");
             Follow(11006);
-            Press(Module + "Formation/Backup/ScrollPanel/ListContent/FormationBackupHeroItemRenderer(Clone)/lineup");
+            TestGame.Press(Module + "Formation/Backup/ScrollPanel/ListContent/FormationBackupHeroItemRenderer(Clone)/lineup");
             TestGame.Sent(server, "2-5", "{\"pos\":2,\"htid\":2}");
 
             // The Dungeon: the older chapter (listed last) opens its map, its second stage its
             // fight, whose battle the guide talks through to its reward.
             Follow(12001);
-            Press("City/AnchorBottom/Navigations/Dungeon");
+            TestGame.Press("City/AnchorBottom/Navigations/Dungeon");
             Follow(12002);
-            Press(Module + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
+            TestGame.Press(Module + "Dungeon/ScrollView/ListContent/DungeonsItemRenderer(Clone)[1]");
             Follow(12003);
-            Press(Module + "Dungeon/DungeonMap(Clone)/backGround/CpointSprite(Clone)[1]");
+            TestGame.Press(Module + "Dungeon/DungeonMap(Clone)/backGround/CpointSprite(Clone)[1]");
             Follow(12004);
-            Press(Module + "Dungeon/DungeonMap(Clone)/DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
+            TestGame.Press(Module + "Dungeon/DungeonMap(Clone)/DungeonFightSelect(Clone)/NodeFightSelect/0/Fight");
             Follow(12019);
             Assert.Contains(server.Received, r => r.StartsWith("4-2 ") && r.Contains("\"dungeon_id\":1,\"npc_id\":102,"));
-            Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
+            TestGame.Press("Battle/BattleNormalFinish(Clone)/Victory/Confirm");
             // 12020, the last step, goes on to the next group.
             Follow(13001);
             Assert.Equal(Enumerable.Range(1001, 10).ToArray(), server.Received.Where(r => r.StartsWith("1-4 "))

@@ -237,4 +237,100 @@ static class TestGame
         RunUntil(found);
         Assert.True(found(), command + " " + args + " was not sent");
     }
+
+    /// <summary>
+    /// Clicks a node once its screen has had time to start and hook it.
+    /// </summary>
+    public static void Press(string path)
+    {
+        GameObject go = WaitFor(path);
+        RunUntil(() => false, 0.2f);
+        Click(go);
+    }
+
+    /// <summary>
+    /// The sample world's login reply ("1-2": ...) with its player at this level, new (is_newer 0)
+    /// at this step of the guide, or with step 0 one past the new player's guide.
+    /// </summary>
+    public static string LoginReply(int step, int level = 3)
+    {
+        JsonNode login = JsonNode.Parse(File.ReadAllText(Path.Combine(Folder(), "stubs", "GameServer", "world.json")))["replies"]["1-2"];
+        login["playerVO"]["is_newer"] = step == 0 ? 1 : 0;
+        login["playerVO"]["step_point"] = step;
+        login["playerVO"]["level"] = level;
+        return "\"1-2\": " + login.ToJsonString();
+    }
+
+    /// <summary>
+    /// XmlTeach talker rows: the sample world's hero 1 on the left, by its own name, saying T and
+    /// the row's id (GuideTalks); with no cards, for a step that reads them.
+    /// </summary>
+    public static string Talkers(params int[] ids)
+    {
+        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,1,1\" dialogue=\"T" + id + "\" card_join=\"\" card_join_m=\"\" />"));
+    }
+
+    /// <summary>
+    /// The XmlOpenConditions row that opens this feature at this level of the player and starts its
+    /// guide's group at this step.
+    /// </summary>
+    public static string OpensAt(string feature, int level, int step)
+    {
+        return "<data id=\"" + feature + "\" name=\"" + feature + "\" open_point=\"" + level + "\" point_out=\"\" point_out_desc=\"\" guide_step=\"" + step + "\" />";
+    }
+
+    /// <summary>
+    /// Enters the City and, once it is up, starts the guide of the feature that opens at the
+    /// player's level (OpensAt) as the level-up popup's close does; the guide's popup shows.
+    /// </summary>
+    public static void StartGuide()
+    {
+        GameObject city = EnterCity();
+        RunUntil(() => ModuleManager.City == city);
+        Assert.True(ModelManager.GetModel<CityModel>().CheckGuide());
+    }
+
+    /// <summary>
+    /// The step that the guide runs next.
+    /// </summary>
+    public static int GuideStep
+    {
+        get { return ModelManager.GetModel<GuideModel>().Step; }
+    }
+
+    /// <summary>
+    /// Waits until the guide has run this step (and waits at the next).
+    /// </summary>
+    public static void GuideRan(int step, float seconds = 20f)
+    {
+        RunUntil(() => GuideStep == step + 1, seconds);
+        Assert.Equal(step + 1, GuideStep);
+    }
+
+    /// <summary>
+    /// Once the guide has run this step, clicks the node (a path under the UI root) that it points at.
+    /// </summary>
+    public static void FollowGuide(int step, string path)
+    {
+        GuideRan(step);
+        Click(WaitFor(path));
+    }
+
+    /// <summary>
+    /// Waits for the guide's talker of this XmlTeach row (Talkers) and taps the guide on.
+    /// </summary>
+    public static void GuideTalks(int teach)
+    {
+        Shows("Guide/Talker/Description", "[4a190a]T" + teach + "[-]");
+        Click(WaitFor("Guide"));
+    }
+
+    /// <summary>
+    /// Waits until the guide has closed, as its group's last step closes it.
+    /// </summary>
+    public static void GuideEnds()
+    {
+        RunUntil(() => Find("Guide") == null);
+        Assert.Null(Find("Guide"));
+    }
 }

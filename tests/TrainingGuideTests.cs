@@ -18,14 +18,7 @@ public class TrainingGuideTests
     // The City reads EquipForce's row; the feature opens at the sample player's level (3).
     private static string Opens(string feature, int step)
     {
-        return "<data id=\"EquipForce\" name=\"E\" open_point=\"10\" point_out=\"\" />"
-            + "<data id=\"" + feature + "\" name=\"" + feature + "\" open_point=\"3\" point_out=\"\" point_out_desc=\"New\" guide_step=\"" + step + "\" />";
-    }
-
-    // The guide's talkers: the sample world's hero 1 on the left.
-    private static string Teach(params int[] ids)
-    {
-        return string.Concat(ids.Select(id => "<data id=\"" + id + "\" maleorfe=\"0\" dialogue_m=\"L,1,1\" dialogue=\"T" + id + "\" />"));
+        return "<data id=\"EquipForce\" name=\"E\" open_point=\"10\" point_out=\"\" />" + OpensAt(feature, 3, step);
     }
 
     // In the City of a world with these replies and tables, the guide starts as the level-up
@@ -35,10 +28,7 @@ public class TrainingGuideTests
         Server server = TestGame.Start(replies, tables);
         try
         {
-            TestGame.EnterCity();
-            GameObject city = TestGame.WaitFor("City");
-            TestGame.RunUntil(() => ModuleManager.City == city);
-            Assert.True(ModelManager.GetModel<CityModel>().CheckGuide());
+            StartGuide();
             test(server);
         }
         finally
@@ -47,38 +37,16 @@ public class TrainingGuideTests
         }
     }
 
-    // The step that runs next.
-    private static int Step()
-    {
-        return ModelManager.GetModel<GuideModel>().Step;
-    }
-
-    // Waits until the guide has run its step (and waits at the next).
-    private static void Ran(int step)
-    {
-        TestGame.RunUntil(() => Step() == step + 1);
-        Assert.Equal(step + 1, Step());
-    }
-
     // The feature's popup closes; the guide points at the City's Training button, then (its step
     // render) at the feature's row of the Training list, which opens the feature.
     private static void ToTraining(string feature, int render)
     {
         TestGame.Click(TestGame.WaitFor("Guide/Popup/Goto"));
         TestGame.Click(TestGame.WaitFor("City/AnchorBottom/Navigations/Training"));
-        Ran(render);
+        GuideRan(render);
         Transform list = TestGame.WaitFor(City + "Training/ScrollView/ListContent").transform;
         TestGame.Click(Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Image")).First(t => t.GetComponent<UISprite>().spriteName == feature).gameObject);
         TestGame.WaitFor(City + feature);
-    }
-
-    // The talker of that XmlTeach row, which a tap on the guide closes, and the guide ends.
-    private static void TalksAndEnds(int teach)
-    {
-        Shows("Guide/Talker/Description", "[4a190a]T" + teach + "[-]");
-        TestGame.Click(TestGame.WaitFor("Guide"));
-        TestGame.RunUntil(() => TestGame.Find("Guide") == null);
-        Assert.Null(TestGame.Find("Guide"));
     }
 
     [Fact]
@@ -89,7 +57,7 @@ public class TrainingGuideTests
             + "\"27-1\": { " + Ok + ", \"foodList\": [ { \"id\": 7, \"item_id\": 7, \"award_exp\": 30, \"num\": 2 }, { \"id\": 8, \"item_id\": 8, \"award_exp\": 50, \"num\": 1 } ] }";
         string[] tables =
         {
-            "XmlOpenConditions", Opens("DaoHeng", 55000), "XmlTeach", Teach(152),
+            "XmlOpenConditions", Opens("DaoHeng", 55000), "XmlTeach", Talkers(152),
             "XmlHero", "<data id=\"1\" name=\"A\" head_icon=\"h1\" body_img=\"b1\" quality=\"3\" improvement=\"1\" /><data id=\"2\" name=\"B\" head_icon=\"h2\" body_img=\"b2\" quality=\"3\" improvement=\"1\" />",
             "XmlImprovement", "<data id=\"1\" name=\"I\" spend_exp=\"0,0|1,100|2,200\" get_attribute=\"1,1_10|2,1_20\" />",
             "XmlNumericBaseCell", "<data id=\"1\" display=\"Attack\" num_type=\"1\" />"
@@ -98,7 +66,8 @@ public class TrainingGuideTests
         {
             ToTraining("DaoHeng", 55003);
             Shows(City + "DaoHeng/DaoHengCanvas/Bottom/LabelExp", "20/100");
-            TalksAndEnds(152);
+            GuideTalks(152);
+            GuideEnds();
         });
     }
 
@@ -107,19 +76,19 @@ public class TrainingGuideTests
     {
         string replies = "\"5-1\": { " + Ok + ", \"fate_level\": 1, \"star\": 30 }, \"5-2\": { " + Ok + ", \"fate_level\": 2, \"star\": 20 }";
         string fates = string.Concat(Enumerable.Range(1, 8).Select(i => "<data fate_level=\"" + i + "\" name=\"F" + i + "\" fate_icon=\"f\" star_cost=\"10\" coins_cost=\"100\" fate_supply_c=\"1,100\" />"));
-        Guide(replies, new[] { "XmlOpenConditions", Opens("Fate", 56000), "XmlTeach", Teach(148), "XmlFate", fates }, server =>
+        Guide(replies, new[] { "XmlOpenConditions", Opens("Fate", 56000), "XmlTeach", Talkers(148), "XmlFate", fates }, server =>
         {
             ToTraining("Fate", 56003);
             // The ball that the guide points at is the one of the player's level, which the screen lights.
-            Ran(56006);
+            GuideRan(56006);
             GameObject ball = TestGame.Find(City + "Fate").GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 1).gameObject;
             TestGame.Click(ball);
             Sent(server, "5-2", "{}");
             Shows(City + "Fate/Costs/Stars/StarsValue", "X20");
             // Then the attributes, with a tap on the guide.
-            Ran(56008);
-            TestGame.Click(TestGame.WaitFor("Guide"));
-            TalksAndEnds(148);
+            FollowGuide(56008, "Guide");
+            GuideTalks(148);
+            GuideEnds();
         });
     }
 
@@ -131,18 +100,18 @@ public class TrainingGuideTests
             + "\"7-4\": { " + Ok + ", \"change\": [], \"gold\": 20 }";
         string[] tables =
         {
-            "XmlOpenConditions", Opens("Ghost", 60000), "XmlTeach", Teach(149),
+            "XmlOpenConditions", Opens("Ghost", 60000), "XmlTeach", Talkers(149),
             "XmlGhost", "<data id=\"101\" name=\"G1\" ghost_head_icon=\"g1\" /><data id=\"102\" name=\"G2\" ghost_head_icon=\"g2\" />"
         };
         Guide(replies, tables, server =>
         {
             ToTraining("Ghost", 60003);
-            Ran(60005);
-            TestGame.Click(TestGame.WaitFor(City + "Ghost/GhostChoose/BottomInfo/Reward"));
+            FollowGuide(60005, City + "Ghost/GhostChoose/BottomInfo/Reward");
             // The screen's rewards open and ask for their list.
             TestGame.WaitFor(City + "Ghost/rewardPanel");
             Sent(server, "7-4", "{}");
-            TalksAndEnds(149);
+            GuideTalks(149);
+            GuideEnds();
         });
     }
 
@@ -155,7 +124,7 @@ public class TrainingGuideTests
         string[] tables =
         {
             "XmlOpenConditions", Opens("CollectActivity", 69000) + "<data id=\"HeroCollect\" name=\"H\" open_point=\"1\" /><data id=\"EquipCollect\" name=\"E\" open_point=\"1\" />",
-            "XmlTeach", Teach(165),
+            "XmlTeach", Talkers(165),
             "XmlHero", "<data id=\"1\" name=\"A\" head_icon=\"h1\" quality=\"3\" list_attribute=\"1,100:cost,12093,5:cost,99901,1000\" /><data id=\"2\" name=\"B\" head_icon=\"h2\" quality=\"2\" list_attribute=\"1,50:cost,12093,3:cost,99901,500\" />",
             "XmlItemArm", "<data id=\"501\" name=\"Sword\" head_icon=\"s\" quality=\"3\" list_attribute3=\"1,30\" list_attribute4=\"cost,12093,2|cost,99901,100\" />"
                 + "<data id=\"502\" name=\"Spear\" head_icon=\"p\" quality=\"3\" list_attribute3=\"1,20\" list_attribute4=\"cost,12093,2|cost,99901,100\" />",
@@ -168,11 +137,11 @@ public class TrainingGuideTests
             const string first = City + "CollectActivity/ItemPanel/Grid/HeroBuffItemRenderer(Clone)[0]/Buff/Label";
             Shows(first, "Attack+100");
             // The guide points at the second tab, the equipment's.
-            Ran(69005);
-            TestGame.Click(TestGame.WaitFor(City + "CollectActivity/TopCanvas/Tab/Grid/ToggleTab(Clone)[1]"));
+            FollowGuide(69005, City + "CollectActivity/TopCanvas/Tab/Grid/ToggleTab(Clone)[1]");
             Shows(first, "Attack+30");
             Shows(City + "CollectActivity/ItemPanel/Grid/HeroBuffItemRenderer(Clone)[1]/Buff/Label", "Attack+20");
-            TalksAndEnds(165);
+            GuideTalks(165);
+            GuideEnds();
         });
     }
 
@@ -181,16 +150,16 @@ public class TrainingGuideTests
     {
         string open = Opens("TreasureStone", 79000) + "<data id=\"AttributeGame\" name=\"A\" open_point=\"1\" point_out=\"\" point_out_desc=\"Next\" />";
         string replies = "\"41-1\": { " + Ok + ", \"natureFlag\": 0, \"info\": { \"num_free\": 1, \"num_cost\": 0, \"score\": 5, \"score_award\": [], \"route\": [], \"attribute\": [] } }";
-        Guide(replies, new[] { "XmlOpenConditions", open, "XmlTeach", Teach(264, 263) }, server =>
+        Guide(replies, new[] { "XmlOpenConditions", open, "XmlTeach", Talkers(264, 263) }, server =>
         {
             ToTraining("TreasureStone", 79003);
             // A talker, then AttributeGame's popup, and the guide takes the Training list again.
-            Shows("Guide/Talker/Description", "[4a190a]T264[-]");
-            TestGame.Click(TestGame.WaitFor("Guide"));
+            GuideTalks(264);
             Shows("Guide/Popup/Description", "[ffff00]Next");
             ToTraining("AttributeGame", 79008);
             Sent(server, "41-1", "{}");
-            TalksAndEnds(263);
+            GuideTalks(263);
+            GuideEnds();
         });
     }
 }
