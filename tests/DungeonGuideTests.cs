@@ -124,7 +124,7 @@ public class DungeonGuideTests
             ChapterTables.Concat(new[] { "XmlTeach", TestGame.Talkers(238, 68, 69, 70, 71, 72, 73, 74, 75, 76, 78),
                 "XmlHero", "<data id=\"1\" name=\"Lead\" head_icon=\"h1\" quality=\"4\" level_exp=\"1\" awake_consume=\"1\" /><data id=\"2\" name=\"Mei\" head_icon=\"h2\" quality=\"4\" />",
                 "XmlHeroLevelUp", "<data id=\"1\" lv1=\"100\" lv2=\"200\" lv3=\"300\" />",
-                "XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"0\" change_charter_lv1=\"0\" />" }).ToArray());
+                "XmlAwakeLevelUp", "<data id=\"1\" level_limit_lv1=\"1\" spend_resouce_lv1=\"9,0,100\" spend_oneself_lv1=\"0\" change_charter_lv1=\"0\" level_limit_lv2=\"1\" spend_resouce_lv2=\"9,0,100\" spend_oneself_lv2=\"0\" change_charter_lv2=\"0\" />" }).ToArray());
         try
         {
             TestGame.EnterCity();

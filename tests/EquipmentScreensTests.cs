@@ -96,11 +96,18 @@ public class EquipmentScreensTests
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
             ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
+            // The screen opens on the partners' control; its buttons switch to the attributes and back.
+            TestGame.WaitFor("City/anchorModule/Formation/Lineup/FormationPartner/PartnerControl");
+            Assert.Null(TestGame.Find("City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute"));
             ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
+            Assert.Null(TestGame.Find("City/anchorModule/Formation/Lineup/FormationPartner/PartnerControl"));
             // Each partner's bonuses: the level reached and the next, then the relive pair.
             const string rows = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)[{0}]/Attribute/ListContent/AttributeCellRenderer(Clone)[{1}]/Title";
             Shows(string.Format(rows, 0, 1), "[FFFF00]強化目標：20");
             Shows(string.Format(rows, 1, 3), "[FFFF00]進階目標：1");
+            ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToControl");
+            TestGame.WaitFor("City/anchorModule/Formation/Lineup/FormationPartner/PartnerControl");
+            Assert.Null(TestGame.Find("City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute"));
         }
         finally
         {
