@@ -38,6 +38,7 @@ public class ActivityGuideTests
     {
         TestGame.GuideRan(step, 5f);
         TestGame.RunUntil(() => false, 0.1f);
+        TestGame.GuideBlocks();
         TestGame.Click(node());
         TestGame.RunUntil(() => TestGame.GuideStep > step + 1, 5f);
         Assert.True(TestGame.GuideStep > step + 1, "step " + step + " does not go on");

@@ -23,6 +23,7 @@ public class DungeonGuideTests
             TestGame.WaitFor("Guide/Arrow");
         }
         TestGame.RunUntil(() => false, 0.1f);
+        TestGame.GuideBlocks();
         TestGame.Click(go);
     }
 
@@ -343,6 +344,10 @@ public class DungeonGuideTests
         try
         {
             TestGame.EnterCity();
+            // The group gives its popup no data, and no talker has spoken yet: the guide shows neither.
+            TestGame.GuideRan(16000);
+            Assert.Null(TestGame.Find("Guide/Popup"));
+            Assert.Null(TestGame.Find("Guide/Talker"));
             Follow(16001, "City/AnchorBottom/Navigations/Shop");
             Follow(16004, City + "Shop/PackageHeroCanvs/CenterCanvas/PackageHero1/Image");
             TestGame.Sent(server, "22-2", "{\"shopid\":3102,\"buy_proc\":1}");

@@ -52,6 +52,7 @@ public class NewPlayerGuideTests
             return TestGame.GuideStep == step;
         }, 60f);
         Assert.Equal(step, TestGame.GuideStep);
+        TestGame.GuideBlocks();
     }
 
     [Fact]

@@ -313,7 +313,21 @@ static class TestGame
     public static void FollowGuide(int step, string path)
     {
         GuideRan(step);
+        GuideBlocks();
         Click(WaitFor(path));
+    }
+
+    /// <summary>
+    /// Where the guide dims the screen and lets taps through (its collider off, no popup), its step
+    /// points at a node, and its overlay's blockers stand around it: a tap away from the arrow is caught.
+    /// </summary>
+    public static void GuideBlocks()
+    {
+        GameObject guide = Find("Guide");
+        if (guide != null && !guide.GetComponent<BoxCollider>().enabled && Find("Guide/Popup") == null && Find("Guide/Overlay") != null)
+        {
+            Assert.True(Find("Guide/Overlay/Top") != null, "step " + (GuideStep - 1) + ": a tap away from the guide's arrow is not caught");
+        }
     }
 
     /// <summary>

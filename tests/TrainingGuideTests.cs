@@ -42,8 +42,10 @@ public class TrainingGuideTests
     private static void ToTraining(string feature, int render)
     {
         TestGame.Click(TestGame.WaitFor("Guide/Popup/Goto"));
+        GuideBlocks();
         TestGame.Click(TestGame.WaitFor("City/AnchorBottom/Navigations/Training"));
         GuideRan(render);
+        GuideBlocks();
         Transform list = TestGame.WaitFor(City + "Training/ScrollView/ListContent").transform;
         TestGame.Click(Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).Find("Image")).First(t => t.GetComponent<UISprite>().spriteName == feature).gameObject);
         TestGame.WaitFor(City + feature);
