@@ -65,6 +65,9 @@ public class CityTests
             TestGame.WaitFor("City/anchorModule/Setting");
             TestGame.RunUntil(() => TestGame.Find("City/anchorModule/Other") == null);
             Assert.Null(TestGame.Find("City/anchorModule/Other"));
+            // Its Notice shows the sample world's first notice.
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Setting/ScrollView/Grid/Notice/Button"));
+            TestGame.Shows("NewBulletinBoard/Popup/DescCanvas/Sprite/ScrollView/Outline/Desc/Label", "New heroes");
         }
         finally
         {
