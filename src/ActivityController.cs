@@ -69,7 +69,7 @@ public class ActivityController : MonoBehaviour
     /// </summary>
     public static int SetDayLeftTime(int time)
     {
-        decimal millsec = time * 1000;
+        decimal millsec = (decimal)time * 1000;
         decimal days1 = System.Math.Abs(System.Math.Round(millsec / 86400, 2));
         int days = (int)System.Math.Ceiling(days1 / 1000);
         return days;
