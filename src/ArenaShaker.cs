@@ -53,7 +53,8 @@ public class ArenaShaker : MonoBehaviour
 	
 	public void Shake(float delayTime, float durationTime)
 	{
-		save = transform.localPosition;
+		if (!enabled)
+			save = transform.localPosition;
 		delay = delayTime;
 		duration = durationTime;
 		enabled = true;
