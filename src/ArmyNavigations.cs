@@ -62,11 +62,16 @@ public class ArmyNavigations : MonoBehaviour
 	private void ChangeBtn(string btnName, bool isShow)
 	{
 		// A button is searched among navigations first, then among the grid's children.
-		Transform trans = GetNavigationnNav(btnName).transform;
-		if(trans == null)
+		GameObject btnObject = GetNavigationnNav(btnName);
+		if(btnObject == null)
 		{
-			trans = GetNavigationnBtns(btnName).transform;
+			btnObject = GetNavigationnBtns(btnName);
 		}
+		if(btnObject == null)
+		{
+			return;
+		}
+		Transform trans = btnObject.transform;
 		// "Manage" is never activated here, only hidden, but the grid is still rebuilt.
 		if(btnName == "Manage" && isShow )
 		{}
