@@ -163,11 +163,11 @@ public class ArmyShopWin : UIScriptBehaviour
                 // does its bounce animation.
                 for (int i = 0; i < shop.shopListVO.Count; i++)
                 {
-                    if (shop.shopListVO[i] is FamilyShopListCommonValue && mListContent.DataProvider[i] is FamilyShopListCommonValue)
+                    if (mListContent.DataProvider.Count == shop.shopListVO.Count && shop.shopListVO[i] is FamilyShopListCommonValue && mListContent.DataProvider[i] is FamilyShopListCommonValue)
                     {
                         (mListContent.DataProvider[i] as FamilyShopListCommonValue).Copy(shop.shopListVO[i] as FamilyShopListCommonValue);
                     }
-                    else if (shop.shopListVO[i] is FamilyShopListValue && mListContent.DataProvider[i] is FamilyShopListValue)
+                    else if (mListContent.DataProvider.Count == shop.shopListVO.Count && shop.shopListVO[i] is FamilyShopListValue && mListContent.DataProvider[i] is FamilyShopListValue)
                     {
                         (mListContent.DataProvider[i] as FamilyShopListValue).Copy(shop.shopListVO[i] as FamilyShopListValue);
                     }
@@ -208,7 +208,10 @@ public class ArmyShopWin : UIScriptBehaviour
             {
                 mTimeLabel.gameObject.SetActive(true);
                 mTimeLabel.text = "重置倒計時:\n" + TimeHelper.GetString(shop.ctime);
-                UpdateManager.GetInstance().AddTimerHandler(Timer, 1, -1);
+                if (shop.ctime > 0)
+                {
+                    UpdateManager.GetInstance().AddTimerHandler(Timer, 1, -1);
+                }
             }
 
             // Marks the data as received, which lets tab switches and OnSend send requests again.
