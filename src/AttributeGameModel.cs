@@ -61,6 +61,8 @@ public class AttributeGameModel : Model, IModel, IAttributeGameModel {
             if(mVo.win_flag == 1){
                DoOpenAttributeViewRequest();
             }
+        } else {
+            OnAttackError(null);
         }
     }
 
