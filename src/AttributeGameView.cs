@@ -89,7 +89,7 @@ public class AttributeGameView : UIScriptBehaviour {
             baseVector.w = 100;
             // -153 is the collapsed height 100 plus the same 33 offset plus 20.
             mBtnArrow.transform.localPosition = new Vector3( mBtnArrow.transform.localPosition.x, -153f );
-            mBtnArrow.transform.localRotation = new Quaternion( 0, 0, 0, 0 );
+            mBtnArrow.transform.localRotation = Quaternion.identity;
             mTweenBtn.from = new Vector3( mBtnArrow.transform.localPosition.x, -153f );
             mTweenBtn.to = new Vector3( mBtnArrow.transform.localPosition.x, -173f );
         }
