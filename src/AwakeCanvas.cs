@@ -321,6 +321,7 @@ public class AwakeCanvas : UIScriptBehaviour
         for (int i = 0; i < mMaterialRenders.Count; i++)
         {
             UIAnimation frameAnim = EffectManager.Show("Strengthen", "release_", mMaterialRenders[i].transform);
+            bool isLast = i == mMaterialRenders.Count - 1;
 
             frameAnim.depth = 40;
             frameAnim.width = 80;
@@ -342,8 +343,13 @@ public class AwakeCanvas : UIScriptBehaviour
                 {
                     UnityEngine.Object.Destroy(ani.gameObject);
                     // This runs once for each of the four animations. Each run hides the shared
-                    // locker, destroys its own animation and starts the success effect.
+                    // locker and destroys its own animation; only the last slot's run starts the
+                    // success effect.
                     mLocker.SetActive(false);
+                    if (!isLast)
+                    {
+                        return;
+                    }
 
                     //播放完 
                     HeroReliveSuccPopup.ShowEffect(() =>
