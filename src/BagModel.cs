@@ -417,7 +417,7 @@ public class BagModel : Model
 			{
 				XmlItemDirect xml = XmlModel.Get<XmlItemDirect>(directs[i].item_id);
 				// A missing XML entry for an item makes xml null here.
-				if (xml.sell_able == 1)
+				if (xml != null && xml.sell_able == 1)
 				{
 					DirectCheckValue checkValue = new DirectCheckValue();
 					checkValue.direct = directs[i];
@@ -452,7 +452,7 @@ public class BagModel : Model
 				if (treasures[i].hpos > 0) continue;
 
 				XmlItemTreasure xml = XmlModel.Get<XmlItemTreasure>(treasures[i].item_id);
-				if (xml.sell_able == 1)
+				if (xml != null && xml.sell_able == 1)
 				{
 					TreasureCheckValue checkValue = new TreasureCheckValue();
 					checkValue.treasure = treasures[i];
