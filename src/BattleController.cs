@@ -1538,8 +1538,8 @@ public class BattleController : MonoBehaviour
         if(args.Length > 2 && attacker != null)
         {
             UIMovableSpriteAnimation spriteAnim = CreateAnimation(args[2]);
-            // When the effect cannot load, neither branch calls ImmediateCourse, so the replay
-            // does not continue.
+            // When the effect cannot load, the results are applied at once so the replay
+            // continues.
             if (spriteAnim != null)
             {
                 Vector3 apos = attacker.GetPosition(transform);
@@ -1551,6 +1551,10 @@ public class BattleController : MonoBehaviour
                     ImmediateCourse(course);
                 };
                 spriteAnim.Play();
+            }
+            else
+            {
+                ImmediateCourse(course);
             }
         }
         else
