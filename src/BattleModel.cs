@@ -1066,9 +1066,8 @@ public class BattleModel : Model
             return;
         for (int i = 0; i < mCourses.Length; i++)
         {
-            // This assumes no earlier RemoveCourse call left a null entry before the match,
-            // because mCourses[i].round is read without a check.
-            if (mCourses[i].round == round)
+            // Entries left null by an earlier RemoveCourse call are passed over.
+            if (mCourses[i] != null && mCourses[i].round == round)
             {
                 mCourses[i] = null;
                 break;
