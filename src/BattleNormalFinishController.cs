@@ -23,7 +23,7 @@ public class BattleNormalFinishController : UIItemRenderer {
     private GameObject mItemPrefab;
     /// <summary>
     /// With no data only the victory confirm button is wired; InitView has not run, so mVictory is
-    /// still null here.
+    /// looked up here first.
     /// </summary>
     protected override void CommitData() {
         BattleRewardValue item = mData as BattleRewardValue;
@@ -35,6 +35,7 @@ public class BattleNormalFinishController : UIItemRenderer {
             InitTitle(item.result);
             InitData(item);
         } else {
+            mVictory = UnityHelper.GetObject(transform, "Victory");
             InitEvent(BattleResult.Victory);
         }
     }
