@@ -31,8 +31,10 @@ public class BattleDiamondFinishController : UIItemRenderer
         }
         else
         {
-            // Without reward data, only the button handlers are wired. The buttons are never
-            // looked up on this path, so they stay null until InitView runs.
+            // Without reward data, only the button handlers are wired. The buttons are looked
+            // up here first, since InitView does not run on this path.
+            mConfirm = UnityHelper.GetButton(transform, "Button/Confirm");
+            mReplay = UnityHelper.GetButton(transform, "Button/Replay");
             InitEvent(BattleResult.Victory);
         }
     }
@@ -317,8 +319,12 @@ public class BattleDragFinishController : UIItemRenderer
             InitData(val);
         }else
         {
-            // Same as the other renderer: the buttons are only found in InitView, so without data
-            // this call runs on null fields.
+            // Same as the other renderer: InitView does not run without data, so the objects
+            // InitEvent needs are looked up here first.
+            mVictory = UnityHelper.GetObject(transform, "Victory");
+            mAgain = UnityHelper.GetButton(transform, "Button/Again");
+            mConfirm = UnityHelper.GetButton(transform, "Button/Confirm");
+            mReplay = UnityHelper.GetButton(transform, "Button/Replay");
             InitEvent(BattleResult.Victory);
         }
     }
