@@ -73,8 +73,9 @@ public class BattleSceneController : UIAutoCommitBehaviour {
             enabled = false;
             transform.localPosition = mMoveTarget;
             if (onMoveFinished != null) {
-                onMoveFinished();
+                EventDelegate.Callback callback = onMoveFinished;
                 onMoveFinished = null;
+                callback();
             }
         }
     }
