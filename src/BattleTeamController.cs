@@ -17,6 +17,8 @@ public class BattleTeamController : UIScriptBehaviour {
 
     private int mRoundNumber;
 
+    private bool mBattleAborted;
+
     private BattleTeamModel mModel;
 
     /// <summary>
@@ -373,6 +375,9 @@ public class BattleTeamController : UIScriptBehaviour {
 
     //执行下一个动作
     private void ExecuteNextCourse() {
+        if (mBattleAborted) {
+            return;
+        }
         BattleCourseValue course0 = mModel.GetNextCourse(0);
         BattleCourseValue course1 = mModel.GetNextCourse(1);
         BattleCourseValue course2 = mModel.GetNextCourse(2);
@@ -413,6 +418,7 @@ public class BattleTeamController : UIScriptBehaviour {
                 if (Config.IsDebugVersion) {
                     Alert.Show("戰鬥出錯, 提前結束戰鬥...");
                 }
+                mBattleAborted = true;
                 CreateReward();
             }
         }, delay);
