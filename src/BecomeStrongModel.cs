@@ -284,12 +284,13 @@ public class BecomeStrongModel : Model
                 sortReult = -1;
             }
 
-            // Only returns -1 or 0 on ties and never 1, so a tie compares unequally depending on
-            // argument order.
+            // Ties on finish state fall back to ascending id.
             if (sortReult == 0)
             {
                 if ((y as List_taskValue).id > (x as List_taskValue).id)
                     sortReult = -1;
+                else if ((y as List_taskValue).id < (x as List_taskValue).id)
+                    sortReult = 1;
             }
 
             return sortReult;
@@ -342,6 +343,8 @@ public class BecomeStrongModel : Model
             {
                 if ((y as List_taskValue).id > (x as List_taskValue).id)
                     sortReult = -1;
+                else if ((y as List_taskValue).id < (x as List_taskValue).id)
+                    sortReult = 1;
             }
 
             return sortReult;
@@ -449,7 +452,7 @@ public class BecomeStrongModel : Model
                 break;
             case 6:
                 //上阵英雄，宝物或装备未穿满时，弹出装备界面
-                for (int i = 0; i < 6; i++)
+                for (int i = 1; i <= 6; i++)
                 {
                     if (globalModel.GetHeroByHPos(i) != null)
                     {
@@ -649,7 +652,7 @@ public class BecomeStrongModel : Model
                 //武将是否有真玲阵未解放
                 for (int i = 1; i <= 6; i++)
                 {
-                    if (globalModel.GetGenuinesByHPos(i).Count < GlobalModel.GetUser().OpenGenuineCount)
+                    if (globalModel.GetHeroByHPos(i) != null && globalModel.GetGenuinesByHPos(i).Count < GlobalModel.GetUser().OpenGenuineCount)
                     {
                         if (data == null)
                         {
@@ -660,8 +663,7 @@ public class BecomeStrongModel : Model
 
                         if (data != null)
                         {
-                            // Adds whatever GetHeroByHPos returns, which can be null for an empty
-                            // position.
+                            // Adds the hero at this occupied position.
                             data.reward.Add(globalModel.GetHeroByHPos(i));
                         }
                     }
