@@ -175,6 +175,10 @@ public class BuyWinPopup : UIScriptBehaviour
 				num = Mathf.Min(num,value.hnum);
 				mInput.value = num.ToString();
 			}
+			else
+			{
+				mInput.value = num.ToString();
+			}
 		}
 		else
 		{
