@@ -330,8 +330,8 @@ public class ChartController : Controller
 			mLblNum.text = "完成度" + mLength + "/" + list.Count ;
 			mLblNum.MakePixelPerfect();
 			// Bar width is proportional to owned/total with integer division, in pixels out of
-			// 500. Example: 3 of 12 gives 125. An empty list divides by zero.
-			mProgressNum.width = 500 * mLength / list.Count ;
+			// 500. Example: 3 of 12 gives 125. An empty list gives 0.
+			mProgressNum.width = list.Count == 0 ? 0 : 500 * mLength / list.Count ;
 			mProgressNum.MakePixelPerfect();
 
 			// The per-category bars always count the full model lists, not the filtered list, and
@@ -347,7 +347,7 @@ public class ChartController : Controller
 
 			mLblHero.text = hero + "/" + mChartModel.Heros.Count ;
 			mLblHero.MakePixelPerfect();
-			mProgressHero.width = 120 * hero / mChartModel.Heros.Count ;
+			mProgressHero.width = mChartModel.Heros.Count == 0 ? 0 : 120 * hero / mChartModel.Heros.Count ;
 			mProgressHero.MakePixelPerfect();
 
 			int equip = 0 ;
@@ -361,7 +361,7 @@ public class ChartController : Controller
 
 			mLblEquip.text = equip + "/" + mChartModel.Equips.Count ;
 			mLblEquip.MakePixelPerfect();
-			mProgressEquip.width = 120 * equip / mChartModel.Equips.Count ;
+			mProgressEquip.width = mChartModel.Equips.Count == 0 ? 0 : 120 * equip / mChartModel.Equips.Count ;
 			mProgressEquip.MakePixelPerfect();
 
 			int treasure = 0 ;
@@ -375,7 +375,7 @@ public class ChartController : Controller
 
 			mLblTreasure.text = treasure + "/" + mChartModel.Treasures.Count ;
 			mLblTreasure.MakePixelPerfect();
-			mProgressTreasure.width = 120 * treasure / mChartModel.Treasures.Count ;
+			mProgressTreasure.width = mChartModel.Treasures.Count == 0 ? 0 : 120 * treasure / mChartModel.Treasures.Count ;
 			mProgressTreasure.MakePixelPerfect();
 		}
 	}
