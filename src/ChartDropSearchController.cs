@@ -329,10 +329,12 @@ public class ChartDropSearchController : UIAutoCommitBehaviour
 						chartDropSearchVO.search_stronghold = int.Parse(dunge [2]);
 					}
 
-					// mFubenMax is only set once the progress reply has arrived; until then this
-					// line throws.
-					chartDropSearchVO.max_strong = mFubenMax.strong_id;
-					chartDropSearchVO.elite = mFubenMax.elite;
+					// mFubenMax is only set once the progress reply has arrived; until then these
+					// fields keep their defaults.
+					if (mFubenMax != null) {
+						chartDropSearchVO.max_strong = mFubenMax.strong_id;
+						chartDropSearchVO.elite = mFubenMax.elite;
+					}
 					mChartDropSearchVOList.Add(chartDropSearchVO);
 				}
 			}
