@@ -21,10 +21,17 @@ public class CityInviteValue{
     }
     
     /// <summary>
-    /// Uses reference identity, so equal instances can yield different hash codes; do not use as
-    /// keys in hashed collections expecting value equality.
+    /// Combines all four fields, so instances that are equal under Equals yield the same hash
+    /// code.
     /// </summary>
     public override int GetHashCode(){
-        return base.GetHashCode();
+        unchecked{
+            int hash = 17;
+            hash = hash * 31 + user_id;
+            hash = hash * 31 + (nickname == null ? 0 : nickname.GetHashCode());
+            hash = hash * 31 + wealth_id;
+            hash = hash * 31 + (team_id == null ? 0 : team_id.GetHashCode());
+            return hash;
+        }
     }
 }
