@@ -290,9 +290,9 @@ public class CityModel : Model
             List<ServiceGiftVO> lst = ObjectHelper.Get<List<ServiceGiftVO>>(response["dayAwardList"]);
             GlobalModel.GetUser().service_gift = 1;
             UpdateVisible("ServiceGift", true);
-            // The list is rebuilt on each response, but mServiceFlagNum is never reset, so claimed
-            // counts carry over between calls.
+            // The list is rebuilt on each response, and mServiceFlagNum is reset with it.
             mLstService = new List<ServiceGiftVO>();
+            mServiceFlagNum = 0;
             for (int i = 0; i < lst.Count; i++)
             {
                 mLstService.Add(lst[i]);
@@ -583,7 +583,7 @@ public class CityModel : Model
         mSocketManager.PushMessage(25, 2, null);
         mSocketManager.PushMessage(32, 7, SevenDayObj());
         mSocketManager.PushMessage(23, 3, null);
-        mSocketManager.PushMessage(24, 21, SevenDayObj());
+        mSocketManager.PushMessage(24, 32, SevenDayObj());
 
         DateTime dt = DateTime.Now;
         // Seconds since local midnight. For example, at 13:00:00, now is 46800. The 12h check has
