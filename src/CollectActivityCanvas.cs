@@ -295,7 +295,7 @@ public class CollectActivityCanvas : UIScriptBehaviour
     public void OnGetActivationItemResule()
     {
         GlobalModel model = ModelManager.GetModel<GlobalModel>() as GlobalModel;
-        if(mDaoHengData != null)
+        if(mDaoHengData != null && mData is List<DaoHengHeroValue>)
         {
             DaoHengHeroValue heroV = model.GetDaohengHeroByID(mDaoHengData.hero_id);
             if(heroV != null)
@@ -303,7 +303,7 @@ public class CollectActivityCanvas : UIScriptBehaviour
                 heroV.activate = 1;
             }
         }
-        if (mCollectInfoVO != null)
+        if (mCollectInfoVO != null && mData is List<CollectInfoVO>)
         {
             CollectInfoVO vo = model.GetEquipCollectByID(mCollectInfoVO.id);
             if(vo != null)
@@ -538,9 +538,9 @@ public class CollectActivityCanvas : UIScriptBehaviour
                 // Level 1 shows only the base value; each extra level adds the second field of
                 // add_attribute. A base of 50, a step of 10 and level 3 give 70.
                 int lv = Mathf.Max(value.level - 1, 0);
-                // int.Parse(add) throws when add is empty or ends in "%", so this line needs
-                // num_type 1.
-                value.buff = (xml.display + "+" + (int.Parse(add) + lv * int.Parse(strs[1])));
+                // The level step is added to the numeric part of add, and a "%" suffix is kept.
+                int baseAdd = add.Length == 0 ? 0 : int.Parse(add.TrimEnd('%'));
+                value.buff = (xml.display + "+" + (baseAdd + lv * int.Parse(strs[1])) + (add.EndsWith("%") ? "%" : string.Empty));
                 value.type = "treasure";
             }
             mData = vos;
