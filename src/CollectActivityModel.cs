@@ -131,8 +131,8 @@ public class CollectActivityModel : Model, ICollectActivityModel
 
     /// <summary>
     /// Returns the same shared list each call, cleared and refilled, so earlier results change
-    /// under the caller. The type argument is ignored, so every handbook that has open info is
-    /// returned. Requires that command 8 has been answered, because mHandbookOpenInfoValues is null
+    /// under the caller. Only handbooks of the given type that have open info are returned.
+    /// Requires that command 8 has been answered, because mHandbookOpenInfoValues is null
     /// before that.
     /// </summary>
     public List<CollectHandbookOpenItemValue> GetCollectHandbookOpenItemValueByType(int type)
@@ -142,7 +142,7 @@ public class CollectActivityModel : Model, ICollectActivityModel
         {
             for (int j = 0; j < mHandbookOpenInfoValues.Count; j++)
             {
-                if (mHandbooks[i].id == mHandbookOpenInfoValues[j].id)
+                if (mHandbooks[i].type == type && mHandbooks[i].id == mHandbookOpenInfoValues[j].id)
                 {
                     CollectHandbookOpenItemValue collectHandbookOpenItemValue = new CollectHandbookOpenItemValue();
                     collectHandbookOpenItemValue.handbookOpenInfoValue = mHandbookOpenInfoValues[j];
