@@ -123,6 +123,7 @@ public class ColorConfig
 
         if (s == 0)
         {
+            value1 = l;
             r = l;
             g = l;
             b = l;
@@ -230,6 +231,6 @@ public class ColorConfig
             b = temp1;
         }
 
-        return new Color((float)r * 255, (float)g * 255, (float)b * 255);
+        return new Color((float)r, (float)g, (float)b);
     }
 }
