@@ -460,9 +460,8 @@ public class CopperController : Controller
         asObj["page_id"] = page;
         mCopperModel.DoGetCopperRequest(asObj);
 
-        // Moves the highlight onto the requested page. This must run before mPage is replaced
-        // below.
-        if (mCollectionPage.Count >= mPage)
+        // Moves the highlight onto the requested page.
+        if (mCollectionPage.Count >= page)
         {
             for (int i = 0; i < mCollectionPage.Count; i++)
             {
