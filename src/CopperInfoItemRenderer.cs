@@ -35,6 +35,7 @@ public class CopperInfoItemRenderer : UIItemRenderer
 		ASObject o = (ASObject)mData;
 
 		int index = (int)o ["index"];
+		UpdateManager.GetInstance ().RemoveTimerHandler (TimeHandler);
 		
 		if (index == 2) {
 			time = (int)o ["desc"];
@@ -59,7 +60,7 @@ public class CopperInfoItemRenderer : UIItemRenderer
 		mLblDesc.text = "[00ff00]" + SetLeftTime (time);
 		mLblDesc.MakePixelPerfect ();
 	
-		if (time < 0) {
+		if (time <= 0) {
 			UpdateManager.GetInstance ().RemoveTimerHandler (TimeHandler);	
 		}
 	}
