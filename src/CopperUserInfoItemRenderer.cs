@@ -89,11 +89,18 @@ public class CopperUserInfoItemRenderer : UIItemRenderer
 		CopperUserInfoVO o = (CopperUserInfoVO)mData;
 		// Counts down on the VO itself, so mData and any later click carry the reduced end_time.
 		o.end_time--;
-		mLbl.text = "已佔領\n"+"[00da00]"+SetLeftTime(o.end_time);
-		mLbl.MakePixelPerfect ();
-		if(o.end_time<0)
+		if(o.end_time>0)
+		{
+			mLbl.text = "已佔領\n"+"[00da00]"+SetLeftTime(o.end_time);
+			mLbl.MakePixelPerfect ();
+		}
+		else
 		{
 			UpdateManager.GetInstance ().RemoveTimerHandler (TimeHandler);
+			mLbl.text = "未佔領";
+			mLbl.MakePixelPerfect ();
+			mItem.spriteName = "copper_"+o.type;
+			mItem.MakePixelPerfect();
 		}
 	}
 
