@@ -12,6 +12,7 @@ public class DaoHengHeroPanelController : Controller
 
     private List<DaoHengHeroValue> mData;
     private List<DaoHengHeroValue> mHeroData;
+    private int mSelectedMinor = 1;
     /// <summary>
     /// Heights follow the screen: the clip region is set to 5 less than Bg and moved down by half,
     /// so the list starts at the top edge.
@@ -99,6 +100,7 @@ public class DaoHengHeroPanelController : Controller
         {
             ASObject _obj = (ASObject)data;
             int _selectMinorType = (int)_obj["minor"];
+            mSelectedMinor = _selectMinorType;
 
             mHeroData.Clear();
             if (null != mData)
@@ -126,8 +128,7 @@ public class DaoHengHeroPanelController : Controller
     }
 
     /// <summary>
-    /// The setter redraws mHeroData without filtering it again; a new list appears only after a tab
-    /// click or Start.
+    /// After Start, the setter filters the new list by the selected tab and redraws it.
     /// </summary>
     public virtual List<DaoHengHeroValue> Data
     {
@@ -139,6 +140,20 @@ public class DaoHengHeroPanelController : Controller
         set
         {
             mData = value;
+            if (null != mHeroData)
+            {
+                mHeroData.Clear();
+                if (null != mData)
+                {
+                    foreach (DaoHengHeroValue val in mData)
+                    {
+                        if (val.race == mSelectedMinor)
+                        {
+                            mHeroData.Add(val);
+                        }
+                    }
+                }
+            }
             CommitData();
         }
     }
