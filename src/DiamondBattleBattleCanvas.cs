@@ -58,6 +58,7 @@ public class DiamondBattleBattleCanvas : UIScriptBehaviour {
 	private void OnDestroy() {
 		UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(TimeHandler));
 		UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(AnTimeHandler));
+		UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(ReadyTimeHandler));
 	}
 	
 	private void OnClickItem(string type, object data) {
@@ -66,6 +67,7 @@ public class DiamondBattleBattleCanvas : UIScriptBehaviour {
 			// Stops the selection countdown so it cannot auto-pick a second pile after a manual
 			// click.
 			UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(TimeHandler));
+			UpdateManager.GetInstance().RemoveTimerHandler(new VoidEventHandler(ReadyTimeHandler));
 			mLblDesc.text = string.Empty;
 			mLblDesc.MakePixelPerfect();
 			mMineVal = (DiamondBattleMineVal)data;
@@ -179,6 +181,8 @@ public class DiamondBattleBattleCanvas : UIScriptBehaviour {
 				mineVal.time = val.ctime;
 				mineVal.getDiamond = 1;
 				mineVal.outLine = 1;
+				mineVal.xPos = Mathf.RoundToInt(mList[i].transform.localPosition.x);
+				mineVal.yPos = Mathf.RoundToInt(mList[i].transform.localPosition.y);
 				mMineVal = mineVal;
 				mList[i].Data = mMineVal;
 			}
