@@ -9,6 +9,7 @@ public class DiamondBattleDescCanvas : UIScriptBehaviour
     UITextList mTextList;
 
     int mTextIndex = 0;
+    int mChainId = 0;
     protected override void Start()
     {
         mTextList = UnityHelper.Get<UITextList>(transform, "TextList");
@@ -22,7 +23,8 @@ public class DiamondBattleDescCanvas : UIScriptBehaviour
         // counter goes 3, 2, 1.
         mTextList.Add(tmpVal.msgList[tmpVal.msgList.Count - mTextIndex].record);
         mTextIndex--;
-        if (mTextIndex > 0) UIDelayCall.Begin(this.gameObject, 1.5f, DelayCallAddText);
+        int chainId = mChainId;
+        if (mTextIndex > 0) UIDelayCall.Begin(this.gameObject, 1.5f, () => { if (chainId == mChainId) DelayCallAddText(); });
     }
 
     protected override void CommitData()
@@ -31,9 +33,10 @@ public class DiamondBattleDescCanvas : UIScriptBehaviour
         {
             DiamondBattleMsgVO tmpVal = (DiamondBattleMsgVO)mData;
             // A second CommitData while a chain is still running resets the counter and starts a
-            // further delayed chain.
+            // new delayed chain; the earlier chain ends at its next step.
             mTextIndex = tmpVal.msgList.Count;
-            if (mTextIndex > 0) UIDelayCall.Begin(this.gameObject, 1.5f, DelayCallAddText);
+            int chainId = ++mChainId;
+            if (mTextIndex > 0) UIDelayCall.Begin(this.gameObject, 1.5f, () => { if (chainId == mChainId) DelayCallAddText(); });
             OnSetDesc(tmpVal.stat);
         }
     }
