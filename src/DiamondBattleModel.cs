@@ -44,9 +44,9 @@ public class DiamondBattleModel : Model, IModel, IDiamondBattleModel
         if (win != 3)
         {
             BattleModel battleModel = ModelManager.GetModel<BattleModel>();
-            // RewardValue is created only when sGet has entries; with sGet empty and no existing
-            // RewardValue, the otherRewards assignment below needs one already set.
-            if (sGet.Count>0 && battleModel.RewardValue == null)
+            // RewardValue is created when none exists, so the rewards and the otherRewards
+            // assignment below always have one to use.
+            if (battleModel.RewardValue == null)
             {
                 battleModel.RewardValue = new BattleRewardValue();
                 battleModel.RewardValue.rewards = new List<ResourceValue>();
