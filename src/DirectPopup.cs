@@ -99,6 +99,10 @@ public class DirectPopup : UIScriptBehaviour
             mName.color = ColorConfig.GetColor(xml.quality);
             mNumber.text = "數量: " + data.num;
             mDescription.text = xml.fargment_dec;
+            mBackground.height = 235;
+            mForm.height = 175;
+            mSelectReward.SetActive(false);
+            mMain.transform.localPosition = new Vector3(0, 0, 0);
         }
         else if (mData is ResourceValue)
         {
@@ -114,6 +118,10 @@ public class DirectPopup : UIScriptBehaviour
             mName.color = ColorConfig.GetColor(xml.quality);
             mNumber.text = "數量: " + data.num;
             mDescription.text = xml.desc;
+            mBackground.height = 235;
+            mForm.height = 175;
+            mSelectReward.SetActive(false);
+            mMain.transform.localPosition = new Vector3(0, 0, 0);
         }
     }
 
