@@ -71,11 +71,16 @@ public class DressController : Controller
     }
 
     /// <summary>
-    /// The GlobalModel "UpdateUserImage" observer is never removed here, so OnUpdateImage can still
-    /// be reached after this object is gone.
+    /// The GlobalModel "UpdateUserImage" observer is removed here too, so OnUpdateImage is not
+    /// reached after this object is gone.
     /// </summary>
     protected override void OnDestroy()
     {
+        if (mGlobalModel != null)
+        {
+            mGlobalModel.RemoveObserver("UpdateUserImage", OnUpdateImage);
+            mGlobalModel = null;
+        }
         if (mDressModel != null)
         {
             mDressModel.RemoveObserver(DressEventType.SETUP_SUCCEED, OnSetupSucceed);
