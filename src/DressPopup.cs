@@ -129,7 +129,7 @@ public class DressPopup : UIAutoCommitBehaviour
         mButtons[3].gameObject.SetActive(!((mFlags & Confirm) == 0));
         // Strengthen is greyed out when the outfit has no level-up entry, even when its flag is
         // set.
-        mButtons[1].isEnabled = mButtons[1].gameObject.activeSelf && xml.levelup_id != 0;
+        mButtons[1].isEnabled = mButtons[1].gameObject.activeSelf && xml != null && xml.levelup_id != 0;
 
         // The grid is repositioned so hidden buttons leave no gaps.
         mButtonGrid.repositionNow = true;
