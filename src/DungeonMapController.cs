@@ -375,6 +375,11 @@ public class DungeonMapController : UIAutoCommitBehaviour
                                     {
                                         mLeader.gameObject.SetActive(true);
                                         mLeaderBg.gameObject.SetActive(false);
+                                        Vector3 nodePos = GetNodePosition(xmlStronghold.coordinate);
+                                        TweenPosition leaderTween = mLeader.gameObject.GetComponent<TweenPosition>();
+                                        leaderTween.from = new Vector3(nodePos.x, nodePos.y + 110, 0f);
+                                        leaderTween.to = new Vector3(nodePos.x, nodePos.y + 30 + 110, 0f);
+                                        mLeaderBg.transform.localPosition = new Vector3(nodePos.x, nodePos.y - 80 - 10, 0f);
                                     }
 
 
@@ -473,8 +478,9 @@ public class DungeonMapController : UIAutoCommitBehaviour
         }
         else if (y < -480 && y > -920)
         {//玩家在中间
-            map.transform.localPosition = new UnityEngine.Vector3(0, Mathf.Abs(y + Config.RealHeight / 2), 0);
-            map.clipOffset = new UnityEngine.Vector2(0, y + Config.RealHeight / 2);
+            float offsetY = Mathf.Min(0f, y + Config.RealHeight / 2);
+            map.transform.localPosition = new UnityEngine.Vector3(0, -offsetY, 0);
+            map.clipOffset = new UnityEngine.Vector2(0, offsetY);
         }
     }
 
