@@ -169,9 +169,13 @@ public class DungeonModel : Model
     {
         BattleFightValue fightvo = response["data"] as BattleFightValue;
 
-        // mExtraReward is set only when luckyinfo is present, so a fight without lucky drops
-        // leaves the previous array in place, and OnBattleFinish may report it again.
-        if (fightvo.luckyinfo != null)
+        // mExtraReward is cleared when luckyinfo is absent, so OnBattleFinish reports only this
+        // fight's lucky drops.
+        if (fightvo.luckyinfo == null)
+        {
+            mExtraReward = null;
+        }
+        else
         {
             ResourceValue[] luckList = fightvo.luckyinfo;
             int len = luckList.Length;
