@@ -62,9 +62,8 @@ public class EquipBuffRedDot
                             }
                         }
                     }
-                    // Needs exactly three costs met, so a record with a different number of costs
-                    // never gets a dot.
-                    if (_baseNum == 3)
+                    // Needs every listed cost met, whatever the number of costs.
+                    if (_baseNum == _info.Length)
                     {
                         _collectInfoVO.redDot = 1;
                     }
@@ -131,7 +130,7 @@ public class EquipBuffRedDot
                             }
                         }
                     }
-                    if (_baseNum == 3)
+                    if (_baseNum == _info.Length)
                     {
                         _collectInfoVO.redDot = 1;
                     }
