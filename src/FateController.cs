@@ -319,6 +319,7 @@ public class FateController : Controller
 		// are ignored.
 		if( mFateLevel > mxmlFate[mxmlFate.Count - 1].fate_level )
 		{
+			mOverlay.gameObject.SetActive(false);
 			return;
 		}
 		for (int i = 0; i < 7; i++) 
