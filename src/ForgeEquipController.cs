@@ -310,11 +310,14 @@ public class ForgeEquipController : Controller
                     mOldEquipValue.evolve_lv = value.item_evolve.evolve_lv;
                     mOldEquipValue.evolve_show = value.item_evolve.evolve_show;
                     mGlobalModel.UpdateEquip(mOldEquipValue);
-                    OnInitSucceed(data);
                 }
                 else
                 {
                     mOldEquipValue = mGlobalModel.GetEquipByTID(value.item_evolve.etid);
+                }
+                // OnDestroy clears mModel; once the screen is closed there is nothing to redraw.
+                if (mModel != null)
+                {
                     OnInitSucceed(data);
                 }
             },2);
