@@ -838,19 +838,22 @@ public class FormationLineupController : MonoBehaviour
                 obj.transform.parent = mUnionGrid.transform;
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localPosition = Vector3.zero;
+                mPartnerUnions.Add(obj);
             }
             mPartnerUnion = mUnionGrid.GetComponentsInChildren<UIFormationParnerGroupItemRenderer>();
             mPartnerUnion[i].Data = item;
         }
         for (int i = 0; i < mPartnerUnion.Length; i++)
         {
-            // Renderers beyond the data count are removed from the grid, so stale unions are no
-            // longer shown.
+            // Renderers beyond the data count are removed from the grid and hidden, so stale unions
+            // are no longer shown.
             if (i + 1 > data.Count)
             {
                 mUnionGrid.RemoveChild(mPartnerUnion[i].transform);
+                mPartnerUnion[i].gameObject.SetActive(false);
             }
         }
+        mPartnerUnion = mUnionGrid.GetComponentsInChildren<UIFormationParnerGroupItemRenderer>();
         mUnionGrid.repositionNow = true;
     }
 
