@@ -246,10 +246,10 @@ public class FormationModel : Model
                             case 6:
                                 physicalDefend -= pair.Value;
                                 break;
-                            // The subtract branch and the add branch do not map id 7 to the same
+                            // The subtract branch and the add branch map id 7 to the same
                             // total.
                             case 7:
-                                damage -= pair.Value;
+                                magicDefend -= pair.Value;
                                 break;
                         }
                     }
@@ -289,7 +289,7 @@ public class FormationModel : Model
                                 physicalDefend += pair.Value;
                                 break;
                             case 7:
-                                damagePercent += pair.Value;
+                                magicDefend += pair.Value;
                                 break;
                         }
                     }
@@ -419,7 +419,7 @@ public class FormationModel : Model
                 {
                     UpdateLineupHero(value);
                 }
-                else if (value.hpos == 0)
+                else if (value != null && value.hpos == 0)
                 {
                     isRemovePartner = true;
                 }
