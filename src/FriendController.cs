@@ -317,6 +317,8 @@ public class FriendController : Controller
 		{
 			// On the receive tab the payload is an ASObject holding "list" and "proc" (the
 			// collections left today); on the other tabs it is the ListCollection itself.
+			if (!(data is ASObject))
+				return;
 			mListContent.DataProvider = (data as ASObject)["list"] as ListCollection;
 			
 			mLaveLabel.text = "[EEAD0E]" + "今日剩餘領取次數:"+"[-]"+"[ffff00]" + (data as ASObject)["proc"] + "[-]";
