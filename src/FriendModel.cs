@@ -172,6 +172,7 @@ public class FriendModel : Model
         mFriendList = new ListCollection();
         invalidate = true;
         page = 1;
+        addToFriendListPage = 0;
     }
 
 	// 发送好友体力赠送回调
