@@ -114,17 +114,19 @@ public class GenuineEquipItemRenderer : UIItemRenderer
                 mQualification.spriteName = "qualification_" + genuine.qualifications;
                 mQualification.MakePixelPerfect();
                 // Shop entries show the fragment cost and the exchange button; owned entries show
-                // the upgrade button. Neither button is ever hidden again, so a reused card keeps
-                // any button an earlier entry turned on.
+                // the upgrade button. The other button is hidden, so a reused card shows only the
+                // button for its current entry.
                 if (value.shop != 0)
                 {
                     mAttribute.text = genuine.minor_display + GenuineAlert.SetBaseAttrl(genuine.base_attrl, value.level) + "\n需要碎片：" + genuine.exchange_cost;                    
                     mButtonRefine.gameObject.SetActive(true);
+                    mButtonStrengthen.gameObject.SetActive(false);
                 }
                 else
                 {
                     mAttribute.text = genuine.minor_display + GenuineAlert.SetBaseAttrl(genuine.base_attrl, value.level);
                     mButtonStrengthen.gameObject.SetActive(true);
+                    mButtonRefine.gameObject.SetActive(false);
                 }
                 // A positive hpos means a hero has it equipped. If no hero is found, the label is
                 // still shown with its previous text.
