@@ -263,16 +263,16 @@ public class GlobalModel : Model
 	private void GetAwakenListCallback(ASObject response, ASObject request)
 	{
 		ActionResult ar = ObjectHelper.Get<ActionResult>(response["actionResult"]);
-		// Unlike the other initial-load handlers, this one calls CheckStatus only on success. A
-		// failed reply here is not counted toward the completion total.
+		// Like the other initial-load handlers, this one calls CheckStatus whether or not the
+		// reply succeeded.
 		if (ActionResult.Check(ar, false))
 		{
 			AwakeBagVO vo = ObjectHelper.Get<AwakeBagVO>(response);
 			// This replaces the list reference instead of filling the existing list. Code holding
 			// the old list from AwakeEquips keeps a stale copy.
 			this.mAwakeEquips = vo.itemVO;
-			this.CheckStatus();
 		}
+		this.CheckStatus();
 	}
 
 	private void AwesomeActivityActiveCallback(ASObject response, ASObject request)
@@ -816,10 +816,9 @@ public class GlobalModel : Model
 
 	public void DoInitializeData()
 	{
-		// Seventeen requests are sent below, but only fourteen must answer before "Complete"
-		// fires. The (3,35) handler counts only on success, and (2,12) is not sent here, so the
-		// extra responses push the count past this target without firing "Complete" again.
-		mRequestCount = 14;
+		// Seventeen requests are sent below, and all seventeen must answer before "Complete"
+		// fires. (2,12) is not sent here.
+		mRequestCount = 17;
 		mSocketManager.PushMessage(2, 1);
 		mSocketManager.PushMessage(2, 2);
 		mSocketManager.PushMessage(3, 1);
@@ -1835,11 +1834,19 @@ public class GlobalModel : Model
 		{
 			if (target.level != value.level || target.hpos != value.hpos)
 			{
-				// Only the hero at the old hpos is invalidated here, not the one at the new hpos.
+				// The hero at the old hpos is invalidated, and the one at the new hpos if it changed.
 				HeroValue hero = GetHeroByHPos(target.hpos);
 				if (hero != null)
 				{
 					HeroHelper.InvalidateAttributeCache(hero.htid);
+				}
+				if (target.hpos != value.hpos)
+				{
+					hero = GetHeroByHPos(value.hpos);
+					if (hero != null)
+					{
+						HeroHelper.InvalidateAttributeCache(hero.htid);
+					}
 				}
 			}
 
