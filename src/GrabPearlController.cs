@@ -195,8 +195,16 @@ public class GrabPearlController : Controller
         else
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimerHander);
-            // The refresh uses index 0's kind, not the kind currently selected.
-            mModel.DoGetGrabGradonInfo(mGrabPearlList[0].id);
+            // The refresh uses the kind currently selected.
+            int selId = mGrabPearlList[0].id;
+            for (int i = 0; i < mGrabPearlList.Count; i++)
+            {
+                if (mGrabPearlList[i].selected == 1)
+                {
+                    selId = mGrabPearlList[i].id;
+                }
+            }
+            mModel.DoGetGrabGradonInfo(selId);
         }
     }
 
