@@ -165,10 +165,10 @@ public class GroupWarModel : Model
                     mRecords.Insert(mRecords.Count, values);
 
                 // Notifies once per batch: either the last page is reached within the first three,
-                // or page 3 arrives. Pages beyond 3 notify every time, since page == 3 is never
-                // true again and the first clause needs page < 3. Example: pagecount 5 gives one
-                // notify after page 3; pagecount 2 gives one notify after page 2.
-                if (mIsEnd && page < 3 || page == 3)
+                // or page 3 or a later page arrives. Pages beyond 3 notify every time, since each
+                // is fetched on its own. Example: pagecount 5 gives one notify after page 3;
+                // pagecount 2 gives one notify after page 2.
+                if (mIsEnd || page >= 3)
                 {
                     NotifyAnObserver("GetRecordSucceed", mRecords);
                 }
@@ -216,7 +216,7 @@ public class GroupWarModel : Model
                     if (values.Count > 0)
                         mRecords.Insert(mRecords.Count, values);
 
-                    if (mIsEnd && page < 3 || page == 3)
+                    if (mIsEnd || page >= 3)
                     {
                         NotifyAnObserver("GetRecordSucceed", mRecords);
                     }
@@ -309,7 +309,7 @@ public class GroupWarModel : Model
                 if (values.Count > 0)
                     mRecords.Insert(mRecords.Count, values);
 
-                if (mIsEnd && page < 3 || page == 3)
+                if (mIsEnd || page >= 3)
                 {
                     NotifyAnObserver("GetRecordSucceed", mRecords);
                 }
@@ -372,7 +372,7 @@ public class GroupWarModel : Model
                 if (values.Count > 0)
                     mRecords.Insert(mRecords.Count, values);
 
-                if (mIsEnd && page < 3 || page == 3)
+                if (mIsEnd || page >= 3)
                 {
                     NotifyAnObserver("GetRecordSucceed", mRecords);
                 }
