@@ -118,7 +118,10 @@ public class GuideStoryPopup : UIScriptBehaviour
         {
             int index = mLabels.Length - mIndex1 - 1;
             string text = mLabels[index].text;
-            text += mDescription[mIndex1][mIndex2] + "\n";
+            if (mIndex2 < mDescription[mIndex1].Length)
+            {
+                text += mDescription[mIndex1][mIndex2] + "\n";
+            }
             mLabels[index].gameObject.SetActive(true);
             mLabels[index].text = text;
         }
