@@ -187,7 +187,7 @@ public class HellBattleCopyController : UIScriptBehaviour
         // otherwise it stays 0.
         for (int i = 0; i < ten.Count; i++)
         {
-            if (ten[ten.Count - 1].id > army.id)
+            if (ten[ten.Count - 1].id > army.id && army.id + i <= ten[ten.Count - 1].id)
             {
                 // Ids are assumed consecutive: army.id + i must exist in the table.
                 string str = XmlModel.Get<XmlHellArmy>(army.id + i).hell_level;
@@ -203,7 +203,7 @@ public class HellBattleCopyController : UIScriptBehaviour
         // giving stages left until the reward settlement.
         for (int i = 0; i < ten.Count; i++)
         {
-            if (ten[ten.Count - 1].id > army.id)
+            if (ten[ten.Count - 1].id > army.id && army.id + i <= ten[ten.Count - 1].id)
             {
                 string str = XmlModel.Get<XmlHellArmy>(army.id + i).hell_level;
                 string[] strArray = str.Split(',');
