@@ -40,10 +40,11 @@ public class HeroModel : Model
     {
         if (ActionResult.Check(response["actionResult"]) == true)
         {
-            // Combining uses up fragments and adds a companion, so both caches are dropped. The
-            // next Get call rebuilds them from GlobalModel.
+            // Combining uses up fragments and adds a companion, so the fragment, companion and sell
+            // caches are dropped. The next Get call rebuilds them from GlobalModel.
             this.mHeroDebrisCollection = null;
             this.mHeroCollection = null;
+            this.mHeroSellCollection = null;
 
             this.NotifyAnObserver("ComposeSucceed", null);
         }
