@@ -169,8 +169,8 @@ public class HeroPopup : UIAutoCommitBehaviour
 			// Other players' heroes use the attributes passed to Show, since they cannot be
 			// computed locally; att may be null then.
 			AttributeValue attributeValue = ((mType != HeroPopup.Type.Other) ? HeroHelper.CalculateAttribute(mData) : mAttData);
-			// Awake visibility set here is overridden at the end by Config.Awaken, so that global
-			// switch alone decides it.
+			// Awake visibility set here is further gated at the end by the Config.Awaken global
+			// switch.
 			bool active = (mFlags.IndexOf("Replace") != -1 && xmlHero.quality >= 5) || mData.is_on == 1;
 			mBtnAwake.gameObject.SetActive(active);
 			// For other players the bond flags come from the supplied id list rather than local
@@ -228,7 +228,7 @@ public class HeroPopup : UIAutoCommitBehaviour
 			mButtons.Add(gameObject);
 		}
 		mButtonGrid.repositionNow = true;
-		mBtnAwake.gameObject.SetActive(Config.Awaken);
+		mBtnAwake.gameObject.SetActive(mBtnAwake.gameObject.activeSelf && Config.Awaken);
 	}
 
 	private void HandlerClick(string type)
