@@ -104,6 +104,7 @@ public class HeroShowBtnController : UIScriptBehaviour
             // each time, which gives the strip a steady scroll.
             UpdateManager.GetInstance().AddTimerHandler(TimeHandler,0.001f);
             mLblBtnTime.text=string.Empty;
+            UpdateManager.GetInstance().RemoveTimerHandler(ActivityTimeHandler);
             if(vo.heroShowOnlineVO.cget==0)
             {
                 mLblTime.text="[ffff00]"+TimeHelper.GetString(vo.heroShowOnlineVO.ctime)+"後可領取";
