@@ -79,7 +79,7 @@ public class HeroStrengthenPopup : UIAutoCommitBehaviour {
                 XmlHeroLevelUp levelup = XmlModel.Get<XmlHeroLevelUp>(mTempHero.level_exp);
                 // lv is indexed by level minus one, so hero_level must be at least 1; this is the
                 // experience needed to finish the current level.
-                int exp = levelup.lv[Data.hero_level - 1];
+                int exp = Data.hero_level < user.max_level ? levelup.lv[Data.hero_level - 1] : 0;
                 int tempExp = Mathf.Max(0, exp - Data.exp);
                 // The soul tab flag shows only when the hero is below the player level and the
                 // soul points cover the remaining experience.
@@ -198,7 +198,7 @@ public class HeroStrengthenPopup : UIAutoCommitBehaviour {
         }
 
         if (mSelectItems.IndexOf(value) != -1) {
-            return false;
+            return true;
         }
 
         exp = exp + HeroHelper.CalculateExperience(value);
