@@ -60,13 +60,13 @@ public class LoadController : Controller
 		{
 			time += Time.deltaTime;
 			// If no bytes arrive within 3 seconds, the download is dropped and restarted in a new
-			// coroutine. This one then yields, but it is not stopped, so its loop keeps running on
-			// the disposed request.
+			// coroutine. This one then ends, so its loop does not keep running on the disposed
+			// request.
 			if (time >= 3f && www.progress == 0)
 			{
 				www.Dispose();
 				StartCoroutine(LoadRemoteScript());
-				yield return false;
+				yield break;
 			}
 			// The script download fills 0–10% of the bar.
 			SetProgress(www.progress * 0.1f);
@@ -126,7 +126,7 @@ public class LoadController : Controller
 			{
 				www.Dispose();
 				StartCoroutine(LoadXmlBundle());
-				yield return false;
+				yield break;
 			}
 			// The XML download fills 0–20% of the bar, and parsing fills the remaining 20–100%.
 			SetProgress(www.progress * 0.2f);
