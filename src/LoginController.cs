@@ -40,6 +40,7 @@ public class LoginController : Controller
 			mModel.RemoveObserver("EnterSucceed", OnEnterSucceed);
 			mModel.RemoveObserver("EnterFailed", OnEnterFailed);
 			mModel.RemoveObserver("CreateCharacter", OnCreateCharacter);
+			mModel.RemoveObserver("SetChannel", OnSetChannel);
 			mModel.RemoveObserver("ResetLogin", OnResetLogin);
 		}
 		
@@ -221,9 +222,15 @@ public class LoginController : Controller
 		float delayTime = 10f;
 		UIDelayCall delayCall = UIDelayCall.Begin(gameObject, delayTime, LoadTimeout);
 		
-		mLoader = new WWW(path);
+		WWW loader = new WWW(path);
+		mLoader = loader;
 		
-		yield return mLoader;
+		yield return loader;
+		
+		if(mLoader != loader)
+		{
+			yield break;
+		}
 		
 		if(mLoader.error == null)
 		{
