@@ -127,6 +127,7 @@ public class LuxuryDrawController : UIScriptBehaviour
             mLuxuryDrawModel = null;
             // Removing the countdown here stops it from ticking against a destroyed label.
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
+            UpdateManager.GetInstance().RemoveTimerHandler(OnPlay);
         }
     }
 
