@@ -153,7 +153,7 @@ public class MailModel : Model
             }
             mAllMail.UpdateItem(mail);
             LabelAlert.Show(result.msg, null);
-            NotifyAnObserver("Update_mail", null);
+            NotifyAnObserver("Update_mail", mail);
         }
         else
         {
