@@ -65,6 +65,7 @@ public class MatchMagicalHalfBodyRenderController : UIItemRenderer
             else
             {
                 mWin.spriteName = "winTab";
+                mWin.gameObject.SetActive(true);
                 mBody.color = Color.white;
             }
             string name = (string)data["name"];
