@@ -74,6 +74,7 @@ public class MatchMagicalHeadRenderController : UIItemRenderer
             else
             {
                 mWin.spriteName = "winTab";
+                mWin.gameObject.SetActive(true);
                 mBlack.gameObject.SetActive(false);
             }
             string name = (string)data["name"];
