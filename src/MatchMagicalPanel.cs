@@ -219,7 +219,7 @@ public class MatchMagicalPanel : UIAutoCommitBehaviour
 			{
 				mLblSign.text = "已報名";
 				mLblSign.MakePixelPerfect();
-				mBtnSign.isEnabled = false;
+				mBtnSign.isEnabled = true;
 			}
 			
 			// A daily maximum of 0 hides homage entirely and centres the sign button; otherwise
