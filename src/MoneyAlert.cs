@@ -166,11 +166,11 @@ public class MoneyAlert : UIAutoCommitBehaviour
 		
 		System.Collections.ArrayList data = new System.Collections.ArrayList();
 		
-		// rewards_desc holds entries split by '|', each "bid,id,num". A single entry (no '|')
+		// rewards_desc holds entries split by '|', each "bid,id,num". An empty description
 		// counts as nothing to show and brings up the "not yet open" label. An entry with fewer
 		// than three fields, or a non-numeric field, throws here.
 		string[] rewardxz = xmlVipLevel.rewards_desc.Split(new char[] {'|'});
-		if(rewardxz.Length > 1)
+		if(!string.IsNullOrEmpty(xmlVipLevel.rewards_desc))
 		{
 			mLblItemNullDesc.gameObject.SetActive(false);
 			for(int i = 0 ; i < rewardxz.Length ; i++)
