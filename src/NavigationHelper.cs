@@ -428,6 +428,7 @@ public class NavigationHelper
         for (int i = 0; i < list.Count; i++)
         {
             XmlItemTreasure xmlItem = XmlModel.Get<XmlItemTreasure>(list[i].item_id);
+            if (xmlItem == null) continue;
             // Only treasures of quality 4 or higher with minor type 5 or 6 can take stones.
             if (xmlItem.quality < 4) continue;
             if (xmlItem.minor_type != 5 && xmlItem.minor_type != 6) continue;
