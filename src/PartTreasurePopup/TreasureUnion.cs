@@ -74,12 +74,12 @@ namespace PartTreasurePopup
 				{
 					for (int j = 0; j < heroes.Count; j++)
 					{
-						// This is a substring match on union_id_group. Dictionary.Add throws if
-						// one hero matches two listed ids.
+						// This is a substring match on union_id_group. If one hero matches two
+						// listed ids, the later id is kept.
 						if (heroes[j].union_id_group.IndexOf(ids[i]) != -1)
 						{
 							XmlUnion adornment = XmlModel.Get<XmlUnion>(ids[i]);
-							unions.Add(heroes[j], adornment);
+							unions[heroes[j]] = adornment;
 						}
 					}
 				}
