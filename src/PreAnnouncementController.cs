@@ -181,7 +181,8 @@ public class PreAnnouncementController : Controller
         mUpdateCanvas.gameObject.SetActive(false);
 
         gameObject.SetActive(true);
-        if (int.Parse((string)mData["is_show_close"]) == 1)
+        int showClose;
+        if (int.TryParse((string)mData["is_show_close"], out showClose) && showClose == 1)
         {
             mCloseBtn.gameObject.SetActive(true);
         }
