@@ -46,7 +46,7 @@ public class RewardPopup : UIAutoCommitBehaviour
 	}
 	
 	/// <summary>
-	/// Each commit adds new item renderers under the grid without removing existing ones.
+	/// Each commit removes the existing item renderers under the grid and adds new ones.
 	/// </summary>
 	protected override void CommitData()
 	{
@@ -55,6 +55,13 @@ public class RewardPopup : UIAutoCommitBehaviour
 		{
 			mAnimation.enabled = (AnimaFlag == 0);
 			GameObject itemPrefab = AssetManager.LoadAtControls("GoodsItemRenderer");
+
+			for (int i = mItemGrid.transform.childCount - 1; i >= 0; i--)
+			{
+				Transform child = mItemGrid.transform.GetChild(i);
+				child.parent = null;
+				Destroy(child.gameObject);
+			}
 
 			for (int i = 0; i < Data.Count; i++)
 			{
