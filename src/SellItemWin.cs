@@ -101,6 +101,18 @@ public class SellItemWin : MonoBehaviour
             {
                 num = -1;
             }
+            else if (arm2.quality < arm1.quality)
+            {
+                num = 1;
+            }
+            else if ((arm2.quality == arm1.quality) && (arm2.qualifications < arm1.qualifications))
+            {
+                num = 1;
+            }
+            else if (((arm2.quality == arm1.quality) && (arm2.qualifications == arm1.qualifications)) && (((CopyEquipValue)y).level > ((CopyEquipValue)x).level))
+            {
+                num = 1;
+            }
             return num;
         }
     }
