@@ -110,7 +110,7 @@ public class SevenDayDayCanvas : UIScriptBehaviour
     protected void TimeHandler()
     {
         // Counts down on the shared info object each second; the timer is removed once the value
-        // goes below zero.
+        // reaches zero.
         SevenDayInfoVO infoVO = (SevenDayInfoVO)mData;
         infoVO.remainTime --;
 
@@ -118,7 +118,7 @@ public class SevenDayDayCanvas : UIScriptBehaviour
             + "\n\n[-]領獎剩餘時間:\n" + SetLeftTime(infoVO.remainTime);
         mLblTimeDesc.MakePixelPerfect();
 
-        if (infoVO.remainTime < 0)
+        if (infoVO.remainTime <= 0)
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
         }
