@@ -232,14 +232,12 @@ public class ShopBuyWin : MonoBehaviour
             {
                 int num = mItemShop.gold_cost + i * int.Parse(change[1]);
                 total += num > int.Parse(change[2]) ? int.Parse(change[2]) : num;
-                // When the running total reaches the player's gold, the input is set to the loop
-                // index i. i counts from proc_count, so it is not the number of units, and the
-                // cost of the previous step is added onto the total.
+                // When the running total reaches the player's gold, the input is lowered to the
+                // units counted before index i, and the cost of unit i is taken off the total.
                 if (total >= GlobalModel.GetUser().gold)
                 {
-                    mInput.value = i.ToString();
-                    num = mItemShop.gold_cost + (i - 1) * int.Parse(change[1]);
-                    total += num > int.Parse(change[2]) ? int.Parse(change[2]) : num;
+                    mInput.value = (i - goods.proc_count).ToString();
+                    total -= num > int.Parse(change[2]) ? int.Parse(change[2]) : num;
                     break;
                 }
             }
