@@ -220,6 +220,8 @@ public class SnatchTreasureEnemyListPopup : UIAutoCommitBehaviour {
 		}
 		CloseHandler = null;
 		RemoveNoWarTimerHandler();
+		if (mSnatchTreasureModel != null)
+			mSnatchTreasureModel.RemoveObserver("after_change_enemy",OnAfterChangeEnemySucceed);
 		mSnatchTreasureModel = null;
 		Destroy (this.gameObject);
 	}
