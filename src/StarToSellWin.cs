@@ -145,6 +145,7 @@ public class StarToSellWin : MonoBehaviour
         {
             // Qualities already seen, so each quality gets exactly one button.
             ArrayList _list = new ArrayList();
+            mList = new ListCollection();
             ListCollection _datalist = mData as ListCollection;
             int _num = 0;
             for (var i = 0; i < _datalist.Count; i++)
