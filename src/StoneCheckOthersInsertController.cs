@@ -321,11 +321,11 @@ public class StoneCheckOthersInsertController : UIScriptBehaviour
                 return;
             }
 
-            if (suit > 20)
+            if (suit > 21)
             {
                 // The index is taken from the tier that was selected before this change, so that
-                // toggle can be switched back on. For example, from 21 the index is 1.
-                int index = (mSelectSuit / 10) - 1;
+                // toggle can be switched back on. For example, from 21 the index is 0.
+                int index = (mSelectSuit / 10) - 2;
                 List<StoneValue> stones = GetStoneBySuit(suit - 10);
                 // A higher tier opens only when the tier below it has all 6 stones filled.
                 if (stones.Count < 6 && index < mLevelToggles.Length)
