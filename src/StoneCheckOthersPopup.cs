@@ -50,7 +50,8 @@ public class StoneCheckOthersPopup : StoneController
     private static StoneCheckOthersPopup mInstance;
     /// <summary>
     /// Only one popup exists at a time; a second call reuses it and replaces its data. If the popup
-    /// has already started, the new data does not reach the controller. userId is not used.
+    /// has already started, the new data is also passed to its controller, which redraws its
+    /// attributes. userId is not used.
     /// </summary>
     public static void Show(List<StoneValue> stoneValue,int userId,int userLevel)
     {
@@ -68,6 +69,12 @@ public class StoneCheckOthersPopup : StoneController
         }
         mInstance.Data = stoneValue;
         mInstance.mUserLevel = userLevel;
+        if (mStoneCheckOthersInsertController != null)
+        {
+            mStoneCheckOthersInsertController.StoneValue = stoneValue;
+            mStoneCheckOthersInsertController.userLevel = userLevel;
+            mStoneCheckOthersInsertController.InvalidNow();
+        }
     }
     /// <summary>
     /// mInstance is cleared here only; closing through the button leaves a reference to the
