@@ -217,8 +217,9 @@ public class StoneIdentifyController : UIScriptBehaviour
         if(mListPopup != null)
         {
             mListPopup.gameObject.SetActive(false);
-            // The reference is dropped after hiding, so the next ShowListPopup instantiates a new
-            // popup and the hidden one stays in the hierarchy.
+            // The popup is destroyed after hiding, so the next ShowListPopup instantiates a new
+            // popup and no hidden one stays in the hierarchy.
+            Destroy(mListPopup.gameObject);
             mListPopup = null;
         }
     }
@@ -554,7 +555,7 @@ public class StoneIdentifyController : UIScriptBehaviour
             Alert.Show("使用完美鑑定可100%鑑定出下一項屬性", string.Empty);
         }
         // Perfect and top-grade are mutually exclusive; turning one on turns the other off.
-        if (mHighest.value) mHighest.value = false;
+        if (mPerfect.value && mHighest.value) mHighest.value = false;
     }
 
     void OnChangeHighest()
@@ -563,7 +564,7 @@ public class StoneIdentifyController : UIScriptBehaviour
         {
             Alert.Show("使用[ff0000]極品鑑定[-]可100%鑑定出下一項屬性[ff9c00]且鑑定出的屬性必然為最大值[-]", string.Empty);
         }
-        if (mPerfect.value) mPerfect.value = false;
+        if (mHighest.value && mPerfect.value) mPerfect.value = false;
     }
 
     void OnClickIdentify()
@@ -673,6 +674,7 @@ public class StoneIdentifyController : UIScriptBehaviour
             StoneValue v1 = mSmeltItem1.Data as StoneValue;
             StoneValue v2 = mSmeltItem2.Data as StoneValue;
             StoneValue v3 = mSmeltItem3.Data as StoneValue;
+            if (v1 == null || v2 == null || v3 == null) return;
             mModel.DoSmeltStone(v1.etid, v2.etid, v3.etid);
         });
     }
