@@ -367,7 +367,7 @@ public class StoneModel : Model
             {
                 var icon = XmlModel.Get<XmlFushi>(stones[i].item_id);
                 // Stones set in a suit or marked not sellable are left out.
-                if(stones[i].suit != 0 || icon.sell_able != 1)
+                if(icon == null || stones[i].suit != 0 || icon.sell_able != 1)
                     continue;
 
                 var value = new StoneCheckValue();
