@@ -179,6 +179,10 @@ public class TacticsHelper
         while (tmp >= exceedExp)
         {
             result++;
+            if (value.level + result - 1 >= expConfig.lv.Length)
+            {
+                break;
+            }
             exceedExp += expConfig.lv[value.level + result - 1];
         }
         return result;
