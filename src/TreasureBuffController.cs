@@ -189,7 +189,7 @@ public class TreasureBuffController : HeroBuffController
 			
 			// Shown for every treasure with the same level formula, including ones not yet
 			// activated.
-			itemVO.buff = upCell.display + "+" + (int.Parse(buffnum) + level * int.Parse(add_attribute[1]));
+			itemVO.buff = upCell.display + "+" + (int.Parse(attrId[1]) + level * int.Parse(add_attribute[1])) + (upCell.num_type == 2 ? "%" : "");
 			itemVO.type = "treasure";
 		}
 		mArrStrNum[0] = "[00ff00]+" + HP.ToString();
