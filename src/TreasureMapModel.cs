@@ -76,6 +76,7 @@ public class TreasureMapModel : Model
 			// yet to receive the update.
 			if (mIsJoin)
 			{
+				mIsJoin = false;
 				ModuleManager.Show("TreasureMap");
 			}
 			else
