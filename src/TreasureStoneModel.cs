@@ -252,6 +252,7 @@ public class TreasureStoneModel : Model,IModel, ITreasureStoneModel
                 {
                     mListTreasureStoneInsertValue[i].isLock = true;
                 }
+                mListTreasureStoneInsertValue[i].openLevel = int.Parse(openPosition[i]);
                 mListTreasureStoneInsertValue[i].treasureStone = null;
             }
         }
