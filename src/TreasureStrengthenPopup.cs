@@ -247,6 +247,7 @@ public class TreasureStrengthenPopup : UIAutoCommitBehaviour
         }
         else
         {
+            mChangeAttribute = null;
             mAttribute.SetAddition(Data.refine);
             mAttribute.SetAttributeChange(null);
             mAttribute.SetLevel(Data.level);
