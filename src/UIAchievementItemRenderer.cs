@@ -86,8 +86,8 @@ public class UIAchievementItemRenderer : UIItemRenderer
             }
 
             mTitleLabel.text = "[FFFF00]" + xmlData.title + "[-]";
-            // The right-hand number is the threshold index condition, not the threshold value.
-            mCompleteLabel.text = "[663300]進度:[-][000000]" + temp.num + "/" + condition + "[-]";
+            // The right-hand number is the threshold value at index condition.
+            mCompleteLabel.text = "[663300]進度:[-][000000]" + temp.num + "/" + conditionStr[condition] + "[-]";
             if (GlobalModel.GetUser().level < xmlData.level_limit)
             {
                 mGoBtn.gameObject.SetActive(false);
@@ -114,9 +114,9 @@ public class UIAchievementItemRenderer : UIItemRenderer
                         break;
                     case 2:
                         mGoBtn.gameObject.SetActive(false);
-
+                        mReceiveBtn.gameObject.SetActive(false);
                         mOpenLabel.gameObject.SetActive(false);
-
+                        mCarryout.gameObject.SetActive(false);
                         // Finished achievements with a later tier left hide both buttons and the
                         // stamp. Only the last tier shows the stamp.
                         if (condition >= conditionStr.Length - 1)
