@@ -130,7 +130,7 @@ public class UIAdaptiveListContent : UIListContent
                 Transform t = mChildren[i];
                 float distance = t.localPosition.x - center.x;
                 float childPos = 0;
-                if (distance < -itemSize)
+                if (distance > itemSize)
                 {
                     childPos = t.localPosition.x + curSize;
                     UIItemRenderer item = mChildren[i].GetComponent<UIItemRenderer>();
@@ -148,7 +148,7 @@ public class UIAdaptiveListContent : UIListContent
                     }
 
                 }
-                else if (distance > itemSize)
+                else if (distance < -itemSize)
                 {
                     UIItemRenderer item = mChildren[i].GetComponent<UIItemRenderer>();
                     string cid = GetDataOnIndex(item.Data);
