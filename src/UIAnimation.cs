@@ -154,8 +154,8 @@ public class UIAnimation : MonoBehaviour
 
     public void ClearFrameEvent()
     {
-        // Throws if no event was ever added, since the map is created lazily.
-        mFrameEvent.Clear();
+        // The map is created lazily, so it may not exist if no event was ever added.
+        if (mFrameEvent != null) mFrameEvent.Clear();
         mFrameEvent = null;
     }
 
