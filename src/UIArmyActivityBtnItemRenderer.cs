@@ -64,6 +64,7 @@ public class UIArmyActivityBtnItemRenderer: UIItemRenderer
             }
             else
             {
+                UpdateManager.GetInstance().RemoveTimerHandler(UpdataNoWarTime);
                 mActivityIcon.isEnabled = true;
                 mRemainingTime.gameObject.SetActive(false);
             }
