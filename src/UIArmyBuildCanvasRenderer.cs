@@ -54,6 +54,10 @@ public class UIArmyBuildCanvasRenderer : UIItemRenderer
                 icon.spriteName = "daoju_07";
                 infoLabel.text = "消耗[ffff00]" + info.g_cost + "金判[-]\n";
             }
+            else
+            {
+                infoLabel.text = "";
+            }
             infoLabel.text += "增加[00ff00]" + info.build_exp + "點[-]家族總建設";
             personalLabel.text = "增加[00ff00]" + info.per_offer + "[-]{daoju_gongxian}個人貢獻";
             // Called after the text is set so the {daoju_gongxian} token in the label can be
