@@ -87,7 +87,7 @@ public class UIAttributeCellRenderer : UIItemRenderer
             {
                 // Attributes are split on '|' and then ';' into "id,value" pairs. num_type is
                 // reused here to hold the summed value, for example "1,10;1,5" gives id 1 with 15.
-                string[] atts = attributes[i].Split(new char[] { ';' });
+                string[] atts = attributes[i].Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
                 for (int j = 0; j < atts.Length; j++)
                 {
                     string[] valueAry = atts[j].Split(new char[] { ',' });
