@@ -22,6 +22,10 @@ public class UIBattleDragDropHeroRender : UIDragDropItem {
         if (mCollider != null) {
             mCollider.enabled = true;
         }
+        if (surface == null) {
+            TweenPosition.Begin(gameObject, 0.2f, savePosition);
+            return;
+        }
         var render1 = surface.GetComponent<UIBattleDragDropHeroRender>();
         if (render1 != null) {
             var renderer1 = render1.GetComponent<UIBattleHalfBodyRender>();
