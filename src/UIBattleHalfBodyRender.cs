@@ -757,9 +757,9 @@ public class UIBattleHalfBodyRender : MonoBehaviour
 		UpdateManager.GetInstance().DelayCall(delegate () {
 			if(image == null) return;
 			this.mIsShaking = false;
-			// This resets to white, not the saved colour, so a cyan or green buff tint is lost
-			// after a single hit.
-			SetColor(Color.white, false);
+			// The saved colour is restored, so a cyan or green buff tint comes back after a
+			// single hit.
+			SetColor(mSaveColor, false);
 			image.transform.localRotation = Quaternion.identity;
 			if(onFinish != null) onFinish();
         }, 0.3f / speed);
