@@ -46,6 +46,7 @@ public class UIBulletinBoardItemRenderer : UIAdaptiveItemRenderer
             BoardsNewsInfoValue data = mData as BoardsNewsInfoValue;
             mTitleLabel.text = "[BD0007]" + data.title;
             //Content
+            mInfoLabel.text = string.Empty;
             if (data.content != string.Empty)
             {
                 mInfoLabel.text = "[422100]" + ConversionStr(data.content) + "\n";
