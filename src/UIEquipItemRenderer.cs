@@ -209,8 +209,9 @@ public class UIEquipItemRenderer : UIItemRenderer
     public string GetRightAttributeString(AttributeValue value, AttributeAddValue add)
     {
         string s = string.Empty;
-        // With no left-column lines, nothing goes on the right either.
-        if (mDttributeIndex < 1) return s;
+        // With fewer than two left-column lines, every stat is already on the left, so nothing
+        // goes on the right.
+        if (mDttributeIndex < 2) return s;
  
         if (value.phyDefend > 0 && mDttributeIndex < 3)
         {
