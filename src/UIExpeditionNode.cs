@@ -45,9 +45,9 @@ public class UIExpeditionNode : UIScriptBehaviour
 				}
 			}
 
-			// The fallback to the first hero only runs with two or more heroes, so a single
-			// unflagged hero leaves heroId at 0.
-			if (heroId == 0 && value.maginfo.Length > 1)
+			// The fallback to the first hero runs whenever there is at least one hero, so a single
+			// unflagged hero is still shown.
+			if (heroId == 0 && value.maginfo.Length > 0)
 			{
 				heroId = value.maginfo[0].hero_id;
 			}
