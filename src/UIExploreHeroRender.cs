@@ -22,6 +22,10 @@ public class UIExploreHeroRender : UIScriptBehaviour
 	protected override void Start()
 	{
 		Initialize();
+		if (mShakeDuration <= 0.0f)
+		{
+			enabled = false;
+		}
 
 		base.Start();
 	}
