@@ -110,43 +110,42 @@ public class UIFashionItemRenderer : UIItemRenderer
     public string GetAttributeStringOne(XmlDress value)
     {
         string s = string.Empty;
-        // The index counts every stat line; the second builder reads it, and the third reads the
-        // total the second leaves.
+        // Each column takes up to three stat lines. The index counts every stat line; the second
+        // builder reads it, and the third reads the total the second leaves.
         mDttributeIndex = 0;
         if (value.base_physical > 0)
         {
-            s += "體力+" + value.base_physical + "\n";
+            if (mDttributeIndex < 3) s += "體力+" + value.base_physical + "\n";
             mDttributeIndex++;
         }
         if (value.base_strength > 0)
         {
-            s += "力量+" + value.base_strength + "\n";
+            if (mDttributeIndex < 3) s += "力量+" + value.base_strength + "\n";
             mDttributeIndex++;
         }
         if (value.base_magic > 0)
         {
-            s += "法力+" + value.base_magic + "\n";
+            if (mDttributeIndex < 3) s += "法力+" + value.base_magic + "\n";
             mDttributeIndex++;
         }
         if (value.base_hp > 0)
         {
-            // This line assigns instead of appending, so it drops any earlier lines.
-            s = "生命+" + value.base_hp + "\n";
+            if (mDttributeIndex < 3) s += "生命+" + value.base_hp + "\n";
             mDttributeIndex++;
         }
         if (value.base_magic_defend > 0)
         {
-            s += "法防+" + value.base_magic_defend + "\n";
+            if (mDttributeIndex < 3) s += "法防+" + value.base_magic_defend + "\n";
             mDttributeIndex++;
         }
         if (value.base_physical_defend > 0)
         {
-            s += "物防+" + value.base_physical_defend + "\n";
+            if (mDttributeIndex < 3) s += "物防+" + value.base_physical_defend + "\n";
             mDttributeIndex++;
         }
         if (value.base_attack > 0)
         {
-            s += "攻擊力+" + value.base_attack + "\n";
+            if (mDttributeIndex < 3) s += "攻擊力+" + value.base_attack + "\n";
             mDttributeIndex++;
         }
         return s;
@@ -157,27 +156,28 @@ public class UIFashionItemRenderer : UIItemRenderer
     public string GetAttributeStringTwo(XmlDress value)
     {
         string s = string.Empty;
-        // Only filled when at least three stats were counted, and it counts onward from that
-        // total.
+        // Only filled when at least three stats were counted, and it counts its own stats from
+        // their place in that total.
         if (mDttributeIndex < 3) return s;
+        mDttributeIndex -= (value.base_hp > 0 ? 1 : 0) + (value.base_magic_defend > 0 ? 1 : 0) + (value.base_physical_defend > 0 ? 1 : 0) + (value.base_attack > 0 ? 1 : 0);
         if (value.base_hp > 0)
         {
-            s = "生命+" + value.base_hp + "\n";
+            if (mDttributeIndex >= 3 && mDttributeIndex < 6) s += "生命+" + value.base_hp + "\n";
             mDttributeIndex++;
         }
         if (value.base_magic_defend > 0)
         {
-            s += "法防+" + value.base_magic_defend + "\n";
+            if (mDttributeIndex >= 3 && mDttributeIndex < 6) s += "法防+" + value.base_magic_defend + "\n";
             mDttributeIndex++;
         }
         if (value.base_physical_defend > 0)
         {
-            s += "物防+" + value.base_physical_defend + "\n";
+            if (mDttributeIndex >= 3 && mDttributeIndex < 6) s += "物防+" + value.base_physical_defend + "\n";
             mDttributeIndex++;
         }
         if (value.base_attack > 0)
         {
-            s += "攻擊力+" + value.base_attack + "\n";
+            if (mDttributeIndex >= 3 && mDttributeIndex < 6) s += "攻擊力+" + value.base_attack + "\n";
             mDttributeIndex++;
         }
         return s;
@@ -188,9 +188,9 @@ public class UIFashionItemRenderer : UIItemRenderer
     public string GetAttributeStringThree(XmlDress value)
     {
         string s = string.Empty;
-        // Requires six counted lines, a total the second builder can raise.
+        // Only a seventh line, which can only be attack, goes here.
         if (mDttributeIndex < 6) return s;
-        if (value.base_attack > 0)
+        if (value.base_attack > 0 && mDttributeIndex > 6)
         {
             s += "攻擊力+" + value.base_attack + "\n";
             mDttributeIndex++;
