@@ -47,7 +47,7 @@ public class UIForgeEquipListItemRenderer : UIItemRenderer
         mAttributeLeft = transform.GetLabel("AttributeLeft");
         mAttributeRight = transform.GetLabel("AttributeRight");
         // mAttributeExtra uses the same "AttributeRight" label as mAttributeRight, so the forge
-        // attribute text replaces the right-column text written just before it.
+        // attribute text is appended to the right-column text written just before it.
         mAttributeExtra = transform.GetLabel("AttributeRight");
         mChoose = transform.GetButton("Setup");
         mForgeQuality = mEquipBorder.GetSprite("ForgeFlag");
@@ -88,7 +88,7 @@ public class UIForgeEquipListItemRenderer : UIItemRenderer
                 // mDttributeIndex, which the right string reads.
                 mAttributeLeft.text = "[4A190A]" + GetLeftAttributeString(EquipHelper.CalculateAttribute(data), data.property_add);
                 mAttributeRight.text = "[4A190A]" + GetRightAttributeString(EquipHelper.CalculateAttribute(data), data.property_add);
-                mAttributeExtra.text = "[4A190A]" + EquipHelper.GetForgeAttributeString(data);
+                mAttributeExtra.text = mAttributeRight.text + EquipHelper.GetForgeAttributeString(data);
 
                 mType.spriteName = "equiptype_" + equip.minor_type;
 
