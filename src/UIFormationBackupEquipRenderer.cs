@@ -155,7 +155,8 @@ public class UIFormationBackupEquipRenderer : UIItemRenderer {
         return str;
     }
     /// <summary>
-    /// Returns empty when the left column wrote nothing. Otherwise it adds the defences the left
+    /// Returns empty when the left column wrote fewer than two stats, since it then showed every
+    /// stat there was. Otherwise it adds the defences the left
     /// column skipped. With hp and damage shown (index 2), both defences go here. With index 3,
     /// only magic defence goes here.
     /// </summary>
@@ -163,7 +164,7 @@ public class UIFormationBackupEquipRenderer : UIItemRenderer {
         string str = string.Empty;
 
 
-        if (mDttributeIndex < 1)
+        if (mDttributeIndex < 2)
         {
             return str;
         }
