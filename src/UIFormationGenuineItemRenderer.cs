@@ -88,7 +88,10 @@ public class UIFormationGenuineItemRenderer : UIItemRenderer {
             lvGrid.repositionNow = true;
 
         }
-        // This runs after the null check, so a null value throws here.
+        // This runs after the null check, so a null value returns here.
+        if (value == null) {
+            return;
+        }
         if (value.isEmpty && !value.isLock) {
             addition.SetActive(true);
             this.lvBg.gameObject.SetActive(false);
