@@ -362,11 +362,12 @@ public class UIFormationParnerGroupItemRenderer : UIItemRenderer
             line.gameObject.SetActive(true);
             line.spriteName = "line-one";
 
-            line1.gameObject.SetActive(false);
-            line2.gameObject.SetActive(true);
+            line1.gameObject.SetActive(true);
+            line2.gameObject.SetActive(false);
             line3.gameObject.SetActive(false);
 
-            line2.spriteName = "line-three-shine-2";
+            line1.spriteName = "line-three-shine-2";
+            line1.transform.localPosition = new Vector3(0, 0, 0);
         }
         else if (count == 0)
         {
