@@ -64,8 +64,8 @@ public class UIGoodsItemRenderer : UIItemRenderer
 
         if (mStoneGrid != null)
         {
-            // Four stone slots are built up front; CommitTreasure indexes them directly, so a
-            // treasure with more than four stones would run past the array.
+            // Four stone slots are built up front; CommitTreasure indexes them directly and shows
+            // no more stones than there are slots.
             for (int i = 0; i < 4; i++)
             {
                 GameObject brefab = AssetManager.LoadAtControls("TreasureStoneSmallRenderer");
@@ -519,10 +519,10 @@ public class UIGoodsItemRenderer : UIItemRenderer
         }
 
         // Fills one slot per stone in list order; the slots were already hidden in CommitData.
-        // Assumes listStone is non-null and at most four long.
-        if (value.listStone.Count > 0)
+        // Assumes listStone is non-null; stones beyond the available slots are not shown.
+        if (mStones != null && value.listStone.Count > 0)
         {
-            for (int i = 0; i < value.listStone.Count; i++)
+            for (int i = 0; i < value.listStone.Count && i < mStones.Length; i++)
             {
                 mStones[i].Data = value.listStone[i];
                 mStones[i].gameObject.SetActive(true);
