@@ -39,12 +39,17 @@ public class UIGroupWarFinalBuildingRender : UIItemRenderer
             mPattern.Data = value.pattern;
             mName.text = value.family_name;
 
-            // The pattern and name are hidden only when both are empty, and nothing here turns
-            // them back on for later data.
+            // The pattern and name are hidden only when both are empty, and shown again for
+            // later data that has either.
             if (value.pattern == string.Empty && value.family_name == string.Empty)
             {
                 mPattern.gameObject.SetActive(false);
                 mName.transform.parent.gameObject.SetActive(false);
+            }
+            else
+            {
+                mPattern.gameObject.SetActive(true);
+                mName.transform.parent.gameObject.SetActive(true);
             }
 
             return;
@@ -78,6 +83,11 @@ public class UIGroupWarFinalBuildingRender : UIItemRenderer
             {
                 mPattern.gameObject.SetActive(false);
                 mName.transform.parent.gameObject.SetActive(false);
+            }
+            else
+            {
+                mPattern.gameObject.SetActive(true);
+                mName.transform.parent.gameObject.SetActive(true);
             }
 
             if (mSign != null)
