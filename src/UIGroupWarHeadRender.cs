@@ -56,6 +56,7 @@ public class UIGroupWarHeadRender : UIItemRenderer
             else
             {
                 mWin.spriteName = "winTab";
+                mWin.gameObject.SetActive(true);
                 mBlack.gameObject.SetActive(false);
             }
             string name = (string)value["name"];
