@@ -21,11 +21,10 @@ public class UIItemListItemRenderers : UIItemRenderer
 		itemValueArr = (ItemValue[])mData;
 		if(itemValueArr != null)
 		{
-			// The array is sized from the first data only and is never resized; later, longer data
-			// would index past its end.
-			if(go == null)
+			// The array grows when later data is longer; rows already created are kept.
+			if(go == null || go.Length < itemValueArr.Length)
 			{
-				go = new GameObject[itemValueArr.Length];
+				System.Array.Resize(ref go, itemValueArr.Length);
 
 			}
 			GameObject item = AssetManager.LoadAtModule("ItemDetailRenderer", "Dungeon");
@@ -38,6 +37,7 @@ public class UIItemListItemRenderers : UIItemRenderer
 			{
 				if(go[i] != null)
 				{
+					go[i].SetActive(true);
 					UIItemDetailRenderer detail = go[i].GetComponent<UIItemDetailRenderer>();
 					detail.Data = itemValueArr[i];
 				}
@@ -49,6 +49,13 @@ public class UIItemListItemRenderers : UIItemRenderer
 					UIItemDetailRenderer industry = go[i].GetComponent<UIItemDetailRenderer>();
 					industry.transform.localPosition = new Vector3(0f, 0f, 0f);
 					industry.Data = itemValueArr[i];
+				}
+			}
+			for(; i < go.Length; i++)
+			{
+				if(go[i] != null)
+				{
+					go[i].SetActive(false);
 				}
 			}
 			content.repositionNow = true;
