@@ -20,6 +20,11 @@ public class UILimitShopGoods : UIAutoCommitBehaviour
         base.Start();
     }
 
+    private void OnDestroy()
+    {
+        UpdateManager.GetInstance().RemoveTimerHandler(UpdateCoolTime);
+    }
+
     private void InitView()
     {
         mTime                   = UnityHelper.GetLabel(this.transform, "CoolTime");
