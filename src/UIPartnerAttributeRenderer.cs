@@ -155,6 +155,10 @@ public class UIPartnerAttributeRenderer : UIItemRenderer
                     // step's attributes are added once more onto the current total.
                     if (isLevel)
                     {
+                        if (strStrength[strStrength.Length - 1] != string.Empty)
+                        {
+                            currAttr = strStrength[strStrength.Length - 1].Split(':');
+                        }
                         currentLevel.id = mList.Count + 1;
                         currentLevel.level = -1;
                         currentLevel.attributes = currentLevel.attributes + "|" + currAttr[1];
@@ -224,6 +228,10 @@ public class UIPartnerAttributeRenderer : UIItemRenderer
 
                     if (isRelive)
                     {
+                        if (strAdvanced[strAdvanced.Length - 1] != string.Empty)
+                        {
+                            nextAttr = strAdvanced[strAdvanced.Length - 1].Split(':');
+                        }
                         nextRelive.id = mList.Count + 1;
                         nextRelive.level = -1;
                         nextRelive.attributes = nextRelive.attributes + "|" + nextAttr[1];
