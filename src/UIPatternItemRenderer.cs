@@ -64,8 +64,11 @@ public class UIPatternItemRenderer : UIItemRenderer
             }
             
             string value = this.mData as string;
-			// An empty or ",,," string clears all four sprites. The stored pattern ids are left
-			// unchanged.
+            this.mPatternId1 = 0;
+            this.mPatternId2 = 0;
+            this.mPatternId3 = 0;
+            this.mPatternId4 = 0;
+			// An empty or ",,," string clears all four sprites.
 			if (value == null || value == ",,," || value == string.Empty)
 			{
 				this.mFlag1.spriteName = string.Empty;
@@ -75,12 +78,20 @@ public class UIPatternItemRenderer : UIItemRenderer
 			}
 			else
 			{
+                this.mFlag1.spriteName = string.Empty;
+                this.mFlag2.spriteName = string.Empty;
+                this.mFlag3.spriteName = string.Empty;
+                this.mFlag4.spriteName = string.Empty;
                 // Each id is sorted into a slot by its part_id, not by its position in the string.
                 // An id whose part_id is outside 1 to 4 is ignored.
                 var id = value.Split(new char[] { ',' });
                 for (int i = 0; i < id.Length; i++)
                 {
                     var data = XmlModel.Get<XmlPattern>(id[i]);
+                    if (data == null)
+                    {
+                        continue;
+                    }
                     if (data.part_id == 1)
                     {
                         this.mPatternId1 = data.id;
@@ -107,7 +118,7 @@ public class UIPatternItemRenderer : UIItemRenderer
 	}
 
     /// <summary>
-    /// Returns 0 for a type outside 1 to 4, or for a slot that was never filled.
+    /// Returns 0 for a type outside 1 to 4, or for a slot that the current data leaves empty.
     /// </summary>
     public int GetPatternId(int type)
     {
