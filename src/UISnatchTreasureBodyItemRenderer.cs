@@ -29,6 +29,13 @@ public class UISnatchTreasureBodyItemRenderer : UIItemRenderer
     {
         SnatchTreasureItemValue data = (SnatchTreasureItemValue)mData;
 
+        for (int i = 0; i < mFragBodys.Count; i++)
+        {
+            Destroy(mFragBodys[i]);
+        }
+        mFragBodys.Clear();
+        mFrags.Clear();
+
         // instatiate the frg 
         GameObject fragBody = AssetManager.LoadAtModule("SnatchTreasureFragItemRenderer", "SnatchTreasure");
 
