@@ -60,8 +60,8 @@ public class UISnatchTreasureOneKeyRewardItemRenderer : UIItemRenderer
         labelEndurance.text = "-2";
         labelExp.text = "+" + tempData.getexp;
         labelSilver.text = "+" + tempData.silver;
-        // Only the first reward entry is shown, and an empty non-null array would throw here.
-        if (tempData.reward_info!=null)
+        // Only the first reward entry is shown.
+        if (tempData.reward_info!=null && tempData.reward_info.Length > 0)
         {
             mGoods.Data = tempData.reward_info[0].ToValue();
         }
