@@ -46,6 +46,7 @@ public class UITrainingItemRenderer : UIItemRenderer
 			// Entries below their open_point level show the locker, the "_D" sprite and the
 			// required level, and hide the badge.
 			var xml = XmlModel.Get<XmlOpenConditions>(value.module);
+			mLocker.SetActive(false);
 			if (xml != null && xml.open_point > GlobalModel.GetUser().level)
 			{
 				mFlag.SetActive(false);
