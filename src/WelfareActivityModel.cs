@@ -33,13 +33,17 @@ public class WelfareActivityModel : Model {
 			// The activity ID comes from the request that was sent, not from the reply.
 			int key = (int)request["active_id"];
 			WelfareActivityValue value = ObjectHelper.Get<WelfareActivityValue>(response);
-			// Only existing keys are overwritten and no entry is ever added here, so
-			// GetActivityData returns null for any activity not already in the map.
+			// Existing keys are overwritten and new keys are added, so
+			// GetActivityData returns the loaded data for this activity.
 			if(mMap.ContainsKey(key))
 			{
 				mMap[key] = value;
 			}
-            // Observers are notified with the value even if it was not stored in the map.
+			else
+			{
+				mMap.Add(key,value);
+			}
+            // Observers are notified with the value stored in the map.
             NotifyAnObserver(WelfareActivityEventType.INIT_SUCCEED,value);
 		}
 	}
