@@ -266,7 +266,7 @@ public class LuckyPlateController : Controller
         {
             mDesc.text = "[ff8400]當日累積儲值[-][fff600]" + mModel.Data.listInfo[mNowType].pmoney + "[-][ff8400]金判\n即可開啟[-][00fefb]" + mTypes[mNowType] + "[-][ff8400]檔幸運轉盤[-]\n[ffffff]每日僅限一次[-]";
         }
-        mPointer.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        mPointer.transform.localRotation = Quaternion.identity;
     }
 
     private void OnRollLuckyPlateSucceed(object data)
