@@ -60,8 +60,11 @@ public class GuideShaker : MonoBehaviour
 
     public void Shake(float delayTime, float durationTime)
     {
-        // Saves the position again so a new shake returns to wherever the body is now.
-        save = transform.localPosition;
+        // A shake that is still running keeps the position it saved, so the body returns there.
+        if (!enabled)
+        {
+            save = transform.localPosition;
+        }
         delay = delayTime;
         duration = durationTime;
         enabled = true;
