@@ -891,6 +891,19 @@ public class ShopAndActivityScreensTests
         });
     }
 
+    [Fact]
+    public void ChartWithoutEquipmentStillCountsItsTreasures()
+    {
+        // No equipment row: its counter reads 0/0, and the treasure counter after it is still filled.
+        string drops = "<data id=\"1\" name=\"A\" major_type=\"7\" race=\"1\" /><data id=\"4\" name=\"D\" major_type=\"3\" minor_type=\"5\" />";
+        Play("\"34-1\": { " + Ok + ", \"herodata\": [ [1, 1] ], \"itemdata\": [], \"treasuredata\": [ [4, 1] ] }", new string[] { "XmlDropSearch", drops }, server =>
+        {
+            Open(More + "Chart");
+            TestGame.Shows(City + "Chart/Canvas/Minor/ProgressBgEquip/Label", "0/0");
+            TestGame.Shows(City + "Chart/Canvas/Minor/ProgressBgTreasure/Label", "1/1");
+        });
+    }
+
     private const string Boards = "\"29-1\": { " + Ok + ", \"listVO\": [ "
         + "{ \"title\": \"Update\", \"content\": \"New heroes\", \"time_str\": \"1-7\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"1\", \"detail_str\": [], \"seri_id\": 1, \"reward\": \"\" }, "
         + "{ \"title\": \"Event\", \"content\": \"Double drops\", \"time_str\": \"2-9\", \"enter_str\": \"\", \"scope_str\": \"\", \"rule_str\": \"\", \"is_new\": \"0\", \"detail_str\": [], \"seri_id\": 2, \"reward\": \"\" } ] }";
