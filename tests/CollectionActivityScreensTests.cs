@@ -187,6 +187,24 @@ public class CollectionActivityScreensTests
         }
     }
 
+    [Fact]
+    public void CollectActivitysTreasureTabShowsAPercentageBonus()
+    {
+        // A treasure at level 2 whose bonus is a percentage (num_type 2): its base 10% and one step of 3.
+        Server server = OpenCollection(", " + Level(50) + ", \"36-4\": { " + Ok + ", \"data\": [ { \"id\": 501, \"level\": 2, \"activate\": 2 } ] }",
+            "XmlItemTreasure", "<data id=\"501\" name=\"Red Hare\" head_icon=\"t501\" quality=\"4\" list_attribute1=\"2,10\" list_attribute2=\"\" add_attribute=\"2,3\" />",
+            "XmlNumericBaseCell", "<data id=\"1\" display=\"Attack\" num_type=\"1\" /><data id=\"2\" display=\"Crit\" num_type=\"2\" />");
+        try
+        {
+            TestGame.Click(TestGame.WaitFor(string.Format(Tabs, 2)));
+            Shows(string.Format(Items, 0) + "Buff/Label", "Crit+13%");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
     // Two treasure handbooks, the first open with one set that the items' levels of the 36-9
     // reply activate and one that they don't, the second locked.
     private const string Handbooks =
