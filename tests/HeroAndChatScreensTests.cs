@@ -554,6 +554,30 @@ public class HeroAndChatScreensTests
 	}
 
 	[Fact]
+	public void FateLightingItsLastBallFreesTheScreen()
+	{
+		Server server = TestGame.Start(Heroes + ", \"5-1\": { " + Ok + ", \"fate_level\": 2, \"star\": 30 }, \"5-2\": { " + Ok + ", \"fate_level\": 3, \"star\": 20 }",
+			new string[] { "XmlFate", string.Concat(Enumerable.Range(1, 2).Select(i => "<data fate_level=\"" + i + "\" name=\"F" + i + "\" fate_icon=\"f\" star_cost=\"10\""
+				+ " coins_cost=\"100\" fate_supply_c=\"1,100\" />")) }.Concat(HeroTables).ToArray());
+		try
+		{
+			GameObject training = OpenModule("Navigations/Training");
+			Press(Rows(training, "ScrollView/ListContent")[1].transform.Find("Image").gameObject);
+			GameObject fate = TestGame.WaitFor("City/anchorModule/Fate");
+			Press(fate.GetComponentsInChildren<UIFateBallItemRenderer>().First(b => ((FateBallValue)b.Data).ball_id == 2).gameObject);
+			Shows(fate, "Costs/Stars/StarsValue", "X20");
+			// The star effect of the last ball ends; the overlay goes although no ball turns.
+			GameObject overlay = fate.transform.Find("Overlay/Overlay").gameObject;
+			TestGame.RunUntil(() => !overlay.activeSelf);
+			Assert.False(overlay.activeSelf);
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void GenuineDrawsIntoItsList()
 	{
 		Server server = TestGame.Start(
