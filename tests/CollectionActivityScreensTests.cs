@@ -246,5 +246,26 @@ public class CollectionActivityScreensTests
         }
     }
 
+    [Fact]
+    public void CollectActivitysHandbookListsOnlyTheHandbooksOfItsTab()
+    {
+        // A hero handbook, open too, stands first in the table.
+        string[] tables = (string[])HandbookTables.Clone();
+        tables[1] = "<data id=\"3\" info=\"Heroes\" type=\"1\" limit=\"1,1\" couple_group=\"11\" />" + tables[1];
+        Server server = OpenCollection(", " + Level(50) + ", " + Handbooks.Replace("\"info\": [ ", "\"info\": [ { \"id\": 3, \"openF\": 1, \"curNum\": 1, \"maxNum\": 1 }, "), tables);
+        try
+        {
+            TestGame.Click(TestGame.WaitFor(string.Format(Tabs, 2)));
+            TestGame.Click(TestGame.WaitFor(City + "CollectActivity/TopCanvas/Button/BtnCollect"));
+            string book = City + "CollectActivity/CollectHandbookCanvas(Clone)/";
+            Shows(book + "Center/ItemCanvas/Item1/Title", "Horses");
+            Shows(book + "Center/ItemCanvas/Item2/Title", "Seals");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
     #endregion
 }
