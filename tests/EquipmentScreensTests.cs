@@ -264,6 +264,31 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void CheckFormationsHeroPopupOffersNoAwakening()
+    {
+        Server server = TestGame.Start(
+            "\"2-11\": { " + Ok + ", \"upform\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 30, \"hpos\": 1, \"is_on\": 1, \"qua\": 3 } ], "
+            + "\"parner\": [], \"item\": [], \"treasure\": [], \"energy\": [], \"itemgem\": [], \"fate_level\": 0, \"huid\": \"\", "
+            + "\"heroinfo\": [ { \"hero_id\": 11, \"pos\": 1, \"hp\": 900, \"attack\": 90, \"union_info\": [] } ] }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            CheckFormationPopup.Show(20002);
+            Shows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
+            // Another player's hero opens in the hero popup without the awakening button.
+            TestGame.Click(TestGame.Find("CheckFormationPopup(Clone)").GetComponentInChildren<UICheckFormationBodyItemRenderer>().gameObject);
+            TestGame.WaitFor("HeroPopup(Clone)/Panel");
+            TestGame.RunUntil(() => false, 0.2f);
+            Assert.Null(TestGame.Find("HeroPopup(Clone)/Panel/BtnAwake"));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void ForgeEquipForgesTheChosenGear()
     {
         Server server = TestGame.Start(Gear + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }", Tables);
