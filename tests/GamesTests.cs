@@ -217,6 +217,21 @@ public class GamesTests
     }
 
     [Fact]
+    public void MatchMagicalLetsASignedUpPlayerReplaceTheLineup()
+    {
+        Play(MatchWorld(0).Replace("\"sign_status\": 1", "\"sign_status\": 2") + ", \"21-3\": { \"status\": 0, \"result\": 1, \"msg\": \"\" }", new string[0], server =>
+        {
+            Open("AnchorBottom/Navigations/Activity", "MatchMagical");
+            Shows(Match + "Card/NameTab/Label", "[00ff9e]Champ[-]");
+            Click(Match + "bottom/BtnSign");
+            Shows("Alert(Clone)/uiText", "重新整理陣容後，將替換掉上一次報名時記入的陣容資料，是否繼續？");
+            Click("Alert(Clone)/yesButton");
+            Sent(server, "21-3", "{}");
+            Alerted("更換成功");
+        });
+    }
+
+    [Fact]
     public void MatchMagicalRefusesAWorshipOnceTheDaysAreUsed()
     {
         Play(MatchWorld(1), new string[0], server =>
