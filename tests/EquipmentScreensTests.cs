@@ -422,6 +422,35 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void StoneIdentifySwitchesFromPerfectToTopGrade()
+    {
+        Server server = TestGame.Start(Stones, Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabIdentify"));
+            const string top = "City/anchorModule/Stone/Identify/Top/";
+            // A stone in the slot offers both options.
+            ClickHooked(top + "Quality");
+            ClickHooked("City/anchorModule/Stone/Identify/StoneQuality2Popup(Clone)/Grid/Button2");
+            ClickHooked(top + "AutoPut");
+            UIToggle perfect = TestGame.WaitFor(top + "Perfect").GetComponent<UIToggle>();
+            UIToggle highest = TestGame.WaitFor(top + "Highest").GetComponent<UIToggle>();
+            TestGame.RunUntil(() => highest.GetComponent<BoxCollider>().enabled);
+            TestGame.Click(perfect.gameObject);
+            TestGame.Click(TestGame.WaitFor("Alert(Clone)/yesButton"));
+            TestGame.Click(highest.gameObject);
+            Assert.True(highest.value);
+            Assert.False(perfect.value);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void StonePackageFiltersByTypeAndTheSellerSells()
     {
         // The sale's update of F1 comes before its reply.
