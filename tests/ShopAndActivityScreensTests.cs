@@ -803,6 +803,24 @@ public class ShopAndActivityScreensTests
     }
 
     [Fact]
+    public void MailsFamilyTabShowsAnAcceptedInviteAsAccepted()
+    {
+        string invite = "{ \"id\": 3, \"src_name\": \"Clan\", \"mtitle\": \"Family invite\", \"text\": \"Join us\", \"status\": 5, \"ctype\": 1, \"mtime\": 0 } ] }";
+        Play(MailWorld.Replace("\"mtime\": 0 } ] }", "\"mtime\": 0 }, " + invite) + ", \"9-25\": " + Done("Joined"), new string[0], server =>
+        {
+            Open("AnchorBottom/SubNavigations/Mail");
+            Shows(Item(City + "Mail/ScrollView/ListContent", 2), "MailType/InfoLabel", "Join us");
+            TestGame.Click(TestGame.WaitFor(City + "Mail/Menu/TabFamily"));
+            Transform row = Item(City + "Mail/ScrollView/ListContent", 0);
+            Shows(row, "MailType/InfoLabel", "Join us");
+            Click(row, "MailType/TopBtn");
+            Sent(server, "9-25", "{\"tid\":3,\"agree\":3}");
+            Alerted("Joined");
+            Shows(row, "MailType/CenterBtn/Label", "已同意");
+        });
+    }
+
+    [Fact]
     public void MailsEmptyReplyIsRefusedWithTheGamesMessage()
     {
         Play(MailWorld, new string[0], server =>
