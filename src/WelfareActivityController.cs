@@ -101,11 +101,10 @@ public class WelfareActivityController : UIScriptBehaviour {
 	 */
 	private void TimeHandler()
 	{
-		// Decrements before drawing, so after 3 ticks from 3 the label shows 0; one more tick goes
-		// to -1 and stops the timer.
+		// Decrements before drawing, so after 3 ticks from 3 the label shows 0 and the timer stops.
 		mActivityTime--;	
 		mTime.text = "[00ff00]活動剩餘時間：" + RemainTime.SetDayLeftTime(mActivityTime)+"[-]";
-		if(mActivityTime < 0)
+		if(mActivityTime <= 0)
 		{
 			UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler); 
 		}
