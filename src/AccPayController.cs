@@ -169,7 +169,7 @@ public class AccPayController : Controller
 
     /// <summary>
     /// Runs once a second and counts down remainingTime on the VO itself. The handler removes
-    /// itself once the value drops below zero.
+    /// itself once the value reaches zero.
     /// </summary>
     protected virtual void TimeHandler()
     {
@@ -177,7 +177,7 @@ public class AccPayController : Controller
         vo.remainingTime--;
         mLblTime.text = "活動剩餘時間：" + RemainTime.SetDayLeftTime(vo.remainingTime);
         mLblTime.MakePixelPerfect();
-        if (vo.remainingTime < 0)
+        if (vo.remainingTime <= 0)
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
         }
