@@ -85,12 +85,11 @@ public class CommonActivityCanvas : UIScriptBehaviour
 	protected virtual void TimeHandler()
 	{
 		CommonActivityVO vo = (CommonActivityVO)mData;
-		// Counts down once per timer tick. The handler drops itself after the time goes negative,
-		// so the label shows one tick past zero.
+		// Counts down once per timer tick. The handler drops itself once the time reaches zero.
 		vo.remainingTime--;
 		mLblTime.text = "[00ff00]活動剩餘時間: " + RemainTime.SetDayLeftTime(vo.remainingTime);
 		mLblTime.MakePixelPerfect();
-		if(vo.remainingTime < 0)
+		if(vo.remainingTime <= 0)
 		UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
 	}
 }
