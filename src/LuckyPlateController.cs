@@ -189,7 +189,7 @@ public class LuckyPlateController : Controller
     {
         mModel.Data.remainingTime--;
         mActivityTime.text = "[00ff00]活動剩餘時間：" + RemainTime.SetDayLeftTime(mModel.Data.remainingTime) + "[-]";
-        if (mModel.Data.remainingTime < 0)
+        if (mModel.Data.remainingTime <= 0)
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
         }
