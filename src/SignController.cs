@@ -179,12 +179,12 @@ public class SignController : LevelGiftController
     }
     private void TimeHandler()
     {
-        // ctime counts down by one each timer call; the label shows it until it drops below zero,
+        // ctime counts down by one each timer call; the label shows it until it reaches zero,
         // then the timer stops.
         mData.ctime--;
         mLblDesc.text = "[10e300]活動剩餘時間: " + RemainTime.SetDayLeftTime(mData.ctime)+ "[-]\n連續簽到中斷後，將從第一天重新計算！";
         mLblDesc.MakePixelPerfect();
-        if (mData.ctime < 0)
+        if (mData.ctime <= 0)
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
         }
