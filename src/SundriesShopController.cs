@@ -84,13 +84,13 @@ public class SundriesShopController : Controller
 
 	private void TimeHandler()
 	{
-	        // The model's value is lowered directly, and the timer stops only after it goes below
-	        // zero, so the label shows 0 and then -1.
+	        // The model's value is lowered directly, and the timer stops once it reaches zero, so
+	        // the label ends on 0.
 	        mModel.Data.remainingTime--;
 
 	        mTime.text = "[00ff00]活動剩餘時間：\n" + RemainTime.SetDayLeftTime(mModel.Data.remainingTime) + "[-]"; 
 
-		    if (mModel.Data.remainingTime < 0)
+		    if (mModel.Data.remainingTime <= 0)
 		    {
 	           UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
 		    } 
