@@ -458,8 +458,7 @@ public class LuxuryDrawController : UIScriptBehaviour
     }
 
     /// <summary>
-    /// Ticks once a second. The countdown stops after remainingTime drops below zero, so one
-    /// negative value is displayed.
+    /// Ticks once a second. The countdown stops once remainingTime reaches zero.
     /// </summary>
     protected virtual void TimeHandler()
     {
@@ -467,7 +466,7 @@ public class LuxuryDrawController : UIScriptBehaviour
         data.remainingTime--;
         mLblTime.text = "[00ff00]" + "活動剩餘時間: " + RemainTime.SetDayLeftTime(data.remainingTime);
         mLblTime.MakePixelPerfect();
-        if (data.remainingTime < 0)
+        if (data.remainingTime <= 0)
         {
             UpdateManager.GetInstance().RemoveTimerHandler(TimeHandler);
         }
