@@ -85,8 +85,7 @@ public class HeroHelper
 
   /// <summary>
   /// Counts how many levels exp would add. nextLevelExp builds up the cost of each step from the
-  /// current level. The table must hold enough entries past the reached level, or the index runs
-  /// out of range.
+  /// current level, stopping at the end of the table.
   /// </summary>
   public static int CalculateLevelIncrease(HeroValue hero, int exp)
   {
@@ -102,6 +101,10 @@ public class HeroHelper
     while (currentExp >= nextLevelExp)
     {
       levelIncrease++;
+      if (hero.hero_level + levelIncrease - 1 >= xml2.lv.Length)
+      {
+        break;
+      }
       nextLevelExp += xml2.lv[hero.hero_level + levelIncrease - 1];
     }
 
