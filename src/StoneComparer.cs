@@ -33,6 +33,8 @@ public class StoneValueComparer : IComparer<StoneValue>
 		{
             XmlFushi fushiA = XmlModel.Get<XmlFushi>(valueA.item_id);
             XmlFushi fushiB = XmlModel.Get<XmlFushi>(valueB.item_id);
+            // A stone with no table row sorts after those with one.
+            if (fushiA == null || fushiB == null) return (fushiA == null).CompareTo(fushiB == null);
             r = fushiB.quality.CompareTo(fushiA.quality);
             if (r == 0)
             {
