@@ -116,6 +116,30 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void FormationsPartnerShowsTheBonusOfAStepThatGrantsNone()
+    {
+        // Ma, at level 12, has reached the step of level 10, which grants nothing.
+        string partners = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 12, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 } ], \"max\"");
+        Server server = TestGame.Start(partners + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 } ] }", Tables.Concat(new string[] {
+            "XmlLittleFriend", "<data id=\"1\" type=\"10\" />",
+            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10\" strengthen=\"10:|20:1,20\" />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
+            ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
+            const string row = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)[0]/Attribute/ListContent/AttributeCellRenderer(Clone)[{0}]/Attribute";
+            Shows(string.Format(row, 0), ColorConfig.WhiteString + "暫無加成");
+            Shows(string.Format(row, 1), ColorConfig.GreenString + "HP: +20");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void StoneInsertsAStoneInItsSlot()
     {
         Server server = TestGame.Start(Stones + ", "
@@ -482,6 +506,27 @@ public class EquipmentScreensTests
             TestGame.Sent(server, "3-5", "{\"bid\":14,\"istr\":\"1:1|\"}");
             TestGame.RunUntil(() => sold().Length == 1);
             Assert.Equal(new string[] { "F2" }, sold());
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void StoneSellerListsItsStonesBesideOneThatNoTableRowNames()
+    {
+        Server server = TestGame.Start(Stones.Replace(" ] }", ", { \"etid\": 3, \"item_id\": 499, \"num\": 1, \"is_can\": 1, \"wash_add\": [] } ] }"), Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Stone");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/TabPackage"));
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Stone/Menu/BtnSeller"));
+            GameObject rows = TestGame.WaitFor("City/anchorModule/Stone/Seller/ScrollView/Layout");
+            Func<string[]> sold = () => rows.GetComponentsInChildren<UIStoneSellRender>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n).ToArray();
+            TestGame.RunUntil(() => sold().SequenceEqual(new string[] { "F1", "F2" }));
+            Assert.Equal(new string[] { "F1", "F2" }, sold());
         }
         finally
         {
