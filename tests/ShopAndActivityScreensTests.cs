@@ -726,6 +726,19 @@ public class ShopAndActivityScreensTests
 
 
     [Fact]
+    public void BecomeStrongsAchievementShowsItsProgressTowardItsThreshold()
+    {
+        Play("\"32-1\": { " + Ok + ", \"list_task\": [], \"list_score\": [], \"score\": 0 }, \"32-5\": { " + Ok + ", \"list_task\": [ { \"id\": 1, \"num\": 3, \"finish\": 0 } ] }",
+            new string[] { "XmlAchievement", "<data id=\"1\" title=\"Wins\" achievement_info=\"Win N fights\" achievement_limit=\"10|50\" level_limit=\"1\" module_name=\"Arena\" reward=\"6,1001,1|6,1001,2\" />" }, server =>
+        {
+            Open(More + "BecomeStrong");
+            TestGame.Click(TestGame.WaitFor(City + "BecomeStrong/Canvas/Top/TabAchievement"));
+            TestGame.Shows(City + "BecomeStrong/Canvas/ScrollView/ListContent/AchievementItemRenderer(Clone)/Center/CompleteLabel", "[663300]進度:[-][000000]3/10[-]");
+        });
+    }
+
+
+    [Fact]
     public void FestivalActivityAsksForEachTabsListAndItsTabsExcludeEachOther()
     {
         Play("\"24-34\": { " + Ok + ", \"info\": [ { \"day\": 1, \"red\": [1] } ] }, "
