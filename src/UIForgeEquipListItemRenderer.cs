@@ -168,13 +168,14 @@ public class UIForgeEquipListItemRenderer : UIItemRenderer
     }
 
     /// <summary>
-    /// Reads mDttributeIndex from the last GetLeftAttributeString call. At 0 the right side is
-    /// empty; otherwise it adds the defences the left side did not reach.
+    /// Reads mDttributeIndex from the last GetLeftAttributeString call. Below 2 the left side
+    /// showed every stat and the right side is empty; otherwise it adds the defences the left side
+    /// did not reach.
     /// </summary>
     public string GetRightAttributeString(AttributeValue value, AttributeAddValue add)
     {
         string str = string.Empty;
-        if (mDttributeIndex < 1)
+        if (mDttributeIndex < 2)
         {
             return str;
         }
