@@ -106,8 +106,8 @@ public class UIBagTreasureSellRenderer : UIItemRenderer {
 			mType.spriteName = "equiptype_"+type;
 			// 宝石
 			if (v.treasure.listStone.Count > 0) {
-				// Assumes no more than four stones, one per slot built in Start.
-				for(int i = 0; i < v.treasure.listStone.Count; ++i){
+				// One slot per stone, built in Start; stones beyond the four slots are not shown.
+				for(int i = 0; i < v.treasure.listStone.Count && i < mStones.Length; ++i){
 					mStones[i].Data = v.treasure.listStone[i];
 					mStones[i].gameObject.SetActive(true);
 				}
