@@ -140,6 +140,30 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void AFormationPartnerPastEveryStepCountsTheLastStepsBonus()
+    {
+        string partner = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 25, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 } ], \"max\"");
+        Server server = TestGame.Start(partner + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 }, { \"value\": 1 } ] }", Tables.Concat(new string[] {
+            "XmlLittleFriend", "<data id=\"1\" type=\"10\" /><data id=\"2\" type=\"20\" />",
+            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10;2,5\" strengthen=\"10:1,10;2,5|20:1,20;2,10\" />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
+            ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
+            ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
+            // Level 25 is past both strengthen steps: their bonuses add up, 10 + 20 and 5 + 10.
+            const string cell = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)/Attribute/ListContent/AttributeCellRenderer(Clone)/";
+            Shows(cell + "Title", "[FFFF00]當前強化：[ff0000]Max");
+            Shows(cell + "Attribute", "[ffffff]HP: +30\nATK: +15%");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void StoneInsertsAStoneInItsSlot()
     {
         Server server = TestGame.Start(Stones + ", "
