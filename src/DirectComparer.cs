@@ -18,6 +18,8 @@ public class DirectValueComparer : IComparer<DirectValue>
 	{
         XmlItemDirect xmlDirectA = XmlModel.Get<XmlItemDirect>(valueA.item_id);
         XmlItemDirect xmlDirectB = XmlModel.Get<XmlItemDirect>(valueB.item_id);
+        // An item with no table row sorts after those with one.
+        if (xmlDirectA == null || xmlDirectB == null) return (xmlDirectA == null).CompareTo(xmlDirectB == null);
     // list_sort ascends, so a smaller configured value appears earlier; quality then breaks ties
     // high-first.
     int num = xmlDirectA.list_sort.CompareTo(xmlDirectB.list_sort);
