@@ -32,6 +32,8 @@ public class TreasureValueComparer : IComparer<TreasureValue>
 		{
             XmlItemTreasure treasureA = XmlModel.Get<XmlItemTreasure>(valueA.item_id);
             XmlItemTreasure treasureB = XmlModel.Get<XmlItemTreasure>(valueB.item_id);
+            // A treasure with no table row sorts after those with one.
+            if (treasureA == null || treasureB == null) return (treasureA == null).CompareTo(treasureB == null);
 			r = treasureB.quality.CompareTo(treasureA.quality);
 			if(r==0)
 				r = valueB.level.CompareTo(valueA.level);
