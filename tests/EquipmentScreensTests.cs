@@ -257,6 +257,27 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void BagsSellPopupListsItsItemsBesideOneThatNoTableRowNames()
+    {
+        Server server = TestGame.Start("\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 21, \"item_id\": 601, \"num\": 1 }, { \"etid\": 22, \"item_id\": 602, \"num\": 1 }, { \"etid\": 29, \"item_id\": 699, \"num\": 1 } ], \"max\": 50 }",
+            Tables);
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Bag");
+            TestGame.Click(TestGame.WaitFor("City/anchorModule/Bag/Menu/ButtonSell"));
+            GameObject rows = TestGame.WaitFor("SellItemPopup(Clone)/ScrollView/ListContent");
+            Func<string[]> sold = () => rows.GetComponentsInChildren<UIBagDirectSellRenderer>().Select(r => r.transform.Find("Name").GetComponent<UILabel>().text).OrderBy(n => n).ToArray();
+            TestGame.RunUntil(() => sold().SequenceEqual(new string[] { "Pill", "Scroll" }));
+            Assert.Equal(new string[] { "Pill", "Scroll" }, sold());
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void BagsChoiceBoxListsItsRewardsInItsPopupAndGivesTheOneChosen()
     {
         Server server = TestGame.Start("\"3-12\": { " + Ok + ", \"itemVO\": [ { \"etid\": 23, \"item_id\": 603, \"num\": 2 } ], \"max\": 50 }", Tables);
