@@ -182,17 +182,17 @@ public class SellItemWin : MonoBehaviour
         /* 过滤出根本不属于缘者的装备*/
         if (list.Count != 0 && list[0] is CopyEquipValue)
         {
-            var _fil1 = list.ToArray();
-            ListCollection _fil2 = new ListCollection();
+            var items = list.ToArray();
+            ListCollection filtered = new ListCollection();
             
-            for (var _fil3 = 0; _fil3 < _fil1.Length; _fil3++)
+            for (var i = 0; i < items.Length; i++)
             {
-                var _count = XmlModel.Get<XmlItemArm>((_fil1.GetValue(_fil3) as CopyEquipValue).item_id);
-                if ((_fil1.GetValue(_fil3) as CopyEquipValue).hero_id == 0 && _count.quality < 4)
-                    _fil2.Add(_fil1.GetValue(_fil3));
+                var xmlArm = XmlModel.Get<XmlItemArm>((items.GetValue(i) as CopyEquipValue).item_id);
+                if ((items.GetValue(i) as CopyEquipValue).hero_id == 0 && xmlArm.quality < 4)
+                    filtered.Add(items.GetValue(i));
             }
 
-            return _fil2;
+            return filtered;
         }
         return list;
     }
