@@ -225,8 +225,8 @@ public class HeroStrengthenPopup : UIAutoCommitBehaviour {
     }
 
     private void UpdateMaterialText() {
-        XmlHero miiii = XmlModel.Get<XmlHero>(Data.hero_id);
-        XmlHeroLevelUp levelup = XmlModel.Get<XmlHeroLevelUp>(miiii.level_exp);
+        XmlHero xmlHero = XmlModel.Get<XmlHero>(Data.hero_id);
+        XmlHeroLevelUp levelup = XmlModel.Get<XmlHeroLevelUp>(xmlHero.level_exp);
 
         int totalExp = 0;
 
@@ -269,8 +269,8 @@ public class HeroStrengthenPopup : UIAutoCommitBehaviour {
 
         // 未滿等
         if (Data.hero_level < user.max_level) {
-            XmlHero miiii = XmlModel.Get<XmlHero>(Data.hero_id);
-            XmlHeroLevelUp levelup = XmlModel.Get<XmlHeroLevelUp>(miiii.level_exp);
+            XmlHero xmlHero = XmlModel.Get<XmlHero>(Data.hero_id);
+            XmlHeroLevelUp levelup = XmlModel.Get<XmlHeroLevelUp>(xmlHero.level_exp);
             int exp = levelup.lv[Data.hero_level - 1];
             int tempExp = Mathf.Max(0, exp - Data.exp);
             // Soul spend is capped by both the soul points owned and the experience still missing
