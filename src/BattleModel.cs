@@ -914,31 +914,31 @@ public class BattleModel : Model
             }
         }
 
-        XmlTeach e07 = XmlModel.Get<XmlTeach>(61);
-        if (e07 != null)
+        XmlTeach teach = XmlModel.Get<XmlTeach>(61);
+        if (teach != null)
         {
-            string[] e07ids;
-            if (e07.maleorfe != 1 || mGlobalModel.User.sex == 1)
+            string[] enemyIds;
+            if (teach.maleorfe != 1 || mGlobalModel.User.sex == 1)
             {
-                string v1 = e07.fight_m.Split('|')[0];
-                e07ids = v1.Split(',');
+                string v1 = teach.fight_m.Split('|')[0];
+                enemyIds = v1.Split(',');
             }
             else
             {
-                string v2 = e07.fight_fe.Split('|')[0];
-                e07ids = v2.Split(',');
+                string v2 = teach.fight_fe.Split('|')[0];
+                enemyIds = v2.Split(',');
             }
 
-            List<BattleArmyValue> e07list = new List<BattleArmyValue>();
-            for (int j = 0; j < e07ids.Length; j++)
+            List<BattleArmyValue> enemyArmy = new List<BattleArmyValue>();
+            for (int j = 0; j < enemyIds.Length; j++)
             {
-                string[] id = e07ids[j].Split(':');
+                string[] id = enemyIds[j].Split(':');
                 BattleArmyValue v = new BattleArmyValue();
                 v.hero_id = int.Parse(id[1]);
                 v.pos = int.Parse(id[0]);
-                e07list.Add(v);
+                enemyArmy.Add(v);
             }
-            mEnemyArmys.Add(e07list);
+            mEnemyArmys.Add(enemyArmy);
         }
 
         mOwnerArmys = value.heroes;
