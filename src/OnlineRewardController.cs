@@ -26,8 +26,8 @@ public class OnlineRewardController : Controller
         mOnlineRewardModel.AddObserver("GetOnlineAwardListResult", OnGetOnlineAwardListResult);
         mOnlineRewardModel.AddObserver("GetOnlineAwardGiveResult", OnGetOnlineAwardGiveResult);
 
-        UISprite mBtndirdi = UnityHelper.GetSprite(transform, "Background");
-        mBtndirdi.height = (int)Config.RealHeight;
+        UISprite background = UnityHelper.GetSprite(transform, "Background");
+        background.height = (int)Config.RealHeight;
 
         mBtnClose = UnityHelper.GetButton(transform, "Canvas/BtnClose");
         EventDelegate.Add(mBtnClose.onClick, OnClickClose);
