@@ -54,19 +54,19 @@ public class CommonActivityItemRenderer
 			// extras are hidden below.
 			for (int i = mGame.Count; i < tempData.list.Count; i++)
 			{
-				GameObject gogits = Instantiate(itemPrefabs) as GameObject;
-				gogits.transform.parent = mItemGrid.transform;
-				gogits.transform.localScale = Vector3.one;
+				GameObject goodsItem = Instantiate(itemPrefabs) as GameObject;
+				goodsItem.transform.parent = mItemGrid.transform;
+				goodsItem.transform.localScale = Vector3.one;
 				// Each reward forwards drag to the outer list so the page still scrolls when a
 				// drag starts on an icon.
-				UIDragScrollView udg = gogits.AddComponent<UIDragScrollView>();
-				udg.scrollView = mDrag.scrollView;
+				UIDragScrollView dragScrollView = goodsItem.AddComponent<UIDragScrollView>();
+				dragScrollView.scrollView = mDrag.scrollView;
 				
-				UIGoodsItemRenderer gsr = gogits.GetComponent<UIGoodsItemRenderer>();
-				gogits.GetComponent<BoxCollider>().size = new Vector2(110,110);
-				gsr.Data = tempData.list[i].ToValueByBID();
-				gsr.eventHandler = OnClickItem;
-                mGame.Add(gogits);
+				UIGoodsItemRenderer goodsRenderer = goodsItem.GetComponent<UIGoodsItemRenderer>();
+				goodsItem.GetComponent<BoxCollider>().size = new Vector2(110,110);
+				goodsRenderer.Data = tempData.list[i].ToValueByBID();
+				goodsRenderer.eventHandler = OnClickItem;
+                mGame.Add(goodsItem);
 			}
 
             for (int i = 0; i < mGame.Count; i++)
