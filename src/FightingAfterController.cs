@@ -539,14 +539,14 @@ public class FightingAfterController : UIScriptBehaviour
 		{
 			// Fraction of the phase remaining, e.g. ttime 21600 in phase 1 gives 0.5, a 250-pixel
 			// bar with flags at ±125.
-			float _kpx = ((float)mModel.mFightingInfoVO.info.ttime)/(float)stateTime[mModel.mFightingInfoVO.info.tact-1];
-			progress.width = (int)(500.0f*_kpx);
+			float remainRatio = ((float)mModel.mFightingInfoVO.info.ttime)/(float)stateTime[mModel.mFightingInfoVO.info.tact-1];
+			progress.width = (int)(500.0f*remainRatio);
 			
-			leftPoint.transform.localPosition = new Vector3(-250.0f*_kpx, -80f, 0);
-			leftMan.transform.localPosition = new Vector3(-150.0f*_kpx-100f, 15f, 0);
+			leftPoint.transform.localPosition = new Vector3(-250.0f*remainRatio, -80f, 0);
+			leftMan.transform.localPosition = new Vector3(-150.0f*remainRatio-100f, 15f, 0);
 			
-			rightPoint.transform.localPosition = new Vector3(250.0f*_kpx, -80f, 0);
-			rightMan.transform.localPosition = new Vector3(150.0f*_kpx+100f, 15f, 0);
+			rightPoint.transform.localPosition = new Vector3(250.0f*remainRatio, -80f, 0);
+			rightMan.transform.localPosition = new Vector3(150.0f*remainRatio+100f, 15f, 0);
 		}
 	}
 	
