@@ -24,8 +24,8 @@ public class RechargeRelaxModel : Model
             rechargeRelaxVo.listvo = new ListCollection();
             for (int i = 0; i < objArray.Length; i++)
             {
-                RechargeRelaxAccListValue wer = ObjectHelper.Get<RechargeRelaxAccListValue>(objArray[i]);
-                rechargeRelaxVo.listvo.Add(wer);
+                RechargeRelaxAccListValue item = ObjectHelper.Get<RechargeRelaxAccListValue>(objArray[i]);
+                rechargeRelaxVo.listvo.Add(item);
             }
             NotifyAnObserver("Open_recharge_relax_succ", rechargeRelaxVo);
         }
