@@ -181,8 +181,8 @@ public class ShopModel : Model
     {
         if (ActionResult.Check(response["actionResult"]))
         {
-            VipInfoValue viptojk = ObjectHelper.Get<VipInfoValue>(response["vipInfo"]);
-            NotifyAnObserver("Open_recharge_show", viptojk);
+            VipInfoValue vipInfo = ObjectHelper.Get<VipInfoValue>(response["vipInfo"]);
+            NotifyAnObserver("Open_recharge_show", vipInfo);
         }
     }
 
