@@ -62,17 +62,17 @@ public class HellBattleRankController : UIScriptBehaviour
         {
             for (int j = 0; j < mListCollection.Count; j++)
             {
-                HellBattleRankVO voo = (HellBattleRankVO)mListCollection[j];
-                if (list[i].order_num == voo.order_num)
+                HellBattleRankVO slot = (HellBattleRankVO)mListCollection[j];
+                if (list[i].order_num == slot.order_num)
                 {
-                    voo.nickname = list[i].nickname;
-                    voo.level = list[i].level;
-                    voo.hero_id = list[i].hero_id;
-                    voo.fname = list[i].fname;
-                    voo.floor = list[i].floor;
-                    voo.total_day = list[i].total_day;
-                    voo.user_id = list[i].user_id;
-                    mListCollection.UpdateItem(voo);
+                    slot.nickname = list[i].nickname;
+                    slot.level = list[i].level;
+                    slot.hero_id = list[i].hero_id;
+                    slot.fname = list[i].fname;
+                    slot.floor = list[i].floor;
+                    slot.total_day = list[i].total_day;
+                    slot.user_id = list[i].user_id;
+                    mListCollection.UpdateItem(slot);
                 }
             }
         }
