@@ -222,17 +222,17 @@ public class ItemAlert : UIAutoCommitBehaviour
             ShopGoodsValue shopgoods = (ShopGoodsValue)data[i];
             if( shopgoods.shopid == int.Parse( mType.Split( new char[] { ',' } )[2] ) )
             {
-                XmlItemShop mion = XmlModel.Get<XmlItemShop>( shopgoods.shopid );
-                string[] goods = mion.need_cost_change.Split( new char[] { ',' } );
+                XmlItemShop xmlShop = XmlModel.Get<XmlItemShop>( shopgoods.shopid );
+                string[] goods = xmlShop.need_cost_change.Split( new char[] { ',' } );
                 int mMoney = 0;
                 // The price rises linearly with purchases. With cost 10, step 5 and count 2, the
                 // price is 20, capped at the third field of need_cost_change.
                 int count = shopgoods.proc_count + mTime;
-                int mInt = mion.gold_cost + count * int.Parse( goods[1] );
+                int price = xmlShop.gold_cost + count * int.Parse( goods[1] );
                 //正确价格
-                int mExc = mInt > int.Parse( goods[2] ) ? int.Parse( goods[2] ) : mInt;
+                int cappedPrice = price > int.Parse( goods[2] ) ? int.Parse( goods[2] ) : price;
 
-                mMoney = mMoney + mExc;
+                mMoney = mMoney + cappedPrice;
 
                 mLblGold.text = mMoney.ToString();
                 mLblGold.MakePixelPerfect();
