@@ -73,8 +73,8 @@ public class ForgeEquipModel : Model, IModel, IForgeEquipModel
 
         for (int i = 0; i < equips.Count; i++)
         {
-            XmlItemArm xav = XmlModel.Get<XmlItemArm>(equips[i].item_id);
-            if (xav.evolve_id > 0)
+            XmlItemArm xmlArm = XmlModel.Get<XmlItemArm>(equips[i].item_id);
+            if (xmlArm.evolve_id > 0)
             {
                 collection.Add(equips[i]);
             }
