@@ -48,7 +48,7 @@ public class AssignedAmountWin : UIItemRenderer
     {
         // Input that is empty or not a number is left as it is. A valid number above the stock in
         // mData is clamped down to it.
-        if (mInput.value == null || mInput.value == string.Empty||!int.TryParse(mInput.value,out int tes))
+        if (mInput.value == null || mInput.value == string.Empty||!int.TryParse(mInput.value,out _))
 		{
 			return;
 		}
@@ -63,7 +63,7 @@ public class AssignedAmountWin : UIItemRenderer
     /// </summary>
     private void OnDefine()
     {
-		if(mInput.value==null ||mInput.value==string.Empty || !int.TryParse(mInput.value,out int tes))
+		if(mInput.value==null ||mInput.value==string.Empty || !int.TryParse(mInput.value,out _))
 		{
 			return;
 		}
