@@ -50,10 +50,10 @@ public class AwakeHeroSkillDescItemRenderer : UIItemRenderer
             // The description fills what is left of a 490-wide row. For example, a 120-wide title
             // leaves 370, and the description starts 5 past the title's right edge.
             mDescription.width = 490 - mTitle.width;
-            Vector3 mTitleVoe3 = mTitle.transform.localPosition;
-            Vector3 mDescriptionVoe3 = mDescription.transform.localPosition;
-            mDescriptionVoe3.x = mTitleVoe3.x + mTitle.width + 5;
-            mDescription.transform.localPosition = mDescriptionVoe3;
+            Vector3 titlePosition = mTitle.transform.localPosition;
+            Vector3 descriptionPosition = mDescription.transform.localPosition;
+            descriptionPosition.x = titlePosition.x + mTitle.width + 5;
+            mDescription.transform.localPosition = descriptionPosition;
             mFlag.spriteName = skill.awaken_skill_icon;
             mFlag.MakePixelPerfect();
             // MakePixelPerfect resets the sprite to its native size, so the fixed 38x38 has to be
