@@ -294,17 +294,17 @@ public class HellBattleController : UIScriptBehaviour
         mData = vo;
         // last_day_add picks the next screen: type 1 shows the stage list, type 2 yesterday's
         // bonus, type 3 the fresh start; other values show nothing.
-        if (vo.last_day_add == (int)HellBattlePlayType.PlayType_1)
+        if (vo.last_day_add == (int)HellBattlePlayType.Normal)
         {
             mHellBattleCopy.gameObject.SetActive(true);
             mHellBattleCopy.Data = vo;
         }
-        if (vo.last_day_add == (int)HellBattlePlayType.PlayType_2)
+        if (vo.last_day_add == (int)HellBattlePlayType.Bonus)
         {
             mHellBattleBuff.gameObject.SetActive(true);
             mHellBattleBuff.Data = vo.last_property;
         }
-        if (vo.last_day_add == (int)HellBattlePlayType.PlayType_3)
+        if (vo.last_day_add == (int)HellBattlePlayType.Settlement)
         {
             mHellBattleStart.gameObject.SetActive(true);
         }
@@ -375,17 +375,17 @@ public class HellBattleController : UIScriptBehaviour
             }
             else
             {
-                if (vo.last_day_add == (int)HellBattlePlayType.PlayType_1)
+                if (vo.last_day_add == (int)HellBattlePlayType.Normal)
                 {
                     mHellBattleCopy.gameObject.SetActive(true);
                     mHellBattleCopy.Data = vo;
                 }
-                if (vo.last_day_add == (int)HellBattlePlayType.PlayType_2)
+                if (vo.last_day_add == (int)HellBattlePlayType.Bonus)
                 {
                     mHellBattleBuff.gameObject.SetActive(true);
                     mHellBattleBuff.Data = vo.last_property;
                 }
-                if (vo.last_day_add == (int)HellBattlePlayType.PlayType_3)
+                if (vo.last_day_add == (int)HellBattlePlayType.Settlement)
                 {
                     mHellBattleStart.gameObject.SetActive(true);
                 }

@@ -193,7 +193,7 @@ public class HellBattleCopyController : UIScriptBehaviour
                 string str = XmlModel.Get<XmlHellArmy>(army.id + i).hell_level;
                 string[] strArray = str.Split(',');
                 bonusBuff++;
-                if (int.Parse(strArray[0]) == (int)HellBattlePlayType.PlayType_2)
+                if (int.Parse(strArray[0]) == (int)HellBattlePlayType.Bonus)
                 {
                     break;
                 }
@@ -208,11 +208,11 @@ public class HellBattleCopyController : UIScriptBehaviour
                 string str = XmlModel.Get<XmlHellArmy>(army.id + i).hell_level;
                 string[] strArray = str.Split(',');
                 totalRewardNum++;
-                if (strArray.Length == 2 && int.Parse(strArray[1]) == (int)HellBattlePlayType.PlayType_3)
+                if (strArray.Length == 2 && int.Parse(strArray[1]) == (int)HellBattlePlayType.Settlement)
                 {
                     break;
                 }
-                if (int.Parse(strArray[0]) == (int)HellBattlePlayType.PlayType_3)
+                if (int.Parse(strArray[0]) == (int)HellBattlePlayType.Settlement)
                 {
                     break;
                 }

@@ -3,7 +3,7 @@
 /// </summary>
 public enum HellBattlePlayType
 {
-    PlayType_1 = 1,
-    PlayType_2 = 2,
-    PlayType_3 = 3
+    Normal = 1,
+    Bonus = 2,
+    Settlement = 3
 }
