@@ -235,7 +235,7 @@ public class StoneCheckOthersInsertController : UIScriptBehaviour
         GameObject go = NGUITools.AddChild(gameObject, obj);
         mListPopup = go.GetComponent<UIStoneListPopup>();
         mListPopup.onTrigger = OnTypeEvent;
-        mListPopup.type = UIStoneListPopup.Type.Stone1;
+        mListPopup.type = UIStoneListPopup.Type.Insert;
         mListPopup.Data = data;
     }
 

@@ -206,7 +206,7 @@ public class StoneIdentifyController : UIScriptBehaviour
         }
         mListPopup.gameObject.SetActive(true);
         mListPopup.onTrigger = OnTypeEvent;
-        mListPopup.type = UIStoneListPopup.Type.Stone2;
+        mListPopup.type = UIStoneListPopup.Type.PutOn;
         mListPopup.Data = data;
         // Remembers which slot the chosen stone goes into when PUT_ON_STONE comes back.
         mItemType = select;

@@ -237,7 +237,7 @@ public class StoneInsertController : UIScriptBehaviour
         mListPopup = obj.GetComponent<UIStoneListPopup>();  
         mListPopup.onTrigger = OnTypeEvent;
 
-        mListPopup.type = UIStoneListPopup.Type.Stone1;
+        mListPopup.type = UIStoneListPopup.Type.Insert;
         mListPopup.Data = data;            
     }
 

@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Stone chooser; type selects the row prefab: Stone1 uses insert rows and Stone2 uses put-on rows.
+/// Stone chooser; type selects the row prefab: Insert uses insert rows and PutOn uses put-on rows.
 /// </summary>
 public class UIStoneListPopup : UIScriptBehaviour
 {
 	public enum Type
 	{
-		Stone1,
-		Stone2,
+		Insert,
+		PutOn,
 	}
 
 	public Type type;
@@ -52,7 +52,7 @@ public class UIStoneListPopup : UIScriptBehaviour
 			return;
 		}
 
-		if (type == Type.Stone1)
+		if (type == Type.Insert)
 		{
 			var prefab = AssetManager.LoadAtModule("StoneInsertRender", "Stone");
 			mListContent.ItemRenderer = prefab;
@@ -63,7 +63,7 @@ public class UIStoneListPopup : UIScriptBehaviour
 			mShop.gameObject.SetActive(data.Count == 0);
 			mTitle.text = "選擇符石";
 		}
-		else if (type == Type.Stone2)
+		else if (type == Type.PutOn)
 		{
 			var prefab = AssetManager.LoadAtModule("StonePutOnRender", "Stone");
 			mListContent.ItemRenderer = prefab;
