@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Reflection;
-using _CRC32 = CrcUtils;
+using _CRC32 = System.IO.Hashing.Crc32;
 using _Helper = WP.Plugins.Helper;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using _CRC32 = CrcUtils;
+using _CRC32 = System.IO.Hashing.Crc32;
 using _Helper = WP.Plugins.Helper;
 
 /// <summary>
