@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// The screens of issue 13's first half: Login's windows, Create, Hero and its popups, Dress, Tactics,
+// The screens: Login's windows, Create, Hero and its popups, Dress, Tactics,
 // Chat, Setting, Blackuser, Awake, Fate, Genuine, Linkage and Training, each opened as a user opens
 // it, its main action done, and what the screen shows from the world's reply and the request that
 // the server received.
