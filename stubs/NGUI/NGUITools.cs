@@ -21,7 +21,7 @@ public static class NGUITools
 	/// <summary>A copy of the prefab under the parent, at the parent's origin with scale one.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
+		GameObject go = Object.Instantiate(prefab);
 		Attach(parent, go);
 		return go;
 	}
