@@ -81,7 +81,7 @@ public class BroadcastController : MonoBehaviour
 		if (mInstance == null)
 		{
 			GameObject prefab = AssetManager.LoadAtControls("BroadcastController");
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.transform.parent = UIRoot.list[0].transform;
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;

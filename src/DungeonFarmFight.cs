@@ -38,7 +38,7 @@ public class DungeonFarmFight : MonoBehaviour
 			GameObject item = AssetManager.LoadAtModule("DungeonFarmValueItemRenderer", "Dungeon");
 			foreach (XmlActivityCoins coins in XmlModel.GetAll<XmlActivityCoins>())
 			{
-				GameObject go = Object.Instantiate(item) as GameObject;
+				GameObject go = Object.Instantiate(item);
 				go.transform.parent = valueGrid.transform;
 				go.transform.localScale = Vector3.one;
 				go.transform.localPosition = Vector3.zero;

@@ -30,7 +30,7 @@ public class GenuineStrengController : UIAutoCommitBehaviour
 
         GameObject body = UnityHelper.GetObject(transform, "GenuineBody");
         GameObject original = AssetManager.LoadAtModule("GenuinesItemRenderer", "Genuine");
-        GameObject item = Instantiate(original) as GameObject;
+        GameObject item = Instantiate(original);
         item.transform.parent = body.transform;
         item.transform.localPosition = Vector3.zero;
         item.transform.localScale = Vector3.one;
@@ -200,7 +200,7 @@ public class GenuineStrengController : UIAutoCommitBehaviour
         if (mInstance == null)
         {
             GameObject original = AssetManager.LoadAtModule("GenuineStreng", "Genuine");
-            GameObject go = Instantiate(original) as GameObject;
+            GameObject go = Instantiate(original);
             go.transform.parent = UIRoot.list[0].transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;

@@ -184,7 +184,7 @@ public class StrengthenMaterialPopup : UIAutoCommitBehaviour
 		if (mInstance == null)
 		{
 			GameObject asset = AssetManager.LoadAtControls("StrengthenMaterialPopup");
-			GameObject go = Instantiate(asset) as GameObject;
+			GameObject go = Instantiate(asset);
 			mInstance = go.GetComponent<StrengthenMaterialPopup>();
 			mInstance.Open();
 		}

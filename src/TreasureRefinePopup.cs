@@ -172,7 +172,7 @@ public class TreasureRefinePopup : UIAutoCommitBehaviour
         if (mInstance == null)
         {
             GameObject popup = AssetManager.LoadAtControls("TreasureRefinePopup");
-            GameObject instance = Instantiate(popup) as GameObject;
+            GameObject instance = Instantiate(popup);
             mInstance = instance.GetComponent<TreasureRefinePopup>();
             mInstance.Open();
         }

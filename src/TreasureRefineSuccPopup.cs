@@ -26,7 +26,7 @@ public class TreasureRefineSuccPopup : UIAutoCommitBehaviour
         mTargetAttribute = UnityHelper.Get<TreasureRefineAttribute>(transform, "Attribute/TargetAttribute");
 
         GameObject prefab = AssetManager.LoadAtControls("TreasureBodyRender");
-        GameObject card = Instantiate(prefab) as GameObject;
+        GameObject card = Instantiate(prefab);
         card.transform.parent = light.transform;
         card.transform.localScale = new Vector3(0.8f, 0.8f, 1);
         card.transform.localPosition = Vector3.zero;
@@ -97,7 +97,7 @@ public class TreasureRefineSuccPopup : UIAutoCommitBehaviour
         if (mInstance == null)
         {
             GameObject prefab = AssetManager.LoadAtControls("TreasureRefineSuccPopup");
-            GameObject item = Instantiate(prefab) as GameObject;
+            GameObject item = Instantiate(prefab);
             mInstance = item.GetComponent<TreasureRefineSuccPopup>();
             mInstance.Open();
         }

@@ -69,7 +69,7 @@ public class TreasureStonePopup : UIScriptBehaviour
 		if (mInstance == null)
 		{
 			GameObject asset = AssetManager.LoadAtModule("TreasureStonePopup", "TreasureStone");
-			GameObject go = Instantiate(asset) as GameObject;
+			GameObject go = Instantiate(asset);
 			mInstance = go.GetComponent<TreasureStonePopup>();
 			PopupManager.AddPopup(go, true, false);
 		}

@@ -37,7 +37,7 @@ public class TreasureStoneRewardPopup : UIAutoCommitBehaviour
 			GameObject itemPrefab = AssetManager.LoadAtControls("GoodsItemRenderer");
 			for (int i = 0; i < Data.Count; i++)
 			{
-				GameObject go = Instantiate(itemPrefab) as GameObject;
+				GameObject go = Instantiate(itemPrefab);
 				go.transform.parent = mItemGrid.transform;
 				go.transform.localScale = Vector3.one;
 				UIGoodsItemRenderer item = go.GetComponent<UIGoodsItemRenderer>();
@@ -91,7 +91,7 @@ public class TreasureStoneRewardPopup : UIAutoCommitBehaviour
 		if (mInstance == null)
 		{
 			GameObject asset = AssetManager.LoadAtModule("TreasureStoneRewardPopup", "TreasureStone");
-			GameObject go = Instantiate(asset) as GameObject;
+			GameObject go = Instantiate(asset);
 			mInstance = go.GetComponent<TreasureStoneRewardPopup>();
 			PopupManager.AddPopup(go, true, true, null);
 		}
