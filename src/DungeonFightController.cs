@@ -135,12 +135,12 @@ public class DungeonFightController : MonoBehaviour
 	private void OnGoldBuyFightResult(object data)
 	{
 		DungeonGoldBuyFightData param = data as DungeonGoldBuyFightData;
-		Alert.Show("今日挑戰次數已用完，是否花費" + param.gold + "金判重置挑戰次數？", string.Empty, 3u, null, OnBuyFightCloseHandler);
+		Alert.Show("今日挑戰次數已用完，是否花費" + param.gold + "金判重置挑戰次數？", string.Empty, AlertType.YES_NO, null, OnBuyFightCloseHandler);
 	}
 
 	private void OnBuyFightCloseHandler(uint detail)
 	{
-		if (detail == 1)
+		if (detail == Alert.YES)
 		{
 			mModel.DoDungeonBuyChallengeProc(mModel.mCurDungeonVO.dungeon_id, mData.npc_id);
 		}
