@@ -119,43 +119,43 @@ public class EquipmentScreensTests
     public void FormationsPartnerShowsTheBonusOfAStepThatGrantsNone()
     {
         // Ma, at level 12, has reached the step of level 10, which grants nothing.
-        string partners = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 12, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 } ], \"max\"");
-        Server server = TestGame.Start(partners + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 } ] }", Tables.Concat(new string[] {
-            "XmlLittleFriend", "<data id=\"1\" type=\"10\" />",
-            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10\" strengthen=\"10:|20:1,20\" />" }).ToArray());
-        try
+        PartnerBonuses(12, "{ \"value\": 1 }", "<data id=\"1\" type=\"10\" />", "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10\" strengthen=\"10:|20:1,20\" />", () =>
         {
-            TestGame.EnterCity();
-            TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
-            ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
-            ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
             const string row = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)[0]/Attribute/ListContent/AttributeCellRenderer(Clone)[{0}]/Attribute";
             Shows(string.Format(row, 0), ColorConfig.WhiteString + "暫無加成");
             Shows(string.Format(row, 1), ColorConfig.GreenString + "HP: +20");
-        }
-        finally
-        {
-            TestGame.Stop(server);
-        }
+        });
     }
 
     [Fact]
     public void AFormationPartnerPastEveryStepCountsTheLastStepsBonus()
     {
-        string partner = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 25, \"qua\": 4, \"hpos\": 7, \"is_on\": 4 } ], \"max\"");
-        Server server = TestGame.Start(partner + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ { \"value\": 1 }, { \"value\": 1 } ] }", Tables.Concat(new string[] {
-            "XmlLittleFriend", "<data id=\"1\" type=\"10\" /><data id=\"2\" type=\"20\" />",
-            "XmlLittleFriendAdd", "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10;2,5\" strengthen=\"10:1,10;2,5|20:1,20;2,10\" />" }).ToArray());
+        PartnerBonuses(25, "{ \"value\": 1 }, { \"value\": 1 }", "<data id=\"1\" type=\"10\" /><data id=\"2\" type=\"20\" />",
+            "<data id=\"1\" qualifications=\"12\" advanced=\"1:1,10;2,5\" strengthen=\"10:1,10;2,5|20:1,20;2,10\" />", () =>
+        {
+            // Level 25 is past both strengthen steps: their bonuses add up, 10 + 20 and 5 + 10.
+            const string cell = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)/Attribute/ListContent/AttributeCellRenderer(Clone)/";
+            Shows(cell + "Title", "[FFFF00]當前強化：[ff0000]Max");
+            Shows(cell + "Attribute", "[ffffff]HP: +30\nATK: +15%");
+        });
+    }
+
+    /// <summary>
+    /// Opens the Formation partner screen's bonuses for a partner, Ma, of the given level, with the
+    /// world's partner slots and its XmlLittleFriend and XmlLittleFriendAdd rows, then checks them.
+    /// </summary>
+    private static void PartnerBonuses(int level, string slots, string friends, string bonuses, Action check)
+    {
+        string partner = Heroes.Replace(" ], \"max\"", ", { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": " + level + ", \"qua\": 4, \"hpos\": 7, \"is_on\": 4 } ], \"max\"");
+        Server server = TestGame.Start(partner + ", \"2-4\": { " + Ok + ", \"parnerpos\": [ " + slots + " ] }",
+            Tables.Concat(new string[] { "XmlLittleFriend", friends, "XmlLittleFriendAdd", bonuses }).ToArray());
         try
         {
             TestGame.EnterCity();
             TestGame.OpenFromCity("AnchorBottom/Navigations/Formation");
             ClickHooked("City/anchorModule/Formation/Lineup/HeadPanel/Partner");
             ClickHooked("City/anchorModule/Formation/Lineup/FormationPartner/Buttons/ToAttribute");
-            // Level 25 is past both strengthen steps: their bonuses add up, 10 + 20 and 5 + 10.
-            const string cell = "City/anchorModule/Formation/Lineup/FormationPartner/PartnerAttribute/ScrollView/ListContent/PartnerAttributeRenderer(Clone)/Attribute/ListContent/AttributeCellRenderer(Clone)/";
-            Shows(cell + "Title", "[FFFF00]當前強化：[ff0000]Max");
-            Shows(cell + "Attribute", "[ffffff]HP: +30\nATK: +15%");
+            check();
         }
         finally
         {
