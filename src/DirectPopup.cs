@@ -75,14 +75,7 @@ public class DirectPopup : UIScriptBehaviour
             }
             else
             {
-                // Without the reward list the frame shrinks back and is recentred, undoing any
-                // earlier resize from ShowSelectReward.
-                mBackground.height = 235;
-                mForm.height = 175;
-                mSelectReward.SetActive(false);
-                // Resets the offset a previous reward item may have left, since the instance is
-                // reused.
-                mMain.transform.localPosition = new Vector3(0, 0, 0);
+                HideSelectReward();
             }
         }
         else if (mData is TacticsFragmentValue)
@@ -99,10 +92,7 @@ public class DirectPopup : UIScriptBehaviour
             mName.color = ColorConfig.GetColor(xml.quality);
             mNumber.text = "數量: " + data.num;
             mDescription.text = xml.fargment_dec;
-            mBackground.height = 235;
-            mForm.height = 175;
-            mSelectReward.SetActive(false);
-            mMain.transform.localPosition = new Vector3(0, 0, 0);
+            HideSelectReward();
         }
         else if (mData is ResourceValue)
         {
@@ -118,11 +108,21 @@ public class DirectPopup : UIScriptBehaviour
             mName.color = ColorConfig.GetColor(xml.quality);
             mNumber.text = "數量: " + data.num;
             mDescription.text = xml.desc;
-            mBackground.height = 235;
-            mForm.height = 175;
-            mSelectReward.SetActive(false);
-            mMain.transform.localPosition = new Vector3(0, 0, 0);
+            HideSelectReward();
         }
+    }
+
+    /// <summary>
+    /// Without the reward list the frame shrinks back and is recentred, undoing any earlier resize
+    /// from ShowSelectReward.
+    /// </summary>
+    private void HideSelectReward()
+    {
+        mBackground.height = 235;
+        mForm.height = 175;
+        mSelectReward.SetActive(false);
+        // Resets the offset a previous reward item may have left, since the instance is reused.
+        mMain.transform.localPosition = new Vector3(0, 0, 0);
     }
 
     public void Open()
