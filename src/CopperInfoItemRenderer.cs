@@ -35,15 +35,14 @@ public class CopperInfoItemRenderer : UIItemRenderer
 		ASObject o = (ASObject)mData;
 
 		int index = (int)o ["index"];
+		// Removing first keeps a reused row from keeping an earlier entry's countdown, or from
+		// registering the handler twice and dropping two seconds per tick.
 		UpdateManager.GetInstance ().RemoveTimerHandler (TimeHandler);
 		
 		if (index == 2) {
 			time = (int)o ["desc"];
 			mLblDesc.text = "[00ff00]" + SetLeftTime (time);
 			if (time > 0) {
-				// Removing first keeps a reused row from registering the handler twice and
-				// dropping two seconds per tick.
-				UpdateManager.GetInstance ().RemoveTimerHandler (TimeHandler);
 				UpdateManager.GetInstance ().AddTimerHandler (TimeHandler, 1f,-1);
 			}
 		} else {
