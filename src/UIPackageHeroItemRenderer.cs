@@ -39,12 +39,15 @@ public class UIPackageHeroItemRenderer : UIItemRenderer {
 	
 	
 	/// <summary>
-	/// Zeroes downtime on the ShopValue and removes the tick handler so no tick runs for this tile
-	/// after it is destroyed.
+	/// Zeroes downtime on the ShopValue, when the tile has one, and removes the tick handler so no
+	/// tick runs for this tile after it is destroyed.
 	/// </summary>
 	private void OnDestroy()
 	{
-		(mData as ShopValue).downtime = 0;
+		if(mData != null)
+		{
+			(mData as ShopValue).downtime = 0;
+		}
 		UpdateManager.GetInstance().RemoveTimerHandler(TimerHander);
 	}
 

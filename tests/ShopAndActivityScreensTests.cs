@@ -231,6 +231,32 @@ public class ShopAndActivityScreensTests
     }
 
     [Fact]
+    public void ShopClosedBeforeItsHeroOffersComeLogsNoException()
+    {
+        // The hero offers' list (22-1) is not answered, so the offer tiles have no data.
+        Play("\"22-1\": []", new string[0], server =>
+        {
+            Open(Bottom + "Shop");
+            Sent(server, "22-1", "{}");
+            // The engine stand-in logs an exception thrown by a script to standard error.
+            StringWriter log = new StringWriter();
+            TextWriter error = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                TestGame.Click(TestGame.WaitFor("City/" + Bottom + "Main"));
+                TestGame.RunUntil(() => TestGame.Find(City + "Shop") == null);
+            }
+            finally
+            {
+                Console.SetError(error);
+            }
+            Assert.Null(TestGame.Find(City + "Shop"));
+            Assert.DoesNotContain("Exception", log.ToString());
+        });
+    }
+
+    [Fact]
     public void SundriesShopInMoreActivityBuysAnItemAndCountsItsBuysDown()
     {
         string replies = Activities(29) + ", \"24-30\": { " + Ok + ", \"remainingTime\": 7200, \"time_str\": \"\", \"listInfo\": [ "
