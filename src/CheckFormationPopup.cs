@@ -514,14 +514,18 @@ public class CheckFormationPopup : MonoBehaviour {
 			return;
 		}
 		if (value.hero != null) {
-			CheckFormationHeroValue v = mCheckFormationModel.GetCheckHeroValue();
-			AttributeValue attribute = new AttributeValue();
-			attribute.damage = v.attack;
-			attribute.hp = v.hp;
-			attribute.magDefend = v.magic_defend;
-			attribute.phyDefend = v.physical_defend;
+			// The clicked partner's own heroinfo entry; without one, the popup computes its attributes.
+			CheckFormationHeroValue v = mCheckFormationModel.checkFormationValue.heroinfo.Find(h => h.hero_id == value.hero.hero_id);
+			AttributeValue attribute = null;
+			if (v != null) {
+				attribute = new AttributeValue();
+				attribute.damage = v.attack;
+				attribute.hp = v.hp;
+				attribute.magDefend = v.magic_defend;
+				attribute.phyDefend = v.physical_defend;
+			}
 			string btnName = "Back";
-			HeroPopup.Show(value.hero, btnName, null, HeroPopup.Type.Other, attribute, v.union_info);
+			HeroPopup.Show(value.hero, btnName, null, HeroPopup.Type.Other, attribute, v != null ? v.union_info : null);
 		}
 	}
 

@@ -358,6 +358,32 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void CheckFormationsPartnerOpensWithItsOwnAttack()
+    {
+        Server server = TestGame.Start(
+            "\"2-11\": { " + Ok + ", \"upform\": [ { \"htid\": 1, \"hero_id\": 11, \"hero_name\": \"Guan\", \"hero_level\": 30, \"hpos\": 1, \"is_on\": 1, \"qua\": 3 } ], "
+            + "\"parner\": [ { \"htid\": 3, \"hero_id\": 13, \"hero_name\": \"Ma\", \"hero_level\": 12, \"hpos\": 7, \"is_on\": 4, \"qua\": 4 } ], "
+            + "\"item\": [], \"treasure\": [], \"energy\": [], \"itemgem\": [], \"fate_level\": 0, \"huid\": \"\", "
+            + "\"heroinfo\": [ { \"hero_id\": 11, \"pos\": 1, \"hp\": 900, \"attack\": 90, \"union_info\": [] }, { \"hero_id\": 13, \"pos\": 7, \"hp\": 700, \"attack\": 70, \"union_info\": [] } ] }",
+            Tables.Concat(new string[] { "XmlLittleFriend", "<data id=\"1\" type=\"1\" />" }).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            CheckFormationPopup.Show(20002);
+            Shows("CheckFormationPopup(Clone)/heroAttribute/heroName", "Guan");
+            ClickHooked("CheckFormationPopup(Clone)/enterPartner");
+            // The partner Ma opens with its own attack (70), not that of the lineup hero Guan (90).
+            ClickListener(TestGame.WaitFor("CheckFormationPopup(Clone)/partnerHero/CheckFormationHeadItemRenderer(Clone)"));
+            TestGame.RunUntil(() => TestGame.Find("HeroPopup(Clone)/Panel/HeroInfo/Attribute")?.GetComponent<UILabel>().text.Length > 0);
+            Assert.Contains("攻擊: [000000]70", TestGame.Find("HeroPopup(Clone)/Panel/HeroInfo/Attribute").GetComponent<UILabel>().text);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void ForgeEquipForgesTheChosenGear()
     {
         Server server = TestGame.Start(Gear + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }", Tables);
