@@ -93,6 +93,10 @@ public class SharePopup : UIAutoCommitBehaviour
 	}
 	private void OnClickClose()
 	{
+		if (CloseHandler != null)
+		{
+			CloseHandler(null);
+		}
 		Destroy(gameObject);
 	}
 
@@ -100,6 +104,10 @@ public class SharePopup : UIAutoCommitBehaviour
 	{
 		string msg = "99999|" + mSelected + "|" + mShareLabel.text;
 		PlatformManager.GetInstance().ExtraFunction(msg);
+		if (CloseHandler != null)
+		{
+			CloseHandler(null);
+		}
 		Destroy(gameObject);
 	}
 }

@@ -491,6 +491,28 @@ public class HeroAndChatScreensTests
 	}
 
 	[Fact]
+	public void SharePopupTellsItsCallerWhenClosed()
+	{
+		Server server = TestGame.Start("", "XmlSNSShare", "<data id=\"1\" gameid=\"0\" type=\"1\" push_desc=\"{0}: {1}\" />");
+		try
+		{
+			TestGame.EnterCity();
+			// As Setting's share button opens it, with a close handler.
+			bool closed = false;
+			SharePopup.Show(1, "", data => closed = true);
+			TestGame.Shows("SharePopup(Clone)/LabelPanel/ScrollView/ShareLabel", "Local: Tester");
+			Press(TestGame.WaitFor("SharePopup(Clone)/Close"));
+
+			Assert.True(closed);
+			Assert.Null(TestGame.Find("SharePopup(Clone)"));
+		}
+		finally
+		{
+			TestGame.Stop(server);
+		}
+	}
+
+	[Fact]
 	public void BlackuserRemovesAPlayerOnYes()
 	{
 		Server server = TestGame.Start();
