@@ -2361,8 +2361,8 @@ public class GlobalModel : Model
 		int count = 0;
 		for (int i = 0; i < mTreasures.Count; i++)
 		{
-			// The id parameter is ignored. This counts every treasure with hero_id 0.
-			if (mTreasures[i].hero_id == 0)
+			// Counts the treasures of this item id with hero_id 0.
+			if (mTreasures[i].hero_id == 0 && mTreasures[i].item_id == id)
 			{
 				count++;
 			}
@@ -3098,9 +3098,8 @@ public class GlobalModel : Model
 		int count = 0;
 		for (int i = 0; i < mEquips.Count; i++)
 		{
-			// The id parameter is ignored. This counts equipment with this etid and hero_id 0, so
-			// the result is 0 or 1.
-			if (mEquips[i].hero_id == 0 && mEquips[i].etid == etid)
+			// Counts the equipment of this item id with hero_id 0, except the one with this etid.
+			if (mEquips[i].hero_id == 0 && mEquips[i].item_id == id && mEquips[i].etid != etid)
 			{
 				count++;
 			}

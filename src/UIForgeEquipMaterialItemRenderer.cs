@@ -72,8 +72,8 @@ public class UIForgeEquipMaterialItemRenderer : UIItemRenderer
                     // this cell.
                     return;
                 }
-                // The forged equipment's own etid is passed, presumably so it is not counted as a
-                // material for itself.
+                // The etid of the model's SelectedEquip is passed, so that equipment is not counted
+                // as a material for itself.
                 int temp = mGlobalModel.GetEquipCountByID(gear.id, mForgeEquipModel.SelectedEquip.etid);
                 val = value.num <= temp ? "[00FF00]" : "[FF0000]";
                 mCostNumber.text = val + temp + "/" + value.num;

@@ -413,6 +413,34 @@ public class EquipmentScreensTests
     }
 
     [Fact]
+    public void ForgeEquipCountsTheSpareMaterialsOfTheirOwnId()
+    {
+        // Two spare Swords beside the forged one, which is worn, and two Seals beside a Book: the Seal and
+        // the Sword rows each count 2 of the 2 that the forge needs.
+        string gear = Gear.Replace("\"etid\": 1, \"item_id\": 301,", "\"etid\": 1, \"item_id\": 301, \"hero_id\": 11, \"hpos\": 1,").Replace(" ], \"max\"", ", { \"etid\": 3, \"item_id\": 301, \"level\": 1, \"property_add\": {} }, { \"etid\": 4, \"item_id\": 301, \"level\": 1, \"property_add\": {} } ], \"max\"");
+        string treasures = "\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
+            + "{ \"etid\": 14, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, { \"etid\": 15, \"item_id\": 502, \"num\": 1, \"level\": 0, \"listStone\": [] } ], \"max\": 100 }";
+        Server server = TestGame.Start(gear + ", " + treasures + ", \"3-33\": { " + Ok + ", \"item_evolve\": { \"etid\": 1, \"item_id\": 301, \"evolve_lv\": 0, \"evolve_exp\": 3, \"random\": 0 } }",
+            Tables.Select(t => t.Replace("0_9,99901,100|", "0_9,99901,100:3,501,2:1,301,2|")).ToArray());
+        try
+        {
+            TestGame.EnterCity();
+            TestGame.OpenFromCity("AnchorBottom/SubNavigations/Dragon");
+            ClickHooked("City/anchorModule/Dragon/Border/BtnForge");
+            const string forge = "City/anchorModule/ForgeEquip/";
+            ClickHooked(forge + "Top/OldEquip/Add");
+            ClickHooked(forge + "ForgeEquipListPopup/ScrollPanel/ForgeEquipListItemRenderer(Clone)/Setup");
+            const string material = forge + "Center/Cost/Material/ScrollView/ForgeEquipMaterialItemRenderer(Clone)[{0}]/Number";
+            Shows(string.Format(material, 0), "[00FF00]2/2");
+            Shows(string.Format(material, 1), "[00FF00]2/2");
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
     public void TreasureEvoluationEvolvesTheChosenTreasure()
     {
         Server server = TestGame.Start("\"3-14\": { " + Ok + ", \"listvo\": [ { \"etid\": 13, \"item_id\": 501, \"num\": 1, \"level\": 0, \"listStone\": [] }, "
