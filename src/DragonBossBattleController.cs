@@ -297,6 +297,10 @@ public class DragonBossBattleController : UIScriptBehaviour
     /// </summary>
     private void OnCallDragonResule(object data)
     {
+        // Set only once the summon has succeeded: a flag of 1 tells CommitData not to show the
+        // dragon and attack panel while the summon animation is pending. OnPlay clears the flag
+        // when its tweens finish.
+        mPlayFlag = 1;
         mAttack.gameObject.SetActive(false);
         mDragonBoss.gameObject.SetActive(false);
         mBorder.gameObject.SetActive(false);
@@ -372,9 +376,6 @@ public class DragonBossBattleController : UIScriptBehaviour
             ASObject value = new ASObject();
             value["dragon_id"] = tBoss.dragon_id;
             mDragonBossBattleModel.DoCallDragonRequest(value);
-            // A flag of 1 tells CommitData not to show the dragon and attack panel while the
-            // summon animation is pending. OnPlay clears the flag when its tweens finish.
-            mPlayFlag = 1;
         }
     }
 
