@@ -275,10 +275,9 @@ public class ArmyCopyWin : MonoBehaviour {
                             break;
                     }
                     items.Add(rv.ToValue());
-                    // The popup is shown inside the loop, so it is shown again after each entry is
-                    // added.
-                    RewardShowPopup.Show(items, "勝利概率掉落", bp.coins, null, string.Empty);
                 }
+                // The popup is shown once, after every entry has been added.
+                RewardShowPopup.Show(items, "勝利概率掉落", bp.coins, null, string.Empty);
                 break;
             case "Create_copy_team":
                 mCreateTeamId = (int)data;
